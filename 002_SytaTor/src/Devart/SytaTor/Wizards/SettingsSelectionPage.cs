@@ -1,0 +1,16 @@
+using System.Windows.Forms;
+
+
+namespace Devart.SytaTor.Wizards
+{
+	/// <summary>
+	/// Has no behaviour of its own; it only passes the wizard to WizardPage.
+	/// </summary>
+	public class SettingsSelectionPage : WizardPage
+	{
+		public SettingsSelectionPage( IWizard wizard ) : base(wizard )
+		{
+			
+		}
+	}
+}

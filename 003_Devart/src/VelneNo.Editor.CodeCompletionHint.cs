@@ -1,0 +1,26 @@
+using System.Data.Common;
+using System.Windows.Forms;
+using System.Drawing.Design;
+using System.Drawing.Drawing2D;
+using System.ComponentModel;
+using Devart.XEditors;
+
+internal class HintPopupControl : VelneNo.Editor.CompletionHint
+{
+	private VelneNo.Editor.CodeCompletionHint owner;
+	public HintPopupControl(VelneNo.Editor.CodeCompletionHint owner)
+	{
+		this.owner = owner;
+	}
+	/// <summary>
+	/// Every child control is hidden before the base class handles the provider change.
+	/// </summary>
+	protected override void ProviderChanged()
+	{
+		foreach (Control g in this.Controls)
+		{
+			g.Hide();
+		}
+		base.ProviderChanged();
+	}
+}
