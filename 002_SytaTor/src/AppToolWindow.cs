@@ -11,6 +11,7 @@ using Devart.SytaTor.App;
 using Devart.SytaTor.Utils;
 
 using TabPage = Crownwood.DotNetMagic.Controls.TabPage;
+using VisualStyle = Crownwood.DotNetMagic.Common.VisualStyle;
 
 #region Service implementation
 /// <summary>

@@ -55,10 +55,10 @@ internal abstract partial class CommandBarBase
         IBarCommandBarControl ctrl = this.CreateBarControl(command, type, position);
         if (ctrl != null)
         {
-            ControlItems.b(ctrl);
+            ControlItems.InsertSorted(ctrl);
             this.CreateControlItem(ctrl);
             if (command != null)
-                ((CommandBase)command).b(ctrl);
+                ((CommandBase)command).AddControl(ctrl);
         }
         return ctrl;
     }
@@ -79,10 +79,10 @@ internal abstract partial class CommandBarBase
 
         // The index is taken before removal, so afterwards pos names the control that moved into
         // the freed slot, which now needs its separator recomputed.
-        var pos = this.ControlItems.c(control);
-        this.ControlItems.a(control);
+        var pos = this.ControlItems.IndexOfItem(control);
+        this.ControlItems.RemoveItem(control);
         if (control.Command != null)
-            ((CommandBase)control.Command).a(control);
+            ((CommandBase)control.Command).RemoveControl(control);
         this.UpdateGroupSeparators((IBarCommandBarControl)ControlItems[pos], (IBarCommandBarControl)ControlItems[pos - 1], (IBarCommandBarControl)ControlItems[pos + 1]);
     }
 
@@ -97,7 +97,7 @@ internal abstract partial class CommandBarBase
         foreach (ICommandBarControl ctrl in ControlItems)
         {
             if (ctrl.Command != null)
-                ((CommandBase)ctrl.Command).a(ctrl);
+                ((CommandBase)ctrl.Command).RemoveControl(ctrl);
         }
 
         this.ClearLinks();

@@ -1,8 +1,6 @@
 using DevExpress.XtraBars;
 using Devart.SytaTor.Utils;
 using Devart.SytaTor;
-using Devart.XBars;
-using Devart.SytaTor.Properties;
 
 internal abstract partial class CommandBarBase
 {
@@ -10,6 +8,8 @@ internal abstract partial class CommandBarBase
     /// May return null, and AddControl then adds nothing.
     /// </summary>
     protected abstract IBarCommandBarControl CreateBarControl(ICommand command, CommandBarControlType type, int position);
+
+    protected abstract void CreateNativeItem();
 
     public abstract bool Visible
     {

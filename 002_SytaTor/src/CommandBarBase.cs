@@ -3,7 +3,6 @@ using System.Collections;
 using DevExpress.XtraBars;
 using System.Collections.Generic;
 using Devart.SytaTor;
-using Devart.SytaTor.Properties;
 
 internal abstract partial class CommandBarBase : IBarCommandBar
 {
@@ -48,7 +47,7 @@ internal abstract partial class CommandBarBase : IBarCommandBar
     {
         if (this.Created && !control.IsCreated)
         {
-            int position = ControlItems.c(control);
+            int position = ControlItems.IndexOfItem(control);
             IBarCommandBarControl previous = (IBarCommandBarControl)ControlItems[position - 1];
             IBarCommandBarControl next = (IBarCommandBarControl)ControlItems[position + 1];
             int insertIndex = GetInsertIndex(control, previous);
@@ -116,7 +115,7 @@ internal abstract partial class CommandBarBase : IBarCommandBar
     /// </summary>
     protected void AssignShortcuts()
     {
-        IList tables = CommandBarHostBase.a();
+        IList tables = CommandBarHostBase.GetShortcutTables();
         for (int i = 0; i < ControlItems.Count; i++)
         {
             IBarCommandBarControl x = (IBarCommandBarControl)ControlItems[i];

@@ -70,7 +70,7 @@ internal class CommandBarHost : CommandBarHostBase
 			bool visible = bar.InitBarVisibility();
 			if (!visible)
 			{
-				foreach (IBarGroup barGroup in BarManagers)
+				foreach (IBarGroup barGroup in GetBarGroups())
 				{
 					if (((CommandBarCollection)barGroup.CommandBars).Contains(bar))
 					{

@@ -14,6 +14,7 @@ using Devart.SytaTor.Utils;
 using Devart.SytaTor.Wizards;
 using DevExpress.XtraGrid.Views.Base;
 using DataGridView = Devart.SytaTor.DataGridView;
+using OperationAbortedException = Devart.SytaTor.OperationAbortedException;
 
 internal class DataViewControl : ToolWindowControl, IDataView, ITextSearchProvider
 {

@@ -11,7 +11,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.Utils;
 
 using Devart.SytaTor.Controls;
-using Devart.SytaTor.Nodes;
 
 /// <summary>
 /// Represents the document manager service.

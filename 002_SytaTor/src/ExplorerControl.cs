@@ -8,7 +8,6 @@ using Devart.SytaTor.Controls;
 using Devart.SytaTor.Utils;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 
 /// <summary>
 /// Tool window with the connection tree and its toolbar. Button states follow the tree's lock state

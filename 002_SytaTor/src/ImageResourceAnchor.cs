@@ -9,7 +9,6 @@ using Crownwood.DotNetMagic.Controls;
 using Devart.SytaTor;
 using Devart.SytaTor.Controls;
 using Devart.SytaTor.Utils;
-using Devart.SytaTor.Nodes;
 
 /// <summary>
 /// Dialog that creates a file from a template. With a project it lists only the requested types;
@@ -68,7 +67,7 @@ internal sealed class ImageResourceAnchor : SizeableDialog
             tvCategories.Nodes.Add(allGroup);
             foreach (NewItemEntry info in NewItemCatalog.GetNewItems())
             {
-                TreeNode node = new TreeNode(info.Caption);
+                TreeNode node = new TreeNode(info.DisplayName);
                 node.Tag = info;
                 tvCategories.Nodes.Add(node);
             }
@@ -415,11 +414,11 @@ internal sealed class ImageResourceAnchor : SizeableDialog
         foreach (NewItemEntry groupInfo in items)
         {
             // The group header falls back from Title to Caption to Key.
-            string groupKey = groupInfo.Title;
+            string groupKey = groupInfo.DisplayName;
             if (string.IsNullOrEmpty(groupKey))
-                groupKey = groupInfo.Caption;
+                groupKey = groupInfo.Description;
             if (string.IsNullOrEmpty(groupKey))
-                groupKey = groupInfo.Key;
+                groupKey = groupInfo.Name;
 
             ListViewGroup group = new ListViewGroup(groupKey);
             group.Tag = groupInfo;
@@ -532,7 +531,7 @@ internal sealed class ImageResourceAnchor : SizeableDialog
         if (project == null && selectedInfo != null)
         {
             NewItemEntry group = tvCategories.SelectedNode.Tag as NewItemEntry;
-            key.SetValue("SelectedGroup", group == null ? string.Empty : group.Key);
+            key.SetValue("SelectedGroup", group == null ? string.Empty : group.Name);
         }
     }
     #endregion
@@ -613,7 +612,7 @@ internal sealed class ImageResourceAnchor : SizeableDialog
     {
         NewItemEntry groupInfo = e.Node.Tag as NewItemEntry;
         if (groupInfo != null)
-            LoadItems(new string[] { groupInfo.Key });
+            LoadItems(new string[] { groupInfo.Name });
         else
             LoadItems(null);
     }

@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.Utils;
-using DevExpress.XtraTabbedMdi;
 using Devart.SytaTor;
 using Devart.SytaTor.Utils;
 
@@ -844,9 +842,9 @@ internal class ListBoxPopupBar : CommandBarBase {
     popupControl.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
     ListBoxCommandControl itemInfh = new ListBoxCommandControl(this, CommandBarControlType.PopupMenu, commands);
     popupControl.Controls.Add(itemInfh.GetListBox());
-    ControlItems.b(itemInfh);
+    ControlItems.InsertSorted(itemInfh);
     if (commands != null)
-      ((CommandBase)commands).b(itemInfh);
+      ((CommandBase)commands).AddControl(itemInfh);
     NativeItemRef = popupControl;
   }
 

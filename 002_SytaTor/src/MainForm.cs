@@ -282,7 +282,7 @@ internal sealed class MainForm : Form, IMainForm
 		}
 	}
 
-	public object BarManager
+	public BarManager BarManager
 	{
 		get { return barManager; }
 	}

@@ -182,7 +182,7 @@ internal sealed class NewItemCatalog
     if (request.Snippet != null)
       extension = SnippetKey;
     else
-      extension = Path.GetExtension(request.FileTemplate).TrimStart('.').ToLower();
+      extension = Path.GetExtension(request.checkString).TrimStart('.').ToLower();
 
     object index = imageIndexes[extension];
     if (index != null)
@@ -196,7 +196,7 @@ internal sealed class NewItemCatalog
       // For a file that does not exist yet, an empty temp file is created so the associated icon
       // can be read from its extension. The "{0}" placeholder is dropped, e.g. "Script{0}.sql"
       // becomes "Script.sql".
-      filePath = Path.Combine(FileUtils.GetTempFolderPath(true), request.FileTemplate.Replace("{0}", ""));
+      filePath = Path.Combine(FileUtils.GetTempFolderPath(true), request.checkString.Replace("{0}", ""));
       File.Create(filePath).Close();
     }
 

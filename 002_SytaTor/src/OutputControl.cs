@@ -206,8 +206,8 @@ internal class OutputControl : ToolWindowControl, IClipboardUser, ITextSearchPro
 			return;
 
 		// Attributes maps an output line to its IError; lines with no entry do nothing.
-		if (pane.Attributes().Contains(line))
-			((ErrorListService)ServiceManager.ErrorList).NavigateToError((IError)pane.Attributes()[line]);
+		if (pane.Attributes.Contains(line))
+			((ErrorListService)ServiceManager.ErrorList).NavigateToError((IError)pane.Attributes[line]);
 	}
 
 	private void CreateTabMenu()
@@ -402,7 +402,7 @@ internal class OutputControl : ToolWindowControl, IClipboardUser, ITextSearchPro
 	{
 		BufferedOutputPane activePane = ServiceManager.Output.GetPane(ServiceManager.Output.ActivePane) as BufferedOutputPane;
 		// Casts without a null check; a non-buffered active pane would throw here.
-		command.Enabled = activePane.Attributes().Contains(GetCurrentLine());
+		command.Enabled = activePane.Attributes.Contains(GetCurrentLine());
 		command.Visible = true;
 	}
 
@@ -507,7 +507,7 @@ internal class OutputControl : ToolWindowControl, IClipboardUser, ITextSearchPro
 			BufferedOutputPane currentPane = ServiceManager.Output.GetPane(ServiceManager.Output.ActivePane) as BufferedOutputPane;
 			if ((currentPane != null) && (currentPane.IsSelected()))
 			{
-				currentPane.IsOpen(false);
+				currentPane.IsOpen = false;
 			}
 		}
 	}
@@ -523,8 +523,8 @@ internal class OutputControl : ToolWindowControl, IClipboardUser, ITextSearchPro
 		if (edOutput != null)
 		{
 			// Replaces the editor text with the whole pane buffer on every pane switch.
-			edOutput.Text = currentPane.Buffer().ToString();
-			Point Point = currentPane.Position();
+			edOutput.Text = currentPane.Buffer.ToString();
+			Point Point = currentPane.Position;
 			// Position (-1, -1) means the pane has no saved caret; the caret goes to the last line
 			// instead.
 			if ((Point.X == -1) && (Point.Y == -1))
@@ -545,7 +545,7 @@ internal class OutputControl : ToolWindowControl, IClipboardUser, ITextSearchPro
 				edOutput.CaretPosition = new Point(edOutput.CaretPosition.X, e.Line);
 		}
 		BufferedOutputPane pane = (BufferedOutputPane)ServiceManager.Output.GetPane(e.Pane);
-		pane.Position(edOutput.CaretPosition);
+		pane.Position = edOutput.CaretPosition;
 	}
 	#endregion
 }

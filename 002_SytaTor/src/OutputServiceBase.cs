@@ -4,9 +4,7 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using XBars = Devart.XBars;
 using Devart.SytaTor;
-using Devart.SytaTor.Nodes;
 using Devart.SytaTor.Wizards;
 using Devart.SytaTor.Utils;
 

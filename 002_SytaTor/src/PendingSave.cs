@@ -2,25 +2,25 @@ using Devart.SytaTor;
 
 internal sealed class PendingSave
 {
-    public object Target;
-    public SaveOptions Options;
-    public string Text;
+    public object document;
+    public SaveOptions saveOptions;
+    public string newFileName;
 
     public PendingSave(object target, SaveOptions options, string text)
     {
-        Target = target;
-        Options = options;
-        this.Text = text;
+        document = target;
+        saveOptions = options;
+        this.newFileName = text;
     }
 
     public override string ToString()
     {
         // Target is expected to be an IDocument or an IProject; any other type makes the cast
         // throw.
-        IDocument document = Target as IDocument;
+        IDocument document = this.document as IDocument;
         if (document != null)
             return document.Name;
         else
-            return ((IProject)Target).Name;
+            return ((IProject)this.document).Name;
     }
 }

@@ -97,7 +97,7 @@ internal class ShortcutScheme : IShortcutScheme
 		if (command != null)
 		{
 			IShortcutTableEntry shortcutTableEntry = null;
-			ShortcutTable shortcutTable = shortcutTables.FindByContext(context) as ShortcutTable;
+			ShortcutTable shortcutTable = shortcutTables.FindTableByContext(context) as ShortcutTable;
 			if (shortcutTable == null)
 			{
 				shortcutTable = shortcutTables.Add(context) as ShortcutTable;
@@ -136,7 +136,7 @@ internal class ShortcutScheme : IShortcutScheme
 		{
 			return;
 		}
-		ShortcutTable shortcutTable = shortcutTables.FindByContext(context) as ShortcutTable;
+		ShortcutTable shortcutTable = shortcutTables.FindTableByContext(context) as ShortcutTable;
 		if (shortcutTable != null)
 		{
 			IShortcutTableEntry findEntry = shortcutTable.FindEntry(firstKey, secondKey);

@@ -320,13 +320,13 @@ internal class StandardCommands
 	private static void ProcessCmdUndo(ICommand cmd, ref CommandStatus status, object arg)
 	{
 		IDocument doc = ServiceManager.Documents.ActiveDocument;
-		UndoManager undo;
+		IUndoManager undo;
 
 		// Undo acts only when the active document's own window is the active window. In every
 		// other case the command is left to other targets.
 		if (doc != null && doc.Window == ServiceManager.Windows.ActiveWindow)
 		{
-			undo = (UndoManager)doc.UndoManager;
+			undo = (IUndoManager)doc.UndoManager;
 
 			// Documents without an UndoManager fall back to their own Undo. UndoTo(null)
 			// presumably undoes a single step, matching the disabled/enabled check in UpdateUndo.
@@ -347,7 +347,7 @@ internal class StandardCommands
 			status = CommandStatus.NotSupported;
 		else
 		{
-			UndoManager undo = doc.UndoManager as UndoManager;
+			IUndoManager undo = doc.UndoManager as IUndoManager;
 
 			if (undo == null)
 				cmd.Enabled = doc.CanUndo;
@@ -356,7 +356,7 @@ internal class StandardCommands
 				string desc = default;
 				// A return value of 0 means an undo description exists, which enables the command.
 				// The description itself is not used.
-				cmd.Enabled = undo.GetLastUndoDescription(ref desc) == 0;
+				cmd.Enabled = undo.GetLastUndoDescription(out desc) == 0;
 			}
 		}
 	}
@@ -367,7 +367,7 @@ internal class StandardCommands
 
 		if (doc != null && doc.Window == ServiceManager.Windows.ActiveWindow)
 		{
-			UndoManager undo = (UndoManager)doc.UndoManager;
+			IUndoManager undo = (IUndoManager)doc.UndoManager;
 
 			if (undo == null)
 				doc.Redo();
@@ -388,7 +388,7 @@ internal class StandardCommands
 			status = CommandStatus.NotSupported;
 		else
 		{
-			UndoManager undo = doc.UndoManager as UndoManager;
+			IUndoManager undo = doc.UndoManager as IUndoManager;
 
 			if (undo == null)
 				cmd.Enabled = doc.CanRedo;
@@ -396,7 +396,7 @@ internal class StandardCommands
 			{
 				string desc = default;
 				// Same rule as for undo: 0 from GetLastRedoDescription enables Redo.
-				cmd.Enabled = undo.GetLastRedoDescription(ref desc) == 0;
+				cmd.Enabled = undo.GetLastRedoDescription(out desc) == 0;
 			}
 		}
 	}
@@ -410,7 +410,7 @@ internal class StandardCommands
 		else
 		{
 			bool enabled = false;
-			UndoManager undo = doc.UndoManager as UndoManager;
+			IUndoManager undo = doc.UndoManager as IUndoManager;
 
 			if (undo != null)
 			{
@@ -419,8 +419,8 @@ internal class StandardCommands
 				if (list != null)
 				{
 					int ret;
-					UndoEnumerator enu = null;
-					UndoUnit[] undos;
+					IEnumUndoUnit enu = null;
+					IUndoUnit[] undos;
 					string desc = null;
 					int f = 0;
 
@@ -430,18 +430,18 @@ internal class StandardCommands
 
 					// The popup is chosen by command name; both popups share this update handler.
 					if (cmd.Name == "UndoListPopup")
-						ret = undo.EnumUndoable(ref enu);
+						ret = undo.EnumUndoable(out enu);
 					else
-						ret = undo.EnumRedoable(ref enu);
+						ret = undo.EnumRedoable(out enu);
 
 					if (ret == 0)
 					{
-						undos = new UndoUnit[1];
+						undos = new IUndoUnit[1];
 						// Units are pulled one at a time until the enumerator fails or returns
 						// none. Units whose description cannot be read are left out of the list.
-						while (enu.Next(1, undos, ref f) == 0 && f > 0)
+						while (enu.Next(1, undos, out f) == 0 && f > 0)
 						{
-							if (undos[0].GetDescription(ref desc) == 0)
+							if (undos[0].GetDescription(out desc) == 0)
 								list.Items.Add(desc);
 						}
 					}
@@ -458,11 +458,11 @@ internal class StandardCommands
 	private static void ProcessCmdUndoListUpdate(ICommand cmd, ref CommandStatus status, object arg)
 	{
 		IDocument doc = ServiceManager.Documents.ActiveDocument;
-		UndoManager man = doc.UndoManager as UndoManager;
+		IUndoManager man = doc.UndoManager as IUndoManager;
 		IListCommand list;
-		UndoEnumerator undo = null;
+		IEnumUndoUnit undo = null;
 		int ret, f = 0;
-		UndoUnit[] undos;
+		IUndoUnit[] undos;
 		bool redo;
 
 		if (man != null)
@@ -473,18 +473,18 @@ internal class StandardCommands
 			redo = cmd.Name == "UndoListPopup";
 
 			if (redo)
-				ret = man.EnumUndoable(ref undo);
+				ret = man.EnumUndoable(out undo);
 			else
-				ret = man.EnumRedoable(ref undo);
+				ret = man.EnumRedoable(out undo);
 			if (ret == 0)
 			{
 				// Fetches the selected entry and every entry above it, then rolls back or forward
 				// through the last one fetched. For example, picking the third item (SelectedIndex
 				// 2) fetches 3 units and undoes all three in one step.
-				undos = new UndoUnit[list.SelectedIndex + 1];
+				undos = new IUndoUnit[list.SelectedIndex + 1];
 				// Nothing happens unless at least one unit came back; the target is still taken
 				// from the end of the array, not from index f - 1.
-				if (undo.Next(undos.Length, undos, ref f) == 0 && f > 0)
+				if (undo.Next(undos.Length, undos, out f) == 0 && f > 0)
 				{
 					if (redo)
 						man.UndoTo(undos[undos.Length - 1]);

@@ -89,10 +89,10 @@ internal class ChooseFolderForm : SizeableDialog
       }
     }
 
-    btnAddFolder.Image = ServiceManager.Images.GetImage(CommonImages.RightArrow);
-    btnRemoveFolder.Image = ServiceManager.Images.GetImage(CommonImages.LeftArrow);
-    btnNextItem.Image = ServiceManager.Images.GetImage(CommonImages.DownArrow);
-    btnPrevItem.Image = ServiceManager.Images.GetImage(CommonImages.UpArrow);
+    btnAddFolder.Image = ServiceManager.Images.GetImage(ImageType.RightArrowBmp);
+    btnRemoveFolder.Image = ServiceManager.Images.GetImage(ImageType.LeftArrowBmp);
+    btnNextItem.Image = ServiceManager.Images.GetImage(ImageType.DownArrowBmp);
+    btnPrevItem.Image = ServiceManager.Images.GetImage(ImageType.UpArrowBmp);
     btnOK.Enabled = lbxSelectedFolders.Items.Count > 0;
 
     GetSubFolders(MyComputerString);

@@ -110,7 +110,7 @@ internal class NavigationBarEditor : TextEditorControl
         }
         if (focusEditor)
         {
-            this.g().Select();
+            this.EditorContext.Select();
         }
     }
 
@@ -143,7 +143,7 @@ internal class NavigationBarEditor : TextEditorControl
         {
             try
             {
-                this.g().CompleteWord();
+                this.EditorContext.CompleteWord();
             }
             finally
             {
@@ -158,12 +158,12 @@ internal class NavigationBarEditor : TextEditorControl
         try
         {
             // With no selection the command works on the caret line, selected by z().
-            if (this.g().Selection.IsEmpty)
+            if (this.EditorContext.Selection.IsEmpty)
             {
-                this.g().z();
+                this.EditorContext.Selection.SelectLine();
             }
-            this.g().Selection.CommentSelection();
-            this.g().g();
+            this.EditorContext.Selection.CommentSelection();
+            this.EditorContext.Invalidate();
         }
         finally
         {
@@ -358,7 +358,7 @@ internal class NavigationBarEditor : TextEditorControl
 
     private void QuickInfoCmd_Execute(ICommand cmd, ref CommandStatus status, object param)
     {
-        (this.g() as SqlSyntaxEdit).ShowHoverInfo(false);
+        (this.EditorContext as SqlSyntaxEdit).ShowHoverInfo(false);
     }
 
     private void QuickInfoCmd_QueryStatus(ICommand cmd, ref CommandStatus status, object param)
@@ -369,15 +369,15 @@ internal class NavigationBarEditor : TextEditorControl
     private void ListMembersCmd_Execute(ICommand cmd, ref CommandStatus status, object param)
     {
         // Does nothing while the completion list is already shown, so it is not restarted.
-        if (!this.g().CodeCompletionBox.Visible)
+        if (!this.EditorContext.CodeCompletionBox.Visible)
         {
-            this.g().ListMembers();
+            this.EditorContext.ListMembers();
         }
     }
 
     private void ParameterInfoCmd_Execute(ICommand cmd, ref CommandStatus status, object param)
     {
-        this.g().ParameterInfo();
+        this.EditorContext.ParameterInfo();
     }
 
     private void SetObjectText()
@@ -458,7 +458,7 @@ internal class NavigationBarEditor : TextEditorControl
         IDocument activeDocument = ServiceManager.Documents.ActiveDocument;
         if (activeDocument != null)
         {
-            IView view = activeDocument.Views["Text"];
+            IDocumentView view = activeDocument.Views["Text"];
             if (view != null)
             {
                 ITextEditor control = view.Control as ITextEditor;
@@ -501,16 +501,16 @@ internal class NavigationBarEditor : TextEditorControl
         {
             int num;
             int num2;
-            if (this.g().Selection.IsEmpty)
+            if (this.EditorContext.Selection.IsEmpty)
             {
-                this.g().z();
+                this.EditorContext.Selection.SelectLine();
             }
-            else if (this.g().Selection.GetSelectionForLine(this.g().DisplayLines.PointToDisplayPoint(0, this.g().Selection.SelectionRect.Bottom).Y, out num, out num2))
+            else if (this.EditorContext.Selection.GetSelectionForLine(this.EditorContext.DisplayLines.PointToDisplayPoint(0, this.EditorContext.Selection.SelectionRect.Bottom).Y, out num, out num2))
             {
-                this.g().Selection.SelectLineEnd();
+                this.EditorContext.Selection.SelectLineEnd();
             }
-            this.g().Selection.UncommentSelection();
-            this.g().g();
+            this.EditorContext.Selection.UncommentSelection();
+            this.EditorContext.Invalidate();
         }
         finally
         {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Devart.SytaTor;
-using Devart.SytaTor.Actions.TextEditor;
 using Devart.SytaTor.Utils;
 
 /// <summary>

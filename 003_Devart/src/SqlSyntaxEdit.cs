@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Devart.SytaTor;
-using Devart.SytaTor.LanguageService;
 
 using VelneNo.Common;
 using VelneNo.Syntax;
@@ -46,7 +45,7 @@ internal class SqlSyntaxEdit: CodeEditor
 		
 		// Only an editor without an owner registers a notifier, which keeps completion windows in
 		// step with source position changes.
-		if (textEditor.Owner == null)
+		if (textEditor.Parent == null)
 			((INotify)Source).AddNotifier(new SourceNotifier(this));
 		
 		hintTimer = new Timer();
@@ -308,7 +307,7 @@ internal class SqlSyntaxEdit: CodeEditor
 		}
 		else if (insertNew)
 		{
-			if (Readonly || ((IEditEx)Source).IsLineReadonly(Position.Y))
+			if (ReadOnly || ((IEditEx)Source).IsLineReadonly(Position.Y))
 				return false;
 			
 			string line = Lines[Position.Y];
@@ -691,7 +690,7 @@ internal class SqlSyntaxEdit: CodeEditor
 		// outline is drawn as two separate pieces; when the end is scrolled out of view, edges 3
 		// to 6 of the eight-point outline are skipped.
 		bool isSplitRange = range.Bottom - range.Top == 1 && range.Right < range.Left;
-		bool isScrolledOut = isSplitRange && range.Right <= this.Scroll.WindowOriginX;
+		bool isScrolledOut = isSplitRange && range.Right <= this.Scrolling.WindowOriginX;
 		for (int index = 0; index < pointArray.Length; ++index)
 		{
 			// Each index draws the edge from point[index] to point[index + 1]; the last index

@@ -202,6 +202,11 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 		}
 	}
 
+	internal IncrementalSearchHelper GetIncrementalSearchHelper()
+	{
+		return new IncrementalSearchHelper(this.EditorContext);
+	}
+
 	/// <summary>
 	/// Converts a character index into a display column, expanding each tab to the next multiple of
 	/// TabSize. For example, with TabSize 4 and the line "a\tb", position 2 gives column 4.

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.ComponentModel;
-using Devart.XEditors;
 
 internal class HintPopupControl : VelneNo.Editor.CompletionHint
 {

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Text;
 
 using Devart.SytaTor;
-using Devart.SytaTor.Actions.TextEditor;
 using Devart.SytaTor.Utils;
 
 /// <summary>

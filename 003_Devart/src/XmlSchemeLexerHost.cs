@@ -1,7 +1,6 @@
 using System.IO;
 using VelneNo.Syntax;
 using VelneNo;
-using Devart.SytaTor.TextEditor.Interfaces;
 using Devart.SytaTor;
 
 internal class XmlSchemeLexerHost : TextEditorControl

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Devart.Data.Export;
 using Devart.Data.Export.Csv;
 using DevExpress.Utils;
-using Devart.SytaTor.ServiceManager;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using System.Text;

@@ -15,6 +15,7 @@ using System.Windows.Forms;
 using Devart.Data.Export;
 using Devart.Data.Export.Access;
 using Devart.Data.Export.Csv;
+using Devart.Data.Export.Excel;
 using Devart.Data.Export.Html;
 using Devart.Data.Export.Odbc;
 using Devart.Data.Export.Pdf;

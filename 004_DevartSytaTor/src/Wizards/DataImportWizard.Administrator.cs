@@ -51,14 +51,14 @@ namespace Devart.SytaTor.Wizards
             edNullString.Tag = "String";
             // These eight keys must already exist in the map; a missing key throws when the page
             // is built.
-            edInteger.Text = columnTypeMap.Formats()["Integer"];
-            edFloat.Text = columnTypeMap.Formats()["Float"];
-            edCurrency.Text = columnTypeMap.Formats()["Currency"];
-            edBoolean.Text = columnTypeMap.Formats()["Boolean"];
-            edDate.Text = columnTypeMap.Formats()["Date"];
-            edTime.Text = columnTypeMap.Formats()["Time"];
-            edDateTime.Text = columnTypeMap.Formats()["DateTime"];
-            edNullString.Text = columnTypeMap.Formats()["String"];
+            edInteger.Text = columnTypeMap.Formats["Integer"];
+            edFloat.Text = columnTypeMap.Formats["Float"];
+            edCurrency.Text = columnTypeMap.Formats["Currency"];
+            edBoolean.Text = columnTypeMap.Formats["Boolean"];
+            edDate.Text = columnTypeMap.Formats["Date"];
+            edTime.Text = columnTypeMap.Formats["Time"];
+            edDateTime.Text = columnTypeMap.Formats["DateTime"];
+            edNullString.Text = columnTypeMap.Formats["String"];
         }
 
         /// <summary>
@@ -68,14 +68,14 @@ namespace Devart.SytaTor.Wizards
         public override void SaveState()
         {
             base.SaveState();
-            columnTypeMap.Formats()["Integer"] = edInteger.Text;
-            columnTypeMap.Formats()["Float"] = edFloat.Text;
-            columnTypeMap.Formats()["Currency"] = edCurrency.Text;
-            columnTypeMap.Formats()["Boolean"] = edBoolean.Text;
-            columnTypeMap.Formats()["Date"] = edDate.Text;
-            columnTypeMap.Formats()["Time"] = edTime.Text;
-            columnTypeMap.Formats()["DateTime"] = edDateTime.Text;
-            columnTypeMap.Formats()["String"] = edNullString.Text;
+            columnTypeMap.Formats["Integer"] = edInteger.Text;
+            columnTypeMap.Formats["Float"] = edFloat.Text;
+            columnTypeMap.Formats["Currency"] = edCurrency.Text;
+            columnTypeMap.Formats["Boolean"] = edBoolean.Text;
+            columnTypeMap.Formats["Date"] = edDate.Text;
+            columnTypeMap.Formats["Time"] = edTime.Text;
+            columnTypeMap.Formats["DateTime"] = edDateTime.Text;
+            columnTypeMap.Formats["String"] = edNullString.Text;
         }
 
         protected override void LoadStateInternal(bool reload)
@@ -112,7 +112,7 @@ namespace Devart.SytaTor.Wizards
         {
             // The grid columns come from the map's table, so the column names used below must
             // match that table's schema.
-            gcColTypes.DataSource = columnTypeMap.Table();
+            gcColTypes.DataSource = columnTypeMap.Table;
             colView.PopulateColumns();
             foreach (DevExpress.XtraGrid.Columns.GridColumn column in colView.Columns)
             {
@@ -452,7 +452,7 @@ namespace Devart.SytaTor.Wizards
         private void edFormat_TextChanged(object sender, System.EventArgs e)
         {
             System.Windows.Forms.TextBox textBox = (System.Windows.Forms.TextBox)sender;
-            columnTypeMap.Formats()[(string)textBox.Tag] = textBox.Text;
+            columnTypeMap.Formats[(string)textBox.Tag] = textBox.Text;
         }
 
         private void tabControl_SelectionChanged(Crownwood.DotNetMagic.Controls.TabControl sender, Crownwood.DotNetMagic.Controls.TabPage oldPage, Crownwood.DotNetMagic.Controls.TabPage newPage)

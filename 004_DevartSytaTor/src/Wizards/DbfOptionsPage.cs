@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Devart.Data.Export;
 using Devart.Data.Export.Dbf;
-using Devart.SytaTor.ServiceManager;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
@@ -37,7 +36,7 @@ namespace Devart.SytaTor.Wizards
 
 			// Under the Russian UI the scale editor moves from x 95 to x 130. Other languages keep
 			// the designer position.
-			if (ServiceManager.Shell.ProductInfo.Language == ApplicationLanguage.RU)
+			if (ServiceManager.Shell.ProductInfo.Language == LanguageType.Russian)
 			{
 				SuspendLayout();
 				edScale.Location = new Point(130, 30);

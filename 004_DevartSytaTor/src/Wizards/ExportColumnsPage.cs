@@ -9,6 +9,7 @@ using Devart.SytaTor;
 using Devart.SytaTor.Wizards;
 using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.Utils;
+using Devart.Data.Export;
 
 internal class ColumnTypeMap : IDisposable
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Devart.Data.Export;
 using Devart.Data.Export.Odbc;
 using DevExpress.XtraEditors;
-using Devart.SytaTor.ServiceManager;
+using static Devart.SytaTor.ServiceManager;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Mask;
@@ -29,7 +29,7 @@ namespace Devart.SytaTor.Wizards
 			cbDsn_Enter(null, new EventArgs());
 			rbSystem_CheckedChanged(rbSystem, new EventArgs());
 
-			if (ServiceManager.Shell.ProductInfo.Language == ApplicationLanguage.RU)
+			if (ServiceManager.Shell.ProductInfo.Language == LanguageType.Russian)
 			{
 				SuspendLayout();
 				edName.Location = new System.Drawing.Point(120, 20);

@@ -172,9 +172,9 @@ namespace Devart.SytaTor.Wizards
 					// Answering No stops the whole run before any file is touched.
 					throw new OperationAbortedException();
 				}
-				SetShowMessage(showMsgDlg.DoDisable());
+				SetShowMessage(showMsgDlg.IsShowMessageChecked);
 				// The dialog can switch the run to editor mode, which then applies to every file.
-				this._keepModifiedFilesOpen = showMsgDlg.KeepOpened();
+				this._keepModifiedFilesOpen = showMsgDlg.IsKeepOpenChecked;
 			}
 
 			// Files that no longer exist are left out of the total, but the loop below calls

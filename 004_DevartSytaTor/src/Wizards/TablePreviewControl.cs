@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Devart.SytaTor;
 using Devart.SytaTor.Utils;
 using Devart.SytaTor.Controls;
+using Devart.Data.Export.Excel;
 using System.Globalization;
 namespace Devart.SytaTor.Wizards
 {

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Devart.SytaTor;
 using Devart.SytaTor.Utils;
-using Devart.SytaTor.Nodes;
 
 namespace Devart.SytaTor.Wizards
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
-using Devart.SytaTor.QueryBuilder;
 
 namespace ModuleCatalog {
   /// <summary>

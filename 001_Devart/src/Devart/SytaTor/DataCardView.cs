@@ -3,7 +3,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.FilterEditor;
 using System.Windows.Forms;
 using System.Data.Common;
-using Devart.SytaTor.Sdml;
 using DevExpress.XtraGrid;
 using DevExpress.XtraEditors.Filtering;
 using DevExpress.XtraGrid.Views.Base;

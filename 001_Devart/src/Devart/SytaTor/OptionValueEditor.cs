@@ -7,7 +7,6 @@ using Devart.SytaTor;
 using Devart.SytaTor.Controls; 
 using Devart.SytaTor.Utils;
 
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraEditors;

@@ -3,7 +3,7 @@ namespace Devart.SytaTor
 	[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
 	[global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
 	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
-	internal class CommonRes {
+	internal partial class CommonRes {
 		
 		private static global::System.Resources.ResourceManager resourceMan;
 		

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using JallaRel.DbTools.Data.Interfaces;
 
 using Devart.SytaTor;
 using Devart.SytaTor.App;
@@ -32,7 +31,7 @@ namespace Devart.SytaTor
     /// Gets a docking manager's inner control.
     /// </summary>
     System.Windows.Forms.Control DockingInnerControl { get;}
-    object BarManager { get;}
+    DevExpress.XtraBars.BarManager BarManager { get;}
     System.Windows.Forms.ToolTip ToolTip { get;}
     void UpdateCaption();
     VisualStyle VisualStyle { get;}

@@ -8,8 +8,6 @@ using JallaRel.Common;
 using Devart.SytaTor;
 using Devart.SytaTor.Utils;
 using Devart.SytaTor.Controls;
-using Devart.SytaTor.Properties;
-using Devart.SytaTor.CommonRes;
 using System.Drawing;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;

@@ -12,7 +12,6 @@ namespace Devart.SytaTor
 	using System.Globalization;
 	using Microsoft.Win32;
 
-	using Devart.XBars;
 	using Devart.SytaTor.Controls;
 	using Devart.SytaTor.Utils;
 	using DevExpress.LookAndFeel;
@@ -1388,10 +1387,10 @@ expandControl.ExpandedHeight : expandControl.CollapsedHeight) + spineDist + butt
 					enabled = true;
 				else if (target != null)
 				{
-					btnFind.Enabled = (target.SupportedOperations & SearchOperations.Find) != 0;
-					btnFindAll.Enabled = (target.SupportedOperations & SearchOperations.FindAll) != 0;
-					btnReplaceAll.Enabled = btnReplace.Enabled = (target.SupportedOperations & SearchOperations.Replace) != 0;
-					btnMark.Enabled = (target.SupportedOperations & SearchOperations.Mark) != 0 && FindReplaceHelper.SearchTarget.IsGutterVisible;
+					btnFind.Enabled = (target.SupportedOperations & FindReplaceOperations.Find) != 0;
+					btnFindAll.Enabled = (target.SupportedOperations & FindReplaceOperations.FindAll) != 0;
+					btnReplaceAll.Enabled = btnReplace.Enabled = (target.SupportedOperations & FindReplaceOperations.Replace) != 0;
+					btnMark.Enabled = (target.SupportedOperations & FindReplaceOperations.Mark) != 0 && FindReplaceHelper.SearchTarget.IsGutterVisible;
 					// The return skips EnableButtons, which would otherwise overwrite the
 					// per-operation settings made above.
 					return;

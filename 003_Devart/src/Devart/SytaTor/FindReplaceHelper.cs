@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Devart.SytaTor.Utils;
 using System.Drawing;
-using Devart.SytaTor.LanguageService;
 using System.Text.RegularExpressions;
 using System.Globalization;
-using Devart.SytaTor.CommonRes;
 
 namespace Devart.SytaTor
 {
@@ -122,7 +120,7 @@ namespace Devart.SytaTor
             singleTargetSearch = searchTarget != null;
             if (singleTargetSearch)
             {
-                searchTarget.Options &= TextSearchOptions.BackwardSearch;
+                searchTarget.Options &= TextSearchOptions.SearchReverse;
                 searchTarget.Options |= TextSearchOptions.NotSearchRegionStarts;
             }
         }
@@ -313,7 +311,7 @@ namespace Devart.SytaTor
         {
             if (FindReplaceControl.CurrentLookIn == LookInPlace.FilesOnDisk)
             {
-                searchProvider = new FileSearchProvider(FindReplaceControl.SearchDirectories, FindReplaceControl.SearchFilePattern, ((FindReplaceControl.CurrentOptions & TextSearchOptions.RecursivePathsSearch) != TextSearchOptions.None));
+                searchProvider = new FileSearchProvider(FindReplaceControl.SearchDirectories, FindReplaceControl.SearchFilePattern, ((FindReplaceControl.CurrentOptions & TextSearchOptions.IncludeSubfolders) != TextSearchOptions.None));
                 searchTarget = (searchProvider.GetSearchTarget() as ISearchable);
             }
             else

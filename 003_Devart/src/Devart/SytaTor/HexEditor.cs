@@ -11,7 +11,6 @@ using System.Text.RegularExpressions;
 
 #pragma warning disable 1591
 
-using Devart.SytaTor.Interfaces;
 using Devart.SytaTor.Utils;
 
 namespace Devart.SytaTor
@@ -299,7 +298,7 @@ namespace Devart.SytaTor
         if (this.RtfMode)
           this.fRtfEditor.ReadOnly = value;
         else
-          fTextEditor.Readonly = value;
+          fTextEditor.ReadOnly = value;
         this.fReadonly = value;
       }
     }
@@ -669,8 +668,8 @@ namespace Devart.SytaTor
           if (binaryHexFinder.BoundPassed && !findReplaceUtils.BoundPassed)
             findReplaceUtils.GetFirst();
           else
-            if ((fSearchOptions & TextSearchOptions.SearchUp) == 0 && hexAddress.StartOffset < address.StartOffset ||
-              (fSearchOptions & TextSearchOptions.SearchUp) != 0 && hexAddress.StartOffset > address.StartOffset)
+            if ((fSearchOptions & TextSearchOptions.SearchReverse) == 0 && hexAddress.StartOffset < address.StartOffset ||
+              (fSearchOptions & TextSearchOptions.SearchReverse) != 0 && hexAddress.StartOffset > address.StartOffset)
               binaryHexFinder.GetFirst();
             else
               findReplaceUtils.GetFirst();
@@ -698,7 +697,7 @@ namespace Devart.SytaTor
         return hexAddress;
       if (binaryHexFinder.BoundPassed && !findReplaceUtils.BoundPassed)
         return address;
-      if ((fSearchOptions & TextSearchOptions.SearchUp) == 0)
+      if ((fSearchOptions & TextSearchOptions.SearchReverse) == 0)
         return (Math.Min(address.StartOffset, hexAddress.StartOffset) == address.StartOffset) ? address : hexAddress;
 
       return (Math.Max(address.StartOffset, hexAddress.StartOffset) == address.StartOffset) ? address : hexAddress;

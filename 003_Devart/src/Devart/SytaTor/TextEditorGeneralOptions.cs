@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 namespace Devart.SytaTor
 {
-	using Devart.SytaTor.Actions.TextEditor;
 
 	using Devart.SytaTor.Utils;
 

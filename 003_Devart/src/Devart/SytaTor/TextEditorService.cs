@@ -67,7 +67,7 @@ namespace Devart.SytaTor
 		/// </summary>
 		public virtual object CreateEditor(string editorType)
 		{
-			ITextEditor theEditor = null;
+			object theEditor = null;
 
 			// Each editor kind gets its own F1 help keyword and popup menu. An unknown name throws
 			// NotSupportedException. The hex editor gets neither a keyword nor a menu.
@@ -234,7 +234,7 @@ namespace Devart.SytaTor
 							// is ignored. Point and Rectangle take x = character and y = line; for
 							// example Line=4, Character=2 gives Point(2, 4).
 							if (string.IsNullOrEmpty(control.GetText(new Rectangle(pos, line, 0, 0)))) continue;
-							((TextEditorControl)control).BookmarkManager.SetBookMark(new Point(pos, line), int.MaxValue);
+							((TextEditorControl)control).BookMarks.SetBookMark(new Point(pos, line), int.MaxValue);
 						}
 					}
 				}
@@ -256,8 +256,8 @@ namespace Devart.SytaTor
 				foreach (IDocument document in ServiceManager.Documents)
 				{
 					ITextEditor control = (document.Views["Text"] != null) ? document.Views["Text"].Control as ITextEditor : null;
-					if (control != null && ((TextEditorControl)control).BookmarkManager.Count > 0)
-						list.Add(document, ((TextEditorControl)control).BookmarkManager);
+					if (control != null && ((TextEditorControl)control).BookMarks.Count > 0)
+						list.Add(document, ((TextEditorControl)control).BookMarks);
 				}
 			}
 

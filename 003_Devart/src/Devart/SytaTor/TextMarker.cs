@@ -143,7 +143,7 @@ namespace Devart.SytaTor
 			}
 			set
 			{
-				((TextMarkerCollection)_textEditor.GetTextEditorControl().Markers).UpdateMarker(this, value.Y);
+				((TextMarkerCollection)_textEditor.SyntaxEdit.Markers).UpdateMarker(this, value.Y);
 				_textSpan = value;
 			}
 		}
@@ -186,8 +186,8 @@ namespace Devart.SytaTor
 					case TextMarkerType.Error: return 60;
 					case TextMarkerType.Other: return 50;
 					case TextMarkerType.Breakpoint:
-					case TextMarkerType.BreakpointEnabled:
-					case TextMarkerType.BreakpointDisabled: return 40;
+					case TextMarkerType.BreakPointEnabled:
+					case TextMarkerType.BreakPointDisabled: return 40;
 					case TextMarkerType.GridRow: return 30;
 					case TextMarkerType.Warning: return 20;
 					default: return 100;

@@ -167,7 +167,7 @@ namespace Devart.SytaTor
 
 		public ITextMarker Add(TextMarkerType markerType, System.Drawing.Rectangle textSpan)
 		{
-			TextMarker marker = new TextMarker(_textEditor.GetTextEditor(), markerType, textSpan);
+			TextMarker marker = new TextMarker(_textEditor.EditorContext, markerType, textSpan);
 			try
 			{
 				// Breakpoints need a debugger; a DbToolsException while fetching it shows a status
@@ -186,7 +186,7 @@ namespace Devart.SytaTor
 			{
 				if (args.Cancel)
 					return null;
-				_textEditor.GetTextEditor().InternalCreateMarker(marker);
+				_textEditor.EditorContext.InternalCreateMarker(marker);
 				return marker;
 			}
 			else

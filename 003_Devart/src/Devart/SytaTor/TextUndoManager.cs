@@ -207,7 +207,7 @@ namespace Devart.SytaTor
 		{
 			// A read-only editor or one without AllowUndo reports empty lists, so enumeration and
 			// descriptions then find nothing.
-			return ((((_source.UndoOptions & UndoOptions.AllowUndo) != 0) && !((IEdit)_source).Readonly && (list.Count > 0)));
+			return ((((_source.UndoOptions & UndoOptions.AllowUndo) != 0) && !((IEdit)_source).ReadOnly && (list.Count > 0)));
 		}
 
 		private void FillUnitsCache(List<IUndoUnit> undoUnits, IList list, UndoState undoState)

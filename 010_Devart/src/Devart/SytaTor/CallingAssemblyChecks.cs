@@ -1,7 +1,5 @@
 using System.Reflection;
 using System.Windows.Forms;
-using Devart.Shell;
-using Devart.Shell.Service;
 using System.Threading;
 
 namespace Devart.SytaTor

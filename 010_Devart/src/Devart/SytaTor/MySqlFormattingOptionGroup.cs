@@ -1,4 +1,3 @@
-using Devart.Shell;
 using System.ComponentModel;
 
 namespace Devart.SytaTor

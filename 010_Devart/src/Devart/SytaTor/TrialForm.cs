@@ -3,11 +3,8 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing;
-using Devart.Shell;
-using Devart.Shell.Controls;
-using Devart.Shell.Common;
-using Devart.Shell.Common.Utils;
-using Devart.Shell.Resources;
+using Devart.SytaTor.Controls;
+using Devart.SytaTor.Utils;
 
 namespace Devart.SytaTor
 {
@@ -24,10 +21,10 @@ namespace Devart.SytaTor
 		private DevExpress.XtraEditors.LabelControl lbProductName;
 		private System.Windows.Forms.Timer timer;
 		private DevExpress.XtraEditors.LabelControl lbSeconds;
-		private Devart.Shell.Controls.LinkLabel lbFeedBack;
+		private System.Windows.Forms.LinkLabel lbFeedBack;
 		private DevExpress.XtraEditors.LabelControl lbCopyright;
 		private DevExpress.XtraEditors.LabelControl lbTrialLeft;
-		private Devart.Shell.Controls.LinkLabel lbOrder;
+		private System.Windows.Forms.LinkLabel lbOrder;
 		private DevExpress.XtraEditors.LabelControl lbTrialCenter;
 		private DevExpress.XtraEditors.LabelControl lbTrialRight;
 		private PictureBox pictureBox;
@@ -99,12 +96,12 @@ namespace Devart.SytaTor
 				lbTrialFinished.Visible = true;
 				pbDays.Visible = false;
 			}
-			lbTrialCenter.Font = VisualStyleConstants.FontUIBold;
-			lbTrialFinished.Font = VisualStyleConstants.FontUIBold;
+			lbTrialCenter.Font = WinUtils.FontTahomaBold;
+			lbTrialFinished.Font = WinUtils.FontTahomaBold;
 
 			WinUtils.FixFPU();
 
-			lbProductName.Font = new Font(VisualStyleConstants.FontUI.FontFamily, 13F);
+			lbProductName.Font = new Font(WinUtils.FontTahoma.FontFamily, 13F);
 			pbDays.Font = new Font(pbDays.Font.FontFamily, 10F, FontStyle.Bold);
 			ActiveControl = null;
 			
@@ -184,10 +181,10 @@ namespace Devart.SytaTor
 			this.components = new System.ComponentModel.Container();
 			this.btClose = new DevExpress.XtraEditors.SimpleButton();
 			this.lbProductName = new DevExpress.XtraEditors.LabelControl();
-			this.lbOrder = new Devart.Shell.Controls.LinkLabel();
+			this.lbOrder = new System.Windows.Forms.LinkLabel();
 			this.timer = new System.Windows.Forms.Timer(this.components);
 			this.lbSeconds = new DevExpress.XtraEditors.LabelControl();
-			this.lbFeedBack = new Devart.Shell.Controls.LinkLabel();
+			this.lbFeedBack = new System.Windows.Forms.LinkLabel();
 			this.lbCopyright = new DevExpress.XtraEditors.LabelControl();
 			this.lbTrialLeft = new DevExpress.XtraEditors.LabelControl();
 			this.lbTrialCenter = new DevExpress.XtraEditors.LabelControl();

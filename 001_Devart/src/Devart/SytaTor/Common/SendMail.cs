@@ -7,7 +7,7 @@ using Devart.SytaTor.Utils;
 namespace Devart.SytaTor.Common
 {
     /// <summary>
-    /// This class sends mails with specified parameters using MAPISendMail.
+    /// This class sends mails with specified parameters through the default mail client.
     /// </summary>
     public class SendMail
     {
@@ -18,8 +18,18 @@ namespace Devart.SytaTor.Common
         private const uint MAPI_DIALOG = 0x00000008;
         private const uint MAPI_NEW_SESSION = 0x00000002;
 
-        [DllImport("mapi32.dll")]
-        private static extern int MAPISendMail(IntPtr sess, IntPtr hwnd, ref MapiMessage message, uint flg, uint rsv);
+        /// <summary>
+        /// Opens the message in the default mail client through a mailto: link (no MAPI here);
+        /// returns 0 on success. Attachments cannot be passed this way.
+        /// </summary>
+        private static int MAPISendMail(IntPtr sess, IntPtr hwnd, ref MapiMessage message, uint flg, uint rsv)
+        {
+            MapiRecipient recipient = (MapiRecipient)Marshal.PtrToStructure(message.lpRecips, typeof(MapiRecipient));
+            string address = recipient.address.StartsWith("SMTP:") ? recipient.address.Substring(5) : recipient.address;
+            System.Diagnostics.Process.Start("mailto:" + address + "?subject=" + Uri.EscapeDataString(message.lpszSubject ?? "")
+                + "&body=" + Uri.EscapeDataString(message.lpszNoteText ?? ""));
+            return 0;
+        }
 
         private SendMail()
         {

@@ -133,13 +133,13 @@ namespace Devart.SytaTor.Common
         public void ShowReportForm()
         {
             ErrorReportContentsForm contentsForm = new ErrorReportContentsForm(this.CreateErrorContentControl());
-            ErrorReportDialog form = new ErrorReportDialog(this.applicationName, this.productInfo.ProductName, contentsForm, this.terminating, this.fatalError, this.productInfo.Icon);
+            ErrorReportDialog form = new ErrorReportDialog(this.applicationName, this.productInfo.ProductName, contentsForm, this.terminating, this.fatalError, this.productInfo.Icon.ToBitmap());
             if (form.ShowDialog() == DialogResult.Yes)
             {
-                this.SpecifyAdditionalInfo = form.SpecifyAdditionalInfo;
+                this.SpecifyAdditionalInfo = form.IsAdditionChecked();
                 this.SendErrorReport();
             }
-            if (form.RestartApp)
+            if (form.IsRestartChecked())
             {
                 // The tracer is closed before the new instance starts.
                 Devart.SytaTor.Utils.Tracer.Close();
@@ -148,7 +148,7 @@ namespace Devart.SytaTor.Common
                 // code 0 right after the new instance starts.
                 if (!terminating)
                 {
-                    CoreLab.Common.UnsafeNativeMethods.TerminateProcess(CoreLab.Common.UnsafeNativeMethods.GetCurrentProcess(), 0);
+                    JallaRel.Common.UnsafeNativeMethods.TerminateProcess(JallaRel.Common.UnsafeNativeMethods.GetCurrentProcess(), 0);
                 }
             }
         }
@@ -212,26 +212,26 @@ namespace Devart.SytaTor.Common
         private static void AddOSInformationToReport(System.Text.StringBuilder reportContent)
         {
             System.Version osVersion = System.Environment.OSVersion.Version;
-            CoreLab.Common.NativeMethods.SYSTEMINFO systemInfo = new CoreLab.Common.NativeMethods.SYSTEMINFO();
+            JallaRel.Common.NativeMethods.SYSTEMINFO systemInfo = new JallaRel.Common.NativeMethods.SYSTEMINFO();
             // IsWow64Process is queried only on version 5.1 and later. On older systems is64Bit
             // stays false and GetSystemInfo is used.
             bool is64Bit = osVersion.Major > 5 || (osVersion.Major == 5 && osVersion.Minor >= 1);
             // The IsWow64Process call overwrites is64Bit, so afterwards it means "running under
             // WOW64", not "64-bit OS".
-            if (is64Bit && CoreLab.Common.UnsafeNativeMethods.IsWow64Process(System.Diagnostics.Process.GetCurrentProcess().Handle, ref is64Bit))
+            if (is64Bit && JallaRel.Common.UnsafeNativeMethods.IsWow64Process(System.Diagnostics.Process.GetCurrentProcess().Handle, ref is64Bit))
             {
                 if (is64Bit)
                 {
                     reportContent.Append("Wow64 detected." + System.Environment.NewLine);
                     // Under WOW64 the native call reports the real processor instead of the
                     // emulated 32-bit one.
-                    CoreLab.Common.UnsafeNativeMethods.GetNativeSystemInfo(ref systemInfo);
+                    JallaRel.Common.UnsafeNativeMethods.GetNativeSystemInfo(ref systemInfo);
                 }
             }
 
             if (!is64Bit)
             {
-                CoreLab.Common.UnsafeNativeMethods.GetSystemInfo(ref systemInfo);
+                JallaRel.Common.UnsafeNativeMethods.GetSystemInfo(ref systemInfo);
             }
 
             // The names are listed in order of the wProcessorArchitecture codes, so the index of a
@@ -274,11 +274,11 @@ namespace Devart.SytaTor.Common
             // GlobalMemoryStatus with 32-bit fields.
             if (osVersion.Major >= 5)
             {
-                CoreLab.Common.NativeMethods.MEMORYSTATUSEX status = new CoreLab.Common.NativeMethods.MEMORYSTATUSEX();
+                JallaRel.Common.NativeMethods.MEMORYSTATUSEX status = new JallaRel.Common.NativeMethods.MEMORYSTATUSEX();
                 // dwLength must hold the size of the structure before the call, or the call fails
                 // and both values stay 0.
                 status.dwLength = (uint)System.Runtime.InteropServices.Marshal.SizeOf(status);
-                if (CoreLab.Common.UnsafeNativeMethods.GlobalMemoryStatusEx(ref status))
+                if (JallaRel.Common.UnsafeNativeMethods.GlobalMemoryStatusEx(ref status))
                 {
                     totalPhys = status.ullTotalPhys;
                     availPageFile = status.ullAvailPageFile;
@@ -286,8 +286,8 @@ namespace Devart.SytaTor.Common
             }
             else
             {
-                CoreLab.Common.NativeMethods.MEMORYSTATUS status = new CoreLab.Common.NativeMethods.MEMORYSTATUS();
-                CoreLab.Common.UnsafeNativeMethods.GlobalMemoryStatus(ref status);
+                JallaRel.Common.NativeMethods.MEMORYSTATUS status = new JallaRel.Common.NativeMethods.MEMORYSTATUS();
+                JallaRel.Common.UnsafeNativeMethods.GlobalMemoryStatus(ref status);
                 totalPhys = status.dwTotalPhys;
                 availPageFile = status.dwAvailPageFile;
             }

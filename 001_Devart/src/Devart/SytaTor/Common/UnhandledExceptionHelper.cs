@@ -9,9 +9,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Threading;
-using Devart.Common;
 using Devart.SytaTor.Utils;
-using Devart.SytaTor.CommonRes;
 
 using JallaRel.Common;
 

@@ -15,12 +15,10 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
 using System.Drawing.Design;
 using DevExpress.XtraEditors.Repository;
-using DevExpress.Data.Filtering.Helpers;
 using System.Data;
 using Devart.SytaTor.Utils;
 using System.Data.Common;
 using JallaRel.Data;
-using JallaRel.DbTools.Data.Commands;
 using ItemType = System.Type;
 
 namespace Devart.SytaTor.Controls

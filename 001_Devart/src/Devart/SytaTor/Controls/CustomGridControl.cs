@@ -483,7 +483,7 @@ namespace Devart.SytaTor.Controls
 			if (view != null && !view.IsEmpty)
 			{
 				isFirstSearch = true;
-				SetSearchResult(what, options, expression, (options & TextSearchOptions.Selection) == 0);
+				SetSearchResult(what, options, expression, (options & TextSearchOptions.SearchSelection) == 0);
 				return FindNext();
 			}
 
@@ -531,9 +531,9 @@ namespace Devart.SytaTor.Controls
 				{
 					isFirstSearch = true;
 					ShowSearchStatus(SearchStatus.PassedEnd);
-					if ((options & TextSearchOptions.Selection) != 0)
+					if ((options & TextSearchOptions.SearchSelection) != 0)
 						BackTrackInit();
-					ResetForNextSearch((options & TextSearchOptions.Selection) == 0);
+					ResetForNextSearch((options & TextSearchOptions.SearchSelection) == 0);
 				}
 			}
 			return found;
@@ -823,7 +823,7 @@ namespace Devart.SytaTor.Controls
 
         private bool IsPermissableRow(ColumnView view, int i)
 		{
-            if ((options & TextSearchOptions.Selection) == 0)
+            if ((options & TextSearchOptions.SearchSelection) == 0)
                 return true;
 
             // The top of backTrackStack is the selection set for the view level being searched
@@ -868,10 +868,10 @@ namespace Devart.SytaTor.Controls
             this.hasDataToSearch = true;
 			this.searchString = searchString;
             this.options = options;
-			this.searchDirection = (options & TextSearchOptions.Reverse) != 0 ? -1 : 1;
+			this.searchDirection = (options & TextSearchOptions.SearchReverse) != 0 ? -1 : 1;
             findReplaceUtils = new FindReplaceUtils(searchString, string.Empty, options, expression);
 
-            if ((options & TextSearchOptions.Selection) != 0)
+            if ((options & TextSearchOptions.SearchSelection) != 0)
                 BackTrackInit();
 
             ResetForNextSearch(isBackTrackSearch);
@@ -939,7 +939,7 @@ namespace Devart.SytaTor.Controls
 			
             currentPosition = new SearchPosition(new int[1], FirstVisibleColumn);
 
-            if (searchDirection < 0 && (options & TextSearchOptions.Selection) != 0)
+            if (searchDirection < 0 && (options & TextSearchOptions.SearchSelection) != 0)
 			{
 
                 // A reverse search in the selection starts at the last cell of the main view's
@@ -991,7 +991,7 @@ namespace Devart.SytaTor.Controls
 		{
 			try
 			{
-				if ((options & TextSearchOptions.Selection) != 0)
+				if ((options & TextSearchOptions.SearchSelection) != 0)
 				{
                     if (searchDirection > 0)
 						HandleBackTrackAscending();
@@ -1056,7 +1056,7 @@ namespace Devart.SytaTor.Controls
                     if (viewPath.Count == 1)
 					{
                         searchBackward = true;
-                        if ((options & TextSearchOptions.Wrap) != 0)
+                        if ((options & TextSearchOptions.WraparoundSearch) != 0)
 						    {
 							    viewPath.Clear();
 
@@ -1081,7 +1081,7 @@ namespace Devart.SytaTor.Controls
                 if (viewPath.Count == 1)
 				{
                     searchBackward = true;
-                    if ((options & TextSearchOptions.Wrap) != 0)
+                    if ((options & TextSearchOptions.WraparoundSearch) != 0)
 					{
 						viewPath.Clear();
 						this.ClearFunctionLists();
@@ -1306,7 +1306,7 @@ namespace Devart.SytaTor.Controls
         {
             if (IsEndReached())
             {
-                if ((options & TextSearchOptions.Wrap) == 0)
+                if ((options & TextSearchOptions.WraparoundSearch) == 0)
                     return true;
 
                 // With wrap-around the search stops only after coming back to the exact starting

@@ -5,7 +5,6 @@ using Devart.SytaTor.Controls;
 using Devart.SytaTor.Utils;
 
 using Crownwood.DotNetMagic.Controls;
-using Devart.Common.Office;
 using System.Diagnostics.CodeAnalysis;
 using JallaRel.Common;
 using System.Windows.Forms;

@@ -7,9 +7,7 @@ using System.Runtime.InteropServices;
 using System.Diagnostics.CodeAnalysis;
 
 using JallaRel.Common;
-using Devart.Common.Office;
 using Devart.SytaTor;
-using Devart.CommonRes;
 
 namespace Devart.SytaTor.Controls
 {

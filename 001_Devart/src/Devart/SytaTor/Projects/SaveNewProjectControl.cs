@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Devart.SytaTor.Utils;
-using Devart.SytaTor.Sdml;
 using Devart.SytaTor.Controls;
 
 namespace Devart.SytaTor.Projects

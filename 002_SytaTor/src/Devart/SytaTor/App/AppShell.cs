@@ -16,8 +16,6 @@ using System.Collections.Generic;
 
 using DevExpress.XtraBars;
 
-using Devart.Common;
-using Devart.SytaTor.Nodes;
 using Devart.SytaTor.Utils;
 using JallaRel.Common;
 

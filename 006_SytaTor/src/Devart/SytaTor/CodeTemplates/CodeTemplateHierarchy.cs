@@ -8,8 +8,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using Devart.SytaTor;
 using Devart.SytaTor.Utils;
-using Devart.SytaTor.CommonRes;
-using Devart.SytaTor.LanguageService;
 
 namespace Devart.SytaTor.CodeTemplates
 {

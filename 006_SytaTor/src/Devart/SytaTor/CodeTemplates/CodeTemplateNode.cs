@@ -198,7 +198,7 @@ namespace Devart.SytaTor.CodeTemplates
       // CodeTemplatesControl. Otherwise the cast or the property access throws.
       CodeTemplatesControl templatesControl = (CodeTemplatesControl)ServiceManager.
         Windows.FindToolWindow(ConfigRes.CodeTemplatesWindowId).HostedControl;
-      IDatabaseProvider provider = templatesControl.CurrentProvider();
+      IDatabaseProvider provider = templatesControl.CurrentProvider;
       if (document != null && document.Window != null &&
         document.Window.ActiveView != null)
       {
@@ -206,11 +206,11 @@ namespace Devart.SytaTor.CodeTemplates
         // A read-only editor, or a view that is not a text editor, cannot receive the snippet, so
         // a new document is needed.
         needCreateEditor = editControl == null || editControl.ReadOnly;
-        if (ServiceManager.Documents.ActiveDocument is IConnectable && templatesControl.CurrentProvider() != null)
+        if (ServiceManager.Documents.ActiveDocument is IConnectable && templatesControl.CurrentProvider != null)
         {
           // If the active document is connected to a different provider than the one selected, a
           // new editor is forced so the snippet opens under the selected connection.
-          needCreateEditor = templatesControl.CurrentProvider().Guid != (ServiceManager.Documents.ActiveDocument
+          needCreateEditor = templatesControl.CurrentProvider.Guid != (ServiceManager.Documents.ActiveDocument
             as IConnectable).Provider ? true : needCreateEditor;
         }
       }

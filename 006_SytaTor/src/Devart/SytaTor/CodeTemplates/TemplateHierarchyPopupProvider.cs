@@ -54,7 +54,7 @@ namespace Devart.SytaTor.CodeTemplates
 			// The hierarchy comes from the tool window's current selection, not from the instance
 			// argument. Refresh is enabled only while the root folder exists on disk.
 			var toolWindow = ServiceManager.Windows.FindToolWindow(ConfigRes.CodeTemplatesWindowId);
-			var hierarchy = ((CodeTemplatesControl)toolWindow.HostedControl).CurrentHierarchy();
+			var hierarchy = ((CodeTemplatesControl)toolWindow.HostedControl).CurrentHierarchy;
 			command.Enabled = hierarchy != null && hierarchy.RootTemplateCollection.Exists;
 			command.Visible = true;
 		}
@@ -68,7 +68,7 @@ namespace Devart.SytaTor.CodeTemplates
 		protected override void OnRefreshInvoke(ICommand command, ref CommandStatus status, object instance)
 		{
 			var toolWindow = ServiceManager.Windows.FindToolWindow(ConfigRes.CodeTemplatesWindowId);
-			var hierarchy = ((CodeTemplatesControl)toolWindow.HostedControl).CurrentHierarchy();
+			var hierarchy = ((CodeTemplatesControl)toolWindow.HostedControl).CurrentHierarchy;
 			if (hierarchy != null)
 				hierarchy.StartRefresh(null);
 		}
@@ -78,7 +78,7 @@ namespace Devart.SytaTor.CodeTemplates
 			var toolWindow = ServiceManager.Windows.FindToolWindow(ConfigRes.CodeTemplatesWindowId);
 			// If the tool window is not hosting a CodeTemplatesControl, the as-cast gives null and
 			// this line throws.
-			command.Checked = (toolWindow.HostedControl as CodeTemplatesControl).IsPreviewShown();
+			command.Checked = (toolWindow.HostedControl as CodeTemplatesControl).IsPreviewShown;
 		}
 
 		private void OnTogglePreview(ICommand command, ref CommandStatus status, object instance)

@@ -3,8 +3,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Globalization;
-using Devart.Shell;
-using Devart.Shell.Utils;
 
 namespace Devart.SytaTor.MySql
 {

@@ -1,0 +1,521 @@
+// Stand-in for Crownwood.DotNetMagic.Docking contents: a dockable control with its title, sizes, state flags and the restore records of where it was shown.
+using System;
+using System.Collections.ObjectModel;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+using System.Xml;
+using Crownwood.DotNetMagic.Common;
+
+namespace Crownwood.DotNetMagic.Docking
+{
+	public class Content
+	{
+		public enum Property
+		{
+			Title,
+			FullTitle
+		}
+
+		public delegate void PropChangeHandler(Content obj, Property prop);
+
+		public event PropChangeHandler PropertyChanged;
+
+		private readonly DockingManager _manager;
+		private Control _control;
+		private string _title;
+		private string _fullTitle;
+		private ImageList _imageList;
+		private int _imageIndex = -1;
+		private bool _visible;
+		private bool _docked = true;
+		private bool _autoHidden;
+		private static int s_order;
+
+		public Content(DockingManager manager)
+			: this(manager, null, string.Empty)
+		{
+		}
+
+		public Content(DockingManager manager, Control control, string title)
+		{
+			_manager = manager;
+			_control = control;
+			_title = title;
+			Order = ++s_order;
+			CaptionBar = true;
+			CloseButton = true;
+			DisplaySize = new Size(200, 200);
+			AutoHideSize = new Size(200, 200);
+			FloatingSize = new Size(250, 300);
+			DisplayLocation = new Point(100, 100);
+			DockingRestore = DefaultRestore = new RestoreContentDockingAffinity(State.DockLeft, 0, null);
+			AutoHideRestore = new RestoreAutoHideAffinity(State.DockLeft, null);
+			FloatingRestore = new RestoreContentFloatingAffinity(State.Floating);
+		}
+
+		#region Properties
+
+		public Control Control
+		{
+			get { return _control; }
+		}
+
+		public string Title
+		{
+			get { return _title; }
+			set
+			{
+				_title = value;
+				OnPropertyChanged(Property.Title);
+			}
+		}
+
+		/// <summary>
+		/// The caption text; the title unless set.
+		/// </summary>
+		public string FullTitle
+		{
+			get { return _fullTitle ?? _title; }
+			set
+			{
+				_fullTitle = value;
+				OnPropertyChanged(Property.FullTitle);
+			}
+		}
+
+		public string UniqueName { get; set; }
+		public object Tag { get; set; }
+		public int Order { get; set; }
+		public bool CaptionBar { get; set; }
+		public bool CloseButton { get; set; }
+		public Size DisplaySize { get; set; }
+		public Point DisplayLocation { get; set; }
+		public Size AutoHideSize { get; set; }
+		public Size FloatingSize { get; set; }
+		public OfficeColor Office2003BackColor { get; set; }
+		public bool Tabbed { get; set; }
+		public bool TabbedVisible { get; set; }
+
+		public Restore DefaultRestore { get; set; }
+		public Restore AutoHideRestore { get; set; }
+		public Restore DockingRestore { get; set; }
+		public Restore FloatingRestore { get; set; }
+
+		public ImageList ImageList
+		{
+			get { return _imageList; }
+			set { _imageList = value; }
+		}
+
+		public int ImageIndex
+		{
+			get { return _imageIndex; }
+			set
+			{
+				_imageIndex = value;
+				if (ParentWindowContent != null)
+					ParentWindowContent.ContentChanged(this);
+			}
+		}
+
+		public bool Visible
+		{
+			get { return _visible; }
+			set
+			{
+				if (_manager != null && _manager.Contents.Contains(this))
+				{
+					if (value)
+						_manager.ShowContent(this);
+					else
+						_manager.HideContent(this);
+				}
+				else
+					_visible = value;
+			}
+		}
+
+		/// <summary>
+		/// Docked in an edge (or auto-hidden at it) rather than floating.
+		/// </summary>
+		public bool Docked
+		{
+			get { return _docked; }
+			set
+			{
+				if (_docked == value)
+					return;
+				_docked = value;
+				Replace();
+			}
+		}
+
+		public bool AutoHidden
+		{
+			get { return _autoHidden; }
+			set
+			{
+				if (_autoHidden == value)
+					return;
+				_autoHidden = value;
+				Replace();
+			}
+		}
+
+		public bool IsDocked
+		{
+			get { return _docked; }
+		}
+
+		public bool IsAutoHidden
+		{
+			get { return _autoHidden; }
+		}
+
+		public WindowContent ParentWindowContent { get; internal set; }
+
+		/// <summary>
+		/// The edge panel holding the content while it is auto-hidden and shown.
+		/// </summary>
+		public AutoHidePanel AutoHidePanel
+		{
+			get { return _manager == null || ParentWindowContent == null ? null : _manager.AutoHidePanelOf(ParentWindowContent); }
+		}
+
+		#endregion
+
+		internal void SetVisible(bool visible)
+		{
+			_visible = visible;
+		}
+
+		internal void SetPlacement(bool docked, bool autoHidden)
+		{
+			_docked = docked;
+			_autoHidden = autoHidden;
+		}
+
+		private void Replace()
+		{
+			if (_visible && _manager != null && ParentWindowContent != null)
+			{
+				_manager.RemoveFromWindow(this);
+				_manager.PlaceContent(this);
+			}
+		}
+
+		private void OnPropertyChanged(Property prop)
+		{
+			if (ParentWindowContent != null)
+				ParentWindowContent.ContentChanged(this);
+			if (PropertyChanged != null)
+				PropertyChanged(this, prop);
+		}
+
+		internal string Key
+		{
+			get { return string.IsNullOrEmpty(UniqueName) ? _title : UniqueName; }
+		}
+
+		/// <summary>
+		/// Makes the content the selected tab of its window.
+		/// </summary>
+		public void BringToFront()
+		{
+			if (ParentWindowContent == null)
+				return;
+			ParentWindowContent.SelectContent(this);
+			Form floating = ParentWindowContent.Parent as Form;
+			if (floating != null)
+				floating.Activate();
+		}
+
+		/// <summary>
+		/// Records where the content is shown now, so showing it later puts it back there.
+		/// </summary>
+		public void RecordRestore()
+		{
+			WindowContent wc = ParentWindowContent;
+			if (!_visible || wc == null || _manager == null)
+				return;
+			string sibling = null;
+			foreach (Content other in wc.Contents)
+				if (other != this)
+				{
+					sibling = other.Key;
+					break;
+				}
+			if (!_docked)
+			{
+				Form floating = wc.FindForm();
+				if (floating != null)
+				{
+					DisplayLocation = floating.Location;
+					FloatingSize = floating.Size;
+				}
+				DefaultRestore = FloatingRestore = new RestoreContentFloatingAffinity(State.Floating);
+			}
+			else if (_autoHidden)
+				DefaultRestore = AutoHideRestore = new RestoreAutoHideAffinity(wc.State, sibling);
+			else
+				DefaultRestore = DockingRestore = new RestoreContentDockingAffinity(wc.State, _manager.WindowIndex(wc), sibling);
+		}
+
+		/// <summary>
+		/// Links restore records read from a saved layout to this manager's contents; a
+		/// neighbour the manager does not know is dropped.
+		/// </summary>
+		public void ReconnectRestore()
+		{
+			foreach (Restore restore in new Restore[] { DefaultRestore, AutoHideRestore, DockingRestore, FloatingRestore })
+				for (Restore r = restore; r != null; r = r.Child)
+					r.Reconnect(_manager);
+		}
+	}
+
+	/// <summary>
+	/// Contents of a manager (which hides a removed content) or of a window.
+	/// </summary>
+	public class ContentCollection : Collection<Content>
+	{
+		private readonly DockingManager _manager;
+
+		public ContentCollection()
+			: this(null)
+		{
+		}
+
+		internal ContentCollection(DockingManager manager)
+		{
+			_manager = manager;
+		}
+
+		public Content this[string title]
+		{
+			get
+			{
+				foreach (Content content in this)
+					if (content.Title == title)
+						return content;
+				return null;
+			}
+		}
+
+		public Content FindUniqueName(string uniqueName)
+		{
+			foreach (Content content in this)
+				if (content.UniqueName == uniqueName)
+					return content;
+			return null;
+		}
+
+		public ContentCollection Copy()
+		{
+			ContentCollection copy = new ContentCollection();
+			foreach (Content content in this)
+				copy.Add(content);
+			return copy;
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			Content content = this[index];
+			if (_manager != null)
+				_manager.HideContent(content, false);
+			base.RemoveItem(index);
+		}
+	}
+
+	#region Restore records
+
+	/// <summary>
+	/// One link of a restore chain; saved as XML attributes of the element it is written into.
+	/// </summary>
+	public class Restore
+	{
+		private Restore _child;
+
+		public Restore Child
+		{
+			get { return _child; }
+			set { _child = value; }
+		}
+
+		public virtual void SaveInternalToXml(XmlTextWriter xmlOut)
+		{
+		}
+
+		public virtual void LoadInternalFromXml(XmlTextReader xmlIn, int formatVersion)
+		{
+		}
+
+		internal virtual void Reconnect(DockingManager manager)
+		{
+		}
+	}
+
+	public class RestoreContent : Restore
+	{
+	}
+
+	public class RestoreWindowContent : RestoreContent
+	{
+	}
+
+	public class RestoreZoneAffinity : RestoreContent
+	{
+	}
+
+	/// <summary>
+	/// The edge (or floating) the content was shown at.
+	/// </summary>
+	public class RestoreContentState : RestoreContent
+	{
+		private State _state;
+
+		public RestoreContentState()
+		{
+		}
+
+		public RestoreContentState(State state)
+		{
+			_state = state;
+		}
+
+		internal State State
+		{
+			get { return _state; }
+		}
+
+		public override void SaveInternalToXml(XmlTextWriter xmlOut)
+		{
+			xmlOut.WriteAttributeString("State", _state.ToString());
+		}
+
+		public override void LoadInternalFromXml(XmlTextReader xmlIn, int formatVersion)
+		{
+			string state = xmlIn.GetAttribute("State");
+			if (!string.IsNullOrEmpty(state))
+				_state = (State)Enum.Parse(typeof(State), state);
+		}
+	}
+
+	/// <summary>
+	/// A docked place: the edge, the window's position along it, and a content it shared a
+	/// window with.
+	/// </summary>
+	public class RestoreContentDockingAffinity : RestoreContentState
+	{
+		private int _index;
+		private string _sibling;
+
+		public RestoreContentDockingAffinity()
+		{
+		}
+
+		internal RestoreContentDockingAffinity(State state, int index, string sibling)
+			: base(state)
+		{
+			_index = index;
+			_sibling = sibling;
+		}
+
+		internal int Index
+		{
+			get { return _index; }
+		}
+
+		internal string Sibling
+		{
+			get { return _sibling; }
+		}
+
+		public override void SaveInternalToXml(XmlTextWriter xmlOut)
+		{
+			base.SaveInternalToXml(xmlOut);
+			xmlOut.WriteAttributeString("Index", _index.ToString(CultureInfo.InvariantCulture));
+			if (_sibling != null)
+				xmlOut.WriteAttributeString("Sibling", _sibling);
+		}
+
+		public override void LoadInternalFromXml(XmlTextReader xmlIn, int formatVersion)
+		{
+			base.LoadInternalFromXml(xmlIn, formatVersion);
+			int.TryParse(xmlIn.GetAttribute("Index"), NumberStyles.Integer, CultureInfo.InvariantCulture, out _index);
+			_sibling = xmlIn.GetAttribute("Sibling");
+		}
+
+		internal override void Reconnect(DockingManager manager)
+		{
+			_sibling = manager.KnownKey(_sibling);
+		}
+	}
+
+	public class RestoreContentFloatingAffinity : RestoreContentState
+	{
+		public RestoreContentFloatingAffinity()
+		{
+		}
+
+		internal RestoreContentFloatingAffinity(State state)
+			: base(state)
+		{
+		}
+	}
+
+	public class RestoreAutoHideState : RestoreContentState
+	{
+		public RestoreAutoHideState()
+		{
+		}
+
+		internal RestoreAutoHideState(State state)
+			: base(state)
+		{
+		}
+	}
+
+	/// <summary>
+	/// An auto-hidden place: the edge and a content it shared a window with.
+	/// </summary>
+	public class RestoreAutoHideAffinity : RestoreAutoHideState
+	{
+		private string _sibling;
+
+		public RestoreAutoHideAffinity()
+		{
+		}
+
+		internal RestoreAutoHideAffinity(State state, string sibling)
+			: base(state)
+		{
+			_sibling = sibling;
+		}
+
+		internal string Sibling
+		{
+			get { return _sibling; }
+		}
+
+		public override void SaveInternalToXml(XmlTextWriter xmlOut)
+		{
+			base.SaveInternalToXml(xmlOut);
+			if (_sibling != null)
+				xmlOut.WriteAttributeString("Sibling", _sibling);
+		}
+
+		public override void LoadInternalFromXml(XmlTextReader xmlIn, int formatVersion)
+		{
+			base.LoadInternalFromXml(xmlIn, formatVersion);
+			_sibling = xmlIn.GetAttribute("Sibling");
+		}
+
+		internal override void Reconnect(DockingManager manager)
+		{
+			_sibling = manager.KnownKey(_sibling);
+		}
+	}
+
+	#endregion
+}

@@ -1,0 +1,837 @@
+// Stand-in for Crownwood.DotNetMagic.Docking.DockingManager: docks contents into edge zones with splitters, tabs them, auto-hides, floats, hides and shows them, with the context menu of contents.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Crownwood.DotNetMagic.Common;
+using Crownwood.DotNetMagic.Controls;
+
+namespace Crownwood.DotNetMagic.Docking
+{
+	public delegate void ContentHandler(Content c, EventArgs cea);
+	public delegate void ContentHidingHandler(Content c, CancelEventArgs cea);
+	public delegate void ContextMenuHandler(ContextMenuStrip contextMenu, CancelEventArgs cea);
+
+	/// <summary>
+	/// Creates the style-specific captions and caption buttons; a class of that name in the
+	/// program (or the manager's assembly) is used when it has one.
+	/// </summary>
+	public class Factory
+	{
+		private const string Namespace = "Crownwood.DotNetMagic.Docking.";
+
+		private static Type FindType(string name, Assembly first)
+		{
+			foreach (Assembly assembly in new Assembly[] { first, Assembly.GetEntryAssembly(), typeof(Factory).Assembly })
+			{
+				Type type = assembly == null ? null : assembly.GetType(Namespace + name);
+				if (type != null)
+					return type;
+			}
+			return null;
+		}
+
+		private static ButtonWithStyle CreateCaptionButton(string name, WindowDetailCaption caption)
+		{
+			Type type = FindType(name, caption.GetType().Assembly);
+			return type == null ? new ButtonWithStyle() : (ButtonWithStyle)Activator.CreateInstance(type, caption);
+		}
+
+		public ButtonWithStyle CreateOffice2003CaptionButton(WindowDetailCaption caption)
+		{
+			return CreateCaptionButton("Office2003CaptionButton", caption);
+		}
+
+		public ButtonWithStyle CreateOffice2007CaptionButton(WindowDetailCaption caption)
+		{
+			return CreateCaptionButton("Office2007CaptionButton", caption);
+		}
+
+		internal WindowDetailCaption CreateWindowDetailCaption(DockingManager manager, WindowContent wc)
+		{
+			string name;
+			switch (manager.Style)
+			{
+				case VisualStyle.Office2003: name = "WindowDetailCaptionOffice2003"; break;
+				case VisualStyle.Office2007:
+				case VisualStyle.Office2010: name = "WindowDetailCaptionOffice2007"; break;
+				default: name = "WindowDetailCaptionIDE"; break;
+			}
+			Type type = FindType(name, manager.GetType().Assembly) ?? typeof(WindowDetailCaptionIDE);
+			EventHandler close = delegate { manager.HideContent(wc.SelectedContent); };
+			EventHandler restore = delegate { manager.InvertFloating(wc); };
+			EventHandler autoHide = delegate { manager.ToggleContentAutoHide(wc.SelectedContent); };
+			ContextHandler context = delegate(Point screenPos) { manager.OnShowContextMenu(wc.Contents, screenPos); };
+			return (WindowDetailCaption)Activator.CreateInstance(type, manager, wc, close, restore, autoHide, context);
+		}
+	}
+
+	public class DockingManager
+	{
+		private readonly ContainerControl _container;
+		private readonly VisualStyle _style;
+		private readonly ContentCollection _contents;
+		private readonly Factory _factory = new Factory();
+		private readonly List<Zone> _zones = new List<Zone>();
+		private readonly Dictionary<State, AutoHidePanel> _panels = new Dictionary<State, AutoHidePanel>();
+		internal readonly List<WindowContent> Windows = new List<WindowContent>();
+		private Control _innerControl;
+		private Control _outerControl;
+		private Color _activeColor, _backColor, _activeTextColor, _inactiveTextColor;
+		private Font _captionFont = SystemFonts.MenuFont;
+
+		public event ContentHandler ContentShown;
+		public event ContentHandler ContentHidden;
+		public event ContentHidingHandler ContentHiding;
+		public event ContextMenuHandler ContextMenu;
+
+		public DockingManager(ContainerControl container, VisualStyle style)
+		{
+			_container = container;
+			_style = style;
+			_contents = new ContentCollection(this);
+			AllowFloating = true;
+			AllowSideCaptions = true;
+			TextShowAll = "Show All";
+			TextHideAll = "Hide All";
+			DefaultActiveColor = DefaultBackColor = DefaultActiveTextColor = DefaultInactiveTextColor = true;
+			foreach (State state in new State[] { State.DockLeft, State.DockRight, State.DockTop, State.DockBottom })
+			{
+				AutoHidePanel panel = new AutoHidePanel(this, state);
+				_panels[state] = panel;
+				container.Controls.Add(panel);
+			}
+			Reorder();
+		}
+
+		#region Properties
+
+		public ContainerControl Container
+		{
+			get { return _container; }
+		}
+
+		public VisualStyle Style
+		{
+			get { return _style; }
+		}
+
+		public ContentCollection Contents
+		{
+			get { return _contents; }
+		}
+
+		public Factory Factory
+		{
+			get { return _factory; }
+		}
+
+		/// <summary>
+		/// The container's control that docked windows stay outside of (usually the filling one).
+		/// </summary>
+		public Control InnerControl
+		{
+			get { return _innerControl; }
+			set { _innerControl = value; Reorder(); }
+		}
+
+		/// <summary>
+		/// The container's control that docked windows stay inside of.
+		/// </summary>
+		public Control OuterControl
+		{
+			get { return _outerControl; }
+			set { _outerControl = value; Reorder(); }
+		}
+
+		public bool AllowFloating { get; set; }
+		public bool AllowSideCaptions { get; set; }
+		public int SurpressVisibleEvents { get; set; }
+		public string TextShowAll { get; set; }
+		public string TextHideAll { get; set; }
+		public bool DefaultActiveColor { get; private set; }
+		public bool DefaultBackColor { get; private set; }
+		public bool DefaultActiveTextColor { get; private set; }
+		public bool DefaultInactiveTextColor { get; private set; }
+
+		public Color ActiveColor
+		{
+			get { return DefaultActiveColor ? SystemColors.ActiveCaption : _activeColor; }
+			set { _activeColor = value; DefaultActiveColor = false; Propogate(null, null); }
+		}
+
+		public Color BackColor
+		{
+			get { return DefaultBackColor ? SystemColors.Control : _backColor; }
+			set { _backColor = value; DefaultBackColor = false; Propogate(null, null); }
+		}
+
+		public Color ActiveTextColor
+		{
+			get { return DefaultActiveTextColor ? SystemColors.ActiveCaptionText : _activeTextColor; }
+			set { _activeTextColor = value; DefaultActiveTextColor = false; Propogate(PropogateName.ActiveTextColor, value); }
+		}
+
+		public Color InactiveTextColor
+		{
+			get { return DefaultInactiveTextColor ? SystemColors.ControlText : _inactiveTextColor; }
+			set { _inactiveTextColor = value; DefaultInactiveTextColor = false; Propogate(PropogateName.InactiveTextColor, value); }
+		}
+
+		public Font CaptionFont
+		{
+			get { return _captionFont; }
+			set { _captionFont = value; Propogate(PropogateName.CaptionFont, value); }
+		}
+
+		#endregion
+
+		private void Propogate(PropogateName? name, object value)
+		{
+			foreach (WindowContent wc in Windows.ToArray())
+				foreach (WindowDetail detail in wc.WindowDetails)
+					if (name.HasValue)
+						detail.PropogateNameValue(name.Value, value);
+					else
+						detail.Invalidate();
+		}
+
+		#region Showing and hiding
+
+		public void ShowContent(Content c)
+		{
+			if (c.Visible)
+			{
+				c.BringToFront();
+				return;
+			}
+			c.SetVisible(true);
+			PlaceContent(c);
+			if (SurpressVisibleEvents == 0 && ContentShown != null)
+				ContentShown(c, EventArgs.Empty);
+		}
+
+		public void HideContent(Content c)
+		{
+			HideContent(c, true);
+		}
+
+		internal void HideContent(Content c, bool allowCancel)
+		{
+			if (c == null || !c.Visible)
+				return;
+			if (allowCancel && SurpressVisibleEvents == 0 && ContentHiding != null)
+			{
+				CancelEventArgs cea = new CancelEventArgs();
+				ContentHiding(c, cea);
+				if (cea.Cancel)
+					return;
+			}
+			c.RecordRestore();
+			RemoveFromWindow(c);
+			c.SetVisible(false);
+			if (SurpressVisibleEvents == 0 && ContentHidden != null)
+				ContentHidden(c, EventArgs.Empty);
+		}
+
+		public void HideAllContents()
+		{
+			foreach (Content c in _contents.Copy())
+				HideContent(c);
+		}
+
+		/// <summary>
+		/// Moves the window of the content between its edge zone and the edge's auto-hide panel.
+		/// </summary>
+		public void ToggleContentAutoHide(Content c)
+		{
+			if (c == null)
+				return;
+			WindowContent wc = c.ParentWindowContent;
+			if (!c.Visible || wc == null)
+			{
+				c.SetPlacement(c.Docked, !c.AutoHidden);
+				return;
+			}
+			if (!c.Docked)
+				return;
+			bool toAutoHide = !c.AutoHidden;
+			foreach (Content content in wc.Contents)
+				content.RecordRestore();
+			int index = WindowIndex(wc);
+			DetachWindow(wc);
+			foreach (Content content in wc.Contents)
+				content.SetPlacement(true, toAutoHide);
+			if (toAutoHide)
+				_panels[wc.State].AddWindow(wc);
+			else
+			{
+				RestoreContentDockingAffinity restore = c.DockingRestore as RestoreContentDockingAffinity;
+				ZoneFor(wc.State, c).AddWindow(wc, restore != null ? restore.Index : index);
+			}
+		}
+
+		/// <summary>
+		/// Puts a shown content where its flags and restore records say.
+		/// </summary>
+		internal void PlaceContent(Content c)
+		{
+			if (!c.Docked && AllowFloating)
+			{
+				FloatWindow(NewWindow(c), c.DisplayLocation);
+				return;
+			}
+			c.SetPlacement(true, c.AutoHidden);
+			if (c.AutoHidden)
+			{
+				RestoreAutoHideAffinity restore = c.AutoHideRestore as RestoreAutoHideAffinity;
+				AutoHidePanel panel = _panels[EdgeOf(c.AutoHideRestore)];
+				WindowContent sibling = SiblingWindow(restore == null ? null : restore.Sibling);
+				if (sibling != null && AutoHidePanelOf(sibling) == panel)
+					sibling.AddContent(c, sibling.Contents.Count);
+				else
+				{
+					WindowContent wc = NewWindow(c);
+					wc.State = EdgeOf(c.AutoHideRestore);
+					panel.AddWindow(wc);
+				}
+			}
+			else
+			{
+				RestoreContentDockingAffinity restore = c.DockingRestore as RestoreContentDockingAffinity;
+				State edge = EdgeOf(c.DockingRestore);
+				WindowContent sibling = SiblingWindow(restore == null ? null : restore.Sibling);
+				Zone zone = sibling == null ? null : sibling.Parent as Zone;
+				if (zone != null && zone.State == edge)
+					sibling.AddContent(c, sibling.Contents.Count);
+				else
+					ZoneFor(edge, c).AddWindow(NewWindow(c), restore == null ? int.MaxValue : restore.Index);
+			}
+		}
+
+		internal void RemoveFromWindow(Content c)
+		{
+			WindowContent wc = c.ParentWindowContent;
+			if (wc == null)
+				return;
+			wc.RemoveContent(c);
+			if (wc.Contents.Count == 0)
+			{
+				DetachWindow(wc);
+				wc.Dispose();
+			}
+		}
+
+		private WindowContent NewWindow(Content c)
+		{
+			WindowContent wc = new WindowContent(this);
+			wc.AddContent(c, 0);
+			return wc;
+		}
+
+		private static State EdgeOf(Restore restore)
+		{
+			RestoreContentState state = restore as RestoreContentState;
+			return state == null || state.State == State.Floating ? State.DockLeft : state.State;
+		}
+
+		private WindowContent SiblingWindow(string key)
+		{
+			if (key == null)
+				return null;
+			foreach (Content content in _contents)
+				if (content.Key == key && content.Visible && content.ParentWindowContent != null)
+					return content.ParentWindowContent;
+			return null;
+		}
+
+		internal string KnownKey(string key)
+		{
+			foreach (Content content in _contents)
+				if (content.Key == key)
+					return key;
+			return null;
+		}
+
+		#endregion
+
+		#region Zones, panels and floating windows
+
+		private Zone ZoneFor(State edge, Content c)
+		{
+			foreach (Zone zone in _zones)
+				if (zone.State == edge)
+					return zone;
+			bool across = edge == State.DockLeft || edge == State.DockRight;
+			int limit = Math.Max(50, (across ? _container.Width : _container.Height) / 2);
+			Zone created = new Zone(this, edge, Math.Min(limit, across ? c.DisplaySize.Width : c.DisplaySize.Height));
+			_zones.Add(created);
+			_container.Controls.Add(created);
+			Reorder();
+			return created;
+		}
+
+		internal void ZoneEmptied(Zone zone)
+		{
+			_zones.Remove(zone);
+			_container.Controls.Remove(zone);
+			zone.Dispose();
+		}
+
+		internal int WindowIndex(WindowContent wc)
+		{
+			Zone zone = wc.Parent as Zone;
+			return zone == null ? 0 : zone.Windows.IndexOf(wc);
+		}
+
+		public AutoHidePanel AutoHidePanelForState(State state)
+		{
+			AutoHidePanel panel;
+			_panels.TryGetValue(state, out panel);
+			return panel;
+		}
+
+		internal AutoHidePanel AutoHidePanelOf(WindowContent wc)
+		{
+			foreach (AutoHidePanel panel in _panels.Values)
+				if (panel.Holds(wc))
+					return panel;
+			return null;
+		}
+
+		/// <summary>
+		/// Takes the window out of its zone, auto-hide panel or floating form, keeping its contents.
+		/// </summary>
+		private void DetachWindow(WindowContent wc)
+		{
+			Zone zone = wc.Parent as Zone;
+			Form floating = wc.Parent as FloatingForm;
+			AutoHidePanel panel = AutoHidePanelOf(wc);
+			if (zone != null)
+				zone.RemoveWindow(wc);
+			else if (panel != null)
+				panel.RemoveWindow(wc);
+			else if (floating != null)
+			{
+				floating.Controls.Remove(wc);
+				floating.Dispose();
+			}
+		}
+
+		private void FloatWindow(WindowContent wc, Point location)
+		{
+			foreach (Content content in wc.Contents)
+				content.SetPlacement(false, false);
+			wc.State = State.Floating;
+			Content first = wc.Contents[0];
+			new FloatingForm(this, wc, location, first.FloatingSize).Show(_container.FindForm());
+		}
+
+		private void DockWindow(WindowContent wc, State edge)
+		{
+			foreach (Content content in wc.Contents)
+				content.SetPlacement(true, false);
+			ZoneFor(edge, wc.Contents[0]).AddWindow(wc, int.MaxValue);
+		}
+
+		/// <summary>
+		/// Caption double-click: a floating window docks where it was docked before, a docked one
+		/// floats at its place.
+		/// </summary>
+		internal void InvertFloating(WindowContent wc)
+		{
+			if (wc.State == State.Floating)
+			{
+				foreach (Content content in wc.Contents)
+					content.RecordRestore();
+				DetachWindow(wc);
+				DockWindow(wc, EdgeOf(wc.Contents[0].DockingRestore));
+			}
+			else if (AllowFloating && AutoHidePanelOf(wc) == null)
+			{
+				foreach (Content content in wc.Contents)
+					content.RecordRestore();
+				Point location = wc.PointToScreen(Point.Empty);
+				DetachWindow(wc);
+				FloatWindow(wc, location);
+			}
+		}
+
+		/// <summary>
+		/// End of a caption drag: dropped near an edge of the container the window docks at that
+		/// edge; dropped elsewhere it floats there.
+		/// </summary>
+		internal void DropWindow(WindowContent wc, Point screenPos)
+		{
+			if (wc == null || AutoHidePanelOf(wc) != null)
+				return;
+			Point p = _container.PointToClient(screenPos);
+			Size size = _container.ClientSize;
+			int[] distances = { p.X, size.Width - p.X, p.Y, size.Height - p.Y };
+			State[] edges = { State.DockLeft, State.DockRight, State.DockTop, State.DockBottom };
+			int nearest = 0;
+			for (int i = 1; i < distances.Length; i++)
+				if (distances[i] < distances[nearest])
+					nearest = i;
+			bool inside = new Rectangle(Point.Empty, size).Contains(p);
+			bool nearEdge = inside && distances[nearest] < Math.Max(size.Width, size.Height) / 4;
+			Zone zone = wc.Parent as Zone;
+			if (nearEdge && zone != null && zone.State == edges[nearest])
+				return;
+			foreach (Content content in wc.Contents)
+				content.RecordRestore();
+			if (nearEdge || !AllowFloating)
+			{
+				DetachWindow(wc);
+				DockWindow(wc, edges[nearest]);
+			}
+			else if (wc.State != State.Floating)
+			{
+				DetachWindow(wc);
+				FloatWindow(wc, screenPos);
+			}
+			else
+				wc.FindForm().Location = screenPos;
+		}
+
+		public bool IsMaximizeAvailable()
+		{
+			foreach (Zone zone in _zones)
+				if (zone.Windows.Count > 1)
+					return true;
+			return false;
+		}
+
+		public bool IsWindowMaximized(Window w)
+		{
+			Zone zone = w == null ? null : w.Parent as Zone;
+			return zone != null && zone.Maximized == w;
+		}
+
+		internal void ToggleWindowMaximize(Window w)
+		{
+			Zone zone = w == null ? null : w.Parent as Zone;
+			if (zone != null && zone.Windows.Count > 1)
+				zone.Maximize(zone.Maximized == w ? null : w as WindowContent);
+		}
+
+		/// <summary>
+		/// Keeps the container's docking order: outer control, auto-hide panels, zones (first
+		/// created outermost), inner control.
+		/// </summary>
+		private void Reorder()
+		{
+			List<Control> ours = new List<Control>();
+			for (int i = _zones.Count - 1; i >= 0; i--)
+				ours.Add(_zones[i]);
+			ours.AddRange(_panels.Values);
+			List<Control> order = new List<Control>();
+			foreach (Control control in _container.Controls)
+				if (!ours.Contains(control))
+					order.Add(control);
+			int at = _innerControl != null && order.Contains(_innerControl) ? order.IndexOf(_innerControl) + 1
+				: _outerControl != null && order.Contains(_outerControl) ? order.IndexOf(_outerControl) : order.Count;
+			order.InsertRange(at, ours);
+			for (int i = 0; i < order.Count; i++)
+				_container.Controls.SetChildIndex(order[i], i);
+		}
+
+		#endregion
+
+		#region Context menu
+
+		public virtual void OnShowContextMenu(ContentCollection cc, Point screenPos)
+		{
+			ContextMenuStrip menu = new ContextMenuStrip();
+			if (OnContextMenu(cc, menu))
+				menu.Show(screenPos);
+		}
+
+		/// <summary>
+		/// Adds an item per content (checked when shown) and Show All / Hide All, then lets
+		/// ContextMenu handlers change or cancel the menu; true when it is to be shown.
+		/// </summary>
+		public bool OnContextMenu(ContentCollection cc, ContextMenuStrip menu)
+		{
+			if (menu.Items.Count > 0)
+				menu.Items.Add(new ToolStripSeparator());
+			foreach (Content content in _contents)
+			{
+				Content target = content;
+				ToolStripMenuItem item = new ToolStripMenuItem(content.Title, null, delegate
+				{
+					if (target.Visible)
+						HideContent(target);
+					else
+						ShowContent(target);
+				});
+				item.Checked = content.Visible;
+				menu.Items.Add(item);
+			}
+			menu.Items.Add(new ToolStripSeparator());
+			menu.Items.Add(new ToolStripMenuItem(TextShowAll, null, delegate
+			{
+				foreach (Content content in _contents.Copy())
+					ShowContent(content);
+			}));
+			menu.Items.Add(new ToolStripMenuItem(TextHideAll, null, delegate { HideAllContents(); }));
+			CancelEventArgs cea = new CancelEventArgs();
+			if (ContextMenu != null)
+				ContextMenu(menu, cea);
+			return !cea.Cancel;
+		}
+
+		#endregion
+	}
+
+	/// <summary>
+	/// An edge area holding docked windows side by side, with a splitter bar on its inner edge
+	/// and between the windows.
+	/// </summary>
+	internal class Zone : Panel
+	{
+		private const int Bar = 4;
+		private const int MinLength = 24;
+		private readonly DockingManager _manager;
+		private readonly State _state;
+		internal readonly List<WindowContent> Windows = new List<WindowContent>();
+		private readonly List<float> _weights = new List<float>();
+		private WindowContent _maximized;
+		private int _dragGap = -1;
+		private bool _dragEdge;
+		private Point _dragStart;
+		private int _startThickness;
+		private float _startFirst, _startSecond;
+
+		public Zone(DockingManager manager, State state, int thickness)
+		{
+			_manager = manager;
+			_state = state;
+			switch (state)
+			{
+				case State.DockLeft: Dock = DockStyle.Left; Padding = new Padding(0, 0, Bar, 0); Width = thickness; break;
+				case State.DockRight: Dock = DockStyle.Right; Padding = new Padding(Bar, 0, 0, 0); Width = thickness; break;
+				case State.DockTop: Dock = DockStyle.Top; Padding = new Padding(0, 0, 0, Bar); Height = thickness; break;
+				default: Dock = DockStyle.Bottom; Padding = new Padding(0, Bar, 0, 0); Height = thickness; break;
+			}
+		}
+
+		public State State
+		{
+			get { return _state; }
+		}
+
+		/// <summary>
+		/// Windows of a left or right zone are stacked vertically.
+		/// </summary>
+		private bool Stacked
+		{
+			get { return _state == State.DockLeft || _state == State.DockRight; }
+		}
+
+		private int Thickness
+		{
+			get { return Stacked ? Width : Height; }
+			set
+			{
+				if (Stacked)
+					Width = value;
+				else
+					Height = value;
+			}
+		}
+
+		public WindowContent Maximized
+		{
+			get { return _maximized; }
+		}
+
+		public void Maximize(WindowContent wc)
+		{
+			_maximized = wc;
+			PerformLayout();
+			foreach (WindowContent window in Windows)
+				window.Caption.Invalidate(true);
+		}
+
+		public void AddWindow(WindowContent wc, int index)
+		{
+			index = Math.Max(0, Math.Min(index, Windows.Count));
+			float weight = 0;
+			foreach (float w in _weights)
+				weight += w / _weights.Count;
+			Windows.Insert(index, wc);
+			_weights.Insert(index, weight > 0 ? weight : 1);
+			_maximized = null;
+			wc.Dock = DockStyle.None;
+			Controls.Add(wc);
+			wc.State = _state;
+			PerformLayout();
+		}
+
+		public void RemoveWindow(WindowContent wc)
+		{
+			int index = Windows.IndexOf(wc);
+			if (index < 0)
+				return;
+			Windows.RemoveAt(index);
+			_weights.RemoveAt(index);
+			_maximized = null;
+			Controls.Remove(wc);
+			wc.Visible = true;
+			if (Windows.Count == 0)
+				_manager.ZoneEmptied(this);
+			else
+				PerformLayout();
+		}
+
+		protected override void OnLayout(LayoutEventArgs levent)
+		{
+			base.OnLayout(levent);
+			Rectangle area = DisplayRectangle;
+			int count = _maximized != null ? 1 : Windows.Count;
+			if (count == 0)
+				return;
+			int length = (Stacked ? area.Height : area.Width) - Bar * (count - 1);
+			float total = 0;
+			for (int i = 0; i < Windows.Count; i++)
+				if (_maximized == null || Windows[i] == _maximized)
+					total += _weights[i];
+			int pos = Stacked ? area.Top : area.Left;
+			int placed = 0;
+			for (int i = 0; i < Windows.Count; i++)
+			{
+				WindowContent wc = Windows[i];
+				bool shown = _maximized == null || wc == _maximized;
+				wc.Visible = shown;
+				if (!shown)
+					continue;
+				placed++;
+				int size = placed == count ? (Stacked ? area.Bottom : area.Right) - pos : (int)(length * _weights[i] / total);
+				wc.Bounds = Stacked ? new Rectangle(area.Left, pos, area.Width, size) : new Rectangle(pos, area.Top, size, area.Height);
+				pos += size + Bar;
+			}
+		}
+
+		/// <summary>
+		/// Index of the gap after which the point lies between two windows, or -1.
+		/// </summary>
+		private int GapAt(Point p)
+		{
+			if (_maximized != null)
+				return -1;
+			for (int i = 0; i + 1 < Windows.Count; i++)
+			{
+				Rectangle b = Windows[i].Bounds;
+				int edge = Stacked ? b.Bottom : b.Right;
+				int at = Stacked ? p.Y : p.X;
+				if (at >= edge && at < edge + Bar)
+					return i;
+			}
+			return -1;
+		}
+
+		private bool OnEdge(Point p)
+		{
+			return !DisplayRectangle.Contains(p) && ClientRectangle.Contains(p) &&
+				(Stacked ? (p.X < Padding.Left || p.X >= Width - Padding.Right) : (p.Y < Padding.Top || p.Y >= Height - Padding.Bottom));
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			if (e.Button != MouseButtons.Left)
+				return;
+			_dragStart = Control.MousePosition;
+			_dragEdge = OnEdge(e.Location);
+			_dragGap = _dragEdge ? -1 : GapAt(e.Location);
+			_startThickness = Thickness;
+			if (_dragGap >= 0)
+			{
+				// Weights become pixel lengths, so the two windows at the gap can trade pixels.
+				for (int i = 0; i < Windows.Count; i++)
+					_weights[i] = Stacked ? Windows[i].Height : Windows[i].Width;
+				_startFirst = _weights[_dragGap];
+				_startSecond = _weights[_dragGap + 1];
+			}
+			Capture = _dragEdge || _dragGap >= 0;
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			if (!Capture)
+			{
+				bool onBar = OnEdge(e.Location) || GapAt(e.Location) >= 0;
+				bool across = OnEdge(e.Location) ? Stacked : !Stacked;
+				Cursor = !onBar ? Cursors.Default : across ? Cursors.VSplit : Cursors.HSplit;
+				return;
+			}
+			Point now = Control.MousePosition;
+			int delta = Stacked ? now.X - _dragStart.X : now.Y - _dragStart.Y;
+			int along = Stacked ? now.Y - _dragStart.Y : now.X - _dragStart.X;
+			if (_dragEdge)
+			{
+				if (_state == State.DockRight || _state == State.DockBottom)
+					delta = -delta;
+				Control parent = Parent;
+				int limit = parent == null ? int.MaxValue : (Stacked ? parent.ClientSize.Width : parent.ClientSize.Height) - MinLength;
+				Thickness = Math.Max(MinLength, Math.Min(limit, _startThickness + delta));
+			}
+			else if (_dragGap >= 0)
+			{
+				float shift = Math.Max(MinLength - _startFirst, Math.Min(_startSecond - MinLength, along));
+				_weights[_dragGap] = _startFirst + shift;
+				_weights[_dragGap + 1] = _startSecond - shift;
+				PerformLayout();
+			}
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			if (_dragEdge)
+				foreach (WindowContent wc in Windows)
+					foreach (Content content in wc.Contents)
+						content.DisplaySize = Stacked ? new Size(Width, content.DisplaySize.Height) : new Size(content.DisplaySize.Width, Height);
+			_dragEdge = false;
+			_dragGap = -1;
+			Capture = false;
+		}
+	}
+
+	/// <summary>
+	/// Tool form for a floating window; closing it hides its contents.
+	/// </summary>
+	internal class FloatingForm : Form
+	{
+		private readonly DockingManager _manager;
+		private readonly WindowContent _wc;
+
+		public FloatingForm(DockingManager manager, WindowContent wc, Point location, Size size)
+		{
+			_manager = manager;
+			_wc = wc;
+			FormBorderStyle = FormBorderStyle.SizableToolWindow;
+			ShowInTaskbar = false;
+			StartPosition = FormStartPosition.Manual;
+			Location = location;
+			Size = size;
+			Text = wc.Contents[0].FullTitle;
+			wc.Dock = DockStyle.Fill;
+			Controls.Add(wc);
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			if (e.CloseReason != CloseReason.UserClosing)
+				return;
+			e.Cancel = true;
+			foreach (Content content in _wc.Contents.Copy())
+				_manager.HideContent(content);
+		}
+	}
+}
