@@ -32,11 +32,11 @@ sealed partial class DocumentEditorForm {
     }
 
     public void OnViewOpen(IDocumentView view) {
-        documentPanel.OnViewAdded(view);
+        documentPanel.AddView(view);
     }
 
     public void CloseView(IDocumentView view) {
-        documentPanel.CloseView(view);
+        documentPanel.RemoveView(view);
     }
 
     /// <summary>

@@ -34,7 +34,7 @@ sealed partial class DocumentEditorForm : Devart.SytaTor.Controls.SizeableDialog
         for (int i = 0; i < document.Views.Count; i++) {
             IDocumentView v = document.Views[i];
             if (v.Visible && v.Control != null) {
-                documentPanel.OnViewAdded(v);
+                documentPanel.AddView(v);
                 if (document.InitialView == v.Name) documentPanel.ActiveView = v;
             }
         }

@@ -329,7 +329,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 	private void IncrementBlockCounter()
 	{
 		if (this._updateCount == 0)
-			this.pendingDocument = _rootFrame;
+			this.pendingDocument = activeDocument;
 		this._updateCount++;
 	}
 
@@ -341,7 +341,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 			this._updateCount--;
 			if (this._updateCount == 0)
 			{
-				this.ActivatePendingDocument(pendingDocument);
+				this.SetActiveDocument(pendingDocument);
 			}
 		}
 	}
@@ -555,12 +555,12 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 			FindDocument(((ISearchable)tp).DocumentMoniker) : null;
 		// While a close is in progress the root frame is not used as a fallback. This keeps a
 		// search from being started on a window that is being torn down.
-		if (!_operationInProgress && _searchDocument == null && _rootFrame != null && _rootFrame.Window != null)
+		if (!_operationInProgress && _searchDocument == null && activeDocument != null && activeDocument.Window != null)
 		{
 			// even there is no an active document view then allow  to search in the documents
 			// tool windows supporting text search
-			tp = SearchTargetFromDocument(_rootFrame);
-			_searchDocument = _rootFrame;
+			tp = SearchTargetFromDocument(activeDocument);
+			_searchDocument = activeDocument;
 		}
 		_currentIteratorDocument = _searchDocument;
 		if (_searchDocument != null && tp != null)
@@ -1354,7 +1354,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 	/// </summary>
 	private bool CloseDocument (IDocument document)
 	{
-		if (IsDocumentLocked(document))
+		if (_beingSavedDocuments.Contains(document))
 			return false;
 
 		// Blocks the root-frame search fallback while the document is being removed.

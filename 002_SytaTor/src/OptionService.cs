@@ -26,7 +26,7 @@ internal class OptionService : IOptionService, ICacheable, IUserSettings
 	public OptionService(Type dialogType)
 	{
 		this.dialogType = dialogType;
-		groups = new Hashtable(32);
+		groups = new Hashtable(32, StringComparer.OrdinalIgnoreCase);
 		LoadGroups();
 	}
 

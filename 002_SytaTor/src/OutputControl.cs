@@ -74,7 +74,7 @@ internal class OutputControl : ToolWindowControl, IClipboardUser, ITextSearchPro
 				edOutput.HelpContext.Keywords[0] = new HelpKeyword(CommonHelpKeywords.Output, HelpKeywordUsage.Continued);
 			((OutputService)ServiceManager.Output).ActivePaneChanged += new EventHandler(ActivePaneChanged);
 			((OutputService)ServiceManager.Output).OutputInfoWritten += new OutputEventHandler(OutputInfoWritten);
-			CommandHelper.AddCommandsFilter(edOutput);
+			CommandHelper.AddCommandsFilter((ICommandTarget)edOutput);
 		}
 	}
 

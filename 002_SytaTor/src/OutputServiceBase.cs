@@ -19,7 +19,7 @@ internal class OutputServiceBase : IOutputService, ICacheable
 
   // protected members
 
-  protected Hashtable Panes = new Hashtable();
+  protected Hashtable Panes = new Hashtable(StringComparer.OrdinalIgnoreCase);
   protected ArrayList SortedPanes = new ArrayList();
   protected IToolWindow ToolWindow = null;
   private bool initialized = false;

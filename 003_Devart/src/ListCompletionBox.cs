@@ -168,12 +168,12 @@ internal class ListCompletionBox : CodeCompletionBox, IBarObject
         return true;
     }
 
-    protected internal override CodeCompletionEdit CreateCompletionEdit()
+    protected override CodeCompletionEdit CreateCompletionEdit()
     {
         return new WideCompletionEdit(GetSyntaxEdit(), this);
     }
 
-    protected internal override void EnsureVisible(ref Point position)
+    protected override void EnsureVisible(ref Point position)
     {
         SyntaxEdit syntaxEdit = OwnerControl as SyntaxEdit;
         Rectangle bounds = new Rectangle(position, Bounds.Size);

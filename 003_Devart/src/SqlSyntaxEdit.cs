@@ -251,7 +251,7 @@ internal class SqlSyntaxEdit: CodeEditor
 		base.OnSourceStateChanged(state, first, last);
 	}
 
-	protected internal override bool ProcessEnter()
+	protected override bool ProcessEnter()
 	{
 		TextSource textSource = (TextSource)Source;
 		// The first snippet has to be captured before the base Enter handling, which may change

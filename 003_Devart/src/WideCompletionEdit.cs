@@ -15,7 +15,7 @@ internal class WideCompletionEdit : CodeCompletionEdit
         this.Width = 420;
     }
 
-    protected internal override bool ContainsControl(Control control)
+    protected override bool ContainsControl(Control control)
     {
         // Clicks inside the list popup count as inside the edit, so they do not close completion.
         return base.ContainsControl(control) || ((this.completionBox != null) && this.completionBox.PopupControl.Contains(control));

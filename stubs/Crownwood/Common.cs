@@ -52,9 +52,6 @@ namespace Crownwood.DotNetMagic.Common
 
 	public static class DrawHelper
 	{
-		/// <summary>
-		/// Draws vertical text that reads from bottom to top inside the rectangle.
-		/// </summary>
 		public static void DrawReverseString(Graphics g, string text, Font font, Rectangle rect, Brush brush, StringFormat format)
 		{
 			GraphicsState state = g.Save();
@@ -71,11 +68,6 @@ namespace Crownwood.DotNetMagic.Common
 
 	public static class ResourceHelper
 	{
-		/// <summary>
-		/// Cuts a bitmap strip from the manifest resources of the type's assembly (this assembly
-		/// when no type is given) into an image list; the pixel at transparentPixel gives the
-		/// transparent colour. A missing strip gives blank images.
-		/// </summary>
 		public static ImageList LoadBitmapStrip(Type assemblyType, string imageName, Size imageSize, Point transparentPixel)
 		{
 			ImageList images = new ImageList();
@@ -90,9 +82,6 @@ namespace Crownwood.DotNetMagic.Common
 		}
 	}
 
-	/// <summary>
-	/// Colours of the Office 2007 look; every style maps onto the blue scheme.
-	/// </summary>
 	public static class Office2007ColorTable
 	{
 		public static Color CheckedActiveLight(VisualStyle style) { return Color.FromArgb(255, 217, 170); }
@@ -110,9 +99,6 @@ namespace Crownwood.DotNetMagic.Common
 		}
 	}
 
-	/// <summary>
-	/// Caption colours derived from the system colours; Reset recomputes them after a change.
-	/// </summary>
 	public class ColorDetails : IDisposable
 	{
 		private Color _caption1, _caption2, _select1, _select2, _spot1, _spot2;
@@ -146,9 +132,6 @@ namespace Crownwood.DotNetMagic.Common
 
 	public static class CommandDraw
 	{
-		/// <summary>
-		/// Draws the dotted drag handle: a column of dots when vertical, a row otherwise.
-		/// </summary>
 		public static void DrawHandles(Graphics g, VisualStyle style, Rectangle rect, Color dark, Color light, bool vertical)
 		{
 			using (Brush darkBrush = new SolidBrush(dark))
@@ -167,9 +150,6 @@ namespace Crownwood.DotNetMagic.Common
 		}
 	}
 
-	/// <summary>
-	/// Switches the graphics to ClearType grid-fit text until disposed.
-	/// </summary>
 	public class UseClearTypeGridFit : IDisposable
 	{
 		private Graphics _graphics;

@@ -45,9 +45,6 @@ namespace Crownwood.DotNetMagic.Win32
 	{
 		private const uint SWP_NOSIZE = 0x1, SWP_NOMOVE = 0x2;
 
-		/// <summary>
-		/// Only the style bit WS_MINIMIZE is answered, from the form's window state.
-		/// </summary>
 		public static uint GetWindowLong(IntPtr hWnd, int index)
 		{
 			Form form = Control.FromHandle(hWnd) as Form;
@@ -67,9 +64,6 @@ namespace Crownwood.DotNetMagic.Win32
 			return true;
 		}
 
-		/// <summary>
-		/// WM_SYSCOMMAND (274) is carried out on the form; other messages are not answered.
-		/// </summary>
 		public static uint SendMessage(IntPtr hWnd, int msg, uint wParam, uint lParam)
 		{
 			Form form = Control.FromHandle(hWnd) as Form;
@@ -106,9 +100,6 @@ namespace Crownwood.DotNetMagic.Win32
 			return true;
 		}
 
-		/// <summary>
-		/// Grows the rectangle by the system frame, plus the caption height for WS_CAPTION styles.
-		/// </summary>
 		public static bool AdjustWindowRectEx(ref RECT rect, int style, bool menu, int exStyle)
 		{
 			Size frame = SystemInformation.FrameBorderSize;
@@ -128,10 +119,6 @@ namespace Crownwood.DotNetMagic.Win32
 			return false;
 		}
 
-		/// <summary>
-		/// No device context for the non-client area exists here, so callers skip their frame
-		/// painting.
-		/// </summary>
 		public static IntPtr GetWindowDC(IntPtr hWnd)
 		{
 			return IntPtr.Zero;
@@ -178,9 +165,6 @@ namespace Crownwood.DotNetMagic.Win32
 
 	public static class Uxtheme
 	{
-		/// <summary>
-		/// No native themes: the custom window chrome stays off.
-		/// </summary>
 		public static bool IsAppThemed()
 		{
 			return false;

@@ -11,17 +11,14 @@ namespace DevExpress.Data
 
 	public class SelectionChangedEventArgs : EventArgs
 	{
-		public SelectionChangedEventArgs(CollectionChangeAction action, int controllerRow)
+		public SelectionChangedEventArgs(CollectionChangeAction action)
 		{
 			Action = action;
-			ControllerRow = controllerRow;
 		}
 
 		public CollectionChangeAction Action { get; private set; }
-		public int ControllerRow { get; private set; }
 	}
 
-	/// <summary>A field of the bound list as the grid sees it.</summary>
 	public class DataColumnInfo
 	{
 		private readonly PropertyDescriptor descriptor;
@@ -34,10 +31,8 @@ namespace DevExpress.Data
 		public string Name { get { return descriptor.Name; } }
 		public string Caption { get { return descriptor.DisplayName; } }
 		public Type Type { get { return Nullable.GetUnderlyingType(descriptor.PropertyType) ?? descriptor.PropertyType; } }
-		public PropertyDescriptor PropertyDescriptor { get { return descriptor; } }
 	}
 
-	/// <summary>A list whose rows own detail lists (master-detail).</summary>
 	public interface IRelationList
 	{
 		int RelationCount { get; }

@@ -5,7 +5,6 @@ namespace DevExpress.LookAndFeel
 {
 	public enum LookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, Skin }
 
-	/// <summary>Look-and-feel settings of a control.</summary>
 	public class UserLookAndFeel
 	{
 		public UserLookAndFeel(object owner)

@@ -5,13 +5,11 @@ using System.Drawing;
 
 namespace DevExpress.Utils.Menu
 {
-	/// <summary>A menu command: caption, image, state and a Click event.</summary>
 	public class DXMenuItem
 	{
 		public DXMenuItem()
 		{
 			Enabled = true;
-			Visible = true;
 		}
 
 		public DXMenuItem(string caption, EventHandler click) : this()
@@ -26,7 +24,6 @@ namespace DevExpress.Utils.Menu
 		public string Caption { get; set; }
 		public Image Image { get; set; }
 		public bool Enabled { get; set; }
-		public bool Visible { get; set; }
 		public bool BeginGroup { get; set; }
 		public object Tag { get; set; }
 
@@ -39,16 +36,6 @@ namespace DevExpress.Utils.Menu
 
 	public class DXMenuCheckItem : DXMenuItem
 	{
-		public DXMenuCheckItem()
-		{
-		}
-
-		public DXMenuCheckItem(string caption, bool check, Image image, EventHandler click) : base(caption, click)
-		{
-			Checked = check;
-			Image = image;
-		}
-
 		public bool Checked { get; set; }
 	}
 
@@ -62,15 +49,10 @@ namespace DevExpress.Utils.Menu
 		}
 	}
 
-	/// <summary>A menu: a captioned list of items.</summary>
-	public class DXSubMenuItem : DXMenuItem
+	public class DXPopupMenu : DXMenuItem
 	{
 		private readonly DXMenuItemCollection items = new DXMenuItemCollection();
 
 		public DXMenuItemCollection Items { get { return items; } }
-	}
-
-	public class DXPopupMenu : DXSubMenuItem
-	{
 	}
 }

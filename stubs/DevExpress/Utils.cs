@@ -1,6 +1,5 @@
 // Stand-in for DevExpress.Utils: appearance, format and alignment settings used by the editors and grids.
 using System;
-using System.ComponentModel;
 using System.Drawing;
 
 namespace DevExpress.Utils
@@ -11,11 +10,9 @@ namespace DevExpress.Utils
 	public enum FormatType { None, Numeric, DateTime, Custom }
 	public enum EditorShowMode { Default, MouseDown, MouseUp, Click, MouseDownFocused }
 
-	/// <summary>Text layout of an appearance.</summary>
 	public class TextOptions
 	{
 		private HorzAlignment hAlignment;
-		private VertAlignment vAlignment;
 
 		internal event EventHandler Changed;
 
@@ -25,17 +22,9 @@ namespace DevExpress.Utils
 			set { hAlignment = value; OnChanged(); }
 		}
 
-		public VertAlignment VAlignment
-		{
-			get { return vAlignment; }
-			set { vAlignment = value; OnChanged(); }
-		}
-
-
 		public void Assign(TextOptions source)
 		{
 			HAlignment = source.HAlignment;
-			VAlignment = source.VAlignment;
 		}
 
 		private void OnChanged()
@@ -48,22 +37,19 @@ namespace DevExpress.Utils
 		{
 			StringFormat sf = new StringFormat();
 			sf.Alignment = HAlignment == HorzAlignment.Center ? StringAlignment.Center : HAlignment == HorzAlignment.Far ? StringAlignment.Far : StringAlignment.Near;
-			sf.LineAlignment = VAlignment == VertAlignment.Top ? StringAlignment.Near : VAlignment == VertAlignment.Bottom ? StringAlignment.Far : StringAlignment.Center;
+			sf.LineAlignment = StringAlignment.Center;
 			sf.FormatFlags |= StringFormatFlags.NoWrap;
 			sf.Trimming = StringTrimming.EllipsisCharacter;
 			return sf;
 		}
 	}
 
-	/// <summary>Which settings of an appearance are in force.</summary>
 	public class AppearanceOptions
 	{
 		public bool UseBackColor { get; set; }
 		public bool UseForeColor { get; set; }
 		public bool UseFont { get; set; }
 		public bool UseTextOptions { get; set; }
-		public bool UseBorderColor { get; set; }
-		public bool UseImage { get; set; }
 
 		public void Assign(AppearanceOptions source)
 		{
@@ -71,16 +57,12 @@ namespace DevExpress.Utils
 			UseForeColor = source.UseForeColor;
 			UseFont = source.UseFont;
 			UseTextOptions = source.UseTextOptions;
-			UseBorderColor = source.UseBorderColor;
-			UseImage = source.UseImage;
 		}
 	}
 
-	/// <summary>Colors, font and text layout of a visual element.</summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class AppearanceObject
 	{
-		private Color backColor = Color.Empty, foreColor = Color.Empty, borderColor = Color.Empty;
+		private Color backColor = Color.Empty, foreColor = Color.Empty;
 		private Font font;
 		private readonly AppearanceOptions options = new AppearanceOptions();
 		private readonly TextOptions textOptions = new TextOptions();
@@ -107,18 +89,10 @@ namespace DevExpress.Utils
 			set { backColor = value; options.UseBackColor = !value.IsEmpty; OnChanged(); }
 		}
 
-		public Color BackColor2 { get; set; }
-
 		public Color ForeColor
 		{
 			get { return foreColor; }
 			set { foreColor = value; options.UseForeColor = !value.IsEmpty; OnChanged(); }
-		}
-
-		public Color BorderColor
-		{
-			get { return borderColor; }
-			set { borderColor = value; options.UseBorderColor = !value.IsEmpty; OnChanged(); }
 		}
 
 		public Font Font
@@ -127,33 +101,16 @@ namespace DevExpress.Utils
 			set { font = value; options.UseFont = value != null; OnChanged(); }
 		}
 
-		public Image Image { get; set; }
-
 		public void Assign(AppearanceObject source)
 		{
 			if (source == null)
 				return;
 			backColor = source.backColor;
 			foreColor = source.foreColor;
-			borderColor = source.borderColor;
 			font = source.font;
-			Image = source.Image;
 			options.Assign(source.options);
 			textOptions.Assign(source.textOptions);
 			OnChanged();
-		}
-
-		public void Reset()
-		{
-			backColor = foreColor = borderColor = Color.Empty;
-			font = null;
-			options.Assign(new AppearanceOptions());
-			OnChanged();
-		}
-
-		public Brush GetBackBrush(Brush fallback)
-		{
-			return options.UseBackColor ? new SolidBrush(backColor) : fallback;
 		}
 
 		public void DrawString(Graphics g, string text, Rectangle bounds)
@@ -171,8 +128,6 @@ namespace DevExpress.Utils
 
 	}
 
-	/// <summary>Format of a value's text.</summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class FormatInfo
 	{
 		public FormatType FormatType { get; set; }

@@ -26,15 +26,12 @@ namespace DevExpress.XtraBars
 		public BarItemLink Link { get; private set; }
 	}
 
-	/// <summary>What holds a link list: a bar, a popup menu or a sub-menu item.</summary>
 	internal interface ILinksHost
 	{
 		bool IsMenu { get; }
-		/// <summary>structure: links were added, removed or regrouped; otherwise only states changed.</summary>
 		void LinksChanged(bool structure);
 	}
 
-	/// <summary>One place where an item is shown; owns the strip item that shows it.</summary>
 	public class BarItemLink
 	{
 		private readonly BarItem item;
@@ -82,7 +79,6 @@ namespace DevExpress.XtraBars
 				if (stripItem == null)
 				{
 					stripItem = item.CreateStripItem(this);
-					stripItem.Tag = this;
 					Update();
 				}
 				return stripItem;
@@ -169,7 +165,6 @@ namespace DevExpress.XtraBars
 			if (Host != null) Host.LinksChanged(structure);
 		}
 
-		/// <summary>Puts the links' strip items (and group separators) into a strip's item list.</summary>
 		internal void Fill(ToolStripItemCollection items)
 		{
 			List<ToolStripItem> want = new List<ToolStripItem>();
@@ -190,7 +185,6 @@ namespace DevExpress.XtraBars
 			Refresh();
 		}
 
-		/// <summary>Updates the strip items' states; a separator shows only between shown links.</summary>
 		internal void Refresh()
 		{
 			bool anyShown = false;
@@ -209,7 +203,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>A link as recorded for a bar or menu; adding it to LinksPersistInfo creates its live Link.</summary>
 	public class LinkPersistInfo
 	{
 		private bool beginGroup, visible = true;
@@ -270,7 +263,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>Base of the bar items: caption, glyph, state and the ItemClick event, shown by every link.</summary>
 	public class BarItem : Component
 	{
 		internal readonly List<BarItemLink> links = new List<BarItemLink>();
@@ -295,7 +287,6 @@ namespace DevExpress.XtraBars
 		public object Tag { get; set; }
 		public string Description { get; set; }
 
-		/// <summary>The places the item is shown, in the order they were added.</summary>
 		public IList<BarItemLink> Links { get { return links.AsReadOnly(); } }
 
 		public BarManager Manager
@@ -358,7 +349,6 @@ namespace DevExpress.XtraBars
 			set { if (paintStyle != value) { paintStyle = value; Changed(false); } }
 		}
 
-		/// <summary>Raises ItemClick as a click on the item's first link.</summary>
 		public void PerformClick()
 		{
 			OnClick(links.Count > 0 ? links[0] : null);
@@ -376,7 +366,6 @@ namespace DevExpress.XtraBars
 			return t;
 		}
 
-		/// <summary>Copies the item's state to one link's strip item.</summary>
 		internal virtual void UpdateStripItem(BarItemLink link, ToolStripItem t)
 		{
 			Image image = glyph ?? (manager != null ? manager.GetImage(imageIndex) : null);
@@ -403,7 +392,6 @@ namespace DevExpress.XtraBars
 			if (manager != null) manager.RaiseItemClick(e);
 		}
 
-		/// <summary>Redraws the item's links.</summary>
 		public void Refresh()
 		{
 			UpdateLinks();
@@ -415,7 +403,6 @@ namespace DevExpress.XtraBars
 				link.Update();
 		}
 
-		/// <summary>Tells the links' owners that this item's size or visibility may have changed.</summary>
 		internal void Changed(bool structure)
 		{
 			List<BarItemLinkCollection> owners = new List<BarItemLinkCollection>();
@@ -424,17 +411,8 @@ namespace DevExpress.XtraBars
 			foreach (BarItemLinkCollection owner in owners)
 				owner.Changed(structure);
 		}
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing)
-				foreach (BarItemLink link in links.ToArray())
-					link.Owner.Remove(link);
-			base.Dispose(disposing);
-		}
 	}
 
-	/// <summary>Button items; check-style buttons toggle Down when clicked, grouped ones like radio buttons.</summary>
 	public class BarBaseButtonItem : BarItem
 	{
 		private bool down;
@@ -447,7 +425,6 @@ namespace DevExpress.XtraBars
 			set { if (down != value) { down = value; UpdateLinks(); } }
 		}
 
-		/// <summary>Whether a click presses the button down.</summary>
 		public virtual bool CanDown
 		{
 			get { return false; }
@@ -480,7 +457,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>A button; a DropDown-style one shows its DropDownControl from an arrow.</summary>
 	public class BarButtonItem : BarBaseButtonItem
 	{
 		private BarButtonStyle buttonStyle;
@@ -494,12 +470,10 @@ namespace DevExpress.XtraBars
 			Caption = caption;
 		}
 
-		/// <summary>Raised before the drop-down control is shown.</summary>
 		public event EventHandler BeforePopup;
 
 		public PopupControl DropDownControl { get; set; }
 
-		/// <summary>Without it a DropDown-style button shows no arrow.</summary>
 		public bool DropDownEnabled
 		{
 			get { return dropDownEnabled; }
@@ -574,7 +548,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>A text label, springing to fill a status bar when AutoSize is Spring.</summary>
 	public class BarStaticItem : BarItem
 	{
 		private BarStaticItemSize autoSize = BarStaticItemSize.Content;
@@ -615,7 +588,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>An editor (made from the Edit repository item) hosted in a bar.</summary>
 	public class BarEditItem : BarItem
 	{
 		private RepositoryItem edit;
@@ -689,7 +661,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>Items that hold a link list of their own (sub-menus).</summary>
 	public class BarCustomContainerItem : BarItem, ILinksHost
 	{
 		private readonly BarItemLinkCollection itemLinks;
@@ -701,7 +672,6 @@ namespace DevExpress.XtraBars
 			linksInfo = new LinksInfo(itemLinks);
 		}
 
-		/// <summary>Asked before the menu opens; canOpen false keeps it closed.</summary>
 		public event CanOpenMenuEventHandler CanOpenMenu;
 		public event EventHandler Popup;
 
@@ -754,13 +724,11 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>Something an item can drop down: a popup menu or a popup control container.</summary>
 	public interface PopupControl
 	{
 		void ShowPopup(Point screenPoint);
 	}
 
-	/// <summary>A context menu built from its links, shown as a ContextMenuStrip.</summary>
 	public class PopupMenu : Component, PopupControl, ILinksHost, ISupportInitialize
 	{
 		private readonly BarItemLinkCollection itemLinks;
@@ -792,7 +760,6 @@ namespace DevExpress.XtraBars
 		public BarItemLinkCollection ItemLinks { get { return itemLinks; } }
 		public LinksInfo LinksPersistInfo { get { return linksInfo; } }
 
-		/// <summary>Whether the menu is open.</summary>
 		public bool Visible
 		{
 			get { return menu != null && menu.Visible; }
@@ -829,19 +796,8 @@ namespace DevExpress.XtraBars
 
 		public void BeginInit() { }
 		public void EndInit() { }
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing && menu != null)
-			{
-				menu.Dispose();
-				menu = null;
-			}
-			base.Dispose(disposing);
-		}
 	}
 
-	/// <summary>A panel of any controls that pops up like a menu.</summary>
 	public class PopupControlContainer : Control, PopupControl
 	{
 		private ToolStripDropDown dropDown;
@@ -872,16 +828,6 @@ namespace DevExpress.XtraBars
 		public void HidePopup()
 		{
 			if (dropDown != null) dropDown.Close();
-		}
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing && dropDown != null)
-			{
-				dropDown.Dispose();
-				dropDown = null;
-			}
-			base.Dispose(disposing);
 		}
 	}
 }

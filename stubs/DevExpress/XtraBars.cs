@@ -41,7 +41,6 @@ namespace DevExpress.XtraBars
 		public Point Position { get; set; }
 	}
 
-	/// <summary>A key (or two-key chord) shown beside an item and dispatched by its manager.</summary>
 	public class BarShortcut
 	{
 		public BarShortcut(Keys key) : this(key, Keys.None) { }
@@ -58,7 +57,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>Owns bars, items and dock controls of one form; dispatches item shortcuts.</summary>
 	public class BarManager : Component, ISupportInitialize, IMessageFilter
 	{
 		private readonly Bars bars;
@@ -111,7 +109,6 @@ namespace DevExpress.XtraBars
 		public bool ShowScreenTipsInToolbars { get; set; }
 		public bool ShowShortcutInScreenTips { get; set; }
 		public Font DockWindowTabFont { get; set; }
-		/// <summary>The editor of a bar edit item that has the focus, if any.</summary>
 		public BaseEdit ActiveEditor { get; internal set; }
 
 		public Control Form
@@ -129,7 +126,6 @@ namespace DevExpress.XtraBars
 			}
 		}
 
-		/// <summary>An ImageList whose images the items show by ImageIndex.</summary>
 		public object Images
 		{
 			get { return images; }
@@ -158,7 +154,6 @@ namespace DevExpress.XtraBars
 			return MaxItemId++;
 		}
 
-		/// <summary>Shows the customization dialog (the bars with visibility check boxes).</summary>
 		public void Customize()
 		{
 			CreateCustomizationFormEventArgs e = new CreateCustomizationFormEventArgs();
@@ -243,7 +238,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>A list that the caller can sort (bar categories).</summary>
 	public class SortedCollection : CollectionBase
 	{
 		public void Sort(IComparer comparer)
@@ -301,8 +295,6 @@ namespace DevExpress.XtraBars
 		private readonly BarManager manager;
 		internal BarItems(BarManager manager) { this.manager = manager; }
 
-		public BarItem this[int index] { get { return (BarItem)List[index]; } }
-
 		public BarItem this[string name]
 		{
 			get
@@ -329,15 +321,12 @@ namespace DevExpress.XtraBars
 			if (!List.Contains(item)) List.Insert(Math.Min(index, Count), item);
 		}
 
-		public bool Contains(BarItem item) { return List.Contains(item); }
-
 		protected override void OnInsertComplete(int index, object value)
 		{
 			((BarItem)value).Manager = manager;
 		}
 	}
 
-	/// <summary>The four dock controls; they take Top, Bottom, Left, Right in the order added.</summary>
 	public class BarDockControls : CollectionBase
 	{
 		private static readonly BarDockStyle[] order = { BarDockStyle.Top, BarDockStyle.Bottom, BarDockStyle.Left, BarDockStyle.Right };
@@ -361,7 +350,6 @@ namespace DevExpress.XtraBars
 			return List.Add(control);
 		}
 
-		/// <summary>Puts the dock controls outermost in their parent and lays out the bars.</summary>
 		internal void Arrange()
 		{
 			for (int i = Count - 1; i >= 0; i--)
@@ -370,7 +358,6 @@ namespace DevExpress.XtraBars
 		}
 	}
 
-	/// <summary>A docked edge area that lays its bars' strips out in rows.</summary>
 	public class BarDockControl : Control
 	{
 		private BarManager manager;
@@ -384,7 +371,6 @@ namespace DevExpress.XtraBars
 
 		public BarDockStyle DockStyle { get { return dockStyle; } }
 
-		/// <summary>Rows of the bars shown here, in row and column order.</summary>
 		public DockRowCollection Rows
 		{
 			get
@@ -422,7 +408,6 @@ namespace DevExpress.XtraBars
 			return list;
 		}
 
-		/// <summary>Places the strips row by row; each row is as high as its highest strip.</summary>
 		internal void Arrange()
 		{
 			if (arranging || manager == null) return;
@@ -433,7 +418,6 @@ namespace DevExpress.XtraBars
 				foreach (Control c in new ArrayList(Controls))
 					if (!list.Exists(delegate(Bar b) { return b.Strip == c; }))
 						Controls.Remove(c);
-				bool vertical = dockStyle == BarDockStyle.Left || dockStyle == BarDockStyle.Right;
 				int pos = 0, x = 0, extent = 0, row = int.MinValue;
 				foreach (Bar bar in list)
 				{
@@ -447,21 +431,11 @@ namespace DevExpress.XtraBars
 					}
 					bool whole = bar.OptionsBar.UseWholeRow || bar.IsMainMenu || bar.IsStatusBar;
 					Size pref = PreferredStripSize(strip);
-					if (vertical)
-					{
-						strip.SetBounds(pos, x, pref.Width, whole ? Height : pref.Height);
-						x += strip.Height;
-						extent = Math.Max(extent, pref.Width);
-					}
-					else
-					{
-						strip.SetBounds(x + bar.Offset, pos, whole ? Width : pref.Width, pref.Height);
-						x += strip.Width + bar.Offset;
-						extent = Math.Max(extent, pref.Height);
-					}
+					strip.SetBounds(x + bar.Offset, pos, whole ? Width : pref.Width, pref.Height);
+					x += strip.Width + bar.Offset;
+					extent = Math.Max(extent, pref.Height);
 				}
-				if (vertical) Width = pos + extent;
-				else Height = pos + extent;
+				Height = pos + extent;
 			}
 			finally
 			{
@@ -469,7 +443,6 @@ namespace DevExpress.XtraBars
 			}
 		}
 
-		/// <summary>The strip's size from its items' preferred sizes (not from their current, stretched bounds).</summary>
 		private static Size PreferredStripSize(ToolStrip strip)
 		{
 			int w = 0, h = 0;
@@ -497,7 +470,6 @@ namespace DevExpress.XtraBars
 		public bool DisableCustomization { get; set; }
 		public bool DrawDragBorder { get; set; }
 		public bool DrawSizeGrip { get; set; }
-		/// <summary>Keeps the bar out of the customization list.</summary>
 		public bool Hidden { get; set; }
 		public bool UseWholeRow { get; set; }
 		public bool AllowDelete { get; set; }
@@ -505,7 +477,6 @@ namespace DevExpress.XtraBars
 		public bool RotateWhenVertical { get; set; }
 	}
 
-	/// <summary>A toolbar, main menu or status bar, shown as a strip in the dock control of its DockStyle.</summary>
 	public class Bar : Component, ILinksHost, DevExpress.XtraBars.Utils.IDockableObject
 	{
 		private readonly BarItemLinkCollection itemLinks;
@@ -568,7 +539,6 @@ namespace DevExpress.XtraBars
 			set { visible = value; ApplyDockRowCol(); }
 		}
 
-		/// <summary>Lays the dock controls out again after DockRow/DockCol/Offset changed.</summary>
 		public void ApplyDockRowCol()
 		{
 			if (manager != null)
@@ -628,7 +598,6 @@ namespace DevExpress.XtraBars
 			if (old != null) old.DockControls.Arrange();
 		}
 
-		/// <summary>Drops the strip and the links' strip items so they are made again in the current kind.</summary>
 		internal void RecreateStrip()
 		{
 			if (strip != null)
@@ -641,12 +610,6 @@ namespace DevExpress.XtraBars
 			itemLinks.ResetStripItems();
 			ApplyDockRowCol();
 		}
-
-		protected override void Dispose(bool disposing)
-		{
-			if (disposing && manager != null) manager.Bars.Remove(this);
-			base.Dispose(disposing);
-		}
 	}
 
 	public class BarAndDockingControllerProperties
@@ -656,7 +619,6 @@ namespace DevExpress.XtraBars
 		public AnimationType MenuAnimationType { get; set; }
 	}
 
-	/// <summary>Holds paint settings for the bars; the strips keep the system look.</summary>
 	public class BarAndDockingController : Component, ISupportInitialize
 	{
 		private readonly UserLookAndFeel lookAndFeel = new UserLookAndFeel(null);
@@ -672,7 +634,6 @@ namespace DevExpress.XtraBars
 		public void EndInit() { }
 	}
 
-	/// <summary>Lists the manager's bars with check boxes that show or hide them.</summary>
 	public class CustomizationForm : Form
 	{
 		private readonly Label listLabel = new Label();
@@ -723,7 +684,6 @@ namespace DevExpress.XtraBars.Utils
 
 namespace DevExpress.XtraBars.Helpers.Docking
 {
-	/// <summary>One row of bars in a dock control.</summary>
 	public class DockRow : CollectionBase
 	{
 		public DockRowObject this[int index] { get { return (DockRowObject)List[index]; } }
@@ -745,7 +705,6 @@ namespace DevExpress.XtraBars.Helpers.Docking
 
 namespace DevExpress.XtraBars.Controls
 {
-	/// <summary>A window that bar menus treat as part of themselves.</summary>
 	public interface IBarObject
 	{
 		bool IsBarObject { get; }

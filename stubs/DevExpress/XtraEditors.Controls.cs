@@ -14,11 +14,8 @@ namespace DevExpress.XtraEditors.Controls
 	public enum ShowDropDown { SingleClick, DoubleClick, Never }
 	public enum ProgressViewStyle { Solid, Broken }
 
-	/// <summary>A button shown inside a button editor.</summary>
 	public class EditorButton
 	{
-		private bool visible = true, enabled = true;
-
 		public EditorButton() : this(ButtonPredefines.Combo)
 		{
 		}
@@ -29,38 +26,11 @@ namespace DevExpress.XtraEditors.Controls
 			Width = -1;
 		}
 
-		internal event EventHandler Changed;
-
 		public ButtonPredefines Kind { get; set; }
-		public string Caption { get; set; }
-		public Image Image { get; set; }
 		public DevExpress.Utils.HorzAlignment ImageAlignment { get; set; }
 		public int Width { get; set; }
-		public string ToolTip { get; set; }
-		public object Tag { get; set; }
-		public bool IsLeft { get; set; }
-		public int Index { get; internal set; }
-
-		public bool Visible
-		{
-			get { return visible; }
-			set { visible = value; OnChanged(); }
-		}
-
-		public bool Enabled
-		{
-			get { return enabled; }
-			set { enabled = value; OnChanged(); }
-		}
-
-		private void OnChanged()
-		{
-			if (Changed != null)
-				Changed(this, EventArgs.Empty);
-		}
 	}
 
-	/// <summary>The buttons of a button editor.</summary>
 	public class EditorButtonCollection : CollectionBase
 	{
 		internal event EventHandler Changed;
@@ -87,7 +57,6 @@ namespace DevExpress.XtraEditors.Controls
 
 		protected override void OnInsertComplete(int index, object value)
 		{
-			((EditorButton)value).Changed += delegate { OnChanged(); };
 			OnChanged();
 		}
 
@@ -103,14 +72,11 @@ namespace DevExpress.XtraEditors.Controls
 
 		private void OnChanged()
 		{
-			for (int i = 0; i < Count; i++)
-				this[i].Index = i;
 			if (Changed != null)
 				Changed(this, EventArgs.Empty);
 		}
 	}
 
-	/// <summary>Items of a combo box or list box.</summary>
 	public class ComboBoxItemCollection : CollectionBase
 	{
 		private int updateCount;
@@ -240,26 +206,7 @@ namespace DevExpress.XtraEditors.Controls
 
 	public class ClosedEventArgs : EventArgs
 	{
-		public ClosedEventArgs(bool accepted)
-		{
-			Accepted = accepted;
-		}
-
-		public bool Accepted { get; private set; }
 	}
 
 	public delegate void ClosedEventHandler(object sender, ClosedEventArgs e);
-
-	public class ConvertEditValueEventArgs : EventArgs
-	{
-		public ConvertEditValueEventArgs(object value)
-		{
-			Value = value;
-		}
-
-		public object Value { get; set; }
-		public bool Handled { get; set; }
-	}
-
-	public delegate void ConvertEditValueEventHandler(object sender, ConvertEditValueEventArgs e);
 }

@@ -11,7 +11,6 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-	/// <summary>A multi-line text editor.</summary>
 	public class MemoEdit : TextEdit
 	{
 		public MemoEdit()
@@ -21,13 +20,12 @@ namespace DevExpress.XtraEditors
 			MaskBox.AcceptsReturn = true;
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Memo; }
 		}
 	}
 
-	/// <summary>A check box editor on a CheckBox; EditValue is ValueChecked or ValueUnchecked.</summary>
 	public class CheckEdit : BaseEdit
 	{
 		private readonly CheckBox box = new CheckBox();
@@ -42,7 +40,7 @@ namespace DevExpress.XtraEditors
 			BackColor = SystemColors.Control;
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Check; }
 		}
@@ -76,16 +74,14 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>An image viewer editor.</summary>
 	public class PictureEdit : BaseEdit
 	{
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Picture; }
 		}
 	}
 
-	/// <summary>A progress bar; Position is its value.</summary>
 	public class ProgressBarControl : BaseEdit
 	{
 		public ProgressBarControl()
@@ -93,7 +89,7 @@ namespace DevExpress.XtraEditors
 			SetStyle(ControlStyles.Selectable, false);
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Progress; }
 		}
@@ -110,7 +106,6 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>A text label.</summary>
 	public class LabelControl : Label
 	{
 		private readonly AppearanceObject appearance = new AppearanceObject();
@@ -138,10 +133,8 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>A push button.</summary>
 	public class SimpleButton : Button
 	{
-		private readonly AppearanceObject appearance = new AppearanceObject();
 		private readonly UserLookAndFeel lookAndFeel = new UserLookAndFeel(null);
 
 		public SimpleButton()
@@ -149,19 +142,11 @@ namespace DevExpress.XtraEditors
 			UseVisualStyleBackColor = true;
 		}
 
-		public AppearanceObject Appearance { get { return appearance; } }
 		public UserLookAndFeel LookAndFeel { get { return lookAndFeel; } }
 	}
 
-	/// <summary>A panel with a border style.</summary>
 	public class PanelControl : Panel
 	{
-		private readonly AppearanceObject appearance = new AppearanceObject();
-		private readonly UserLookAndFeel lookAndFeel = new UserLookAndFeel(null);
-
-		public AppearanceObject Appearance { get { return appearance; } }
-		public UserLookAndFeel LookAndFeel { get { return lookAndFeel; } }
-
 		public new BorderStyles BorderStyle
 		{
 			get { return base.BorderStyle == System.Windows.Forms.BorderStyle.None ? BorderStyles.NoBorder : BorderStyles.Default; }
@@ -169,7 +154,6 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>Scroll notifications of a list box's vertical scrolling.</summary>
 	public class ScrollBarBase
 	{
 		public event ScrollEventHandler Scroll;
@@ -194,7 +178,6 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>A list box whose items are a ListBoxItemCollection.</summary>
 	public class ListBoxControl : ListBox
 	{
 		private readonly ListBoxItemCollection items = new ListBoxItemCollection();
@@ -252,14 +235,8 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>Shared look settings that editors can point at.</summary>
 	public class StyleController : Component
 	{
-		private readonly AppearanceObject appearance = new AppearanceObject();
-		private readonly UserLookAndFeel lookAndFeel = new UserLookAndFeel(null);
-
-		public AppearanceObject Appearance { get { return appearance; } }
-		public UserLookAndFeel LookAndFeel { get { return lookAndFeel; } }
 		public BorderStyles BorderStyle { get; set; }
 		public BorderStyles ButtonsStyle { get; set; }
 	}

@@ -15,7 +15,6 @@ using DevExpress.XtraEditors.ViewInfo;
 
 namespace DevExpress.XtraEditors
 {
-	/// <summary>A button editor that drops down a popup form.</summary>
 	public class PopupBaseEdit : ButtonEdit
 	{
 		private PopupBaseForm popupForm;
@@ -25,12 +24,6 @@ namespace DevExpress.XtraEditors
 		{
 			add { Properties.QueryPopUp += value; }
 			remove { Properties.QueryPopUp -= value; }
-		}
-
-		public event EventHandler Popup
-		{
-			add { Properties.Popup += value; }
-			remove { Properties.Popup -= value; }
 		}
 
 		public event CloseUpEventHandler CloseUp
@@ -68,17 +61,11 @@ namespace DevExpress.XtraEditors
 			if (popupForm == null)
 				return;
 			popupForm.ShowPopupForm();
-			Properties.RaiseEvent(RepositoryItemPopupBase.PopupKey, this, EventArgs.Empty);
 		}
 
 		public void ClosePopup()
 		{
 			ClosePopup(true);
-		}
-
-		public void CancelPopup()
-		{
-			ClosePopup(false);
 		}
 
 		internal void ClosePopup(bool accept)
@@ -94,7 +81,7 @@ namespace DevExpress.XtraEditors
 				IsModified = true;
 				EditValue = PopupValueToEditValue(e.Value);
 			}
-			Properties.RaiseEvent(RepositoryItemPopupBase.ClosedKey, this, new ClosedEventArgs(e.AcceptValue));
+			Properties.RaiseEvent(RepositoryItemPopupBase.ClosedKey, this, new ClosedEventArgs());
 			if (CanFocus)
 				Focus();
 		}
@@ -114,7 +101,7 @@ namespace DevExpress.XtraEditors
 			if (buttonInfo.Button.Kind == ButtonPredefines.Combo || buttonInfo.Button.Kind == ButtonPredefines.DropDown)
 			{
 				if (IsPopupOpen)
-					CancelPopup();
+					ClosePopup(false);
 				else if (Environment.TickCount - closeTick > 300)
 					ShowPopup();
 			}
@@ -174,7 +161,6 @@ namespace DevExpress.XtraEditors
 
 	public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
 
-	/// <summary>An editor that picks its value from a drop-down list of items.</summary>
 	public class ComboBoxEdit : PopupBaseEdit
 	{
 		private int lastIndex = -1;
@@ -191,7 +177,7 @@ namespace DevExpress.XtraEditors
 			remove { Properties.SelectedValueChanged -= value; }
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.ComboBox; }
 		}
@@ -262,10 +248,9 @@ namespace DevExpress.XtraEditors
 
 	}
 
-	/// <summary>A combo box that keeps the most recently entered texts on top of its list.</summary>
 	public class MRUEdit : ComboBoxEdit
 	{
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.MRU; }
 		}
@@ -308,27 +293,13 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>An item of an image combo box: text, value and image index.</summary>
 	public class ImageComboBoxItem
 	{
-		public ImageComboBoxItem()
+		public ImageComboBoxItem(object value, int imageIndex)
 		{
-			ImageIndex = -1;
-		}
-
-		public ImageComboBoxItem(string description, int imageIndex) : this(description, description, imageIndex)
-		{
-		}
-
-		public ImageComboBoxItem(string description, object value, int imageIndex)
-		{
-			Description = description;
+			Description = Convert.ToString(value);
 			Value = value;
 			ImageIndex = imageIndex;
-		}
-
-		public ImageComboBoxItem(object value, int imageIndex) : this(Convert.ToString(value), value, imageIndex)
-		{
 		}
 
 		public string Description { get; set; }
@@ -341,10 +312,9 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>A combo box whose items have images and stand for values.</summary>
 	public class ImageComboBoxEdit : ComboBoxEdit
 	{
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.ImageComboBox; }
 		}
@@ -355,10 +325,9 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>An editor of a date, with a calendar drop-down.</summary>
 	public class DateEdit : PopupBaseEdit
 	{
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Date; }
 		}
@@ -396,7 +365,6 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>Base of the editors with spin buttons.</summary>
 	public class BaseSpinEdit : ButtonEdit
 	{
 		protected virtual void Spin(bool up)
@@ -437,10 +405,9 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>An editor of a number with spin buttons.</summary>
 	public class SpinEdit : BaseSpinEdit
 	{
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Spin; }
 		}
@@ -479,10 +446,9 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>An editor of a time of day; spin changes the part under the caret.</summary>
 	public class TimeEdit : BaseSpinEdit
 	{
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Time; }
 		}
@@ -490,12 +456,6 @@ namespace DevExpress.XtraEditors
 		public new RepositoryItemTimeEdit Properties
 		{
 			get { return (RepositoryItemTimeEdit)base.Properties; }
-		}
-
-		public DateTime Time
-		{
-			get { return RepositoryItemTimeEdit.ToTime(EditValue); }
-			set { EditValue = value; }
 		}
 
 		protected override object ParseText(string text)
@@ -513,12 +473,11 @@ namespace DevExpress.XtraEditors
 		{
 			int part = Text.Substring(0, Math.Min(SelectionStart, Text.Length)).Split(':').Length - 1;
 			TimeSpan step = part == 0 ? TimeSpan.FromHours(1) : part == 1 ? TimeSpan.FromMinutes(1) : TimeSpan.FromSeconds(1);
-			TimeSpan time = Time.TimeOfDay + (up ? step : -step);
+			TimeSpan time = RepositoryItemTimeEdit.ToTime(EditValue).TimeOfDay + (up ? step : -step);
 			EditValue = DateTime.MinValue.Add(TimeSpan.FromTicks((time.Ticks % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay));
 		}
 	}
 
-	/// <summary>An editor of a color; the button opens the color dialog.</summary>
 	public class ColorEdit : PopupBaseEdit
 	{
 		private readonly Panel swatch = new Panel();
@@ -531,7 +490,7 @@ namespace DevExpress.XtraEditors
 			Controls.Add(swatch);
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Color; }
 		}
@@ -603,8 +562,7 @@ namespace DevExpress.XtraEditors.Popup
 		}
 	}
 
-	/// <summary>The borderless form a popup editor drops down under itself.</summary>
-	public class PopupBaseForm : Form
+	public class PopupBaseForm : Form, IMessageFilter
 	{
 		private readonly PopupBaseFormViewInfo viewInfo;
 
@@ -633,6 +591,7 @@ namespace DevExpress.XtraEditors.Popup
 
 		public virtual void ShowPopupForm()
 		{
+			Size = new Size(1, 1);
 			UpdateControlPositions();
 			Rectangle content = Rectangle.Empty;
 			foreach (Control c in Controls)
@@ -650,6 +609,25 @@ namespace DevExpress.XtraEditors.Popup
 
 		protected virtual void UpdateControlPositions()
 		{
+		}
+
+		bool IMessageFilter.PreFilterMessage(ref Message m)
+		{
+			if (m.Msg != 0x201 && m.Msg != 0x204 && m.Msg != 0x207 && m.Msg != 0xA1)
+				return false;
+			Control target = Control.FromHandle(m.HWnd);
+			if (Visible && (target == null || (target != this && !Contains(target))))
+				OwnerEdit.ClosePopup(false);
+			return false;
+		}
+
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			if (Visible)
+				Application.AddMessageFilter(this);
+			else
+				Application.RemoveMessageFilter(this);
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)
@@ -676,7 +654,6 @@ namespace DevExpress.XtraEditors.Popup
 		}
 	}
 
-	/// <summary>The drop-down list of a combo box.</summary>
 	public class PopupListBoxForm : PopupBaseForm
 	{
 		private readonly ListBox list = new ListBox();
@@ -742,7 +719,6 @@ namespace DevExpress.XtraEditors.Popup
 		}
 	}
 
-	/// <summary>The calendar drop-down of a date editor.</summary>
 	public class PopupDateEditForm : PopupBaseForm
 	{
 		private readonly DateEditCalendar calendar = new DateEditCalendar();
@@ -783,7 +759,6 @@ namespace DevExpress.XtraEditors.Popup
 		}
 	}
 
-	/// <summary>A month calendar with Today and Clear buttons.</summary>
 	public class DateEditCalendar : Control
 	{
 		private readonly MonthCalendar month = new MonthCalendar();

@@ -10,21 +10,14 @@ using DevExpress.XtraEditors.Registrator;
 
 namespace DevExpress.XtraEditors.Repository
 {
-	/// <summary>Settings of a popup editor.</summary>
 	public class RepositoryItemPopupBase : RepositoryItemButtonEdit
 	{
-		internal static readonly object QueryPopUpKey = new object(), PopupKey = new object(), CloseUpKey = new object(), ClosedKey = new object();
+		internal static readonly object QueryPopUpKey = new object(), CloseUpKey = new object(), ClosedKey = new object();
 
 		public event CancelEventHandler QueryPopUp
 		{
 			add { Events.AddHandler(QueryPopUpKey, value); }
 			remove { Events.RemoveHandler(QueryPopUpKey, value); }
-		}
-
-		public event EventHandler Popup
-		{
-			add { Events.AddHandler(PopupKey, value); }
-			remove { Events.RemoveHandler(PopupKey, value); }
 		}
 
 		public event CloseUpEventHandler CloseUp
@@ -55,7 +48,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of an editor that drops down a container control.</summary>
 	public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
 	{
 		public bool CloseOnOuterMouseClick { get; set; }
@@ -69,7 +61,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a combo box: the items of its list.</summary>
 	public class RepositoryItemComboBox : RepositoryItemPopupBase
 	{
 		internal static readonly object SelectedIndexChangedKey = new object(), SelectedValueChangedKey = new object(), DrawItemKey = new object();
@@ -107,7 +98,7 @@ namespace DevExpress.XtraEditors.Repository
 		public bool AutoComplete { get; set; }
 		public bool CaseSensitiveSearch { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.ComboBox; }
 		}
@@ -167,7 +158,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a most-recently-used combo box.</summary>
 	public class RepositoryItemMRUEdit : RepositoryItemComboBox
 	{
 		internal static readonly object AddingMRUItemKey = new object();
@@ -180,7 +170,7 @@ namespace DevExpress.XtraEditors.Repository
 
 		public int MaxItemCount { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.MRU; }
 		}
@@ -194,13 +184,12 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of an image combo box: value items with images.</summary>
 	public class RepositoryItemImageComboBox : RepositoryItemComboBox
 	{
 		public new ImageComboBoxItemCollection Items { get { return (ImageComboBoxItemCollection)base.Items; } }
 		public ImageList SmallImages { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.ImageComboBox; }
 		}
@@ -244,7 +233,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a date editor.</summary>
 	public class RepositoryItemDateEdit : RepositoryItemPopupBase
 	{
 		public RepositoryItemDateEdit()
@@ -253,7 +241,7 @@ namespace DevExpress.XtraEditors.Repository
 			DisplayFormat.FormatString = EditFormat.FormatString = "d";
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Date; }
 		}
@@ -283,7 +271,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a time editor.</summary>
 	public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
 	{
 		public RepositoryItemTimeEdit()
@@ -291,7 +278,7 @@ namespace DevExpress.XtraEditors.Repository
 			Mask.EditMask = "T";
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Time; }
 		}
@@ -318,7 +305,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a number editor with spin buttons.</summary>
 	public class RepositoryItemSpinEdit : RepositoryItemButtonEdit
 	{
 		public RepositoryItemSpinEdit()
@@ -339,7 +325,7 @@ namespace DevExpress.XtraEditors.Repository
 		public decimal Increment { get; set; }
 		public bool IsFloatValue { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Spin; }
 		}
@@ -359,7 +345,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a color editor.</summary>
 	public class RepositoryItemColorEdit : RepositoryItemPopupBase
 	{
 		public RepositoryItemColorEdit()
@@ -369,7 +354,7 @@ namespace DevExpress.XtraEditors.Repository
 
 		public HorzAlignment ColorAlignment { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Color; }
 		}
@@ -385,18 +370,16 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a multi-line text editor.</summary>
 	public class RepositoryItemMemoEdit : RepositoryItemTextEdit
 	{
 		public int LinesCount { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Memo; }
 		}
 	}
 
-	/// <summary>Settings of a check box editor.</summary>
 	public class RepositoryItemCheckEdit : RepositoryItem
 	{
 		public RepositoryItemCheckEdit()
@@ -405,11 +388,18 @@ namespace DevExpress.XtraEditors.Repository
 			ValueUnchecked = false;
 		}
 
-		public string Caption { get; set; }
+		private string caption;
+
+		public string Caption
+		{
+			get { return caption; }
+			set { caption = value; OnPropertiesChanged(); }
+		}
+
 		public object ValueChecked { get; set; }
 		public object ValueUnchecked { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Check; }
 		}
@@ -431,13 +421,12 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of an image editor.</summary>
 	public class RepositoryItemPictureEdit : RepositoryItem
 	{
 		public PictureSizeMode SizeMode { get; set; }
 		public int CustomHeight { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Picture; }
 		}
@@ -448,7 +437,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a progress bar.</summary>
 	public class RepositoryItemProgressBar : RepositoryItem
 	{
 		public RepositoryItemProgressBar()
@@ -463,13 +451,12 @@ namespace DevExpress.XtraEditors.Repository
 		public Color EndColor { get; set; }
 		public bool ShowTitle { get; set; }
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Progress; }
 		}
 	}
 
-	/// <summary>The repository items a container (grid, bar manager) keeps.</summary>
 	public class RepositoryItemCollection : CollectionBase
 	{
 		public RepositoryItem this[int index] { get { return (RepositoryItem)List[index]; } }

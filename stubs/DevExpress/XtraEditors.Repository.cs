@@ -14,7 +14,6 @@ using DevExpress.XtraEditors.ViewInfo;
 
 namespace DevExpress.XtraEditors.Repository
 {
-	/// <summary>Settings of an editor; creates the editor, its view info and painter.</summary>
 	public class RepositoryItem : Component, ISupportInitialize
 	{
 		private static readonly object editValueChanged = new object(), editValueChanging = new object(), validating = new object();
@@ -83,7 +82,7 @@ namespace DevExpress.XtraEditors.Repository
 			get { return EditorClassInfo.Name; }
 		}
 
-		protected internal virtual EditorClassInfo EditorClassInfo
+		protected virtual EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Text; }
 		}
@@ -95,7 +94,6 @@ namespace DevExpress.XtraEditors.Repository
 			return edit;
 		}
 
-		/// <summary>Creates the editor with this very item (not a copy) as its settings.</summary>
 		internal BaseEdit CreateSharedEditor()
 		{
 			BaseEdit edit = (BaseEdit)Activator.CreateInstance(EditorClassInfo.EditorType);
@@ -174,7 +172,7 @@ namespace DevExpress.XtraEditors.Repository
 				PropertiesChanged(this, EventArgs.Empty);
 		}
 
-		protected internal void RaiseEvent(object key, object sender, EventArgs e)
+		internal void RaiseEvent(object key, object sender, EventArgs e)
 		{
 			Delegate d = Events[key];
 			if (d != null)
@@ -197,12 +195,10 @@ namespace DevExpress.XtraEditors.Repository
 		}
 	}
 
-	/// <summary>Settings of a text editor.</summary>
 	public class RepositoryItemTextEdit : RepositoryItem
 	{
 		private readonly MaskProperties mask = new MaskProperties();
 		private int maxLength;
-		private char passwordChar;
 
 		public RepositoryItemTextEdit()
 		{
@@ -210,7 +206,6 @@ namespace DevExpress.XtraEditors.Repository
 		}
 
 		public MaskProperties Mask { get { return mask; } }
-		public CharacterCasing CharacterCasing { get; set; }
 		public string NullValuePrompt { get; set; }
 		public bool ValidateOnEnterKey { get; set; }
 
@@ -218,12 +213,6 @@ namespace DevExpress.XtraEditors.Repository
 		{
 			get { return maxLength; }
 			set { maxLength = value; OnPropertiesChanged(); }
-		}
-
-		public char PasswordChar
-		{
-			get { return passwordChar; }
-			set { passwordChar = value; OnPropertiesChanged(); }
 		}
 
 		public override string GetDisplayText(object editValue)
@@ -241,17 +230,14 @@ namespace DevExpress.XtraEditors.Repository
 				return;
 			mask.Assign(source.mask);
 			maxLength = source.maxLength;
-			passwordChar = source.passwordChar;
-			CharacterCasing = source.CharacterCasing;
 			NullValuePrompt = source.NullValuePrompt;
 			ValidateOnEnterKey = source.ValidateOnEnterKey;
 		}
 	}
 
-	/// <summary>Settings of a text editor with buttons.</summary>
 	public class RepositoryItemButtonEdit : RepositoryItemTextEdit
 	{
-		private static readonly object buttonClick = new object(), buttonPressed = new object();
+		private static readonly object buttonClick = new object();
 		private readonly EditorButtonCollection buttons = new EditorButtonCollection();
 		private TextEditStyles textEditStyle;
 
@@ -266,14 +252,7 @@ namespace DevExpress.XtraEditors.Repository
 			remove { Events.RemoveHandler(buttonClick, value); }
 		}
 
-		public event ButtonPressedEventHandler ButtonPressed
-		{
-			add { Events.AddHandler(buttonPressed, value); }
-			remove { Events.RemoveHandler(buttonPressed, value); }
-		}
-
 		public EditorButtonCollection Buttons { get { return buttons; } }
-		public BorderStyles ButtonsStyle { get; set; }
 
 		public virtual TextEditStyles TextEditStyle
 		{
@@ -281,7 +260,7 @@ namespace DevExpress.XtraEditors.Repository
 			set { textEditStyle = value; OnPropertiesChanged(); }
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Button; }
 		}
@@ -294,10 +273,8 @@ namespace DevExpress.XtraEditors.Repository
 				return;
 			buttons.Assign(source.buttons);
 			textEditStyle = source.textEditStyle;
-			ButtonsStyle = source.ButtonsStyle;
 		}
 
-		/// <summary>The buttons the editor shows.</summary>
 		internal virtual IList DisplayButtons
 		{
 			get { return buttons; }
@@ -305,7 +282,6 @@ namespace DevExpress.XtraEditors.Repository
 
 		internal void RaiseButtonClick(BaseEdit sender, EditorButton button)
 		{
-			RaiseEvent(buttonPressed, sender, new ButtonPressedEventArgs(button));
 			RaiseEvent(buttonClick, sender, new ButtonPressedEventArgs(button));
 		}
 	}

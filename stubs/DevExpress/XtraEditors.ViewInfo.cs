@@ -10,7 +10,6 @@ using DevExpress.XtraEditors.ViewInfo;
 
 namespace DevExpress.XtraEditors.Registrator
 {
-	/// <summary>Describes an editor kind: its control, settings, view info and painter types.</summary>
 	public class EditorClassInfo
 	{
 		public EditorClassInfo(string name, Type editorType, Type repositoryType, Type viewInfoType, BaseEditPainter painter, bool designTimeVisible, Image image)
@@ -20,7 +19,6 @@ namespace DevExpress.XtraEditors.Registrator
 			PropertiesType = repositoryType;
 			ViewInfoType = viewInfoType;
 			Painter = painter;
-			Image = image;
 		}
 
 		public string Name { get; private set; }
@@ -28,10 +26,8 @@ namespace DevExpress.XtraEditors.Registrator
 		public Type PropertiesType { get; private set; }
 		public Type ViewInfoType { get; private set; }
 		public BaseEditPainter Painter { get; private set; }
-		public Image Image { get; private set; }
 	}
 
-	/// <summary>The class infos of the built-in editors.</summary>
 	internal static class EditorInfos
 	{
 		public static readonly EditorClassInfo Text = new EditorClassInfo("TextEdit", typeof(TextEdit), typeof(RepositoryItemTextEdit), typeof(TextEditViewInfo), new TextEditPainter(), true, null);
@@ -54,7 +50,6 @@ namespace DevExpress.XtraEditors.Mask
 {
 	public enum MaskType { None, DateTime, DateTimeAdvancingCaret, Numeric, RegEx, Regular, Simple, Custom }
 
-	/// <summary>Input mask settings of a text editor.</summary>
 	public class MaskProperties
 	{
 		private string editMask;
@@ -88,7 +83,6 @@ namespace DevExpress.XtraEditors.Mask
 
 namespace DevExpress.XtraEditors.ViewInfo
 {
-	/// <summary>The state of one painted editor value (an editor or a grid cell).</summary>
 	public class BaseEditViewInfo
 	{
 		public BaseEditViewInfo(RepositoryItem item)
@@ -180,18 +174,13 @@ namespace DevExpress.XtraEditors.ViewInfo
 
 namespace DevExpress.XtraEditors.Drawing
 {
-	/// <summary>What a painter draws on: the view info, graphics and paint kind.</summary>
 	public class ControlGraphicsInfoArgs
 	{
-		public ControlGraphicsInfoArgs(BaseEditViewInfo viewInfo, Graphics graphics) : this(viewInfo, graphics, new XPaint())
-		{
-		}
-
-		public ControlGraphicsInfoArgs(BaseEditViewInfo viewInfo, Graphics graphics, XPaint paint)
+		public ControlGraphicsInfoArgs(BaseEditViewInfo viewInfo, Graphics graphics)
 		{
 			ViewInfo = viewInfo;
 			Graphics = graphics;
-			Paint = paint;
+			Paint = new XPaint();
 		}
 
 		public BaseEditViewInfo ViewInfo { get; private set; }
@@ -209,7 +198,6 @@ namespace DevExpress.XtraEditors.Drawing
 		public EditorButton Button { get; private set; }
 	}
 
-	/// <summary>Paints an editor value: background, then the content.</summary>
 	public class BaseEditPainter
 	{
 		public virtual void Draw(ControlGraphicsInfoArgs info)
@@ -245,7 +233,6 @@ namespace DevExpress.XtraEditors.Drawing
 	{
 	}
 
-	/// <summary>Paints a check box for the value.</summary>
 	public class CheckEditPainter : BaseEditPainter
 	{
 		protected override void DrawContent(ControlGraphicsInfoArgs info)
@@ -264,7 +251,6 @@ namespace DevExpress.XtraEditors.Drawing
 		}
 	}
 
-	/// <summary>Paints an image value (an Image or image bytes) fitted into the bounds.</summary>
 	public class PictureEditPainter : BaseEditPainter
 	{
 		protected override void DrawContent(ControlGraphicsInfoArgs info)
@@ -292,7 +278,6 @@ namespace DevExpress.XtraEditors.Drawing
 		}
 	}
 
-	/// <summary>Paints the bar and title of a progress bar.</summary>
 	public class ProgressBarPainter : BaseEditPainter
 	{
 		protected override void DrawContent(ControlGraphicsInfoArgs info)
@@ -329,12 +314,10 @@ namespace DevExpress.XtraEditors.Drawing
 
 namespace DevExpress.Utils.Paint
 {
-	/// <summary>Paint kind of screen output.</summary>
 	public class XPaint
 	{
 	}
 
-	/// <summary>Paint kind of printed output (document units).</summary>
 	public class XPrintPaint : XPaint
 	{
 	}
@@ -342,7 +325,6 @@ namespace DevExpress.Utils.Paint
 
 namespace DevExpress.XtraPrinting
 {
-	/// <summary>Converts screen pixels to document units (1/300 inch).</summary>
 	public static class GraphicsUnitConverter
 	{
 		public static RectangleF PixelToDoc(RectangleF value)

@@ -13,7 +13,6 @@ using DevExpress.XtraEditors.ViewInfo;
 
 namespace DevExpress.XtraEditors
 {
-	/// <summary>Base of the value editors: holds EditValue and the settings (Properties).</summary>
 	public class BaseEdit : Control
 	{
 		private RepositoryItem properties;
@@ -52,7 +51,6 @@ namespace DevExpress.XtraEditors
 			}
 		}
 
-		/// <summary>Makes <paramref name="item"/> (possibly shared with its creator) the settings of this editor.</summary>
 		internal void SetProperties(RepositoryItem item)
 		{
 			if (properties != null)
@@ -75,14 +73,9 @@ namespace DevExpress.XtraEditors
 			base.Dispose(disposing);
 		}
 
-		protected internal virtual EditorClassInfo EditorClassInfo
+		protected virtual EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Text; }
-		}
-
-		public virtual string EditorTypeName
-		{
-			get { return EditorClassInfo.Name; }
 		}
 
 		public object StyleController { get; set; }
@@ -168,7 +161,6 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>The text box inside a text editor.</summary>
 	public class TextBoxMaskBox : TextBox
 	{
 		internal bool Updating;
@@ -187,7 +179,6 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>A single-line text editor on a TextBox.</summary>
 	public class TextEdit : BaseEdit
 	{
 		private readonly TextBoxMaskBox maskBox = new TextBoxMaskBox();
@@ -241,17 +232,6 @@ namespace DevExpress.XtraEditors
 			set { maskBox.SelectionLength = value; }
 		}
 
-		public string SelectedText
-		{
-			get { return maskBox.SelectedText; }
-			set { maskBox.SelectedText = value; }
-		}
-
-		public void SelectAll()
-		{
-			maskBox.SelectAll();
-		}
-
 		protected virtual object ParseText(string text)
 		{
 			DateTime date;
@@ -293,8 +273,6 @@ namespace DevExpress.XtraEditors
 			RepositoryItemTextEdit p = Properties;
 			maskBox.ReadOnly = p.ReadOnly;
 			maskBox.MaxLength = p.MaxLength > 0 ? p.MaxLength : 32767;
-			maskBox.PasswordChar = p.PasswordChar;
-			maskBox.CharacterCasing = p.CharacterCasing;
 			maskBox.BorderStyle = p.BorderStyle == BorderStyles.NoBorder ? BorderStyle.None : BorderStyle.FixedSingle;
 			maskBox.BackColor = BackColor;
 			maskBox.ForeColor = ForeColor;
@@ -311,7 +289,6 @@ namespace DevExpress.XtraEditors
 		}
 	}
 
-	/// <summary>A text editor with buttons at its right edge.</summary>
 	public class ButtonEdit : TextEdit
 	{
 		private readonly FlowLayoutPanel buttonPanel = new FlowLayoutPanel();
@@ -325,7 +302,7 @@ namespace DevExpress.XtraEditors
 			Controls.Add(buttonPanel);
 		}
 
-		protected internal override EditorClassInfo EditorClassInfo
+		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Button; }
 		}
@@ -339,11 +316,6 @@ namespace DevExpress.XtraEditors
 		public new RepositoryItemButtonEdit Properties
 		{
 			get { return (RepositoryItemButtonEdit)base.Properties; }
-		}
-
-		public void PerformClick(EditorButton button)
-		{
-			OnClickButton(new EditorButtonObjectInfoArgs(button));
 		}
 
 		protected virtual void OnClickButton(EditorButtonObjectInfoArgs buttonInfo)
@@ -360,19 +332,15 @@ namespace DevExpress.XtraEditors
 			buttonPanel.Controls.Clear();
 			foreach (EditorButton b in Properties.DisplayButtons)
 			{
-				if (!b.Visible)
-					continue;
 				EditorButton button = b;
 				GlyphButton c = new GlyphButton(b.Kind);
-				c.Text = b.Caption;
-				c.Image = b.Image;
-				c.Enabled = b.Enabled && !(Properties.ReadOnly && b.Kind == ButtonPredefines.Combo);
+				c.Enabled = !(Properties.ReadOnly && b.Kind == ButtonPredefines.Combo);
 				c.TabStop = false;
 				c.Margin = Padding.Empty;
 				c.FlatStyle = FlatStyle.Flat;
 				c.Width = b.Width > 0 ? b.Width : 18;
 				c.Height = Height;
-				c.Click += delegate { PerformClick(button); };
+				c.Click += delegate { OnClickButton(new EditorButtonObjectInfoArgs(button)); };
 				buttonPanel.Controls.Add(c);
 			}
 		}
@@ -386,7 +354,6 @@ namespace DevExpress.XtraEditors
 
 	}
 
-	/// <summary>A small button that draws the glyph of an editor button kind.</summary>
 	internal class GlyphButton : Button
 	{
 		private readonly ButtonPredefines kind;
@@ -399,8 +366,6 @@ namespace DevExpress.XtraEditors
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
-			if (!string.IsNullOrEmpty(Text) || Image != null)
-				return;
 			Rectangle r = ClientRectangle;
 			Point c = new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
 			Brush brush = Enabled ? SystemBrushes.ControlText : SystemBrushes.GrayText;

@@ -98,10 +98,6 @@ namespace DevExpress.XtraGrid.Views.Card
 		public AppearanceObject FieldValue { get; private set; }
 	}
 
-	/// <summary>
-	/// Rows as cards: a caption from CardCaptionFormat and a caption-value line per visible column.
-	/// Cards of CardWidth are laid out left to right and wrap to the next band.
-	/// </summary>
 	public class CardView : ColumnView
 	{
 		internal const int Gap = 8;
@@ -148,7 +144,6 @@ namespace DevExpress.XtraGrid.Views.Card
 			return new CardQuickCustomizationForm(this);
 		}
 
-		/// <summary>Shows the list of fields to choose the shown ones.</summary>
 		internal void ShowQuickCustomization(Point screenPoint)
 		{
 			CardQuickCustomizationForm form = CreateCardQuickCustomizationForm();
@@ -193,7 +188,6 @@ namespace DevExpress.XtraGrid.Views.Card
 			get { return display == null ? 1 : Math.Max(1, (display.ClientSize.Width - Gap) / (cardWidth + Gap)); }
 		}
 
-		/// <summary>The bounds of a card in display coordinates (scrolled).</summary>
 		internal Rectangle GetCardBounds(int index)
 		{
 			int perBand = CardsPerBand;
@@ -230,7 +224,6 @@ namespace DevExpress.XtraGrid.Views.Card
 		public new CardHitInfo CalcHitInfo(Point pt)
 		{
 			CardHitInfo info = new CardHitInfo();
-			info.HitPoint = pt;
 			if (display == null || GridControl == null || !GridControl.IsShown(this))
 				return info;
 			Point p = ToDisplay(pt);
@@ -352,7 +345,6 @@ namespace DevExpress.XtraGrid.Views.Card
 				display.Invalidate();
 		}
 
-		/// <summary>Paints the cards in the clip area.</summary>
 		internal void Paint(Graphics g, Rectangle clip)
 		{
 			g.Clear(SystemColors.ControlDark);
@@ -453,7 +445,6 @@ namespace DevExpress.XtraGrid.Views.Card
 		}
 	}
 
-	/// <summary>The scrolling panel a card view paints its cards on.</summary>
 	internal class CardDisplay : ScrollableControl
 	{
 		private readonly CardView view;
@@ -509,7 +500,7 @@ namespace DevExpress.XtraGrid.Views.Card
 				case Keys.Enter: case Keys.F2:
 					return true;
 				case Keys.Escape:
-					return view.FocusedRowModified;
+					return view.IsRowEditing;
 			}
 			return base.IsInputKey(keyData);
 		}
@@ -541,7 +532,8 @@ namespace DevExpress.XtraGrid.Views.Card
 
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			view.RaiseMouse(view.ToGrid(e), 0);
+			if (view.RaiseMouse(view.ToGrid(e), 0))
+				return;
 			Focus();
 			CardHitInfo hit = view.CalcHitInfo(view.ToGrid(e.Location));
 			if (hit.InCard && e.Clicks == 1)
@@ -573,7 +565,7 @@ namespace DevExpress.XtraGrid.Views.Card
 		protected override void OnMouseLeave(EventArgs e)
 		{
 			base.OnMouseLeave(e);
-			view.RaiseMouse(new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0), 4);
+			view.RaiseMouse(new DXMouseEventArgs(MouseButtons.None, 0, 0, 0, 0), 4);
 		}
 
 		protected override void OnGotFocus(EventArgs e)
@@ -592,7 +584,6 @@ namespace DevExpress.XtraGrid.Views.Card
 		}
 	}
 
-	/// <summary>A small window with a check box per column; checking shows the field on the cards.</summary>
 	public class CardQuickCustomizationForm : Form
 	{
 		private readonly CardView view;
@@ -618,7 +609,6 @@ namespace DevExpress.XtraGrid.Views.Card
 			Repository = CreateRepositoryItem();
 		}
 
-		/// <summary>The popup settings the form is shown with.</summary>
 		internal RepositoryItemPopupBase Repository { get; private set; }
 
 		protected override void OnDeactivate(EventArgs e)
@@ -663,7 +653,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
 	{
 		public CardHitTest HitTest { get; internal set; }
 
-		public bool InCard { get { return HitTest != CardHitTest.None && HitTest != CardHitTest.EmptyRow; } }
+		internal bool InCard { get { return HitTest != CardHitTest.None && HitTest != CardHitTest.EmptyRow; } }
 		public bool InField { get { return HitTest == CardHitTest.Field || HitTest == CardHitTest.FieldCaption || HitTest == CardHitTest.FieldValue; } }
 	}
 
@@ -699,7 +689,6 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
 		public BaseEditViewInfo EditViewInfo { get; private set; }
 	}
 
-	/// <summary>The cards now shown by a card view.</summary>
 	public class CardInfoCollection
 	{
 		private readonly CardView view;
@@ -709,7 +698,6 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
 			this.view = view;
 		}
 
-		/// <summary>The card of a row in grid control coordinates; null when the row is not shown.</summary>
 		public CardInfo CardInfoByRow(int rowHandle)
 		{
 			int index = view.IndexOf(rowHandle);

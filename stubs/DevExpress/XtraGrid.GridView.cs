@@ -29,7 +29,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 	public delegate void CustomMasterRowEventHandler(object sender, CustomMasterRowEventArgs e);
 	public delegate void MasterRowCanExpandEventHandler(object sender, MasterRowCanExpandEventArgs e);
 	public delegate void MasterRowGetLevelDefaultViewEventHandler(object sender, MasterRowGetLevelDefaultViewEventArgs e);
-	public delegate void GridMenuEventHandler(object sender, GridMenuEventArgs e);
 
 	public class CustomRowCellEditEventArgs : EventArgs
 	{
@@ -112,21 +111,35 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 	public class GridOptionsBehavior : ColumnViewOptionsBehavior
 	{
+		public bool AutoUpdateTotalSummary { get; set; }
+		public bool KeepGroupExpandedOnSorting { get; set; }
+		public EditorShowMode EditorShowMode { get; set; }
+	}
+
+	public class GridOptionsHint
+	{
+		public GridOptionsHint()
+		{
+			ShowCellHints = ShowColumnHeaderHints = true;
+		}
+
+		public bool ShowCellHints { get; set; }
+		public bool ShowColumnHeaderHints { get; set; }
 	}
 
 	public class GridOptionsView : ColumnViewOptionsView
 	{
 		public GridOptionsView()
 		{
-			ColumnAutoWidth = ShowGroupPanel = ShowIndicator = ShowColumnHeaders = ShowVertLines = ShowHorzLines = true;
+			ColumnAutoWidth = ShowGroupPanel = ShowIndicator = ShowColumnHeaders = ShowVertLines = ShowDetailButtons = true;
 		}
 
+		public bool ShowDetailButtons { get; set; }
 		public bool ColumnAutoWidth { get; set; }
 		public bool ShowGroupPanel { get; set; }
 		public bool ShowIndicator { get; set; }
 		public bool ShowColumnHeaders { get; set; }
 		public bool ShowVertLines { get; set; }
-		public bool ShowHorzLines { get; set; }
 		public bool RowAutoHeight { get; set; }
 		public bool EnableAppearanceEvenRow { get; set; }
 		public bool EnableAppearanceOddRow { get; set; }
@@ -145,7 +158,15 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 	public class GridOptionsDetail
 	{
+		public GridOptionsDetail()
+		{
+			EnableMasterViewMode = AllowZoomDetail = SmartDetailExpand = true;
+		}
+
 		public bool AllowExpandEmptyDetails { get; set; }
+		public bool AllowZoomDetail { get; set; }
+		public bool EnableMasterViewMode { get; set; }
+		public bool SmartDetailExpand { get; set; }
 	}
 
 	public class GridOptionsCustomization
@@ -176,15 +197,18 @@ namespace DevExpress.XtraGrid.Views.Grid
 	{
 		public GridOptionsPrint()
 		{
-			AutoWidth = PrintHorzLines = PrintVertLines = true;
+			AutoWidth = PrintHorzLines = PrintVertLines = PrintHeader = PrintFooter = PrintGroupFooter = true;
 		}
 
 		public bool AutoWidth { get; set; }
+		public bool ExpandAllGroups { get; set; }
+		public bool PrintHeader { get; set; }
+		public bool PrintFooter { get; set; }
+		public bool PrintGroupFooter { get; set; }
 		public bool PrintHorzLines { get; set; }
 		public bool PrintVertLines { get; set; }
 	}
 
-	/// <summary>The colors of the parts of a grid view.</summary>
 	public class GridViewAppearances
 	{
 		public GridViewAppearances()
@@ -223,10 +247,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 	#endregion
 
-	/// <summary>
-	/// Rows as table lines with the visible columns side by side. Rows of a relation list are master
-	/// rows; an expanded one gets a detail view, which the grid control shows in place of its parent.
-	/// </summary>
 	public class GridView : ColumnView
 	{
 		private GridDisplay display;
@@ -241,7 +261,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public event CustomMasterRowEventHandler MasterRowExpanded;
 		public event MasterRowCanExpandEventHandler MasterRowCollapsing;
 		public event MasterRowGetLevelDefaultViewEventHandler MasterRowGetLevelDefaultView;
-		public event GridMenuEventHandler ShowGridMenu;
 
 		public GridView()
 		{
@@ -254,6 +273,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			OptionsCustomization = new GridOptionsCustomization();
 			OptionsMenu = new GridOptionsMenu();
 			OptionsPrint = new GridOptionsPrint();
+			OptionsHint = new GridOptionsHint();
 			PrintStyles = new ViewStyleCollection();
 			FocusRectStyle = DrawFocusRectStyle.CellFocus;
 		}
@@ -267,12 +287,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public GridOptionsCustomization OptionsCustomization { get; private set; }
 		public GridOptionsMenu OptionsMenu { get; private set; }
 		public GridOptionsPrint OptionsPrint { get; private set; }
+		public GridOptionsHint OptionsHint { get; private set; }
 		public GridViewAppearances Appearance { get; private set; }
 		public ViewStyleCollection PrintStyles { get; private set; }
 		public DrawFocusRectStyle FocusRectStyle { get; set; }
 		public GridViewInfo ViewInfo { get { return fViewInfo; } }
 
-		/// <summary>This grid shows no group rows, so no column groups.</summary>
 		public int GroupCount { get { return 0; } }
 
 		public GridState State
@@ -312,11 +332,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 			return new ScrollInfo(this);
 		}
 
-		/// <summary>Shows the column menu: as the bar menu a derived view builds, or as a context menu.</summary>
 		protected virtual void DoShowGridMenu(GridMenuEventArgs e)
 		{
-			if (ShowGridMenu != null)
-				ShowGridMenu(this, e);
 			if (!e.Allow || GridControl == null)
 				return;
 			ContextMenuStrip strip = new ContextMenuStrip();
@@ -447,7 +464,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		public bool IsMasterRow(int rowHandle)
 		{
-			return RelationList != null && RelationList.RelationCount > 0 && rowHandle >= 0 && IsValidRowHandle(rowHandle);
+			return OptionsDetail.EnableMasterViewMode && RelationList != null && RelationList.RelationCount > 0 && rowHandle >= 0 && IsValidRowHandle(rowHandle);
 		}
 
 		public bool IsMasterRowEmpty(int rowHandle)
@@ -471,7 +488,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 			return details.TryGetValue(rowHandle, out view) ? view : null;
 		}
 
-		/// <summary>Opens the detail view of a master row over its detail list, or closes it.</summary>
 		public void SetMasterRowExpanded(int rowHandle, bool expanded)
 		{
 			if (expanded == GetMasterRowExpanded(rowHandle))
@@ -527,7 +543,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public new GridHitInfo CalcHitInfo(Point pt)
 		{
 			GridHitInfo info = new GridHitInfo();
-			info.HitPoint = pt;
 			if (display == null || GridControl == null || !GridControl.IsShown(this))
 				return info;
 			Point p = ToDisplay(pt);
@@ -639,7 +654,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 			get { return scrollInfo.HScroll; }
 		}
 
-		/// <summary>The colors of a cell from the row kind, its selection and focus.</summary>
 		internal AppearanceObject GetCellAppearance(int rowHandle, GridColumn column)
 		{
 			AppearanceObject app = new AppearanceObject();
@@ -665,7 +679,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 			return app;
 		}
 
-		/// <summary>Paints a data cell: style events, custom draw, then the cell's editor painter.</summary>
 		internal void PaintCell(DataGridViewCellPaintingEventArgs e, int rowHandle, GridColumn column)
 		{
 			AppearanceObject app = GetCellAppearance(rowHandle, column);
@@ -673,7 +686,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 				RowCellStyle(this, new RowCellStyleEventArgs(rowHandle, column, app));
 			Graphics g = e.Graphics;
 			g.FillRectangle(SystemBrushes.Window, e.CellBounds);
-			RowCellCustomDrawEventArgs ce = new RowCellCustomDrawEventArgs(g, e.CellBounds, app, rowHandle, column, null, null);
+			RowCellCustomDrawEventArgs ce = new RowCellCustomDrawEventArgs(g, e.CellBounds, app, rowHandle, column);
 			if (CustomDrawCell != null)
 				CustomDrawCell(this, ce);
 			if (!ce.Handled)
@@ -692,7 +705,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 					return;
 				DoShowGridMenu(new GridMenuEventArgs(GridMenuType.Column, GridViewMenu.CreateColumnMenu(this, column), ToGrid(displayPoint), true));
 			}
-			else if (button == MouseButtons.Left && OptionsCustomization.AllowSort && column.OptionsColumn.AllowSort)
+			else if (button == MouseButtons.Left && column.OptionsColumn.AllowSort != DefaultBoolean.False
+				&& (OptionsCustomization.AllowSort || column.OptionsColumn.AllowSort == DefaultBoolean.True))
 			{
 				if ((Control.ModifierKeys & Keys.Control) != 0)
 				{
@@ -782,7 +796,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		}
 	}
 
-	/// <summary>The DataGridView that shows a grid view: virtual mode, painted and driven by the view.</summary>
 	internal class GridDisplay : System.Windows.Forms.DataGridView
 	{
 		private readonly GridView view;
@@ -822,7 +835,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 			return -1;
 		}
 
-		/// <summary>Rebuilds the columns (when the structure changed) and the row count from the view.</summary>
 		internal void RefreshLayout(bool structure)
 		{
 			syncing = true;
@@ -869,11 +881,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 					}
 					RowHeadersVisible = options.ShowIndicator;
 					ColumnHeadersVisible = options.ShowColumnHeaders;
-					CellBorderStyle = options.ShowVertLines && options.ShowHorzLines ? DataGridViewCellBorderStyle.Single
-						: options.ShowHorzLines ? DataGridViewCellBorderStyle.SingleHorizontal
-						: options.ShowVertLines ? DataGridViewCellBorderStyle.SingleVertical : DataGridViewCellBorderStyle.None;
+					CellBorderStyle = options.ShowVertLines ? DataGridViewCellBorderStyle.Single : DataGridViewCellBorderStyle.SingleHorizontal;
 					AutoSizeRowsMode = options.RowAutoHeight ? DataGridViewAutoSizeRowsMode.DisplayedCellsExceptHeaders : DataGridViewAutoSizeRowsMode.None;
 					StandardTab = !view.OptionsNavigation.UseTabKey;
+					ShowCellToolTips = view.OptionsHint.ShowCellHints;
 				}
 				int count = ColumnCount == 0 ? 0 : view.RowCount;
 				if (RowCount != count)
@@ -887,7 +898,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 			Invalidate();
 		}
 
-		/// <summary>Puts the current cell where the view's focus is.</summary>
 		internal void SyncFocus()
 		{
 			if (syncing)
@@ -939,7 +949,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			{
 				int handle = view.HandleOf(e.RowIndex);
 				e.Paint(e.CellBounds, DataGridViewPaintParts.All & ~DataGridViewPaintParts.ContentBackground);
-				string mark = handle == GridControl.NewItemRowHandle ? "*" : handle == view.FocusedRowHandle ? (view.FocusedRowModified ? "\u270E" : "\u25BA") : view.IsMasterRow(handle) ? (view.GetMasterRowExpanded(handle) ? "-" : "+") : null;
+				string mark = handle == GridControl.NewItemRowHandle ? "*" : handle == view.FocusedRowHandle ? (view.FocusedRowModified ? "\u270E" : "\u25BA") : view.IsMasterRow(handle) && view.OptionsView.ShowDetailButtons ? (view.GetMasterRowExpanded(handle) ? "-" : "+") : null;
 				if (mark != null)
 					TextRenderer.DrawText(e.Graphics, mark, Font, e.CellBounds, SystemColors.ControlText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 				e.Handled = true;
@@ -1006,7 +1016,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 				case Keys.Tab:
 					return view.OptionsNavigation.UseTabKey;
 				case Keys.Escape:
-					return view.FocusedRowModified;
+					return view.IsRowEditing;
 			}
 			return base.IsInputKey(keyData);
 		}
@@ -1039,8 +1049,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			view.RaiseMouse(view.ToGrid(e), 0);
-			base.OnMouseDown(e);
+			if (!view.RaiseMouse(view.ToGrid(e), 0))
+				base.OnMouseDown(e);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
@@ -1064,7 +1074,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		protected override void OnMouseLeave(EventArgs e)
 		{
 			base.OnMouseLeave(e);
-			view.RaiseMouse(new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0), 4);
+			view.RaiseMouse(new DXMouseEventArgs(MouseButtons.None, 0, 0, 0, 0), 4);
 		}
 
 		protected override void OnGotFocus(EventArgs e)
@@ -1101,7 +1111,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 
 		public bool InRowCell { get { return HitTest == GridHitTest.RowCell; } }
 		public bool InRow { get { return HitTest == GridHitTest.RowCell || HitTest == GridHitTest.RowIndicator || HitTest == GridHitTest.Row; } }
-		public bool InColumn { get { return HitTest == GridHitTest.Column; } }
 		public bool InColumnPanel { get { return HitTest == GridHitTest.Column || HitTest == GridHitTest.ColumnButton || HitTest == GridHitTest.ColumnPanel; } }
 		public bool InFilterPanel { get { return HitTest == GridHitTest.FilterPanel; } }
 		public bool InGroupPanel { get { return HitTest == GridHitTest.GroupPanel; } }
@@ -1120,7 +1129,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 		public object CellValue { get; private set; }
 	}
 
-	/// <summary>Where the cells of a grid view are shown, in grid control coordinates.</summary>
 	public class GridViewInfo
 	{
 		private readonly GridView view;
@@ -1130,7 +1138,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 			this.view = view;
 		}
 
-		/// <summary>The cell of a row and of the column at an index of the view's columns; null when not shown.</summary>
 		public GridCellInfo GetGridCellInfo(int rowHandle, int column)
 		{
 			if (column < 0 || column >= view.Columns.Count)
@@ -1152,7 +1159,16 @@ namespace DevExpress.Utils
 		UseVertAlignment = 32, UseWordWrap = 64, UseImage = 128, UseDrawEndEllipsis = 256, UseDrawFocusRect = 512
 	}
 
-	/// <summary>A named set of cell colors, font and text layout.</summary>
+	public class DXMouseEventArgs : MouseEventArgs
+	{
+		public DXMouseEventArgs(MouseButtons button, int clicks, int x, int y, int delta)
+			: base(button, clicks, x, y, delta)
+		{
+		}
+
+		public bool Handled { get; set; }
+	}
+
 	public class ViewStyle
 	{
 		public ViewStyle(string name, string parentName, Font font, string imageName, StyleOptions options, bool drawEndEllipsis,

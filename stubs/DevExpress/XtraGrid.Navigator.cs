@@ -20,7 +20,6 @@ namespace DevExpress.XtraEditors
 		public bool Handled { get; set; }
 	}
 
-	/// <summary>A control whose records a navigator moves through and edits.</summary>
 	public interface INavigatableControl
 	{
 		int RecordCount { get; }
@@ -34,7 +33,6 @@ namespace DevExpress.XtraEditors
 		void OnButtonClick(NavigatorButtonClickEventArgs e);
 	}
 
-	/// <summary>A button of a navigator; Enabled is the caller's switch, DefaultEnabled the control's state.</summary>
 	public class NavigatorButtonBase
 	{
 		private readonly ControlNavigator owner;
@@ -47,9 +45,7 @@ namespace DevExpress.XtraEditors
 			ButtonType = buttonType;
 		}
 
-		public NavigatorButtonType ButtonType { get; private set; }
-		public string Hint { get; set; }
-		public object Tag { get; set; }
+		internal NavigatorButtonType ButtonType { get; private set; }
 
 		public bool Enabled
 		{
@@ -66,17 +62,6 @@ namespace DevExpress.XtraEditors
 			get { return owner.Control != null && owner.Control.IsActionEnabled(ButtonType); }
 		}
 
-		public bool Visible
-		{
-			get { return Control == null || Control.Visible; }
-			set
-			{
-				if (Control != null)
-					Control.Visible = value;
-			}
-		}
-
-		/// <summary>Does the button's own action on the control.</summary>
 		public void DoClick()
 		{
 			if (owner.Control != null && enabled && DefaultEnabled)
@@ -130,14 +115,12 @@ namespace DevExpress.XtraEditors
 			get { return new NavigatorButton[] { First, PrevPage, Prev, Next, NextPage, Last, Append, Remove, Edit, EndEdit, CancelEdit }; }
 		}
 
-		/// <summary>Enables each button as its switch and the control's state allow, and shows the record number.</summary>
 		public void UpdateButtonsState()
 		{
 			owner.UpdateButtonsState();
 		}
 	}
 
-	/// <summary>A strip of record buttons and a "Record N of M" text for a navigatable control.</summary>
 	public class ControlNavigator : Control, INavigatorOwner
 	{
 		private static readonly string[] Glyphs = { "|\u25C4", "\u25C4\u25C4", "\u25C4", "\u25BA", "\u25BA\u25BA", "\u25BA|", "+", "\u2212", "\u270E", "\u2713", "\u2717" };
@@ -146,12 +129,7 @@ namespace DevExpress.XtraEditors
 
 		public event NavigatorButtonClickEventHandler ButtonClick;
 
-		public ControlNavigator()
-			: this(null)
-		{
-		}
-
-		public ControlNavigator(INavigatableControl control)
+		internal ControlNavigator(INavigatableControl control)
 		{
 			Control = control;
 			buttons = new NavigatorButtons(this);
@@ -178,10 +156,9 @@ namespace DevExpress.XtraEditors
 			text.BringToFront();
 		}
 
-		public INavigatableControl Control { get; private set; }
+		internal INavigatableControl Control { get; private set; }
 		public NavigatorButtons Buttons { get { return buttons; } }
 
-		/// <summary>Raises ButtonClick; unless a handler took it, the button does its action.</summary>
 		public void OnButtonClick(NavigatorButtonClickEventArgs e)
 		{
 			if (ButtonClick != null)

@@ -36,25 +36,21 @@ namespace DevExpress.XtraGrid.Views.Base
 
 	public class FocusedColumnChangedEventArgs : EventArgs
 	{
-		public FocusedColumnChangedEventArgs(GridColumn prevFocusedColumn, GridColumn focusedColumn)
+		public FocusedColumnChangedEventArgs(GridColumn focusedColumn)
 		{
-			PrevFocusedColumn = prevFocusedColumn;
 			FocusedColumn = focusedColumn;
 		}
 
-		public GridColumn PrevFocusedColumn { get; private set; }
 		public GridColumn FocusedColumn { get; private set; }
 	}
 
 	public class FocusedRowChangedEventArgs : EventArgs
 	{
-		public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
+		public FocusedRowChangedEventArgs(int focusedRowHandle)
 		{
-			PrevFocusedRowHandle = prevFocusedRowHandle;
 			FocusedRowHandle = focusedRowHandle;
 		}
 
-		public int PrevFocusedRowHandle { get; private set; }
 		public int FocusedRowHandle { get; private set; }
 	}
 
@@ -91,17 +87,13 @@ namespace DevExpress.XtraGrid.Views.Base
 
 	public class RowCellCustomDrawEventArgs : RowObjectCustomDrawEventArgs
 	{
-		public RowCellCustomDrawEventArgs(Graphics graphics, Rectangle bounds, AppearanceObject appearance, int rowHandle, GridColumn column, object cellValue, string displayText)
+		public RowCellCustomDrawEventArgs(Graphics graphics, Rectangle bounds, AppearanceObject appearance, int rowHandle, GridColumn column)
 			: base(graphics, bounds, appearance, rowHandle)
 		{
 			Column = column;
-			CellValue = cellValue;
-			DisplayText = displayText;
 		}
 
 		public GridColumn Column { get; private set; }
-		public object CellValue { get; private set; }
-		public string DisplayText { get; set; }
 	}
 
 	public class InvalidRowExceptionEventArgs : EventArgs
@@ -113,7 +105,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			RowHandle = rowHandle;
 			Row = row;
 			ExceptionMode = ExceptionMode.DisplayError;
-			WindowCaption = "Error";
 		}
 
 		public Exception Exception { get; private set; }
@@ -121,7 +112,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public int RowHandle { get; private set; }
 		public object Row { get; private set; }
 		public ExceptionMode ExceptionMode { get; set; }
-		public string WindowCaption { get; set; }
 	}
 
 	public class ColumnViewOptionsBehavior
@@ -147,7 +137,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public bool MultiSelect { get; set; }
 		public bool EnableAppearanceFocusedCell { get; set; }
 		public bool EnableAppearanceFocusedRow { get; set; }
-		public bool EnableAppearanceHideSelection { get; set; }
 		public bool UseIndicatorForSelection { get; set; }
 	}
 
@@ -156,7 +145,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
 	}
 
-	/// <summary>The sort settings of a view's columns.</summary>
 	public class GridColumnSortInfoCollection
 	{
 		private readonly ColumnView view;
@@ -166,11 +154,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			this.view = view;
 		}
 
-		public int Count
-		{
-			get { return view.GetSortedColumns().Count; }
-		}
-
 		public void Clear()
 		{
 			foreach (GridColumn column in view.Columns)
@@ -178,7 +161,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 	}
 
-	/// <summary>Base of all views shown by a grid control.</summary>
 	public abstract class BaseView : Component, ISupportInitialize
 	{
 		private GridControl gridControl;
@@ -188,13 +170,9 @@ namespace DevExpress.XtraGrid.Views.Base
 		internal bool layoutPending;
 
 		public event EventHandler GotFocus;
-		public event EventHandler Click;
-		public event EventHandler DoubleClick;
 		public event MouseEventHandler MouseDown;
 		public event MouseEventHandler MouseUp;
-		public event MouseEventHandler MouseMove;
 		public event KeyEventHandler KeyDown;
-		public event KeyEventHandler KeyUp;
 		public event KeyPressEventHandler KeyPress;
 
 		public string Name { get; set; }
@@ -226,9 +204,8 @@ namespace DevExpress.XtraGrid.Views.Base
 		public int SourceRowHandle { get { return sourceRowHandle; } }
 		public int DetailLevel { get { return parentView == null ? 0 : parentView.DetailLevel + 1; } }
 		public ViewRepository ViewRepository { get { return gridControl == null ? null : gridControl.Repository; } }
-		public bool IsUpdateLocked { get { return updateCount > 0; } }
+		internal bool IsUpdateLocked { get { return updateCount > 0; } }
 
-		/// <summary>True when this is the grid's focused view and the grid holds the keyboard focus.</summary>
 		public bool IsFocusedView
 		{
 			get { return gridControl != null && gridControl.FocusedView == this && gridControl.ContainsFocus; }
@@ -263,7 +240,6 @@ namespace DevExpress.XtraGrid.Views.Base
 				LayoutChanged();
 		}
 
-		/// <summary>Rebuilds the shown layout after a change of columns or options.</summary>
 		public void LayoutChanged()
 		{
 			if (updateCount > 0)
@@ -303,25 +279,20 @@ namespace DevExpress.XtraGrid.Views.Base
 				GotFocus(this, EventArgs.Empty);
 		}
 
-		/// <summary>Raises the view's own mouse event, then the grid control's; e is in grid coordinates.</summary>
-		internal void RaiseMouse(MouseEventArgs e, int kind)
+		internal bool RaiseMouse(DXMouseEventArgs e, int kind)
 		{
-			MouseEventHandler handler = kind == 0 ? MouseDown : kind == 1 ? MouseUp : kind == 2 ? MouseMove : null;
+			MouseEventHandler handler = kind == 0 ? MouseDown : kind == 1 ? MouseUp : null;
 			if (handler != null)
 				handler(this, e);
-			if (kind == 1 && e.Clicks > 0 && Click != null)
-				Click(this, e);
-			if (kind == 3 && DoubleClick != null)
-				DoubleClick(this, e);
-			if (gridControl != null)
+			if (gridControl != null && !e.Handled)
 				gridControl.RaiseMouse(e, kind);
+			return e.Handled;
 		}
 
 		internal void RaiseKey(KeyEventArgs e, bool down)
 		{
-			KeyEventHandler handler = down ? KeyDown : KeyUp;
-			if (handler != null)
-				handler(this, e);
+			if (down && KeyDown != null)
+				KeyDown(this, e);
 			if (!e.Handled && gridControl != null)
 				gridControl.RaiseKey(e, down);
 		}
@@ -342,10 +313,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 	}
 
-	/// <summary>
-	/// A view of rows and columns over the bound list. Row handles are list positions; the row being
-	/// added through the navigator has GridControl.NewItemRowHandle.
-	/// </summary>
 	public abstract class ColumnView : BaseView
 	{
 		private readonly GridColumnCollection columns;
@@ -376,7 +343,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public event SelectionChangedEventHandler SelectionChanged;
 		public event CellValueChangedEventHandler CellValueChanged;
 		public event CancelEventHandler ShowingEditor;
-		public event EventHandler HiddenEditor;
 		public event InvalidRowExceptionEventHandler InvalidRowException;
 		public event InvalidValueExceptionEventHandler InvalidValueException;
 		public event ColumnPopulatedDelegate ColumnPopulated;
@@ -413,7 +379,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		/// <summary>The list the view shows.</summary>
 		public object DataSource
 		{
 			get { return DataController.ListSource; }
@@ -448,11 +413,10 @@ namespace DevExpress.XtraGrid.Views.Base
 					if (activeEditor != null)
 						return;
 				}
-				GridColumn prev = focusedColumn;
 				focusedColumn = value;
 				SyncFocus();
 				if (FocusedColumnChanged != null)
-					FocusedColumnChanged(this, new FocusedColumnChangedEventArgs(prev, value));
+					FocusedColumnChanged(this, new FocusedColumnChangedEventArgs(value));
 			}
 		}
 
@@ -461,7 +425,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			get { return focusedColumn == null ? null : GetRowCellValue(focusedRowHandle, focusedColumn); }
 		}
 
-		/// <summary>True while the focused row holds edits not yet posted to the list.</summary>
 		public bool FocusedRowModified
 		{
 			get { return editingRow != null && rowModified; }
@@ -531,7 +494,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		protected virtual Form CreateFilterBuilderDialog(FilterColumnCollection filterColumns, FilterColumn defaultFilterColumn)
 		{
-			return new FilterBuilder(filterColumns, GridControl == null ? null : GridControl.MenuManager, GridControl == null ? null : GridControl.LookAndFeel, this, defaultFilterColumn);
+			return new FilterBuilder(filterColumns, GridControl.MenuManager, GridControl.LookAndFeel, this, defaultFilterColumn);
 		}
 
 		protected virtual FilterCustomDialog CreateCustomFilterDialog(GridColumn column)
@@ -539,7 +502,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			return new FilterCustomDialog(column);
 		}
 
-		/// <summary>Raises InvalidValueException and then acts on its ExceptionMode.</summary>
 		protected virtual void RaiseInvalidValueException(InvalidValueExceptionEventArgs e)
 		{
 			if (InvalidValueException != null)
@@ -547,7 +509,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			switch (e.ExceptionMode)
 			{
 				case ExceptionMode.DisplayError:
-					MessageBox.Show(GridControl, e.ErrorText, e.WindowCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					MessageBox.Show(GridControl, e.ErrorText, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					break;
 				case ExceptionMode.ThrowException:
 					throw e.Exception;
@@ -557,7 +519,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		/// <summary>Moves the focus to another row, posting the edited row first when asked.</summary>
 		protected virtual void DoChangeFocusedRowInternal(int newRowHandle, bool updateCurrentRow)
 		{
 			if (newRowHandle == focusedRowHandle)
@@ -572,14 +533,19 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 			if (updateCurrentRow && editingRow != null && !UpdateCurrentRow())
 				return;
-			int prev = focusedRowHandle;
 			focusedRowHandle = newRowHandle;
+			if (!IsMultiSelect)
+			{
+				selection.Clear();
+				if (IsValidRowHandle(newRowHandle))
+					selection.Add(newRowHandle);
+			}
 			columnErrors.Clear();
 			if (focusedColumn == null && newRowHandle != GridControl.InvalidRowHandle)
 				focusedColumn = FirstFocusableColumn();
 			SyncFocus();
 			if (FocusedRowChanged != null)
-				FocusedRowChanged(this, new FocusedRowChangedEventArgs(prev, newRowHandle));
+				FocusedRowChanged(this, new FocusedRowChangedEventArgs(newRowHandle));
 			UpdateNavigator();
 		}
 
@@ -601,7 +567,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			return index == DataController.NewRowIndex ? GridControl.NewItemRowHandle : index;
 		}
 
-		public int GetVisibleIndex(int rowHandle)
+		internal int GetVisibleIndex(int rowHandle)
 		{
 			return IndexOf(rowHandle);
 		}
@@ -619,11 +585,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public bool IsDataRow(int rowHandle)
 		{
 			return IsValidRowHandle(rowHandle);
-		}
-
-		public bool IsNewItemRow(int rowHandle)
-		{
-			return rowHandle == GridControl.NewItemRowHandle;
 		}
 
 		public object GetRow(int rowHandle)
@@ -666,7 +627,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			return GetRowCellDisplayText(focusedRowHandle, focusedColumn);
 		}
 
-		/// <summary>Stores a value in a row; a value of the focused row starts an edit of that row.</summary>
 		public void SetRowCellValue(int rowHandle, GridColumn column, object value)
 		{
 			object row = GetRow(rowHandle);
@@ -697,7 +657,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			SetRowCellValue(focusedRowHandle, column, value);
 		}
 
-		/// <summary>Shows an error mark on a cell of the focused row.</summary>
 		public void SetColumnError(GridColumn column, string errorText)
 		{
 			if (column == null)
@@ -723,7 +682,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			return view != null && view.IsNew;
 		}
 
-		/// <summary>Ends the edit of the focused row; a failure raises InvalidRowException.</summary>
 		public override bool UpdateCurrentRow()
 		{
 			CloseEditor();
@@ -757,7 +715,7 @@ namespace DevExpress.XtraGrid.Views.Base
 					case ExceptionMode.ThrowException:
 						throw;
 					case ExceptionMode.DisplayError:
-						MessageBox.Show(GridControl, e.ErrorText, e.WindowCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						MessageBox.Show(GridControl, e.ErrorText, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						break;
 				}
 				return false;
@@ -774,7 +732,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			OnDataChanged();
 			SyncFocus();
 			if (focusedRowHandle != focusedBefore && FocusedRowChanged != null)
-				FocusedRowChanged(this, new FocusedRowChangedEventArgs(focusedBefore, focusedRowHandle));
+				FocusedRowChanged(this, new FocusedRowChangedEventArgs(focusedRowHandle));
 			return true;
 		}
 
@@ -794,8 +752,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			OnDataChanged();
 		}
 
-		/// <summary>Appends a row to the list and focuses it as the new-item row.</summary>
-		public void AddNewRow()
+		internal void AddNewRow()
 		{
 			IBindingList list = DataController.ListSource as IBindingList;
 			if (list == null || !list.AllowNew || !UpdateCurrentRow())
@@ -892,7 +849,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			RaiseSelectionChanged(CollectionChangeAction.Add, rowHandle);
 		}
 
-		public void UnselectRow(int rowHandle)
+		internal void UnselectRow(int rowHandle)
 		{
 			if (selection.Remove(rowHandle))
 			{
@@ -901,7 +858,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		public void InvertRowSelection(int rowHandle)
+		internal void InvertRowSelection(int rowHandle)
 		{
 			if (IsRowSelected(rowHandle))
 				UnselectRow(rowHandle);
@@ -927,7 +884,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			RaiseSelectionChanged(CollectionChangeAction.Refresh, GridControl.InvalidRowHandle);
 		}
 
-		/// <summary>Selects the rows between two handles, dropping the rest of the selection.</summary>
 		internal void SelectRange(int fromHandle, int toHandle)
 		{
 			int from = IndexOf(fromHandle), to = IndexOf(toHandle);
@@ -949,19 +905,19 @@ namespace DevExpress.XtraGrid.Views.Base
 		private void RaiseSelectionChanged(CollectionChangeAction action, int rowHandle)
 		{
 			if (SelectionChanged != null)
-				SelectionChanged(this, new SelectionChangedEventArgs(action, rowHandle));
+				SelectionChanged(this, new SelectionChangedEventArgs(action));
 		}
 
 		#endregion
 
 		#region Focus moves
 
-		public void MoveFirst()
+		internal void MoveFirst()
 		{
 			MoveTo(0);
 		}
 
-		public void MoveLast()
+		internal void MoveLast()
 		{
 			MoveTo(RowCount - 1);
 		}
@@ -971,7 +927,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			MoveLast();
 		}
 
-		public void MovePrev()
+		internal void MovePrev()
 		{
 			MoveTo(IndexOf(focusedRowHandle) - 1);
 		}
@@ -981,7 +937,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			MoveTo(IndexOf(focusedRowHandle) + 1);
 		}
 
-		/// <summary>Focuses the row at a list position and selects only it.</summary>
 		internal void MoveTo(int index)
 		{
 			if (RowCount == 0)
@@ -997,7 +952,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		/// <summary>Moves the focus by keyboard: to a row (with Shift extending the selection) and a column.</summary>
 		internal void MoveFocus(int index, GridColumn column, bool extend)
 		{
 			if (RowCount == 0)
@@ -1026,7 +980,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			MakeRowVisibleCore(handle);
 		}
 
-		/// <summary>A click on a cell: focus, selection by the modifier keys and editing of a focused cell.</summary>
 		internal void OnCellClick(int rowHandle, GridColumn column, MouseButtons button, bool isDouble)
 		{
 			bool control = (Control.ModifierKeys & Keys.Control) != 0;
@@ -1069,7 +1022,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			return null;
 		}
 
-		/// <summary>The next or previous focusable visible column, or null at either end.</summary>
 		internal GridColumn NextColumn(GridColumn column, int step)
 		{
 			GridColumn[] visible = GetVisibleColumns();
@@ -1080,10 +1032,9 @@ namespace DevExpress.XtraGrid.Views.Base
 			return null;
 		}
 
-		/// <summary>Finds, from the focused row on, a row whose focused-column text starts with the typed text.</summary>
 		internal bool DoIncrementalSearch(char ch)
 		{
-			if (!optionsBehavior.AllowIncrementalSearch || focusedColumn == null || char.IsControl(ch))
+			if (!optionsBehavior.AllowIncrementalSearch || focusedColumn == null || !focusedColumn.OptionsColumn.AllowIncrementalSearch || char.IsControl(ch))
 				return false;
 			if ((DateTime.Now - incrementalTime).TotalSeconds > 1.5)
 				incrementalText = string.Empty;
@@ -1112,8 +1063,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			return column.RealColumnEdit;
 		}
 
-		/// <summary>Opens an in-place editor over the focused cell.</summary>
-		public void ShowEditor()
+		internal void ShowEditor()
 		{
 			if (activeEditor != null || !optionsBehavior.Editable || optionsBehavior.ReadOnly || focusedColumn == null)
 				return;
@@ -1144,7 +1094,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			UpdateNavigator();
 		}
 
-		/// <summary>Starts editing with a typed character as the new text.</summary>
 		internal void ShowEditorWithChar(char ch)
 		{
 			ShowEditor();
@@ -1157,8 +1106,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		/// <summary>Stores the editor's value in the cell; a value that does not fit raises InvalidValueException.</summary>
-		public bool PostEditor()
+		internal bool PostEditor()
 		{
 			if (activeEditor == null)
 				return true;
@@ -1217,12 +1165,9 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (hadFocus)
 				Display.Focus();
 			InvalidateRow(editorRowHandle);
-			if (HiddenEditor != null)
-				HiddenEditor(this, EventArgs.Empty);
 			UpdateNavigator();
 		}
 
-		/// <summary>Enter, Escape and Tab of an open editor, which the display's dialog-key handling would take.</summary>
 		internal bool ProcessEditorDialogKey(Keys keyData)
 		{
 			Keys key = keyData & Keys.KeyCode;
@@ -1270,7 +1215,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		/// <summary>The editor is closed when the focus moves elsewhere in its form, not when a dialog opens.</summary>
 		private void OnEditorLeave(object sender, EventArgs e)
 		{
 			BaseEdit editor = (BaseEdit)sender;
@@ -1286,7 +1230,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		#region Keyboard
 
-		/// <summary>Keys of the display that the view acts on; true when handled.</summary>
 		internal virtual bool HandleKey(Keys keyData)
 		{
 			switch (keyData & Keys.KeyCode)
@@ -1323,7 +1266,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		#region Columns
 
-		/// <summary>Creates a column for every field of the bound list.</summary>
 		public void PopulateColumns()
 		{
 			PopulateColumns(DataController.Properties);
@@ -1360,8 +1302,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		/// <summary>The shown columns, in visible order.</summary>
-		public GridColumn[] GetVisibleColumns()
+		internal GridColumn[] GetVisibleColumns()
 		{
 			if (visibleColumns == null)
 			{
@@ -1407,7 +1348,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			return list;
 		}
 
-		/// <summary>Sorts by one column only (or clears the sorting of that column).</summary>
 		internal void SortBy(GridColumn column, ColumnSortOrder order)
 		{
 			BeginSort();
@@ -1427,18 +1367,17 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		private int sortLock;
 
-		internal void BeginSort()
+		public void BeginSort()
 		{
 			sortLock++;
 		}
 
-		internal void EndSort()
+		public void EndSort()
 		{
 			if (--sortLock == 0)
 				ApplySortAndFilter();
 		}
 
-		/// <summary>Puts the column sorting and the filter into the bound DataView, keeping the focused row.</summary>
 		internal void ApplySortAndFilter()
 		{
 			if (sortLock > 0)
@@ -1489,24 +1428,10 @@ namespace DevExpress.XtraGrid.Views.Base
 			return Math.Min(width, 600);
 		}
 
-		public void ShowFilterEditor(GridColumn defaultColumn)
-		{
-			FilterColumnCollection filterColumns = new FilterColumnCollection();
-			using (Form form = CreateFilterBuilderDialog(filterColumns, null))
-				form.ShowDialog(GridControl);
-		}
-
-		internal void ShowCustomFilterDialog(GridColumn column)
-		{
-			using (FilterCustomDialog dialog = CreateCustomFilterDialog(column))
-				dialog.ShowDialog(GridControl);
-		}
-
 		#endregion
 
 		#region Binding
 
-		/// <summary>Binds the view to a list; a view without columns gets one for every field.</summary>
 		internal void Bind(IList list)
 		{
 			HideEditor();
@@ -1535,7 +1460,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			OnDataChanged();
 		}
 
-		/// <summary>Called by the data controller after the list was reread.</summary>
 		internal void OnDataRefreshed(bool useRowsKeeper)
 		{
 			if (endingEdit)
@@ -1616,13 +1540,12 @@ namespace DevExpress.XtraGrid.Views.Base
 			return displayRect.IsEmpty ? displayRect : new Rectangle(ToGrid(displayRect.Location), displayRect.Size);
 		}
 
-		internal MouseEventArgs ToGrid(MouseEventArgs e)
+		internal DXMouseEventArgs ToGrid(MouseEventArgs e)
 		{
 			Point p = ToGrid(e.Location);
-			return new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta);
+			return new DXMouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta);
 		}
 
-		/// <summary>Paints a cell value through the repository item's painter.</summary>
 		internal void PaintCell(Graphics g, Rectangle bounds, int rowHandle, GridColumn column, AppearanceObject appearance)
 		{
 			RepositoryItem item = GetCellEdit(rowHandle, column);
@@ -1668,7 +1591,6 @@ namespace DevExpress.XtraGrid.Views.Base.ViewInfo
 			RowHandle = GridControl.InvalidRowHandle;
 		}
 
-		public Point HitPoint { get; internal set; }
 		public int RowHandle { get; internal set; }
 		public GridColumn Column { get; internal set; }
 	}

@@ -32,7 +32,6 @@ namespace DevExpress.XtraGrid
 		public BaseView View { get; private set; }
 	}
 
-	/// <summary>The views of a grid control.</summary>
 	public class BaseViewCollection : CollectionBase
 	{
 		private readonly GridControl owner;
@@ -63,7 +62,6 @@ namespace DevExpress.XtraGrid
 		}
 	}
 
-	/// <summary>Pattern views of a grid control.</summary>
 	public class ViewRepository
 	{
 		internal ViewRepository(BaseViewCollection views)
@@ -74,7 +72,6 @@ namespace DevExpress.XtraGrid
 		public BaseViewCollection Views { get; private set; }
 	}
 
-	/// <summary>State of a column being dragged by its header.</summary>
 	public class DragController
 	{
 		public object DragObject { get; internal set; }
@@ -86,10 +83,6 @@ namespace DevExpress.XtraGrid
 		}
 	}
 
-	/// <summary>
-	/// Shows the rows of its data source through a view. The shown view's display fills the control,
-	/// a bar above it leads back from a detail level, and the record navigator sits below.
-	/// </summary>
 	public class GridControl : UserControl, ISupportInitialize, INavigatableControl, DevExpress.XtraPrinting.IPrintable
 	{
 		public const int InvalidRowHandle = -999999;
@@ -161,7 +154,6 @@ namespace DevExpress.XtraGrid
 			}
 		}
 
-		/// <summary>The main view and the detail views now open.</summary>
 		public BaseView[] Views
 		{
 			get
@@ -245,7 +237,6 @@ namespace DevExpress.XtraGrid
 			}
 		}
 
-		/// <summary>True while the keyboard focus is in the grid or in one of its parts.</summary>
 		public new bool Focused
 		{
 			get { return ContainsFocus; }
@@ -277,7 +268,6 @@ namespace DevExpress.XtraGrid
 				mainView = null;
 		}
 
-		/// <summary>Adds a view's horizontal scroll bar, keeping the grid's vertical one last.</summary>
 		internal void AddScrollBar(Control bar)
 		{
 			if (Controls.Contains(bar))
@@ -318,7 +308,8 @@ namespace DevExpress.XtraGrid
 		{
 			CollapseDetails();
 			foreach (BaseView view in levelViews)
-				((ColumnView)view).DataController.Invalidate();
+				if (view != mainView && view is ColumnView)
+					((ColumnView)view).DataController.Detach();
 			if (initCount == 0)
 				RefreshMainView();
 		}
@@ -383,7 +374,6 @@ namespace DevExpress.XtraGrid
 
 		#region Scrolling
 
-		/// <summary>Copies the shown view's scroll position to the vertical scroll bar.</summary>
 		internal void UpdateScrollBar()
 		{
 			ColumnView view = shownView as ColumnView;
@@ -453,7 +443,6 @@ namespace DevExpress.XtraGrid
 
 		#region Input from the views' displays
 
-		/// <summary>Mouse input on a view's display, raised as the grid's own, in grid coordinates.</summary>
 		internal void RaiseMouse(MouseEventArgs e, int kind)
 		{
 			switch (kind)
@@ -558,7 +547,6 @@ namespace DevExpress.XtraGrid
 			}
 		}
 
-		/// <summary>A document printing the rows of the default view.</summary>
 		public PrintDocument CreatePrintDocument()
 		{
 			return new GridPrintDocument(DefaultView as ColumnView);
@@ -567,12 +555,10 @@ namespace DevExpress.XtraGrid
 		#endregion
 	}
 
-	/// <summary>Reads the rows of a view's bound list.</summary>
 	public class ViewDataController
 	{
 		private IList list;
 		private PropertyDescriptorCollection properties = new PropertyDescriptorCollection(null);
-		private bool valid;
 
 		public ViewDataController()
 		{
@@ -582,21 +568,14 @@ namespace DevExpress.XtraGrid
 
 		public object ListSource { get { return list; } }
 		internal PropertyDescriptorCollection Properties { get { return properties; } }
-		internal bool IsValid { get { return valid; } }
 		internal int ListCount { get { return list == null ? 0 : list.Count; } }
-
-		internal void Invalidate()
-		{
-			valid = false;
-		}
 
 		internal void SetList(IList value)
 		{
-			IBindingList old = list as IBindingList;
-			if (old != null)
-				old.ListChanged -= new ListChangedEventHandler(OnListChanged);
+			if (value == list)
+				return;
+			Detach();
 			list = value;
-			valid = true;
 			properties = value == null ? new PropertyDescriptorCollection(null) : ListBindingHelper.GetListItemProperties(value);
 			IBindingList bindingList = value as IBindingList;
 			if (bindingList != null)
@@ -609,6 +588,9 @@ namespace DevExpress.XtraGrid
 			IBindingList old = list as IBindingList;
 			if (old != null)
 				old.ListChanged -= new ListChangedEventHandler(OnListChanged);
+			System.Data.DataView view = list as System.Data.DataView;
+			if (view != null && view.Table != null && view != view.Table.DefaultView)
+				view.Dispose();
 			list = null;
 		}
 
@@ -617,7 +599,6 @@ namespace DevExpress.XtraGrid
 			return list != null && index >= 0 && index < list.Count ? list[index] : null;
 		}
 
-		/// <summary>Index of the row being added through AddNew, or -1.</summary>
 		internal int NewRowIndex
 		{
 			get
@@ -637,7 +618,6 @@ namespace DevExpress.XtraGrid
 				View.OnListChanged(e);
 		}
 
-		/// <summary>Rereads the list; without the rows keeper the selection is dropped.</summary>
 		protected virtual void DoRefresh(bool useRowsKeeper)
 		{
 			DoRefreshCore(useRowsKeeper);
@@ -657,7 +637,6 @@ namespace DevExpress.XtraGrid
 		}
 	}
 
-	/// <summary>Prints the visible columns of a view as a table or its rows as cards, page by page.</summary>
 	internal class GridPrintDocument : PrintDocument
 	{
 		private readonly ColumnView view;
@@ -730,11 +709,14 @@ namespace DevExpress.XtraGrid
 				StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
 				format.Trimming = StringTrimming.EllipsisCharacter;
 				format.LineAlignment = StringAlignment.Center;
-				g.FillRectangle(Brushes.LightGray, area.Left, y, lefts[columns.Length] - area.Left, lineHeight);
-				for (int i = 0; i < columns.Length; i++)
-					g.DrawString(columns[i].GetCaption(), font, Brushes.Black, new RectangleF(lefts[i] + 2, y, lefts[i + 1] - lefts[i] - 4, lineHeight), format);
-				y += lineHeight;
 				int top = y;
+				if (options.PrintHeader)
+				{
+					g.FillRectangle(Brushes.LightGray, area.Left, y, lefts[columns.Length] - area.Left, lineHeight);
+					for (int i = 0; i < columns.Length; i++)
+						g.DrawString(columns[i].GetCaption(), font, Brushes.Black, new RectangleF(lefts[i] + 2, y, lefts[i + 1] - lefts[i] - 4, lineHeight), format);
+					y += lineHeight;
+				}
 				while (nextRow < view.RowCount && y + lineHeight <= area.Bottom)
 				{
 					for (int i = 0; i < columns.Length; i++)
@@ -746,7 +728,7 @@ namespace DevExpress.XtraGrid
 				}
 				if (options.PrintVertLines)
 					foreach (int x in lefts)
-						g.DrawLine(Pens.Gray, x, top - lineHeight, x, y);
+						g.DrawLine(Pens.Gray, x, top, x, y);
 				format.Dispose();
 			}
 			e.HasMorePages = nextRow < view.RowCount;
@@ -758,7 +740,6 @@ namespace DevExpress.XtraGrid.Columns
 {
 	public enum ColumnFilterType { None, Value, Custom, AutoFilter }
 
-	/// <summary>The filter set on a column, as a filter expression of the DataView kind.</summary>
 	public class ColumnFilterInfo
 	{
 		public ColumnFilterInfo()
@@ -767,7 +748,7 @@ namespace DevExpress.XtraGrid.Columns
 		}
 
 		public ColumnFilterInfo(string filterString)
-			: this(filterString, filterString, null, string.IsNullOrEmpty(filterString) ? ColumnFilterType.None : ColumnFilterType.Custom)
+			: this(filterString, filterString, null, ColumnFilterType.Custom)
 		{
 		}
 
@@ -789,15 +770,17 @@ namespace DevExpress.XtraGrid.Columns
 	{
 		public OptionsColumn()
 		{
-			AllowEdit = AllowFocus = AllowGroup = AllowMove = AllowSize = AllowSort = true;
+			AllowEdit = AllowFocus = AllowIncrementalSearch = AllowMove = AllowSize = true;
+			AllowGroup = AllowSort = DevExpress.Utils.DefaultBoolean.Default;
 		}
 
 		public bool AllowEdit { get; set; }
 		public bool AllowFocus { get; set; }
-		public bool AllowGroup { get; set; }
+		public DevExpress.Utils.DefaultBoolean AllowGroup { get; set; }
+		public bool AllowIncrementalSearch { get; set; }
 		public bool AllowMove { get; set; }
 		public bool AllowSize { get; set; }
-		public bool AllowSort { get; set; }
+		public DevExpress.Utils.DefaultBoolean AllowSort { get; set; }
 		public bool FixedWidth { get; set; }
 		public bool ReadOnly { get; set; }
 	}
@@ -812,7 +795,6 @@ namespace DevExpress.XtraGrid.Columns
 		public bool AllowFilter { get; set; }
 	}
 
-	/// <summary>A column of a view, bound to a field of the data source by FieldName.</summary>
 	public class GridColumn : Component
 	{
 		private string fieldName = string.Empty;
@@ -833,15 +815,12 @@ namespace DevExpress.XtraGrid.Columns
 			OptionsColumn = new OptionsColumn();
 			OptionsFilter = new OptionsColumnFilter();
 			AppearanceCell = new DevExpress.Utils.AppearanceObject();
-			AppearanceHeader = new DevExpress.Utils.AppearanceObject();
 		}
 
 		public string Name { get; set; }
-		public object Tag { get; set; }
 		public OptionsColumn OptionsColumn { get; private set; }
 		public OptionsColumnFilter OptionsFilter { get; private set; }
 		public DevExpress.Utils.AppearanceObject AppearanceCell { get; private set; }
-		public DevExpress.Utils.AppearanceObject AppearanceHeader { get; private set; }
 		public ColumnFilterMode FilterMode { get; set; }
 		public ColumnSortMode SortMode { get; set; }
 		public int GroupIndex { get; set; }
@@ -894,7 +873,6 @@ namespace DevExpress.XtraGrid.Columns
 			get { return OwnerView == null ? -1 : OwnerView.Columns.IndexOf(this); }
 		}
 
-		/// <summary>Position among the visible columns, -1 when hidden.</summary>
 		public int VisibleIndex
 		{
 			get { return OwnerView == null ? visibleIndex : Array.IndexOf(OwnerView.GetVisibleColumns(), this); }
@@ -974,15 +952,15 @@ namespace DevExpress.XtraGrid.Columns
 			}
 		}
 
-		/// <summary>The editor in force: ColumnEdit, or the column's own text editor.</summary>
 		public RepositoryItem RealColumnEdit
 		{
 			get
 			{
 				if (columnEdit != null)
 					return columnEdit;
-				if (defaultEdit == null)
-					defaultEdit = new RepositoryItemTextEdit();
+				bool check = ColumnType == typeof(bool);
+				if (defaultEdit == null || defaultEdit is RepositoryItemCheckEdit != check)
+					defaultEdit = check ? new RepositoryItemCheckEdit() : (RepositoryItem)new RepositoryItemTextEdit();
 				return defaultEdit;
 			}
 		}
@@ -1009,7 +987,6 @@ namespace DevExpress.XtraGrid.Columns
 				GroupIndex = 0;
 		}
 
-		/// <summary>Sets the width to fit the caption and the shown cell texts.</summary>
 		public void BestFit()
 		{
 			if (OwnerView != null)
@@ -1125,7 +1102,6 @@ namespace DevExpress.XtraGrid.Scrolling
 		}
 	}
 
-	/// <summary>Creates the scroll bars of a view.</summary>
 	public class ScrollInfo
 	{
 		private HCrkScrollBar hScroll;
@@ -1137,7 +1113,7 @@ namespace DevExpress.XtraGrid.Scrolling
 
 		public BaseView View { get; private set; }
 
-		public HCrkScrollBar HScroll
+		internal HCrkScrollBar HScroll
 		{
 			get
 			{
@@ -1162,7 +1138,7 @@ namespace DevExpress.XtraGrid.Localization
 	public enum GridStringId
 	{
 		MenuColumnSortAscending, MenuColumnSortDescending, MenuColumnClearSorting, MenuColumnBestFit,
-		MenuColumnBestFitAllColumns, MenuColumnFilter, MenuColumnFilterEditor, MenuFooterSum
+		MenuColumnBestFitAllColumns, MenuFooterSum
 	}
 }
 
@@ -1171,7 +1147,6 @@ namespace DevExpress.XtraGrid.Menu
 	using DevExpress.Utils.Menu;
 	using DevExpress.XtraGrid.Localization;
 
-	/// <summary>The menu a view offers for a column header.</summary>
 	public class GridViewMenu : DXPopupMenu
 	{
 		public GridViewMenu(GridView view)
@@ -1189,11 +1164,6 @@ namespace DevExpress.XtraGrid.Menu
 			menu.Add(GridStringId.MenuColumnClearSorting, "Clear Sorting", delegate { view.SortBy(column, ColumnSortOrder.None); }, false);
 			menu.Add(GridStringId.MenuColumnBestFit, "Best Fit", delegate { column.BestFit(); }, true);
 			menu.Add(GridStringId.MenuColumnBestFitAllColumns, "Best Fit (all columns)", delegate { view.BestFitColumns(); }, false);
-			if (column.OptionsFilter.AllowFilter && view.OptionsCustomization.AllowFilter)
-			{
-				menu.Add(GridStringId.MenuColumnFilter, "Filter...", delegate { view.ShowCustomFilterDialog(column); }, true);
-				menu.Add(GridStringId.MenuColumnFilterEditor, "Filter Editor...", delegate { view.ShowFilterEditor(column); }, false);
-			}
 			return menu;
 		}
 
@@ -1209,52 +1179,10 @@ namespace DevExpress.XtraGrid.Menu
 
 namespace DevExpress.XtraGrid.Filter
 {
-	/// <summary>Asks for one condition on a column and sets it as the column's filter.</summary>
 	public class FilterCustomDialog : Form
 	{
-		private readonly GridColumn column;
-		private readonly ComboBox operators = new ComboBox();
-		private readonly TextBox value = new TextBox();
-
 		public FilterCustomDialog(GridColumn column)
 		{
-			this.column = column;
-			Text = "Custom Filter";
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MinimizeBox = MaximizeBox = false;
-			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(360, 110);
-			Label label = new Label();
-			label.Text = "Show rows where " + column.Caption + ":";
-			label.SetBounds(10, 10, 340, 20);
-			operators.DropDownStyle = ComboBoxStyle.DropDownList;
-			operators.Items.AddRange(new object[] { "=", "<>", "<", ">", "<=", ">=", "LIKE" });
-			operators.SelectedIndex = 0;
-			operators.SetBounds(10, 35, 80, 21);
-			value.SetBounds(100, 35, 250, 21);
-			Button ok = new Button();
-			ok.Text = "OK";
-			ok.DialogResult = DialogResult.OK;
-			ok.SetBounds(194, 75, 75, 25);
-			Button cancel = new Button();
-			cancel.Text = "Cancel";
-			cancel.DialogResult = DialogResult.Cancel;
-			cancel.SetBounds(275, 75, 75, 25);
-			AcceptButton = ok;
-			CancelButton = cancel;
-			Controls.AddRange(new Control[] { label, operators, value, ok, cancel });
-		}
-
-		protected override void OnClosed(EventArgs e)
-		{
-			if (DialogResult == DialogResult.OK)
-			{
-				string text = value.Text.Replace("'", "''");
-				string filter = value.Text.Length == 0 ? string.Empty :
-					string.Format("[{0}] {1} '{2}'", column.FieldName, operators.Text, text);
-				column.FilterInfo = new ColumnFilterInfo(filter, filter, value.Text, ColumnFilterType.Custom);
-			}
-			base.OnClosed(e);
 		}
 	}
 }
@@ -1263,45 +1191,10 @@ namespace DevExpress.XtraGrid.FilterEditor
 {
 	using DevExpress.XtraEditors.Filtering;
 
-	/// <summary>Edits the whole filter expression of a view.</summary>
 	public class FilterBuilder : Form
 	{
-		private readonly ColumnView view;
-		private readonly TextBox expression = new TextBox();
-
 		public FilterBuilder(FilterColumnCollection columns, object menuManager, UserLookAndFeel lookAndFeel, ColumnView view, FilterColumn defaultColumn)
 		{
-			this.view = view;
-			Text = "Filter Editor";
-			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(420, 160);
-			Label label = new Label();
-			label.Text = "Filter expression, e.g. [Field] > 10 AND [Name] LIKE 'A%':";
-			label.SetBounds(10, 10, 400, 20);
-			expression.Multiline = true;
-			expression.Text = view.ActiveFilterString;
-			expression.SetBounds(10, 35, 400, 80);
-			expression.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-			Button ok = new Button();
-			ok.Text = "OK";
-			ok.DialogResult = DialogResult.OK;
-			ok.SetBounds(254, 125, 75, 25);
-			ok.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			Button cancel = new Button();
-			cancel.Text = "Cancel";
-			cancel.DialogResult = DialogResult.Cancel;
-			cancel.SetBounds(335, 125, 75, 25);
-			cancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-			AcceptButton = ok;
-			CancelButton = cancel;
-			Controls.AddRange(new Control[] { label, expression, ok, cancel });
-		}
-
-		protected override void OnClosed(EventArgs e)
-		{
-			if (DialogResult == DialogResult.OK)
-				view.ActiveFilterString = expression.Text.Trim();
-			base.OnClosed(e);
 		}
 	}
 }
@@ -1320,13 +1213,11 @@ namespace DevExpress.XtraEditors.Controls
 			ErrorText = errorText;
 			Value = value;
 			ExceptionMode = ExceptionMode.DisplayError;
-			WindowCaption = "Error";
 		}
 
 		public Exception Exception { get; private set; }
 		public string ErrorText { get; set; }
 		public object Value { get; private set; }
 		public ExceptionMode ExceptionMode { get; set; }
-		public string WindowCaption { get; set; }
 	}
 }

@@ -7,13 +7,11 @@ using DevExpress.LookAndFeel;
 
 namespace DevExpress.XtraPrinting
 {
-	/// <summary>A component that can print itself.</summary>
 	public interface IPrintable
 	{
 		PrintDocument CreatePrintDocument();
 	}
 
-	/// <summary>Page settings shared by the print links.</summary>
 	public class PrintingSystem
 	{
 		private readonly PageSettings pageSettings = new PageSettings();
@@ -31,7 +29,6 @@ namespace DevExpress.XtraPrinting
 		}
 	}
 
-	/// <summary>Previews and prints a printable component.</summary>
 	public class PrintableComponentLink
 	{
 		public PrintingSystem PrintingSystem { get; set; }
@@ -57,7 +54,6 @@ namespace DevExpress.XtraPrinting
 
 namespace DevExpress.XtraPrinting.Preview
 {
-	/// <summary>Registry key where the preview form keeps its layout.</summary>
 	public class PrintPreviewFormExBase
 	{
 		public static string fLayoutKey;

@@ -21,19 +21,12 @@ namespace Devart.Data.Export.Dbf
 			Scale = 2;
 		}
 
-		/// <summary>
-		/// Decimal places of fractional numbers.
-		/// </summary>
 		public byte Scale { get; set; }
 	}
 }
 
 namespace Devart.Data.Export
 {
-	/// <summary>
-	/// Writes the rows to a dBASE III file: numbers as N fields, dates as D, booleans as L and
-	/// everything else as C fields as wide as the longest value (at most 254).
-	/// </summary>
 	public class DbfExporter : ExportBase<DbfOptions>
 	{
 		private string fileName;
@@ -146,9 +139,6 @@ namespace Devart.Data.Export
 			return Options.Scale;
 		}
 
-		/// <summary>
-		/// A unique upper-case field name of at most 10 letters, digits or underscores.
-		/// </summary>
 		private static string GetFieldName(string caption, int index, HashSet<string> names)
 		{
 			StringBuilder name = new StringBuilder();
@@ -178,10 +168,6 @@ namespace Devart.Data.Export.Odbc
 		public string ConnectionString { get; set; }
 	}
 
-	/// <summary>
-	/// Writes the rows into a table of an ODBC data source; the table is created when it does
-	/// not exist yet.
-	/// </summary>
 	public class OdbcExporter : ExportBase<OdbcOptions>
 	{
 		private OdbcConnection connection;
@@ -264,9 +250,6 @@ namespace Devart.Data.Export.Odbc
 
 namespace Devart.Data.Export.Access
 {
-	/// <summary>
-	/// Access target file and password; the Get/Set methods are other names of the properties.
-	/// </summary>
 	public class AccessOptions
 	{
 		public AccessOptions()
@@ -300,10 +283,6 @@ namespace Devart.Data.Export.Access
 	}
 }
 
-/// <summary>
-/// Access export: writing .mdb files needs the Jet engine, which this system does not have, so
-/// Export reports that.
-/// </summary>
 public class AccessExport : ExportBase<AccessOptions>
 {
 	protected override void BeginExport(string fileName, IList<ExportColumn> exportColumns, Type[] types)
@@ -320,9 +299,6 @@ public class AccessExport : ExportBase<AccessOptions>
 	}
 }
 
-/// <summary>
-/// ODBC data sources of the driver manager.
-/// </summary>
 public static class OdbcUtils
 {
 	[DllImport("odbc32.dll")]
@@ -338,9 +314,6 @@ public static class OdbcUtils
 	[DllImport("odbc32.dll")]
 	private static extern short SQLFreeHandle(short handleType, IntPtr handle);
 
-	/// <summary>
-	/// The names of the user and system data sources; empty when no driver manager is present.
-	/// </summary>
 	public static string[] GetDataSourceNames()
 	{
 		List<string> names = new List<string>();
@@ -375,10 +348,6 @@ public static class OdbcUtils
 		return names.ToArray();
 	}
 
-	/// <summary>
-	/// Would show the driver manager's connection dialog; no such dialog is available here, so
-	/// null is returned.
-	/// </summary>
 	public static string DriverConnect(IntPtr parentWindow)
 	{
 		return null;

@@ -33,9 +33,6 @@ namespace Devart.Data.Export
 		Landscape
 	}
 
-	/// <summary>
-	/// Paper sizes, in the order the print options list them.
-	/// </summary>
 	public enum PageFormat
 	{
 		A3,
@@ -48,22 +45,8 @@ namespace Devart.Data.Export
 
 	public class RowExportingEventArgs : EventArgs
 	{
-		private long rowIndex;
-
-		public RowExportingEventArgs(long rowIndex)
-		{
-			this.rowIndex = rowIndex;
-		}
-
-		public long RowIndex
-		{
-			get { return rowIndex; }
-		}
 	}
 
-	/// <summary>
-	/// A row failed; the handler sets Action to skip it (Ignore), try again (Retry) or stop (Cancel).
-	/// </summary>
 	public class RowErrorEventArgs : EventArgs
 	{
 		private Exception exception;
@@ -82,9 +65,6 @@ namespace Devart.Data.Export
 		public RowErrorAction Action { get; set; }
 	}
 
-	/// <summary>
-	/// One exported column: the source field, its caption in the output and a .NET format string.
-	/// </summary>
 	public class ExportColumn
 	{
 		public string FieldName { get; set; }
@@ -92,19 +72,12 @@ namespace Devart.Data.Export
 		public string Format { get; set; }
 	}
 
-	/// <summary>
-	/// The exported columns; StringFormat wraps text values ("{0}"), BooleanFormat gives the
-	/// true and false texts separated by ';' or ','.
-	/// </summary>
 	public class ExportColumnCollection : Collection<ExportColumn>
 	{
 		public string StringFormat { get; set; }
 		public string BooleanFormat { get; set; }
 	}
 
-	/// <summary>
-	/// Colors, fonts and line of an exported table.
-	/// </summary>
 	public class TableStyle<TLineWidth>
 	{
 		public TableStyle()
@@ -148,10 +121,6 @@ namespace Devart.Data.Export
 		public string Text { get; set; }
 	}
 
-	/// <summary>
-	/// Paper, orientation, margins (in the unit set by SetUnit: millimeters or inches), header and
-	/// footer of a paged export.
-	/// </summary>
 	public class PageOptions<TPageHeader, TSizeUnit, TDataUnit> where TPageHeader : new()
 	{
 		public PageOptions()
@@ -174,9 +143,6 @@ namespace Devart.Data.Export
 		public TPageHeader FooterOptions { get; set; }
 		public bool IsMetric { get; set; }
 
-		/// <summary>
-		/// The first enum value is metric; switching converts the margins.
-		/// </summary>
 		public void SetUnit(TSizeUnit unit)
 		{
 			bool metric = Convert.ToInt32(unit, CultureInfo.InvariantCulture) == 0;
@@ -195,9 +161,6 @@ namespace Devart.Data.Export
 			return IsMetric ? value * 72f / 25.4f : value * 72f;
 		}
 
-		/// <summary>
-		/// The paper size in points, turned for landscape.
-		/// </summary>
 		public SizeF GetPaperSize()
 		{
 			SizeF size;
@@ -224,11 +187,6 @@ namespace Devart.Data.Export
 		public TPageOptions PageOptions { get; set; }
 	}
 
-	/// <summary>
-	/// Base of the exporters: reads the data source (a DataTable or an IDataReader), applies the
-	/// column list and the range, raises RowExporting and RowError, and hands the rows to the
-	/// format writer.
-	/// </summary>
 	public abstract class ExporterBase
 	{
 		private ExportColumnCollection columns = new ExportColumnCollection();
@@ -259,9 +217,6 @@ namespace Devart.Data.Export
 			cancelled = true;
 		}
 
-		/// <summary>
-		/// Writes the rows to the file (or, for database formats, the table) named.
-		/// </summary>
 		public void Export(string fileName)
 		{
 			cancelled = false;
@@ -297,7 +252,7 @@ namespace Devart.Data.Export
 					for (int i = 0; i < ordinals.Length; i++)
 						values[i] = reader.GetValue(ordinals[i]);
 					if (RowExporting != null)
-						RowExporting(this, new RowExportingEventArgs(written));
+						RowExporting(this, new RowExportingEventArgs());
 					if (!WriteRowChecked(values))
 						break;
 					written++;
@@ -311,9 +266,6 @@ namespace Devart.Data.Export
 			}
 		}
 
-		/// <summary>
-		/// Writes a row; a failure is offered to RowError. False stops the export.
-		/// </summary>
 		private bool WriteRowChecked(object[] values)
 		{
 			while (true)
@@ -340,10 +292,6 @@ namespace Devart.Data.Export
 		protected abstract void WriteRow(object[] values);
 		protected abstract void EndExport();
 
-		/// <summary>
-		/// The value as text: numbers and dates through the column format, booleans through the
-		/// boolean format, text through the string format.
-		/// </summary>
 		protected string FormatValue(object value, ExportColumn column)
 		{
 			if (value == null || value is DBNull)
@@ -366,27 +314,21 @@ namespace Devart.Data.Export
 		}
 
 		#region Option files
-		/// <summary>
-		/// Writes the options to an XML file.
-		/// </summary>
 		public void SaveOptions(string fileName)
 		{
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Indent = true;
 			using (XmlWriter writer = XmlWriter.Create(fileName, settings))
 			{
-				writer.WriteStartElement("ExportOptions");
-				writer.WriteAttributeString("Type", GetType().Name);
+				writer.WriteStartDocument();
+				writer.WriteStartElement(OptionsObject.GetType().Name);
 				writer.WriteElementString("StartRecordIndex", StartRecordIndex.ToString(CultureInfo.InvariantCulture));
 				writer.WriteElementString("ExportRecordCount", ExportRecordCount.ToString(CultureInfo.InvariantCulture));
-				WriteObject(writer, "Options", OptionsObject);
+				WriteProperties(writer, OptionsObject);
 				writer.WriteEndElement();
 			}
 		}
 
-		/// <summary>
-		/// Reads options written by SaveOptions; unknown elements are skipped.
-		/// </summary>
 		public void LoadOptions(string fileName)
 		{
 			XmlDocument document = new XmlDocument();
@@ -394,20 +336,16 @@ namespace Devart.Data.Export
 			document.PreserveWhitespace = true;
 			document.Load(fileName);
 			XmlElement root = document.DocumentElement;
-			if (root == null || root.Name != "ExportOptions" || root.GetAttribute("Type") != GetType().Name)
+			if (root == null || root.Name != OptionsObject.GetType().Name)
 				throw new ArgumentException("The file does not hold options of this export format.");
 			foreach (XmlNode node in root.ChildNodes)
 			{
-				XmlElement element = node as XmlElement;
-				if (element == null)
-					continue;
-				if (element.Name == "StartRecordIndex")
-					StartRecordIndex = int.Parse(element.InnerText, CultureInfo.InvariantCulture);
-				else if (element.Name == "ExportRecordCount")
-					ExportRecordCount = int.Parse(element.InnerText, CultureInfo.InvariantCulture);
-				else if (element.Name == "Options")
-					ReadObject(element, OptionsObject);
+				if (node.Name == "StartRecordIndex")
+					StartRecordIndex = int.Parse(node.InnerText, CultureInfo.InvariantCulture);
+				else if (node.Name == "ExportRecordCount")
+					ExportRecordCount = int.Parse(node.InnerText, CultureInfo.InvariantCulture);
 			}
+			ReadObject(root, OptionsObject);
 		}
 
 		private static bool IsValueType(Type type)
@@ -416,9 +354,8 @@ namespace Devart.Data.Export
 				type == typeof(Color) || type == typeof(Font) || type == typeof(Encoding);
 		}
 
-		private static void WriteObject(XmlWriter writer, string name, object value)
+		private static void WriteProperties(XmlWriter writer, object value)
 		{
-			writer.WriteStartElement(name);
 			foreach (PropertyInfo property in value.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			{
 				if (property.GetIndexParameters().Length > 0 || !property.CanRead)
@@ -429,9 +366,12 @@ namespace Devart.Data.Export
 				if (IsValueType(property.PropertyType) && property.CanWrite)
 					writer.WriteElementString(property.Name, ToText(propertyValue));
 				else if (!IsValueType(property.PropertyType) && property.PropertyType.IsClass)
-					WriteObject(writer, property.Name, propertyValue);
+				{
+					writer.WriteStartElement(property.Name);
+					WriteProperties(writer, propertyValue);
+					writer.WriteEndElement();
+				}
 			}
-			writer.WriteEndElement();
 		}
 
 		private static void ReadObject(XmlElement element, object target)
@@ -474,9 +414,6 @@ namespace Devart.Data.Export
 		#endregion
 	}
 
-	/// <summary>
-	/// An exporter with its format options; k and GetOptions are other names of Options.
-	/// </summary>
 	public abstract class ExportBase<TOptions> : ExporterBase where TOptions : new()
 	{
 		private TOptions options = new TOptions();

@@ -58,9 +58,6 @@ namespace Devart.Data.Export.Pdf
 		public PrintableFormatOptions<PageOptions<PdfPageHeader, PdfSizeUnit, float>> PrintableFormatOptions { get; set; }
 	}
 
-	/// <summary>
-	/// Writes the rows as a PDF table over as many pages as needed.
-	/// </summary>
 	public class PdfExporter : ExportBase<PdfOptions>
 	{
 		private string fileName;
@@ -170,9 +167,6 @@ namespace Devart.Data.Export.Pdf
 			}
 		}
 
-		/// <summary>
-		/// Column widths in proportion to their widest text, filling the printable width.
-		/// </summary>
 		private double[] GetColumnWidths(double width, XFont headerFont, XFont rowFont)
 		{
 			double[] widths = new double[columns.Count];
@@ -237,9 +231,6 @@ namespace Devart.Data.Export.Rtf
 
 namespace Devart.Data.Export
 {
-	/// <summary>
-	/// Writes the rows as an RTF document with one table.
-	/// </summary>
 	public class RtfExporter : ExportBase<RtfOptions>
 	{
 		private StreamWriter writer;
@@ -314,10 +305,6 @@ namespace Devart.Data.Export
 			writer.WriteLine(row.ToString());
 		}
 
-		/// <summary>
-		/// RTF text: control characters escaped, characters beyond ASCII as \u codes (or '?' when
-		/// Unicode is off).
-		/// </summary>
 		private string Escape(string text)
 		{
 			StringBuilder result = new StringBuilder();
@@ -356,9 +343,6 @@ namespace Devart.Data.Export
 
 namespace Devart.Data.Export.Excel
 {
-	/// <summary>
-	/// Border lines, in the order of the spreadsheet border styles.
-	/// </summary>
 	public enum BorderLineStyle
 	{
 		None,
@@ -407,9 +391,6 @@ namespace Devart.Data.Export.Excel
 		public PrintableFormatOptions<PageOptions<ExcelPageHeader, ExcelSizeUnit, float>> PrintableFormatOptions { get; set; }
 	}
 
-	/// <summary>
-	/// Writes the rows to an Excel 97-2003 workbook, a new sheet every 65535 rows.
-	/// </summary>
 	public class ExcelExporter : ExportBase<ExcelOptions>
 	{
 		private const int MaxRows = 65536;
@@ -493,9 +474,6 @@ namespace Devart.Data.Export.Excel
 			workbook = null;
 		}
 
-		/// <summary>
-		/// Starts a sheet with the page setup and the header row.
-		/// </summary>
 		private void NewSheet()
 		{
 			sheet = workbook.CreateSheet("Sheet" + (workbook.NumberOfSheets + 1));

@@ -36,10 +36,6 @@ namespace Devart.Data.Export.Csv
 		}
 	}
 
-	/// <summary>
-	/// Writes the rows as delimited text; a value holding the delimiter, the qualifier or a line
-	/// break is put in qualifiers, with qualifiers inside doubled.
-	/// </summary>
 	public class CsvExporter : ExportBase<CsvOptions>
 	{
 		private StreamWriter writer;
@@ -139,10 +135,6 @@ namespace Devart.Data.Export.Text
 		}
 	}
 
-	/// <summary>
-	/// Writes the rows as a fixed-width text table, each column as wide as its longest text (at
-	/// most MaxColumn); tabs in values become Indent.
-	/// </summary>
 	public class TextExporter : ExportBase<TextOptions>
 	{
 		private string fileName;
@@ -221,10 +213,6 @@ namespace Devart.Data.Export.Text
 
 namespace Devart.Data.Export.Xml
 {
-	/// <summary>
-	/// XML options; a(Encoding)/c() set and get the encoding, a(bool)/a() whether the schema is
-	/// written.
-	/// </summary>
 	public class XmlOptions
 	{
 		public XmlOptions()
@@ -260,9 +248,6 @@ namespace Devart.Data.Export.Xml
 
 namespace Devart.Data.Export
 {
-	/// <summary>
-	/// Writes the rows as an XML data set, with its schema if asked.
-	/// </summary>
 	public class DataExportInstance : ExportBase<XmlOptions>
 	{
 		private string fileName;
@@ -313,9 +298,6 @@ namespace Devart.Data.Export.Html
 		public TableStyle<int> TableStyle { get; set; }
 	}
 
-	/// <summary>
-	/// Writes the rows as an HTML page with one table in the colors and fonts of the table style.
-	/// </summary>
 	public class HtmlExporter : ExportBase<HtmlOptions>
 	{
 		private StreamWriter writer;

@@ -11,9 +11,6 @@ namespace VelneNo.Syntax
 	{
 	}
 
-	/// <summary>
-	/// A list of completion items; the provider is also an ICollection of its item texts.
-	/// </summary>
 	public interface ICodeCompletionList : ICodeCompletionProvider
 	{
 		bool MaxMatch { get; }
@@ -26,17 +23,11 @@ namespace VelneNo.Syntax
 	{
 	}
 
-	/// <summary>
-	/// A hint that shows one text.
-	/// </summary>
 	public class QuickInfo : ICodeCompletionProvider
 	{
 		public string Text { get; set; }
 
-		public override string ToString()
-		{
-			return Text;
-		}
+		public override string ToString() => Text;
 	}
 
 	public class ParameterInfo : QuickInfo, IParameterInfo
@@ -61,9 +52,6 @@ namespace VelneNo.Editor
 		None, UserRequest, ListMembers, ParameterInfo, QuickInfo, CompleteWord, CodeSnippets, OnEnter, OnTab, KeyPress
 	}
 
-	/// <summary>
-	/// What a completion request is about; a parser fills Provider and NeedShow.
-	/// </summary>
 	public class CodeCompletionArgs : EventArgs
 	{
 		public CodeCompletionType CompletionType;
@@ -88,10 +76,7 @@ namespace VelneNo.Editor
 	{
 		public readonly bool Accepted;
 
-		public ClosingEventArgs(bool accepted)
-		{
-			Accepted = accepted;
-		}
+		public ClosingEventArgs(bool accepted) => Accepted = accepted;
 	}
 
 	public delegate void ClosingEventHandler(object sender, ClosingEventArgs e);
@@ -118,10 +103,6 @@ namespace VelneNo.Editor
 		void Update();
 	}
 
-	/// <summary>
-	/// A borderless popup shown below the text it completes; it closes on Escape or when the
-	/// editor loses the focus.
-	/// </summary>
 	public class CodeCompletionWindow : Form, ICodeCompletionWindow
 	{
 		private SyntaxEdit owner;
@@ -140,25 +121,16 @@ namespace VelneNo.Editor
 			owner.LostFocus += delegate { if ((CompletionFlags & CodeCompletionFlags.CloseOnLostFocus) != 0 && !ContainsFocus) CloseDelayed(false); };
 		}
 
-		protected override bool ShowWithoutActivation
-		{
-			get { return true; }
-		}
+		protected override bool ShowWithoutActivation => true;
 
 		public CodeCompletionFlags CompletionFlags { get; set; }
 		public Point StartPos { get; set; }
 		public Point EndPos { get; set; }
 		public Point DisplayPos { get; set; }
 
-		public ICodeCompletionProvider Provider
-		{
-			get { return provider; }
-		}
+		public ICodeCompletionProvider Provider => provider;
 
-		public Control OwnerControl
-		{
-			get { return owner; }
-		}
+		public Control OwnerControl => owner;
 
 		public Control PopupControl
 		{
@@ -182,34 +154,16 @@ namespace VelneNo.Editor
 
 		public new event ClosingEventHandler Closing;
 
-		public SyntaxEdit GetSyntaxEdit()
-		{
-			return owner;
-		}
+		public SyntaxEdit GetSyntaxEdit() => owner;
 
-		public bool IsFocused()
-		{
-			return ContainsFocus;
-		}
+		public bool IsFocused() => ContainsFocus;
 
-		protected internal virtual bool ContainsControl(Control control)
-		{
-			return control != null && (control == this || Contains(control));
-		}
+		public virtual bool ContainsControl(Control control) => control != null && (control == this || Contains(control));
 
-		protected virtual Control CreatePopupControl()
-		{
-			return new Panel();
-		}
+		protected virtual Control CreatePopupControl() => new Panel();
 
-		protected virtual void SetProvider(ICodeCompletionProvider provider)
-		{
-			this.provider = provider;
-		}
+		protected virtual void SetProvider(ICodeCompletionProvider provider) => this.provider = provider;
 
-		/// <summary>
-		/// Shows the window for a provider at a screen point.
-		/// </summary>
 		internal void Show(ICodeCompletionProvider provider, Point location, Point startPos, Point endPos, Point displayPos)
 		{
 			SetProvider(provider);
@@ -228,25 +182,16 @@ namespace VelneNo.Editor
 				Show(owner.FindForm());
 		}
 
-		protected virtual void DoHide()
-		{
-			Hide();
-		}
+		protected virtual void DoHide() => Hide();
 
-		/// <summary>
-		/// Keeps a window of the current size inside the screen.
-		/// </summary>
-		protected internal virtual void EnsureVisible(ref Point position)
+		protected virtual void EnsureVisible(ref Point position)
 		{
 			Rectangle screen = Screen.GetWorkingArea(position);
 			position.X = Math.Max(screen.Left, Math.Min(position.X, screen.Right - Width));
 			position.Y = Math.Max(screen.Top, Math.Min(position.Y, screen.Bottom - Height));
 		}
 
-		public void Close(bool accept)
-		{
-			Close(accept, true);
-		}
+		public void Close(bool accept) => Close(accept, true);
 
 		public virtual void Close(bool accept, bool setFocus)
 		{
@@ -271,10 +216,7 @@ namespace VelneNo.Editor
 		{
 		}
 
-		protected void DoMouseWheel(object sender, MouseEventArgs e)
-		{
-			owner.Scrolling.WindowOriginY -= Math.Sign(e.Delta) * 3;
-		}
+		protected void DoMouseWheel(object sender, MouseEventArgs e) => owner.Scrolling.WindowOriginY -= Math.Sign(e.Delta) * 3;
 
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
@@ -287,9 +229,6 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// The control that shows a hint's text.
-	/// </summary>
 	public class CompletionHint : Control
 	{
 		private ICodeCompletionProvider provider;
@@ -332,10 +271,7 @@ namespace VelneNo.Editor
 		{
 		}
 
-		protected override Control CreatePopupControl()
-		{
-			return new CompletionHint();
-		}
+		protected override Control CreatePopupControl() => new CompletionHint();
 
 		protected override void SetProvider(ICodeCompletionProvider provider)
 		{
@@ -352,9 +288,6 @@ namespace VelneNo.Editor
 			base.DoShow(position);
 		}
 
-		/// <summary>
-		/// Moves the hint below its text range.
-		/// </summary>
 		protected virtual void UpdateHint()
 		{
 			SyntaxEdit edit = GetSyntaxEdit();
@@ -363,14 +296,8 @@ namespace VelneNo.Editor
 			Location = location;
 		}
 
-		protected virtual bool NeedToClose()
-		{
-			return !IsPositionValid();
-		}
+		protected virtual bool NeedToClose() => !IsPositionValid();
 
-		/// <summary>
-		/// Whether the caret is still within the hint's range.
-		/// </summary>
 		protected bool IsPositionValid()
 		{
 			Point position = GetSyntaxEdit().Position;
@@ -388,9 +315,6 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// The list part of a completion box.
-	/// </summary>
 	public class CodeCompletionEdit : Panel
 	{
 		private CodeCompletionWindow window;
@@ -405,16 +329,9 @@ namespace VelneNo.Editor
 			Controls.Add(ListBox);
 		}
 
-		protected internal virtual bool ContainsControl(Control control)
-		{
-			return control == this || Contains(control);
-		}
+		protected virtual bool ContainsControl(Control control) => control == this || Contains(control);
 	}
 
-	/// <summary>
-	/// The completion list: it narrows to the typed word and puts the chosen item in place of
-	/// StartPos..caret.
-	/// </summary>
 	public class CodeCompletionBox : CodeCompletionWindow, ICodeCompletionBox
 	{
 		private CodeCompletionEdit edit;
@@ -440,10 +357,7 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public Control CodeHint
-		{
-			get { return codeHint; }
-		}
+		public Control CodeHint => codeHint;
 
 		protected override Control CreatePopupControl()
 		{
@@ -452,10 +366,7 @@ namespace VelneNo.Editor
 			return edit;
 		}
 
-		protected internal virtual CodeCompletionEdit CreateCompletionEdit()
-		{
-			return new CodeCompletionEdit(GetSyntaxEdit(), this);
-		}
+		protected virtual CodeCompletionEdit CreateCompletionEdit() => new CodeCompletionEdit(GetSyntaxEdit(), this);
 
 		protected override void SetProvider(ICodeCompletionProvider provider)
 		{
@@ -474,14 +385,8 @@ namespace VelneNo.Editor
 			FindMember();
 		}
 
-		public int GetSelectedIndex()
-		{
-			return ListBox.SelectedIndex;
-		}
+		public int GetSelectedIndex() => ListBox.SelectedIndex;
 
-		/// <summary>
-		/// The text typed from StartPos to the caret.
-		/// </summary>
 		public string GetEditText()
 		{
 			SyntaxEdit owner = GetSyntaxEdit();
@@ -491,9 +396,6 @@ namespace VelneNo.Editor
 			return owner.Lines[caret.Y].Substring(StartPos.X, caret.X - StartPos.X);
 		}
 
-		/// <summary>
-		/// Selects the first item starting with the typed text.
-		/// </summary>
 		protected virtual bool FindMember()
 		{
 			string text = GetEditText();
@@ -508,10 +410,7 @@ namespace VelneNo.Editor
 			return false;
 		}
 
-		public void PerformSearch()
-		{
-			FindMember();
-		}
+		public void PerformSearch() => FindMember();
 
 		internal void TextTyped()
 		{
@@ -520,9 +419,6 @@ namespace VelneNo.Editor
 				Close(false, false);
 		}
 
-		/// <summary>
-		/// Moves in the list for the editor's arrow keys; Tab accepts when AcceptOnTab is set.
-		/// </summary>
 		internal bool ProcessListKey(Keys keyData)
 		{
 			int count = ListBox.Items.Count;

@@ -3,10 +3,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-
-[assembly: InternalsVisibleTo("QueryBuilder")]
 
 namespace VelneNo.Common
 {
@@ -22,9 +19,6 @@ namespace VelneNo.Common
 		Point EndPoint { get; set; }
 	}
 
-	/// <summary>
-	/// A text range; points are X = character, Y = line.
-	/// </summary>
 	public class Range : IRange
 	{
 		public Range(Point startPoint, Point endPoint)
@@ -37,21 +31,12 @@ namespace VelneNo.Common
 		public Point EndPoint { get; set; }
 	}
 
-	/// <summary>
-	/// A list of ranges that follow text edits, with a sorted index (TopRange) for lookups.
-	/// </summary>
 	public class RangeList : ArrayList
 	{
 		private ArrayList topRange = new ArrayList();
 
-		protected ArrayList TopRange
-		{
-			get { return topRange; }
-		}
+		protected ArrayList TopRange => topRange;
 
-		/// <summary>
-		/// Returns the range of the first sorted entry for which the comparer gives 0.
-		/// </summary>
 		protected IRange FindRange(Point point, IComparer comparer)
 		{
 			foreach (VelneNo.Editor.SortRange sortRange in topRange)
@@ -62,10 +47,6 @@ namespace VelneNo.Common
 			return null;
 		}
 
-		/// <summary>
-		/// Shifts a range for an edit of deltaX characters and deltaY lines at (x, y); true when
-		/// the range moved.
-		/// </summary>
 		protected virtual bool UpdatePosition(IRange range, int x, int y, int deltaX, int deltaY)
 		{
 			Point start = Shift(range.StartPoint, x, y, deltaX, deltaY);
@@ -112,9 +93,6 @@ namespace VelneNo.Common
 		void ExcludeClipRect(Rectangle rect);
 	}
 
-	/// <summary>
-	/// Draws on a Graphics with a fixed-pitch cell per character.
-	/// </summary>
 	public class Painter : IPainter
 	{
 		private Font font;
@@ -123,15 +101,9 @@ namespace VelneNo.Common
 		private int fontHeight;
 		private int fontWidth;
 
-		public Painter(Font font)
-		{
-			Font = font;
-		}
+		public Painter(Font font) => Font = font;
 
-		public Graphics Graphics
-		{
-			get { return graphics; }
-		}
+		public Graphics Graphics => graphics;
 
 		public Font Font
 		{
@@ -150,15 +122,9 @@ namespace VelneNo.Common
 		public int FontHeight { get { return fontHeight; } }
 		public int FontWidth { get { return fontWidth; } }
 
-		public void BeginPaint(Graphics graphics)
-		{
-			this.graphics = graphics;
-		}
+		public void BeginPaint(Graphics graphics) => this.graphics = graphics;
 
-		public void EndPaint()
-		{
-			graphics = null;
-		}
+		public void EndPaint() => graphics = null;
 
 		public void Transform(int x, int y, float scaleX, float scaleY)
 		{
@@ -174,20 +140,11 @@ namespace VelneNo.Common
 			transformState = null;
 		}
 
-		public int StringWidth(string text)
-		{
-			return text.Length * fontWidth;
-		}
+		public int StringWidth(string text) => text.Length * fontWidth;
 
-		public int StringWidth(string text, int pos, int len)
-		{
-			return Math.Max(0, Math.Min(len, text.Length - pos)) * fontWidth;
-		}
+		public int StringWidth(string text, int pos, int len) => Math.Max(0, Math.Min(len, text.Length - pos)) * fontWidth;
 
-		public int CharWidth(char ch, int count)
-		{
-			return count * fontWidth;
-		}
+		public int CharWidth(char ch, int count) => count * fontWidth;
 
 		public void DrawLine(int x1, int y1, int x2, int y2)
 		{
@@ -205,15 +162,9 @@ namespace VelneNo.Common
 			}
 		}
 
-		public void ExcludeClipRect(Rectangle rect)
-		{
-			graphics.ExcludeClip(rect);
-		}
+		public void ExcludeClipRect(Rectangle rect) => graphics.ExcludeClip(rect);
 
-		public void DrawText(string text, Color color, int x, int y)
-		{
-			TextRenderer.DrawText(graphics, text, font, new Point(x, y), color, TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix);
-		}
+		public void DrawText(string text, Color color, int x, int y) => TextRenderer.DrawText(graphics, text, font, new Point(x, y), color, TextFormatFlags.NoPadding | TextFormatFlags.NoPrefix);
 
 		public void FillRectangle(Color color, Rectangle rect)
 		{
@@ -229,26 +180,17 @@ namespace VelneNo.Common
 
 	public delegate IntPtr HookHandler(int code, IntPtr wparam, IntPtr lparam);
 
-	/// <summary>
-	/// System hooks do not exist here: installing one gives no handle.
-	/// </summary>
 	public static class OSUtils
 	{
 		public const int WM_MOUSEMOVE = 0x200;
 
-		public static IntPtr SetMouseHook(HookHandler hook)
-		{
-			return IntPtr.Zero;
-		}
+		public static IntPtr SetMouseHook(HookHandler hook) => IntPtr.Zero;
 
 		public static void ReleaseHook(IntPtr hook)
 		{
 		}
 
-		public static IntPtr CallNextHook(IntPtr hook, int code, IntPtr wparam, IntPtr lparam)
-		{
-			return IntPtr.Zero;
-		}
+		public static IntPtr CallNextHook(IntPtr hook, int code, IntPtr wparam, IntPtr lparam) => IntPtr.Zero;
 
 		public static IntPtr GetMouseHookHandle(IntPtr lparam, ref Point point)
 		{
@@ -256,9 +198,6 @@ namespace VelneNo.Common
 			return IntPtr.Zero;
 		}
 
-		public static bool IsMouseMsg(int msg)
-		{
-			return msg >= 0x201 && msg <= 0x20D;
-		}
+		public static bool IsMouseMsg(int msg) => msg >= 0x201 && msg <= 0x20D;
 	}
 }

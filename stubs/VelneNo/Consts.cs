@@ -36,9 +36,6 @@ namespace VelneNo.Editor
 		public static readonly Color DefaultInactiveHighlightBackColor = SystemColors.ControlLight;
 	}
 
-	/// <summary>
-	/// Display names and fixed internal names of the text styles.
-	/// </summary>
 	public static class StringConsts
 	{
 		public const string SymbolsName = "Symbols", SymbolsInternalName = "Symbols";
@@ -70,9 +67,6 @@ namespace VelneNo.Editor
 		public const string InactiveSelectionName = "Inactive Selected Text", InactiveSelectionInternalName = "InactiveSelection";
 	}
 
-	/// <summary>
-	/// A text style as offered for editing: display name, internal name and default colors.
-	/// </summary>
 	public class LexStyleItem
 	{
 		public string Name;
@@ -122,9 +116,6 @@ namespace VelneNo.Editor
 		WordWrap = 0x80
 	}
 
-	/// <summary>
-	/// A page header or footer: three texts, left, center and right.
-	/// </summary>
 	public class PageHeader
 	{
 		public string LeftText = string.Empty;
@@ -133,9 +124,6 @@ namespace VelneNo.Editor
 		public Point Offset = Point.Empty;
 		public Font Font = new Font(FontFamily.GenericSansSerif, 8f);
 
-		/// <summary>
-		/// Draws the texts in rect; with pageNumbers the right text is "page of pages".
-		/// </summary>
 		public void Paint(IPainter painter, Rectangle rect, int page, int pages, bool pageNumbers)
 		{
 			Graphics g = ((Painter)painter).Graphics;
@@ -155,9 +143,6 @@ namespace VelneNo.Editor
 		void OnInitialized();
 	}
 
-	/// <summary>
-	/// An entry of a range list's sorted index.
-	/// </summary>
 	public class SortRange
 	{
 		public readonly IRange Range;
@@ -174,9 +159,6 @@ namespace VelneNo.Editor
 	{
 	}
 
-	/// <summary>
-	/// A foldable range with its level and the text shown when folded.
-	/// </summary>
 	public class OutRange : Range
 	{
 		public readonly OutlineList Owner;
@@ -192,9 +174,6 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// A popup window registered with the form it belongs to.
-	/// </summary>
 	public class PopupWnd
 	{
 		public ICodeCompletionWindow Popup;

@@ -8,9 +8,6 @@ namespace VelneNo.Editor
 {
 	public class Selection
 	{
-		/// <summary>
-		/// The line comment used by CommentSelection.
-		/// </summary>
 		private const string LineComment = "--";
 		private SyntaxEdit owner;
 		private Point start;
@@ -21,41 +18,20 @@ namespace VelneNo.Editor
 		{
 		}
 
-		public Selection(ISyntaxEdit owner)
-		{
-			this.owner = (SyntaxEdit)owner;
-		}
+		public Selection(ISyntaxEdit owner) => this.owner = (SyntaxEdit)owner;
 
 		public SelectionOptions Options { get; set; }
 		public AllowedSelectionMode AllowedSelectionMode { get; set; }
 
-		internal Point Start
-		{
-			get { return start; }
-		}
+		internal Point Start => start;
 
-		internal Point End
-		{
-			get { return end; }
-		}
+		internal Point End => end;
 
-		private TextSource Source
-		{
-			get { return (TextSource)owner.Source; }
-		}
+		private TextSource Source => (TextSource)owner.Source;
 
-		public bool IsEmpty
-		{
-			get { return start == end; }
-		}
+		public bool IsEmpty => start == end;
 
-		/// <summary>
-		/// Location is the start (X = character, Y = line); Right and Bottom give the end.
-		/// </summary>
-		public Rectangle SelectionRect
-		{
-			get { return new Rectangle(start.X, start.Y, end.X - start.X, end.Y - start.Y); }
-		}
+		public Rectangle SelectionRect => new Rectangle(start.X, start.Y, end.X - start.X, end.Y - start.Y);
 
 		public string SelectedText
 		{
@@ -68,17 +44,8 @@ namespace VelneNo.Editor
 			}
 		}
 
-		/// <summary>
-		/// The color data of the selected lines; none is kept without a lexer.
-		/// </summary>
-		public short[][] SelectedColorData
-		{
-			get { return null; }
-		}
+		public short[][] SelectedColorData => null;
 
-		/// <summary>
-		/// The selection start as an offset in the text.
-		/// </summary>
 		public int SelectionStart
 		{
 			get { return Source.TextPointToAbsolutePosition(start); }
@@ -101,10 +68,7 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public void BeginUpdate()
-		{
-			updateCount++;
-		}
+		public void BeginUpdate() => updateCount++;
 
 		public void EndUpdate()
 		{
@@ -115,15 +79,9 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public void Clear()
-		{
-			SetSelection(SelectionType.None, owner.Position, owner.Position);
-		}
+		public void Clear() => SetSelection(SelectionType.None, owner.Position, owner.Position);
 
-		public void SetSelection(SelectionType selectionType, Rectangle rect)
-		{
-			SetSelection(selectionType, rect.Location, new Point(rect.Right, rect.Bottom));
-		}
+		public void SetSelection(SelectionType selectionType, Rectangle rect) => SetSelection(selectionType, rect.Location, new Point(rect.Right, rect.Bottom));
 
 		public void SetSelection(SelectionType selectionType, Point from, Point to)
 		{
@@ -139,9 +97,6 @@ namespace VelneNo.Editor
 			Changed();
 		}
 
-		/// <summary>
-		/// Extends the selection from the caret (or the end the caret is at) to a point.
-		/// </summary>
 		internal void Extend(Point caret, Point point)
 		{
 			Point anchor = IsEmpty ? caret : (caret == start ? end : start);
@@ -155,26 +110,14 @@ namespace VelneNo.Editor
 			owner.InsertTyped(string.Empty, UpdateReason.DeleteBlock);
 		}
 
-		/// <summary>
-		/// Selects the whole caret line.
-		/// </summary>
 		public void SelectLine()
 		{
 			int line = owner.Position.Y;
 			SetSelection(SelectionType.Stream, new Point(0, line), new Point(owner.Lines[line].Length, line));
 		}
 
-		/// <summary>
-		/// Moves the end of the selection to the end of its line.
-		/// </summary>
-		public void SelectLineEnd()
-		{
-			SetSelection(SelectionType.Stream, start, new Point(owner.Lines[end.Y].Length, end.Y));
-		}
+		public void SelectLineEnd() => SetSelection(SelectionType.Stream, start, new Point(owner.Lines[end.Y].Length, end.Y));
 
-		/// <summary>
-		/// The selected characters of a line; false when the line has none selected.
-		/// </summary>
 		public bool GetSelectionForLine(int line, out int first, out int last)
 		{
 			first = last = 0;
@@ -185,20 +128,11 @@ namespace VelneNo.Editor
 			return last > first || line < end.Y;
 		}
 
-		public bool CanCopy()
-		{
-			return !IsEmpty;
-		}
+		public bool CanCopy() => !IsEmpty;
 
-		public bool CanCut()
-		{
-			return !IsEmpty && !owner.ReadOnly;
-		}
+		public bool CanCut() => !IsEmpty && !owner.ReadOnly;
 
-		public bool CanPaste()
-		{
-			return !owner.ReadOnly && Clipboard.ContainsText();
-		}
+		public bool CanPaste() => !owner.ReadOnly && Clipboard.ContainsText();
 
 		public void Copy()
 		{
@@ -223,25 +157,13 @@ namespace VelneNo.Editor
 				owner.InsertTyped((string)data.GetData(DataFormats.UnicodeText) ?? (string)data.GetData(DataFormats.Text), UpdateReason.InsertBlock);
 		}
 
-		protected virtual void WriteToClipboard()
-		{
-			Clipboard.SetDataObject(new DataObject(DataFormats.UnicodeText, SelectedText), true);
-		}
+		protected virtual void WriteToClipboard() => Clipboard.SetDataObject(new DataObject(DataFormats.UnicodeText, SelectedText), true);
 
-		protected IDataObject GetDataObject()
-		{
-			return Clipboard.GetDataObject();
-		}
+		protected IDataObject GetDataObject() => Clipboard.GetDataObject();
 
-		public void UpperCase()
-		{
-			ChangeText(SelectedText.ToUpper());
-		}
+		public void UpperCase() => ChangeText(SelectedText.ToUpper());
 
-		public void LowerCase()
-		{
-			ChangeText(SelectedText.ToLower());
-		}
+		public void LowerCase() => ChangeText(SelectedText.ToLower());
 
 		public void Indent()
 		{
@@ -286,10 +208,6 @@ namespace VelneNo.Editor
 			owner.Position = to;
 		}
 
-		/// <summary>
-		/// Rewrites each selected line (the caret line when nothing is selected) and selects the
-		/// lines.
-		/// </summary>
 		private void ChangeLines(Converter<string, string> change)
 		{
 			if (owner.ReadOnly)

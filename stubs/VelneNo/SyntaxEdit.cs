@@ -35,9 +35,6 @@ namespace VelneNo.Editor
 	[Flags]
 	public enum DrawState { None = 0, Control = 1, Text = 2, BeyondEol = 4 }
 
-	/// <summary>
-	/// The piece of text being drawn: display line, its first character and its text.
-	/// </summary>
 	public class DrawInfo
 	{
 		public int Line;
@@ -84,31 +81,17 @@ namespace VelneNo.Editor
 		public bool Visible { get; set; }
 	}
 
-	/// <summary>
-	/// Folding of text ranges; text without a syntax engine has no foldable ranges.
-	/// </summary>
 	public class Outlining
 	{
 		public bool AllowOutlining { get; set; }
 		public OutlineOptions OutlineOptions { get; set; }
 		public Color OutlineColor { get; set; }
 
-		public bool IsCollapsed(int line)
-		{
-			return false;
-		}
+		public bool IsCollapsed(int line) => false;
 
-		public void Expand(int line)
-		{
-		}
-
-		public void Collapse(int line)
-		{
-		}
-
-		public void ToggleOutlining()
-		{
-		}
+		public void Expand(int line) { }
+		public void Collapse(int line) { }
+		public void ToggleOutlining() { }
 	}
 
 	public class Gutter
@@ -140,9 +123,6 @@ namespace VelneNo.Editor
 		public Color LineNumbersBackColor { get; set; }
 		public int LineNumbersStart { get; set; }
 
-		/// <summary>
-		/// The gutter's area in client coordinates; empty width when hidden.
-		/// </summary>
 		public Rectangle Rect
 		{
 			get
@@ -167,10 +147,6 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// The scroll bars; WindowOriginY is the first shown display line, WindowOriginX the first
-	/// shown column.
-	/// </summary>
 	public class Scrolling
 	{
 		private SyntaxEdit owner;
@@ -189,25 +165,13 @@ namespace VelneNo.Editor
 			owner.Controls.Add(hScrollBar);
 		}
 
-		public ScrollBar HScrollBar
-		{
-			get { return hScrollBar; }
-		}
+		public ScrollBar HScrollBar => hScrollBar;
 
-		public ScrollBar VScrollBar
-		{
-			get { return vScrollBar; }
-		}
+		public ScrollBar VScrollBar => vScrollBar;
 
-		public bool HasHScrollBar
-		{
-			get { return hScrollBar.Visible; }
-		}
+		public bool HasHScrollBar => hScrollBar.Visible;
 
-		public bool HasVScrollBar
-		{
-			get { return vScrollBar.Visible; }
-		}
+		public bool HasVScrollBar => vScrollBar.Visible;
 
 		public int WindowOriginX
 		{
@@ -234,10 +198,6 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// The lines as shown: with word wrap a text line may take several display lines. Points are
-	/// X = character and Y = line.
-	/// </summary>
 	public class DisplayLines
 	{
 		private SyntaxEdit owner;
@@ -246,15 +206,9 @@ namespace VelneNo.Editor
 		private int[] firstDisplayLine = new int[0];
 		private bool valid;
 
-		internal DisplayLines(SyntaxEdit owner)
-		{
-			this.owner = owner;
-		}
+		internal DisplayLines(SyntaxEdit owner) => this.owner = owner;
 
-		internal void Invalidate()
-		{
-			valid = false;
-		}
+		internal void Invalidate() => valid = false;
 
 		public string this[int index]
 		{
@@ -303,10 +257,7 @@ namespace VelneNo.Editor
 			valid = true;
 		}
 
-		public Point PointToDisplayPoint(Point point)
-		{
-			return PointToDisplayPoint(point.X, point.Y);
-		}
+		public Point PointToDisplayPoint(Point point) => PointToDisplayPoint(point.X, point.Y);
 
 		public Point PointToDisplayPoint(int x, int y)
 		{
@@ -340,36 +291,21 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// A named style that line styles of the text refer to by index.
-	/// </summary>
 	public class LineStyle
 	{
 		public string Name;
 		public Color ForeColor;
 		public Color BackColor;
 		public Color PenColor;
-		public int ImageIndex;
-		public LineStyleOptions Options;
 	}
 
 	public class LineStylesEx : ArrayList
 	{
-		public new LineStyle this[int index]
-		{
-			get { return (LineStyle)base[index]; }
-		}
+		public new LineStyle this[int index] => (LineStyle)base[index];
 
 		public int AddLineStyle(string name, Color foreColor, Color backColor, Color penColor, int imageIndex, LineStyleOptions options)
 		{
-			LineStyle style = new LineStyle();
-			style.Name = name;
-			style.ForeColor = foreColor;
-			style.BackColor = backColor;
-			style.PenColor = penColor;
-			style.ImageIndex = imageIndex;
-			style.Options = options;
-			return Add(style);
+			return Add(new LineStyle { Name = name, ForeColor = foreColor, BackColor = backColor, PenColor = penColor });
 		}
 
 		public int IndexOfName(string name)
@@ -381,9 +317,6 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// The text editor control. It shows a TextSource, which several editors may share.
-	/// </summary>
 	public class SyntaxEdit : Control, ISyntaxEdit
 	{
 		private ITextSource source;
@@ -400,9 +333,6 @@ namespace VelneNo.Editor
 		private ICodeCompletionHint codeCompletionHint;
 		private LineStylesEx linesStyles = new LineStylesEx();
 		protected CodeCompletionArgs codeCompletionArgs = new CodeCompletionArgs();
-		/// <summary>
-		/// The last character typed, 0 when the last key was no character.
-		/// </summary>
 		protected int lastKey;
 
 		public SyntaxEdit()
@@ -432,8 +362,6 @@ namespace VelneNo.Editor
 			base.Dispose(disposing);
 		}
 
-		#region Properties
-
 		public ITextSource Source
 		{
 			get { return source; }
@@ -451,10 +379,7 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public SyntaxStrings Lines
-		{
-			get { return source.Lines; }
-		}
+		public SyntaxStrings Lines => source.Lines;
 
 		public override string Text
 		{
@@ -462,9 +387,6 @@ namespace VelneNo.Editor
 			set { ((TextSource)source).Text = value; }
 		}
 
-		/// <summary>
-		/// The caret: X = character, Y = line.
-		/// </summary>
 		public Point Position
 		{
 			get { return position; }
@@ -479,39 +401,21 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public Selection Selection
-		{
-			get { return selection; }
-		}
+		public Selection Selection => selection;
 
-		public Scrolling Scrolling
-		{
-			get { return scrolling; }
-		}
+		public Scrolling Scrolling => scrolling;
 
-		public Gutter Gutter
-		{
-			get { return gutter; }
-		}
+		public Gutter Gutter => gutter;
 
 		public Outlining Outlining { get; private set; }
 		public Braces Braces { get; private set; }
 		public EditMargin EditMargin { get; private set; }
 
-		public DisplayLines DisplayLines
-		{
-			get { return displayLines; }
-		}
+		public DisplayLines DisplayLines => displayLines;
 
-		public IPainter Painter
-		{
-			get { return painter; }
-		}
+		public IPainter Painter => painter;
 
-		public LineStylesEx LinesStyles
-		{
-			get { return linesStyles; }
-		}
+		public LineStylesEx LinesStyles => linesStyles;
 
 		public ILexer Lexer
 		{
@@ -564,34 +468,16 @@ namespace VelneNo.Editor
 			}
 		}
 
-		/// <summary>
-		/// Whether Tab is typed into the text rather than moving the focus.
-		/// </summary>
 		public bool AcceptTabs { get; set; }
-		/// <summary>
-		/// Shows spaces, tabs and the end symbols (EditConsts.EolSymbol, EofSymbol) as marks.
-		/// </summary>
 		public bool WhiteSpaceVisible { get; set; }
 		public NavigateOptions NavigateOptions { get; set; }
 		public bool DisableColorPaint { get; set; }
 		public bool DisableSyntaxPaint { get; set; }
 
-		/// <summary>
-		/// Split views are not supported: there is never a second view.
-		/// </summary>
-		public ISyntaxEdit HorzSplitEdit
-		{
-			get { return null; }
-		}
+		public ISyntaxEdit HorzSplitEdit => null;
 
-		public ISyntaxEdit VertSplitEdit
-		{
-			get { return null; }
-		}
+		public ISyntaxEdit VertSplitEdit => null;
 
-		/// <summary>
-		/// The client area without the scroll bars.
-		/// </summary>
 		public Rectangle ClientRect
 		{
 			get
@@ -628,34 +514,17 @@ namespace VelneNo.Editor
 			}
 		}
 
-		internal int CharWidth
-		{
-			get { return painter.FontWidth; }
-		}
+		internal int CharWidth => painter.FontWidth;
 
-		internal int LineHeight
-		{
-			get { return painter.FontHeight; }
-		}
+		internal int LineHeight => painter.FontHeight;
 
-		internal int TextColumns
-		{
-			get { return (ClientRect.Width - gutter.Rect.Width - 4) / CharWidth; }
-		}
-
-		#endregion
-
-		#region Events
+		internal int TextColumns => (ClientRect.Width - gutter.Rect.Width - 4) / CharWidth;
 
 		public event NotifyEvent SourceStateChanged;
 		public event EventHandler SelectionChanged;
 		public event EventHandler GutterClick;
 		public event EventHandler SplitHorz;
 		public event EventHandler SplitVert;
-
-		#endregion
-
-		#region Positions
 
 		public Rectangle GetTextAreaRect()
 		{
@@ -664,14 +533,8 @@ namespace VelneNo.Editor
 			return new Rectangle(rect.Left + gutterWidth, rect.Top, Math.Max(0, rect.Width - gutterWidth), rect.Height);
 		}
 
-		public Point TextToScreen(Point position)
-		{
-			return TextToScreen(position.X, position.Y);
-		}
+		public Point TextToScreen(Point position) => TextToScreen(position.X, position.Y);
 
-		/// <summary>
-		/// The client point of the top left of a character.
-		/// </summary>
 		public Point TextToScreen(int x, int y)
 		{
 			Point display = displayLines.PointToDisplayPoint(x, y);
@@ -685,14 +548,8 @@ namespace VelneNo.Editor
 			return new Point(gutter.Rect.Width + 2 + (column - scrolling.WindowOriginX) * CharWidth, (y - scrolling.WindowOriginY) * LineHeight);
 		}
 
-		public Point ScreenToText(Point point)
-		{
-			return ScreenToText(point.X, point.Y);
-		}
+		public Point ScreenToText(Point point) => ScreenToText(point.X, point.Y);
 
-		/// <summary>
-		/// The text position nearest to a client point.
-		/// </summary>
 		public Point ScreenToText(int x, int y)
 		{
 			int displayLine = scrolling.WindowOriginY + (int)Math.Floor((double)y / LineHeight);
@@ -703,22 +560,10 @@ namespace VelneNo.Editor
 			return displayLines.DisplayPointToPoint(pos, displayLine);
 		}
 
-		public static bool IsPointInRange(Point point, Point start, Point end)
-		{
-			return SnippetRanges.ComparePoints(start, point) <= 0 && SnippetRanges.ComparePoints(point, end) <= 0;
-		}
+		public static bool IsPointInRange(Point point, Point start, Point end) => SnippetRanges.ComparePoints(start, point) <= 0 && SnippetRanges.ComparePoints(point, end) <= 0;
 
-		/// <summary>
-		/// Moves a client point inside a rectangle.
-		/// </summary>
-		public Point GetAdjustedPoint(Point point, Rectangle rect)
-		{
-			return new Point(Math.Max(rect.Left, Math.Min(point.X, rect.Right - 1)), Math.Max(rect.Top, Math.Min(point.Y, rect.Bottom - 1)));
-		}
+		public Point GetAdjustedPoint(Point point, Rectangle rect) => new Point(Math.Max(rect.Left, Math.Min(point.X, rect.Right - 1)), Math.Max(rect.Top, Math.Min(point.Y, rect.Bottom - 1)));
 
-		/// <summary>
-		/// The text position under the mouse; false when the mouse is not over the text area.
-		/// </summary>
 		public bool ValidateEditorMousePosition(out Point position)
 		{
 			Point client = PointToClient(Control.MousePosition);
@@ -726,28 +571,16 @@ namespace VelneNo.Editor
 			return GetTextAreaRect().Contains(client) && client.Y < displayLines.GetCount() * LineHeight - scrolling.WindowOriginY * LineHeight;
 		}
 
-		public bool IsCaretInText()
-		{
-			return position.X < Lines[position.Y].Length;
-		}
+		public bool IsCaretInText() => position.X < Lines[position.Y].Length;
 
-		public int LinesInHeight()
-		{
-			return Math.Max(1, ClientRect.Height / Math.Max(1, LineHeight));
-		}
+		public int LinesInHeight() => Math.Max(1, ClientRect.Height / Math.Max(1, LineHeight));
 
 		public void UpdateMonospaced()
 		{
 		}
 
-		public bool IsFocused()
-		{
-			return ContainsFocus;
-		}
+		public bool IsFocused() => ContainsFocus;
 
-		/// <summary>
-		/// Scrolls so that a text position is shown.
-		/// </summary>
 		public void MakeVisible(Point position, bool centerLine)
 		{
 			Point display = displayLines.PointToDisplayPoint(((TextSource)source).Validate(position));
@@ -768,14 +601,7 @@ namespace VelneNo.Editor
 			MakeVisible(Position, false);
 		}
 
-		public void SelectAll()
-		{
-			selection.SetSelection(SelectionType.Stream, Point.Empty, new Point(Lines[Lines.Count - 1].Length, Lines.Count - 1));
-		}
-
-		#endregion
-
-		#region Source changes
+		public void SelectAll() => selection.SetSelection(SelectionType.Stream, Point.Empty, new Point(Lines[Lines.Count - 1].Length, Lines.Count - 1));
 
 		internal void LayoutChanged()
 		{
@@ -792,43 +618,25 @@ namespace VelneNo.Editor
 			scrolling.Update(displayLines.GetCount(), columns + 1, LinesInHeight(), TextColumns);
 		}
 
-		internal void SourceChanged(NotifyState state, int first, int last)
+		internal void SourceChanged(NotifyState state)
 		{
-			if (last >= 0 || (state & (NotifyState.TextChanged | NotifyState.BookMarkChanged)) != 0)
-				LayoutChanged();
-			OnSourceStateChanged(state, first, last);
+			LayoutChanged();
+			OnSourceStateChanged(state, 0, Lines.Count - 1);
 		}
 
-		/// <summary>
-		/// Called once per batch of source changes; raises SourceStateChanged, SelectionChanged and
-		/// TextChanged.
-		/// </summary>
 		protected virtual void OnSourceStateChanged(NotifyState state, int first, int last)
 		{
 			if (SourceStateChanged != null)
-				SourceStateChanged(this, new NotifyEventArgs(state, first, last));
+				SourceStateChanged(this, new NotifyEventArgs(state));
 			if ((state & (NotifyState.SelectionChanged | NotifyState.PositionChanged)) != 0 && SelectionChanged != null)
 				SelectionChanged(this, EventArgs.Empty);
 			if ((state & NotifyState.TextChanged) != 0)
 				OnTextChanged(EventArgs.Empty);
 		}
 
-		protected virtual Selection CreateSelection()
-		{
-			return new Selection(this);
-		}
+		protected virtual Selection CreateSelection() => new Selection(this);
 
-		/// <summary>
-		/// Creates the view for a split of the window.
-		/// </summary>
-		protected virtual SyntaxEdit CreateSyntaxEdit()
-		{
-			return new SyntaxEdit();
-		}
-
-		#endregion
-
-		#region Painting
+		protected virtual SyntaxEdit CreateSyntaxEdit() => new SyntaxEdit();
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
@@ -846,18 +654,8 @@ namespace VelneNo.Editor
 			base.OnPaint(e);
 		}
 
-		/// <summary>
-		/// Lets a derived editor draw over a part of the window; true when it drew that part
-		/// itself.
-		/// </summary>
-		protected virtual bool OnCustomDraw(IPainter painter, DrawStage stage, DrawState state, Rectangle rect, DrawInfo info)
-		{
-			return false;
-		}
+		protected virtual bool OnCustomDraw(IPainter painter, DrawStage stage, DrawState state, Rectangle rect, DrawInfo info) => false;
 
-		/// <summary>
-		/// Draws the display lines from startLine into rect, moved by location.
-		/// </summary>
 		public void PaintWindow(IPainter painter, int startLine, Rectangle rect, Point location, float scaleX, float scaleY, bool drawBackground, bool drawGutter)
 		{
 			Painter p = (Painter)painter;
@@ -958,7 +756,7 @@ namespace VelneNo.Editor
 			foreach (char c in text)
 			{
 				if (c == '\t')
-					builder.Append('\u00BB').Append(' ', Lines.TabSize - builder.Length % Lines.TabSize - 1);
+					builder.Append('\u00BB').Append(' ', Lines.TabSize - (builder.Length - 1) % Lines.TabSize - 1);
 				else
 					builder.Append(c == ' ' ? '\u00B7' : ' ');
 			}
@@ -1002,10 +800,6 @@ namespace VelneNo.Editor
 			Invalidate();
 		}
 
-		#endregion
-
-		#region Keyboard
-
 		protected override bool IsInputKey(Keys keyData)
 		{
 			switch (keyData & Keys.KeyCode)
@@ -1048,9 +842,6 @@ namespace VelneNo.Editor
 				((CodeCompletionBox)codeCompletionBox).TextTyped();
 		}
 
-		/// <summary>
-		/// Carries out an editing or moving key; false when the key means nothing here.
-		/// </summary>
 		public bool ProcessKey(Keys keyData)
 		{
 			bool shift = (keyData & Keys.Shift) != 0;
@@ -1209,9 +1000,6 @@ namespace VelneNo.Editor
 			return x;
 		}
 
-		/// <summary>
-		/// Types text at the caret, over the selection.
-		/// </summary>
 		internal void InsertTyped(string text, UpdateReason reason)
 		{
 			Point start = selection.IsEmpty ? position : selection.Start;
@@ -1221,20 +1009,13 @@ namespace VelneNo.Editor
 			MakeVisible(position, false);
 		}
 
-		/// <summary>
-		/// Breaks the line at the caret, keeping the indentation of the line.
-		/// </summary>
-		protected internal virtual bool ProcessEnter()
+		protected virtual bool ProcessEnter()
 		{
 			string line = Lines[position.Y];
 			string indent = line.Substring(0, Math.Min(FirstNonBlank(position.Y), position.X));
 			InsertTyped(Lines.LineTerminator + indent, UpdateReason.Break);
 			return true;
 		}
-
-		#endregion
-
-		#region Mouse
 
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
@@ -1304,65 +1085,44 @@ namespace VelneNo.Editor
 		protected override void OnDragEnter(DragEventArgs e)
 		{
 			base.OnDragEnter(e);
-			if (!ReadOnly && e.Data.GetDataPresent(DataFormats.Text))
-				e.Effect = (e.KeyState & 8) != 0 ? DragDropEffects.Copy : DragDropEffects.Copy & e.AllowedEffect;
+			OnDragOver(e);
 		}
 
 		protected override void OnDragOver(DragEventArgs e)
 		{
 			base.OnDragOver(e);
-			if (ReadOnly || e.Effect == DragDropEffects.None)
-				return;
-			Position = ScreenToText(PointToClient(new Point(e.X, e.Y)));
+			e.Effect = !ReadOnly && e.Data.GetDataPresent(DataFormats.Text) ? DragDropEffects.Copy & e.AllowedEffect : DragDropEffects.None;
+			if (e.Effect != DragDropEffects.None)
+				Position = ScreenToText(PointToClient(new Point(e.X, e.Y)));
 		}
 
+		// A derived editor that handles the drop itself sets e.Effect to None in DoEditorDragDrop.
 		protected override void OnDragDrop(DragEventArgs e)
 		{
 			base.OnDragDrop(e);
 			DoEditorDragDrop(e);
-		}
-
-		/// <summary>
-		/// Inserts dropped text at the caret.
-		/// </summary>
-		protected virtual void DoEditorDragDrop(DragEventArgs e)
-		{
-			if (ReadOnly || !e.Data.GetDataPresent(DataFormats.Text))
+			if (e.Effect == DragDropEffects.None || ReadOnly || !e.Data.GetDataPresent(DataFormats.Text))
 				return;
 			selection.Clear();
 			InsertTyped((string)e.Data.GetData(DataFormats.Text), UpdateReason.InsertBlock);
 		}
 
-		#endregion
+		protected virtual void DoEditorDragDrop(DragEventArgs e) => Position = ScreenToText(PointToClient(new Point(e.X, e.Y)));
 
-		#region Code completion
+		protected virtual ICodeCompletionBox CreateCodeCompletionBox() => new CodeCompletionBox(this);
 
-		protected virtual ICodeCompletionBox CreateCodeCompletionBox()
-		{
-			return new CodeCompletionBox(this);
-		}
-
-		protected virtual ICodeCompletionHint CreateCodeCompletionHint()
-		{
-			return new CodeCompletionHint(this);
-		}
+		protected virtual ICodeCompletionHint CreateCodeCompletionHint() => new CodeCompletionHint(this);
 
 		protected virtual void CloseCodeCompletionHint(object sender, ClosingEventArgs e)
 		{
 		}
 
-		/// <summary>
-		/// Asks the lexer, when it is a parser, to fill the completion arguments for the text.
-		/// </summary>
 		protected virtual void DoCodeCompletion(ISyntaxParser parser, string text, Point position, CodeCompletionArgs e)
 		{
 			if (parser != null)
 				parser.Strings = Lines;
 		}
 
-		/// <summary>
-		/// Shows the list or hint the completion arguments ask for.
-		/// </summary>
 		protected void OnNeedCompletion(CodeCompletionArgs e)
 		{
 			if (!e.NeedShow || e.Provider == null)
@@ -1375,18 +1135,9 @@ namespace VelneNo.Editor
 				ShowCodeCompletionHint(e.Provider, screen, e.StartPosition, e.EndPosition, e.DisplayPosition, false, false, null);
 		}
 
-		public void ShowCodeCompletionHint(ICodeCompletionProvider provider, Point location, Point startPos, Point endPos, Point displayPos, bool focus, bool isQuickInfo, object data)
-		{
-			((CodeCompletionHint)CodeCompletionHint).Show(provider, location, startPos, endPos, displayPos);
-		}
+		public void ShowCodeCompletionHint(ICodeCompletionProvider provider, Point location, Point startPos, Point endPos, Point displayPos, bool focus, bool isQuickInfo, object data) => ((CodeCompletionHint)CodeCompletionHint).Show(provider, location, startPos, endPos, displayPos);
 
-		/// <summary>
-		/// The text of a line up to the caret line's end.
-		/// </summary>
-		public string RemovePlainText(int line)
-		{
-			return Lines[line];
-		}
+		public string RemovePlainText(int line) => Lines[line];
 
 		private void StartCompletion(CodeCompletionType type)
 		{
@@ -1396,39 +1147,18 @@ namespace VelneNo.Editor
 			OnNeedCompletion(codeCompletionArgs);
 		}
 
-		public void ListMembers()
-		{
-			ListMembers(codeCompletionArgs, CodeCompletionType.UserRequest);
-		}
+		public void ListMembers() => ListMembers(codeCompletionArgs, CodeCompletionType.UserRequest);
 
-		protected virtual void ListMembers(CodeCompletionArgs e, CodeCompletionType completionType)
-		{
-			StartCompletion(completionType);
-		}
+		protected virtual void ListMembers(CodeCompletionArgs e, CodeCompletionType completionType) => StartCompletion(completionType);
 
-		public void ParameterInfo()
-		{
-			ParameterInfo(codeCompletionArgs);
-		}
+		public void ParameterInfo() => ParameterInfo(codeCompletionArgs);
 
-		protected virtual void ParameterInfo(CodeCompletionArgs e)
-		{
-			StartCompletion(CodeCompletionType.ParameterInfo);
-		}
+		protected virtual void ParameterInfo(CodeCompletionArgs e) => StartCompletion(CodeCompletionType.ParameterInfo);
 
-		public void CompleteWord()
-		{
-			StartCompletion(CodeCompletionType.CompleteWord);
-		}
+		public void CompleteWord() => StartCompletion(CodeCompletionType.CompleteWord);
 
-		public void CodeSnippets()
-		{
-			StartCompletion(CodeCompletionType.CodeSnippets);
-		}
+		public void CodeSnippets() => StartCompletion(CodeCompletionType.CodeSnippets);
 
-		/// <summary>
-		/// Moves between the literals of an inserted snippet; true when the caret was in one.
-		/// </summary>
 		protected virtual bool SelectSnippet(Point position, bool selectNext, bool insertNew)
 		{
 			SnippetRanges snippets = ((TextSource)source).CodeSnippets;
@@ -1441,10 +1171,6 @@ namespace VelneNo.Editor
 			return true;
 		}
 
-		/// <summary>
-		/// Replaces startPos..endPos with the snippet's code, its literals with their defaults, and
-		/// selects the first literal.
-		/// </summary>
 		public virtual void InsertCodeSnippet(ICodeSnippet snippet, Point startPos, Point endPos, bool useIndent)
 		{
 			if (snippet == null || ReadOnly)
@@ -1477,7 +1203,7 @@ namespace VelneNo.Editor
 							foreach (CodeSnippetLiteral literal in declaration.Literals)
 								if (literal.ID == id)
 									value = literal.Default;
-					literals.Add(new object[] { text.Length, value.Length, id });
+					literals.Add(new int[] { text.Length, value.Length });
 					text.Append(value);
 				}
 			}
@@ -1492,11 +1218,11 @@ namespace VelneNo.Editor
 				int offset = textSource.TextPointToAbsolutePosition(start);
 				Point end = textSource.ReplaceText(start, start, code, UpdateReason.InsertBlock);
 				textSource.CodeSnippets.Clear();
-				foreach (object[] literal in literals)
+				foreach (int[] literal in literals)
 				{
-					Point from = textSource.AbsolutePositionToTextPoint(offset + (int)literal[0]);
-					Point to = textSource.AbsolutePositionToTextPoint(offset + (int)literal[0] + (int)literal[1]);
-					textSource.CodeSnippets.Add(new SnippetRange(from, to, (string)literal[2]));
+					Point from = textSource.AbsolutePositionToTextPoint(offset + literal[0]);
+					Point to = textSource.AbsolutePositionToTextPoint(offset + literal[0] + literal[1]);
+					textSource.CodeSnippets.Add(new SnippetRange(from, to));
 				}
 				Position = caret >= 0 ? textSource.AbsolutePositionToTextPoint(offset + caret) : end;
 				if (textSource.CodeSnippets.Count > 0)
@@ -1513,6 +1239,5 @@ namespace VelneNo.Editor
 			MakeVisible(position, false);
 		}
 
-		#endregion
 	}
 }

@@ -11,53 +11,28 @@ using VelneNo.Editor;
 
 namespace VelneNo.Syntax
 {
-	public enum UpdateReason
-	{
-		None, Undefined, Other, Edit, Insert, Delete, Break, UnBreak, InsertBlock, DeleteBlock,
-		Navigation, Find, Clear, TextReplaced
-	}
+	public enum UpdateReason { None, Undefined, Other, Edit, Insert, Delete, Break, UnBreak, InsertBlock, DeleteBlock, Navigation, Find, Clear, TextReplaced }
 
-	public enum UndoOperation
-	{
-		Insert, Delete, Break, UnBreak, InsertBlock, DeleteBlock, UndoBlock, Navigate, NavigateEx
-	}
+	public enum UndoOperation { Insert, Delete, Break, UnBreak, InsertBlock, DeleteBlock, UndoBlock, Navigate, NavigateEx }
 
 	[Flags]
-	public enum UndoFlags
-	{
-		None = 0,
-		SingleUndo = 1,
-		UserStep = 2
-	}
+	public enum UndoFlags { None = 0, SingleUndo = 1, UserStep = 2 }
 
-	/// <summary>
-	/// One entry of an undo or redo list. A step is a run of entries whose lowest entry has
-	/// SingleUndo set and UpdateCount 0; the entries above it have UpdateCount greater than 0.
-	/// </summary>
+	// A step is a run of entries whose lowest entry has SingleUndo and UpdateCount 0.
 	public class UndoData
 	{
 		public UndoOperation Operation;
 		public UpdateReason Reason;
-		/// <summary>
-		/// Where the text was inserted or deleted.
-		/// </summary>
 		public Point Position;
-		/// <summary>
-		/// The inserted or deleted text.
-		/// </summary>
 		public object Data;
 		public int UpdateCount;
 		public int CompoundGroupId;
 		public UndoFlags UndoFlag;
 		public string CompoundName;
 
-		/// <summary>
-		/// The caption of a compound step, otherwise the text of the entry.
-		/// </summary>
-		public string DataText
-		{
-			get { return CompoundGroupId > 0 ? CompoundName : Data as string; }
-		}
+		public string DataText => CompoundGroupId > 0 ? CompoundName : Data as string;
+
+		internal UndoData Clone() => (UndoData)MemberwiseClone();
 	}
 
 	public interface IUndo
@@ -76,24 +51,16 @@ namespace VelneNo.Syntax
 	public interface INotify
 	{
 		void AddNotifier(INotifier notifier);
-		void RemoveNotifier(INotifier notifier);
 	}
 
-	/// <summary>
-	/// Tells notifiers how an edit moved the text after a position.
-	/// </summary>
 	public class PositionChangedEventArgs : EventArgs
 	{
-		public readonly int X;
-		public readonly int Y;
 		public readonly int DeltaX;
 		public readonly int DeltaY;
 		public readonly UpdateReason Reason;
 
-		public PositionChangedEventArgs(int x, int y, int deltaX, int deltaY, UpdateReason reason)
+		public PositionChangedEventArgs(int deltaX, int deltaY, UpdateReason reason)
 		{
-			X = x;
-			Y = y;
 			DeltaX = deltaX;
 			DeltaY = deltaY;
 			Reason = reason;
@@ -108,24 +75,16 @@ namespace VelneNo.Syntax
 		int PrevLexState { get; }
 	}
 
-	/// <summary>
-	/// One line. ColorData gives each character a plain class (word, blank or other), as no
-	/// lexer colors the text.
-	/// </summary>
+	// Without a lexer ColorData gives each character a plain class: word, blank or other.
 	public class StrItem : IStrItem
 	{
-		private string text;
 		private short[] colorData;
 
-		public StrItem(string text)
-		{
-			this.text = text;
-		}
+		public StrItem(string text) => String = text;
 
-		public string String
-		{
-			get { return text; }
-		}
+		public string String { get; }
+		public int LexState => 0;
+		public int PrevLexState => 0;
 
 		public short[] ColorData
 		{
@@ -133,22 +92,12 @@ namespace VelneNo.Syntax
 			{
 				if (colorData == null)
 				{
-					colorData = new short[text.Length];
-					for (int i = 0; i < text.Length; i++)
-						colorData[i] = (short)(char.IsLetterOrDigit(text[i]) || text[i] == '_' ? 1 : char.IsWhiteSpace(text[i]) ? 2 : 3);
+					colorData = new short[String.Length];
+					for (int i = 0; i < String.Length; i++)
+						colorData[i] = (short)(char.IsLetterOrDigit(String[i]) || String[i] == '_' ? 1 : char.IsWhiteSpace(String[i]) ? 2 : 3);
 				}
 				return colorData;
 			}
-		}
-
-		public int LexState
-		{
-			get { return 0; }
-		}
-
-		public int PrevLexState
-		{
-			get { return 0; }
 		}
 	}
 
@@ -156,49 +105,25 @@ namespace VelneNo.Syntax
 	{
 		string this[int index] { get; }
 		string LineTerminator { get; }
-		string Text { get; set; }
-		char[] Delimiters { get; set; }
-		IStrItem GetItem(int index);
-		void SetTextAndData(string text, short[][] colorData);
-		int TabPosToPos(string line, int pos);
-		bool IsDelimiter(string line, int pos);
-		bool IsDelimiter(int line, int pos);
-		string GetTextAt(Point position);
 	}
 
-	/// <summary>
-	/// The lines of a text; always at least one.
-	/// </summary>
 	public class SyntaxStrings : ISyntaxStrings
 	{
-		private ArrayList items = new ArrayList();
-		private char[] delimiters = EditConsts.DefaultDelimiters;
 		private int tabSize = 4;
 
-		public SyntaxStrings()
-		{
-			items.Add(new StrItem(string.Empty));
-		}
+		public SyntaxStrings() => Items.Add(new StrItem(string.Empty));
 
-		public ArrayList Items
-		{
-			get { return items; }
-		}
+		public ArrayList Items { get; } = new ArrayList();
+		public int Count => Items.Count;
+		public string LineTerminator => Environment.NewLine;
+		public char[] Delimiters { get; set; } = EditConsts.DefaultDelimiters;
+		public object SyncRoot => Items;
+		public bool IsSynchronized => false;
 
 		public string this[int index]
 		{
-			get { return ((StrItem)items[index]).String; }
-			set { items[index] = new StrItem(value); }
-		}
-
-		public int Count
-		{
-			get { return items.Count; }
-		}
-
-		public string LineTerminator
-		{
-			get { return Environment.NewLine; }
+			get { return ((StrItem)Items[index]).String; }
+			set { Items[index] = new StrItem(value); }
 		}
 
 		public int TabSize
@@ -207,54 +132,23 @@ namespace VelneNo.Syntax
 			set { tabSize = Math.Max(1, value); }
 		}
 
-		public char[] Delimiters
-		{
-			get { return delimiters; }
-			set { delimiters = value; }
-		}
-
 		public string Text
 		{
-			get
-			{
-				StringBuilder builder = new StringBuilder();
-				for (int i = 0; i < items.Count; i++)
-				{
-					if (i > 0)
-						builder.Append(LineTerminator);
-					builder.Append(this[i]);
-				}
-				return builder.ToString();
-			}
+			get { return string.Join(LineTerminator, (string[])new ArrayList(this).ToArray(typeof(string))); }
 			set
 			{
-				items.Clear();
+				Items.Clear();
 				foreach (string line in SplitLines(value))
-					items.Add(new StrItem(line));
+					Items.Add(new StrItem(line));
 			}
 		}
 
-		public static string[] SplitLines(string text)
-		{
-			return (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
-		}
+		public static string[] SplitLines(string text) => (text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
 
-		public IStrItem GetItem(int index)
-		{
-			return (IStrItem)items[index];
-		}
+		public IStrItem GetItem(int index) => (IStrItem)Items[index];
 
-		/// <summary>
-		/// Sets the text; color data is ignored as nothing colors the text.
-		/// </summary>
-		public void SetTextAndData(string text, short[][] colorData)
-		{
-			Text = text;
-		}
+		public void SetTextAndData(string text, short[][] colorData) => Text = text;
 
-		/// <summary>
-		/// Converts a character index of the line into a display column, expanding tabs.
-		/// </summary>
 		public int TabPosToPos(string line, int pos)
 		{
 			int column = 0;
@@ -263,37 +157,24 @@ namespace VelneNo.Syntax
 			return column;
 		}
 
-		/// <summary>
-		/// Converts a display column of the line back into a character index.
-		/// </summary>
 		public int PosToTabPos(string line, int column)
 		{
 			int pos = 0;
 			int current = 0;
-			while (pos < line.Length)
+			for (; pos < line.Length; pos++)
 			{
 				int width = line[pos] == '\t' ? tabSize - current % tabSize : 1;
 				if (current + (width + 1) / 2 > column)
 					return pos;
 				current += width;
-				pos++;
 			}
 			return pos + Math.Max(0, column - current);
 		}
 
-		public bool IsDelimiter(string line, int pos)
-		{
-			return pos < 0 || pos >= line.Length || Array.IndexOf(delimiters, line[pos]) >= 0 || char.IsWhiteSpace(line[pos]);
-		}
+		public bool IsDelimiter(string line, int pos) => pos < 0 || pos >= line.Length || Array.IndexOf(Delimiters, line[pos]) >= 0 || char.IsWhiteSpace(line[pos]);
 
-		public bool IsDelimiter(int line, int pos)
-		{
-			return IsDelimiter(this[line], pos);
-		}
+		public bool IsDelimiter(int line, int pos) => IsDelimiter(this[line], pos);
 
-		/// <summary>
-		/// Returns the word at the position, or an empty string.
-		/// </summary>
 		public string GetTextAt(Point position)
 		{
 			if (position.Y < 0 || position.Y >= Count)
@@ -310,23 +191,13 @@ namespace VelneNo.Syntax
 
 		public void CopyTo(Array array, int index)
 		{
-			for (int i = 0; i < items.Count; i++)
+			for (int i = 0; i < Count; i++)
 				array.SetValue(this[i], index + i);
-		}
-
-		public object SyncRoot
-		{
-			get { return items; }
-		}
-
-		public bool IsSynchronized
-		{
-			get { return false; }
 		}
 
 		public IEnumerator GetEnumerator()
 		{
-			for (int i = 0; i < items.Count; i++)
+			for (int i = 0; i < Count; i++)
 				yield return this[i];
 		}
 	}
@@ -350,34 +221,18 @@ namespace VelneNo.Syntax
 		ISyntaxStrings Strings { get; set; }
 	}
 
-	/// <summary>
-	/// A lexer read from an XML scheme. It keeps the scheme's style names; it colors nothing.
-	/// </summary>
+	// A lexer read from an XML scheme; it colors nothing.
 	public class Parser : ILexer, ILexScheme
 	{
-		private XmlDocument scheme;
+		private XmlDocument scheme = new XmlDocument();
 
-		public ILexScheme Scheme
-		{
-			get { return this; }
-		}
+		public ILexScheme Scheme => this;
 
-		public void LoadScheme(TextReader reader)
-		{
-			XmlDocument document = new XmlDocument();
-			document.Load(reader);
-			scheme = document;
-		}
+		public void LoadScheme(TextReader reader) => scheme.Load(reader);
 
-		public bool IsPlainText(int style)
-		{
-			return true;
-		}
+		public bool IsPlainText(int style) => true;
 	}
 
-	/// <summary>
-	/// A parser that builds a syntax tree; the tree comes from the language that derives it.
-	/// </summary>
 	public class SyntaxParser : Parser, ISyntaxParser
 	{
 		public ISyntaxStrings Strings { get; set; }
@@ -392,7 +247,6 @@ namespace VelneNo.Syntax
 	public class CodeSnippetLiteral
 	{
 		public string ID = string.Empty;
-		public string ToolTip = string.Empty;
 		public string Default = string.Empty;
 	}
 
@@ -411,10 +265,7 @@ namespace VelneNo.Syntax
 		}
 	}
 
-	/// <summary>
-	/// A piece of code to insert; $name$ in the code stands for the literal with that ID, $end$
-	/// for the caret and $selected$ for the selected text.
-	/// </summary>
+	// $id$ in Code stands for the literal with that ID, $end$ for the caret, $selected$ for the selection.
 	public interface ICodeSnippet
 	{
 		string Code { get; }
@@ -432,12 +283,8 @@ namespace VelneNo.Syntax
 	public interface ICodeSnippetMember
 	{
 		string Name { get; }
-		int ImageIndex { get; set; }
 		ICodeSnippetMembers Parent { get; set; }
-		ICodeSnippetMembers Members { get; }
-		ICodeSnippets Snippets { get; }
 		string EditPath { get; }
-		ICodeSnippetsProvider SnippetsAndMembers { get; }
 	}
 
 	public interface ICodeSnippetMembers
@@ -445,23 +292,15 @@ namespace VelneNo.Syntax
 		ICodeSnippetMember Parent { get; }
 	}
 
-	/// <summary>
-	/// The range of one literal of an inserted snippet.
-	/// </summary>
 	public class SnippetRange : Range
 	{
-		public readonly string ID;
-
-		public SnippetRange(Point startPoint, Point endPoint, string id)
+		public SnippetRange(Point startPoint, Point endPoint)
 			: base(startPoint, endPoint)
 		{
-			ID = id;
 		}
 	}
 
-	/// <summary>
-	/// The literal ranges of the last inserted snippet, in text order.
-	/// </summary>
+	// The literal ranges of the last inserted snippet, in text order.
 	public class SnippetRanges : RangeList
 	{
 		public bool FindSnippet(Point position, bool exact, out int index)
@@ -469,33 +308,20 @@ namespace VelneNo.Syntax
 			for (index = 0; index < Count; index++)
 			{
 				IRange range = (IRange)this[index];
-				if (ComparePoints(range.StartPoint, position) <= 0 && ComparePoints(position, range.EndPoint) <= 0 &&
-					(!exact || range.StartPoint == position))
+				if (ComparePoints(range.StartPoint, position) <= 0 && ComparePoints(position, range.EndPoint) <= 0 && (!exact || range.StartPoint == position))
 					return true;
 			}
 			index = -1;
 			return false;
 		}
 
-		public bool IsFirstSnippet(int index)
-		{
-			return index == 0;
-		}
+		public bool IsFirstSnippet(int index) => index == 0;
 
-		public int GetNextSnippet(int index)
-		{
-			return Count == 0 ? index : (index + 1) % Count;
-		}
+		public int GetNextSnippet(int index) => Count == 0 ? index : (index + 1) % Count;
 
-		public int GetPrevSnippet(int index)
-		{
-			return Count == 0 ? index : (index + Count - 1) % Count;
-		}
+		public int GetPrevSnippet(int index) => Count == 0 ? index : (index + Count - 1) % Count;
 
-		public static int ComparePoints(Point a, Point b)
-		{
-			return a.Y != b.Y ? a.Y - b.Y : a.X - b.X;
-		}
+		public static int ComparePoints(Point a, Point b) => a.Y != b.Y ? a.Y - b.Y : a.X - b.X;
 	}
 }
 
@@ -506,43 +332,21 @@ namespace VelneNo.Editor
 	[Flags]
 	public enum NotifyState
 	{
-		None = 0,
-		PositionChanged = 0x1,
-		SelectionChanged = 0x2,
-		TextChanged = 0x4,
-		ModifiedChanged = 0x8,
-		BlockChanged = 0x10,
-		Outline = 0x20,
-		TextParsed = 0x40,
-		SyntaxChanged = 0x80,
-		BookMarkChanged = 0x100,
-		UndoChanged = 0x200
+		None = 0, PositionChanged = 0x1, SelectionChanged = 0x2, TextChanged = 0x4, ModifiedChanged = 0x8, BlockChanged = 0x10,
+		Outline = 0x20, TextParsed = 0x40, SyntaxChanged = 0x80, BookMarkChanged = 0x100
 	}
 
 	public class NotifyEventArgs : EventArgs
 	{
 		public readonly NotifyState State;
-		public readonly int FirstChanged;
-		public readonly int LastChanged;
 
-		public NotifyEventArgs(NotifyState state, int firstChanged, int lastChanged)
-		{
-			State = state;
-			FirstChanged = firstChanged;
-			LastChanged = lastChanged;
-		}
+		public NotifyEventArgs(NotifyState state) => State = state;
 	}
 
 	public delegate void NotifyEvent(object sender, NotifyEventArgs e);
 
 	[Flags]
-	public enum UndoOptions
-	{
-		None = 0,
-		AllowUndo = 1,
-		GroupUndo = 2,
-		SingleBreakUndo = 4
-	}
+	public enum UndoOptions { None = 0, AllowUndo = 1, GroupUndo = 2, SingleBreakUndo = 4 }
 
 	public interface IEdit
 	{
@@ -558,7 +362,6 @@ namespace VelneNo.Editor
 	{
 		int Line { get; }
 		int Pos { get; }
-		int Index { get; }
 	}
 
 	public interface IBookMarks : IEnumerable
@@ -571,9 +374,7 @@ namespace VelneNo.Editor
 		void ClearAllBookMarks();
 	}
 
-	/// <summary>
-	/// A mark at a text position; Index is a bookmark number or a line style index.
-	/// </summary>
+	// Index is a bookmark number or a line style index.
 	public class BookMark : IBookMark
 	{
 		public BookMark(int line, int pos, int index)
@@ -588,32 +389,22 @@ namespace VelneNo.Editor
 		public int Index { get; set; }
 	}
 
-	/// <summary>
-	/// A line style on a line, or on a range when EndPoint is not empty.
-	/// </summary>
+	// A line style on a line, or on a range when EndPoint is not empty.
 	public class LStyle : BookMark
 	{
-		public readonly int Priority;
 		public Point EndPoint;
 
 		public LStyle(int line, int pos, int index, int priority, object data)
 			: base(line, pos, index)
 		{
-			Priority = priority;
 		}
 	}
 
-	/// <summary>
-	/// The line styles of a text.
-	/// </summary>
 	public class LineStyles : ArrayList
 	{
 		private TextSource owner;
 
-		internal LineStyles(TextSource owner)
-		{
-			this.owner = owner;
-		}
+		internal LineStyles(TextSource owner) => this.owner = owner;
 
 		public void GetLineStyles(int line, IList list)
 		{
@@ -639,24 +430,17 @@ namespace VelneNo.Editor
 		}
 	}
 
-	/// <summary>
-	/// Bookmarks of a text; they move to the active editor's caret on navigation.
-	/// </summary>
 	public class BookMarks : ArrayList, IBookMarks
 	{
 		private TextSource owner;
 
-		internal BookMarks(TextSource owner)
-		{
-			this.owner = owner;
-		}
+		internal BookMarks(TextSource owner) => this.owner = owner;
 
 		public void SetBookMark(Point position, int index)
 		{
 			Add(new BookMark(position.Y, position.X, index));
-			Sort(new LineComparer());
-			owner.State |= NotifyState.BookMarkChanged;
-			owner.LinesChanged(position.Y, position.Y);
+			Sort(Comparer<BookMark>.Create((x, y) => x.Line - y.Line));
+			Changed(position.Y);
 		}
 
 		public void ToggleBookMark(int line)
@@ -666,61 +450,46 @@ namespace VelneNo.Editor
 				if (bookMark.Line == line)
 				{
 					Remove(bookMark);
-					owner.State |= NotifyState.BookMarkChanged;
-					owner.LinesChanged(line, line);
+					Changed(line);
 					return;
 				}
 			}
 			SetBookMark(new Point(0, line), int.MaxValue);
 		}
 
-		public void GotoNextBookMark()
-		{
-			Goto(1);
-		}
+		public void GotoNextBookMark() => Goto(1);
 
-		public void GotoPrevBookMark()
-		{
-			Goto(-1);
-		}
+		public void GotoPrevBookMark() => Goto(-1);
 
 		public void ClearAllBookMarks()
 		{
 			Clear();
-			owner.State |= NotifyState.BookMarkChanged;
-			owner.LinesChanged(0, owner.Lines.Count - 1);
+			Changed(owner.Lines.Count - 1);
 		}
 
-		/// <summary>
-		/// Moves the caret to the next bookmark line after (or before) the caret line, wrapping.
-		/// </summary>
+		private void Changed(int line)
+		{
+			owner.State |= NotifyState.BookMarkChanged;
+			owner.LinesChanged(line, line);
+		}
+
+		// Moves the caret to the next (or previous) bookmark line, wrapping around.
 		private void Goto(int direction)
 		{
 			ISyntaxEdit edit = owner.ActiveEdit;
 			if (Count == 0 || edit == null)
 				return;
-			int line = edit.Position.Y;
-			BookMark target = null;
+			BookMark target = (BookMark)this[direction > 0 ? 0 : Count - 1];
 			for (int i = 0; i < Count; i++)
 			{
 				BookMark bookMark = (BookMark)this[direction > 0 ? i : Count - 1 - i];
-				if (direction > 0 ? bookMark.Line > line : bookMark.Line < line)
+				if (direction > 0 ? bookMark.Line > edit.Position.Y : bookMark.Line < edit.Position.Y)
 				{
 					target = bookMark;
 					break;
 				}
 			}
-			if (target == null)
-				target = (BookMark)this[direction > 0 ? 0 : Count - 1];
 			edit.Position = new Point(target.Pos, target.Line);
-		}
-
-		private class LineComparer : IComparer
-		{
-			public int Compare(object x, object y)
-			{
-				return ((BookMark)x).Line - ((BookMark)y).Line;
-			}
 		}
 	}
 
@@ -743,22 +512,16 @@ namespace VelneNo.Editor
 		int TextPointToAbsolutePosition(Point position);
 	}
 
-	/// <summary>
-	/// The text shared by the editors that show it. Changes made between BeginUpdate and
-	/// EndUpdate form one undo step and are announced once, at the last EndUpdate.
-	/// </summary>
-	public class TextSource : IDisposable, ITextSource, IEditEx, INotify
+	// The text shared by the editors that show it. Changes between BeginUpdate and EndUpdate form
+	// one undo step and are announced once, at the last EndUpdate.
+	public class TextSource : ITextSource, IEditEx, INotify
 	{
-		private SyntaxStrings lines = new SyntaxStrings();
 		private ArrayList edits = new ArrayList();
 		private ISyntaxEdit activeEdit;
 		private BookMarks bookMarks;
-		private LineStyles lineStyles;
 		private ArrayList undoList = new ArrayList();
 		private ArrayList redoList = new ArrayList();
 		private ArrayList notifiers = new ArrayList();
-		private SnippetRanges codeSnippets = new SnippetRanges();
-		private UndoOptions undoOptions = UndoOptions.AllowUndo;
 		private NotifyState state;
 		private int updateCount;
 		private int stepEntries;
@@ -768,69 +531,29 @@ namespace VelneNo.Editor
 		private UpdateReason updateReason;
 		private bool undoing;
 		private bool modified;
-		private int firstChanged = int.MaxValue;
-		private int lastChanged = -1;
+		private bool changed;
 
 		public TextSource()
 		{
 			bookMarks = new BookMarks(this);
-			lineStyles = new LineStyles(this);
+			LineStyles = new LineStyles(this);
 		}
 
-		public SyntaxStrings Lines
-		{
-			get { return lines; }
-		}
-
-		public IList Edits
-		{
-			get { return edits; }
-		}
+		public SyntaxStrings Lines { get; } = new SyntaxStrings();
+		public IList Edits => edits;
+		public IBookMarks BookMarks => bookMarks;
+		public LineStyles LineStyles { get; }
+		public SnippetRanges CodeSnippets { get; } = new SnippetRanges();
+		public IList UndoList => undoList;
+		public IList RedoList => redoList;
+		public UndoOptions UndoOptions { get; set; } = UndoOptions.AllowUndo;
+		public object Lexer { get; set; }
+		public bool ReadOnly { get; set; }
 
 		public ISyntaxEdit ActiveEdit
 		{
-			get { return activeEdit != null ? activeEdit : (edits.Count > 0 ? (ISyntaxEdit)edits[0] : null); }
+			get { return activeEdit ?? (edits.Count > 0 ? (ISyntaxEdit)edits[0] : null); }
 			set { activeEdit = value; }
-		}
-
-		public IBookMarks BookMarks
-		{
-			get { return bookMarks; }
-		}
-
-		public LineStyles LineStyles
-		{
-			get { return lineStyles; }
-		}
-
-		public SnippetRanges CodeSnippets
-		{
-			get { return codeSnippets; }
-		}
-
-		public IList UndoList
-		{
-			get { return undoList; }
-		}
-
-		public IList RedoList
-		{
-			get { return redoList; }
-		}
-
-		public UndoOptions UndoOptions
-		{
-			get { return undoOptions; }
-			set { undoOptions = value; }
-		}
-
-		public object Lexer { get; set; }
-
-		public bool ReadOnly { get; set; }
-
-		public bool IsLineReadonly(int line)
-		{
-			return ReadOnly;
 		}
 
 		public bool Modified
@@ -846,9 +569,7 @@ namespace VelneNo.Editor
 			}
 		}
 
-		/// <summary>
-		/// The changes not yet announced; outside an update they are announced at once.
-		/// </summary>
+		// Changes not yet announced; outside an update they are announced at once.
 		public NotifyState State
 		{
 			get { return state; }
@@ -862,37 +583,28 @@ namespace VelneNo.Editor
 
 		public string Text
 		{
-			get { return lines.Text; }
+			get { return Lines.Text; }
 			set
 			{
 				BeginUpdate(UpdateReason.TextReplaced);
-				lines.Text = value;
+				Lines.Text = value;
 				undoList.Clear();
 				redoList.Clear();
-				codeSnippets.Clear();
+				CodeSnippets.Clear();
 				bookMarks.Clear();
-				lineStyles.Clear();
-				Changed(0, int.MaxValue, NotifyState.TextChanged | NotifyState.BookMarkChanged);
+				LineStyles.Clear();
+				Changed(NotifyState.TextChanged | NotifyState.BookMarkChanged);
 				foreach (ISyntaxEdit edit in edits)
 					edit.Position = Point.Empty;
 				EndUpdate();
 			}
 		}
 
-		public void AddNotifier(INotifier notifier)
-		{
-			notifiers.Add(notifier);
-		}
+		public bool IsLineReadonly(int line) => ReadOnly;
 
-		public void RemoveNotifier(INotifier notifier)
-		{
-			notifiers.Remove(notifier);
-		}
+		public void AddNotifier(INotifier notifier) => notifiers.Add(notifier);
 
-		public void BeginUpdate()
-		{
-			BeginUpdate(UpdateReason.Other);
-		}
+		public void BeginUpdate() => BeginUpdate(UpdateReason.Other);
 
 		public void BeginUpdate(UpdateReason reason)
 		{
@@ -903,10 +615,7 @@ namespace VelneNo.Editor
 			}
 		}
 
-		/// <summary>
-		/// Starts a named step: the changes until the matching EndUpdate undo as one step with this
-		/// name.
-		/// </summary>
+		// The changes until the matching EndUpdate undo as one step with this name.
 		public void BeginUpdate(string name)
 		{
 			if (updateCount == 0)
@@ -927,28 +636,14 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public void LinesChanged(int first, int last)
-		{
-			Changed(first, last, NotifyState.None);
-		}
+		public void LinesChanged(int first, int last) => Changed(NotifyState.None);
 
-		public bool NeedParse()
-		{
-			return false;
-		}
+		public bool NeedParse() => false;
 
-		public bool NeedCodeCompletion()
-		{
-			return Lexer is ISyntaxParser;
-		}
+		public bool NeedCodeCompletion() => Lexer is ISyntaxParser;
 
-		/// <summary>
-		/// Nothing formats the text in the background, so no format is ever pending.
-		/// </summary>
-		public bool EndFmtTimer()
-		{
-			return false;
-		}
+		// Nothing formats text in the background, so no format is ever pending.
+		public bool EndFmtTimer() => false;
 
 		public void DoFormatText()
 		{
@@ -956,41 +651,33 @@ namespace VelneNo.Editor
 
 		public void UnhighlightCodeSnippets()
 		{
-			if (codeSnippets.Count > 0)
-			{
-				codeSnippets.Clear();
-				LinesChanged(0, lines.Count - 1);
-			}
+			CodeSnippets.Clear();
+			Changed(NotifyState.None);
 		}
 
 		public Point AbsolutePositionToTextPoint(int position)
 		{
-			int terminator = lines.LineTerminator.Length;
-			for (int i = 0; i < lines.Count; i++)
+			for (int i = 0; i < Lines.Count; i++)
 			{
-				if (position <= lines[i].Length || i == lines.Count - 1)
-					return new Point(Math.Min(Math.Max(position, 0), lines[i].Length), i);
-				position -= lines[i].Length + terminator;
+				if (position <= Lines[i].Length || i == Lines.Count - 1)
+					return new Point(Math.Min(Math.Max(position, 0), Lines[i].Length), i);
+				position -= Lines[i].Length + Lines.LineTerminator.Length;
 			}
 			return Point.Empty;
 		}
 
 		public int TextPointToAbsolutePosition(Point position)
 		{
-			int result = 0;
-			int last = Math.Min(position.Y, lines.Count);
-			for (int i = 0; i < last; i++)
-				result += lines[i].Length + lines.LineTerminator.Length;
-			return result + position.X;
+			int result = position.X;
+			for (int i = 0; i < Math.Min(position.Y, Lines.Count); i++)
+				result += Lines[i].Length + Lines.LineTerminator.Length;
+			return result;
 		}
 
-		/// <summary>
-		/// Clamps a point to the text.
-		/// </summary>
 		public Point Validate(Point position)
 		{
-			int y = Math.Max(0, Math.Min(position.Y, lines.Count - 1));
-			return new Point(Math.Max(0, Math.Min(position.X, lines[y].Length)), y);
+			int y = Math.Max(0, Math.Min(position.Y, Lines.Count - 1));
+			return new Point(Math.Max(0, Math.Min(position.X, Lines[y].Length)), y);
 		}
 
 		public string GetText(Point start, Point end)
@@ -998,17 +685,14 @@ namespace VelneNo.Editor
 			start = Validate(start);
 			end = Validate(end);
 			if (start.Y == end.Y)
-				return lines[start.Y].Substring(start.X, Math.Max(0, end.X - start.X));
-			StringBuilder builder = new StringBuilder(lines[start.Y].Substring(start.X));
+				return Lines[start.Y].Substring(start.X, Math.Max(0, end.X - start.X));
+			StringBuilder builder = new StringBuilder(Lines[start.Y].Substring(start.X));
 			for (int i = start.Y + 1; i < end.Y; i++)
-				builder.Append(lines.LineTerminator).Append(lines[i]);
-			builder.Append(lines.LineTerminator).Append(lines[end.Y].Substring(0, end.X));
-			return builder.ToString();
+				builder.Append(Lines.LineTerminator).Append(Lines[i]);
+			return builder.Append(Lines.LineTerminator).Append(Lines[end.Y].Substring(0, end.X)).ToString();
 		}
 
-		/// <summary>
-		/// Replaces the text between two points (in any order); returns the end of the new text.
-		/// </summary>
+		// Replaces the text between two points (in any order); returns the end of the new text.
 		public Point ReplaceText(Point start, Point end, string text, UpdateReason reason)
 		{
 			start = Validate(start);
@@ -1032,50 +716,37 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public void Undo()
-		{
-			Step(undoList, redoList);
-		}
+		public void Undo() => Step(undoList, redoList);
 
-		public void Redo()
-		{
-			Step(redoList, undoList);
-		}
-
-		public void Dispose()
-		{
-			edits.Clear();
-			notifiers.Clear();
-		}
+		public void Redo() => Step(redoList, undoList);
 
 		private Point Insert(Point position, string text)
 		{
 			string[] parts = SyntaxStrings.SplitLines(text);
-			string line = lines[position.Y];
-			string tail = line.Substring(position.X);
-			lines[position.Y] = line.Substring(0, position.X) + parts[0];
+			string line = Lines[position.Y];
+			Lines[position.Y] = line.Substring(0, position.X) + parts[0];
 			for (int i = 1; i < parts.Length; i++)
-				lines.Items.Insert(position.Y + i, new StrItem(parts[i]));
-			Point end = new Point(lines[position.Y + parts.Length - 1].Length, position.Y + parts.Length - 1);
-			lines[end.Y] = lines[end.Y] + tail;
-			Record(UndoOperation.Insert, position, string.Join(lines.LineTerminator, parts));
-			Moved(position, end.X - position.X, end.Y - position.Y, parts.Length > 1 ? int.MaxValue : end.Y);
+				Lines.Items.Insert(position.Y + i, new StrItem(parts[i]));
+			Point end = new Point(Lines[position.Y + parts.Length - 1].Length, position.Y + parts.Length - 1);
+			Lines[end.Y] += line.Substring(position.X);
+			Record(UndoOperation.Insert, position, string.Join(Lines.LineTerminator, parts));
+			Moved(position, end.X - position.X, end.Y - position.Y);
 			return end;
 		}
 
 		private void Delete(Point start, Point end)
 		{
 			string text = GetText(start, end);
-			lines[start.Y] = lines[start.Y].Substring(0, start.X) + lines[end.Y].Substring(end.X);
-			lines.Items.RemoveRange(start.Y + 1, end.Y - start.Y);
+			Lines[start.Y] = Lines[start.Y].Substring(0, start.X) + Lines[end.Y].Substring(end.X);
+			Lines.Items.RemoveRange(start.Y + 1, end.Y - start.Y);
 			Record(UndoOperation.Delete, start, text);
-			Moved(end, start.X - end.X, start.Y - end.Y, end.Y > start.Y ? int.MaxValue : start.Y);
+			Moved(end, start.X - end.X, start.Y - end.Y);
 		}
 
 		private void Record(UndoOperation operation, Point position, string text)
 		{
 			Modified = true;
-			if (undoing || (undoOptions & UndoOptions.AllowUndo) == 0)
+			if (undoing || (UndoOptions & UndoOptions.AllowUndo) == 0)
 				return;
 			redoList.Clear();
 			UndoData data = new UndoData();
@@ -1091,12 +762,9 @@ namespace VelneNo.Editor
 				data.CompoundName = compoundName;
 			}
 			undoList.Add(data);
-			state |= NotifyState.UndoChanged;
 		}
 
-		/// <summary>
-		/// Undoes (or redoes) the top step of one list and records its inverse on the other.
-		/// </summary>
+		// Undoes (or redoes) the top step of one list and records its inverse on the other.
 		private void Step(ArrayList from, ArrayList to)
 		{
 			if (from.Count == 0)
@@ -1115,23 +783,16 @@ namespace VelneNo.Editor
 					string text = (string)data.Data;
 					if (data.Operation == UndoOperation.Insert)
 					{
-						Point end = data.Position;
 						string[] parts = SyntaxStrings.SplitLines(text);
-						end = new Point(parts.Length > 1 ? parts[parts.Length - 1].Length : end.X + text.Length, end.Y + parts.Length - 1);
-						Delete(data.Position, end);
+						Delete(data.Position, new Point(parts.Length > 1 ? parts[parts.Length - 1].Length : data.Position.X + text.Length, data.Position.Y + parts.Length - 1));
 						caret = data.Position;
 					}
 					else
 						caret = Insert(data.Position, text);
-					UndoData inverse = new UndoData();
+					UndoData inverse = data.Clone();
 					inverse.Operation = data.Operation == UndoOperation.Insert ? UndoOperation.Delete : UndoOperation.Insert;
-					inverse.Reason = data.Reason;
-					inverse.Position = data.Position;
-					inverse.Data = text;
 					inverse.UpdateCount = from.Count - 1 - i;
 					inverse.UndoFlag = inverse.UpdateCount == 0 ? UndoFlags.SingleUndo : UndoFlags.None;
-					inverse.CompoundGroupId = data.CompoundGroupId;
-					inverse.CompoundName = data.CompoundName;
 					to.Add(inverse);
 				}
 				from.RemoveRange(first, from.Count - first);
@@ -1141,24 +802,21 @@ namespace VelneNo.Editor
 			finally
 			{
 				undoing = false;
-				state |= NotifyState.UndoChanged;
 				EndUpdate();
 			}
 		}
 
-		/// <summary>
-		/// Moves the marks after an edit at a position by the change of its text.
-		/// </summary>
-		private void Moved(Point position, int deltaX, int deltaY, int lastLine)
+		// Moves the marks after an edit at a position by the change of the text.
+		private void Moved(Point position, int deltaX, int deltaY)
 		{
 			foreach (BookMark mark in bookMarks)
 				Shift(mark, position, deltaX, deltaY);
-			foreach (BookMark mark in lineStyles)
+			foreach (BookMark mark in LineStyles)
 				Shift(mark, position, deltaX, deltaY);
-			codeSnippets.PositionChanged(position.X, position.Y, deltaX, deltaY);
+			CodeSnippets.PositionChanged(position.X, position.Y, deltaX, deltaY);
 			foreach (INotifier notifier in notifiers.ToArray())
-				notifier.Notification(this, new PositionChangedEventArgs(position.X, position.Y, deltaX, deltaY, updateCount > 0 ? updateReason : UpdateReason.Edit));
-			Changed(Math.Min(position.Y, position.Y + deltaY), lastLine, NotifyState.TextChanged);
+				notifier.Notification(this, new PositionChangedEventArgs(deltaX, deltaY, updateCount > 0 ? updateReason : UpdateReason.Edit));
+			Changed(NotifyState.TextChanged);
 		}
 
 		private static void Shift(BookMark mark, Point position, int deltaX, int deltaY)
@@ -1172,25 +830,21 @@ namespace VelneNo.Editor
 			}
 		}
 
-		private void Changed(int first, int last, NotifyState changes)
+		private void Changed(NotifyState changes)
 		{
-			firstChanged = Math.Min(firstChanged, first);
-			lastChanged = Math.Max(lastChanged, last);
+			changed = true;
 			State |= changes;
 		}
 
 		private void Notify()
 		{
 			NotifyState changes = state;
-			int first = firstChanged;
-			int last = lastChanged;
 			state = NotifyState.None;
-			firstChanged = int.MaxValue;
-			lastChanged = -1;
-			if (changes == NotifyState.None && last < 0)
+			if (changes == NotifyState.None && !changed)
 				return;
+			changed = false;
 			foreach (SyntaxEdit edit in edits.ToArray())
-				edit.SourceChanged(changes, first, last);
+				edit.SourceChanged(changes);
 			foreach (INotifier notifier in notifiers.ToArray())
 				notifier.Notification(this, EventArgs.Empty);
 		}

@@ -23,8 +23,6 @@ namespace JallaRel.Common
 			public int message;
 			public IntPtr wParam;
 			public IntPtr lParam;
-			public int time;
-			public Point pt;
 		}
 
 		[StructLayout(LayoutKind.Sequential)]
@@ -44,11 +42,10 @@ namespace JallaRel.Common
 			public int nPos;
 			public int nTrackPos;
 
-			public SCROLLINFO(bool trackPos)
+			public SCROLLINFO(bool unused)
 			{
 				cbSize = Marshal.SizeOf(typeof(SCROLLINFO));
-				fMask = trackPos ? 0x10 : 0;
-				nMin = nMax = nPage = nPos = nTrackPos = 0;
+				fMask = nMin = nMax = nPage = nPos = nTrackPos = 0;
 			}
 		}
 
@@ -100,7 +97,6 @@ namespace JallaRel.Common
 		[StructLayout(LayoutKind.Sequential)]
 		public struct CBTACTIVATESTRUCT
 		{
-			public int fMouse;
 			public IntPtr hWndActive;
 		}
 
@@ -109,8 +105,6 @@ namespace JallaRel.Common
 		{
 			public POINT pt;
 			public IntPtr hwnd;
-			public int wHitTestCode;
-			public IntPtr dwExtraInfo;
 		}
 
 		public struct SYSTEMINFO
@@ -144,9 +138,6 @@ namespace JallaRel.Common
 
 		#region Messages
 
-		/// <summary>
-		/// Hands a message to the WinForms control's own WndProc, as the window would get it.
-		/// </summary>
 		private static int Deliver(Control control, int msg, IntPtr wParam, IntPtr lParam)
 		{
 			if (control == null || control.IsDisposed)
@@ -179,9 +170,6 @@ namespace JallaRel.Common
 			return SendMessage(hWnd, msg, (int)wParam, (int)lParam);
 		}
 
-		/// <summary>
-		/// Data copies go to other processes' windows, which no managed call reaches: not taken.
-		/// </summary>
 		public static int SendMessage(IntPtr hWnd, int msg, int wParam, ref NativeMethods.COPYDATASTRUCT data)
 		{
 			return 0;
@@ -208,7 +196,6 @@ namespace JallaRel.Common
 			message.message = msg;
 			message.wParam = (IntPtr)wParam;
 			message.lParam = (IntPtr)lParam;
-			message.pt = Control.MousePosition;
 			s_input.Enqueue(message);
 		}
 
@@ -244,11 +231,6 @@ namespace JallaRel.Common
 			return (msg >= 0x100 && msg <= 0x109) || (msg >= 0x200 && msg <= 0x20E);
 		}
 
-		/// <summary>
-		/// Pumps the WinForms message loop and answers with the characters and mouse-button
-		/// releases the open forms received meanwhile; thread messages (hWnd -1) and non-input
-		/// ranges have no managed queue and give false.
-		/// </summary>
 		public static bool PeekMessage(ref NativeMethods.Message msg, int hWnd, uint filterMin, uint filterMax, uint remove)
 		{
 			bool all = filterMin == 0 && filterMax == 0;
@@ -299,9 +281,6 @@ namespace JallaRel.Common
 			return GetMessageW(ref msg, hWnd, filterMin, filterMax);
 		}
 
-		/// <summary>
-		/// The recorded input was already translated and dispatched by the WinForms loop.
-		/// </summary>
 		public static bool TranslateMessage(ref NativeMethods.Message msg)
 		{
 			return false;
@@ -398,9 +377,6 @@ namespace JallaRel.Common
 			return control != null && control.IsHandleCreated ? control.Handle : IntPtr.Zero;
 		}
 
-		/// <summary>
-		/// A form counts as disabled while another form is shown modally.
-		/// </summary>
 		public static bool IsWindowEnabled(IntPtr hWnd)
 		{
 			Control control = Control.FromHandle(hWnd);
@@ -471,10 +447,6 @@ namespace JallaRel.Common
 			return 0;
 		}
 
-		/// <summary>
-		/// No native update region is visible from managed code: callers fall back to the normal
-		/// WinForms painting.
-		/// </summary>
 		public static int GetUpdateRect(IntPtr hWnd, ref Rectangle rect, int erase)
 		{
 			return 0;
@@ -490,9 +462,6 @@ namespace JallaRel.Common
 			return true;
 		}
 
-		/// <summary>
-		/// Vertical position of a list box (its top item) or of a scrollable control.
-		/// </summary>
 		public static bool GetScrollInfo(IntPtr hWnd, int bar, ref NativeMethods.SCROLLINFO info)
 		{
 			Control control = Control.FromHandle(hWnd);
@@ -579,10 +548,6 @@ namespace JallaRel.Common
 		private static readonly Dictionary<IntPtr, string[]> s_drops = new Dictionary<IntPtr, string[]>();
 		private static int s_lastDrop;
 
-		/// <summary>
-		/// Files dropped on the window through WinForms drag and drop arrive as WM_DROPFILES, with
-		/// a drop handle DragQueryFile reads.
-		/// </summary>
 		public static void DragAcceptFiles(IntPtr hWnd, bool accept)
 		{
 			Control control = Control.FromHandle(hWnd);
@@ -633,10 +598,6 @@ namespace JallaRel.Common
 
 		#region Drawing
 
-		/// <summary>
-		/// Device contexts are stood in for by the window handle itself; the only raster operation
-		/// carried out is the XOR pattern, as a reversible fill.
-		/// </summary>
 		public static IntPtr GetDCEx(IntPtr hWnd, IntPtr clip, int flags)
 		{
 			return hWnd;
@@ -717,9 +678,6 @@ namespace JallaRel.Common
 			GetSystemInfo(ref info);
 		}
 
-		/// <summary>
-		/// Read from /proc/meminfo where the system has it (values there are in kB).
-		/// </summary>
 		public static bool GlobalMemoryStatusEx(ref NativeMethods.MEMORYSTATUSEX status)
 		{
 			if (!File.Exists("/proc/meminfo"))

@@ -47,9 +47,6 @@ namespace Crownwood.DotNetMagic.Controls
 			set { _buttonStyle = value; Invalidate(); }
 		}
 
-		/// <summary>
-		/// Draws the button as held down, for buttons that show a choice.
-		/// </summary>
 		public bool Pushed
 		{
 			get { return _pushed; }
@@ -84,25 +81,6 @@ namespace Crownwood.DotNetMagic.Controls
 			base.OnMouseUp(e);
 		}
 
-		protected override void OnKeyDown(KeyEventArgs e)
-		{
-			if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Enter)
-				OnClick(EventArgs.Empty);
-			base.OnKeyDown(e);
-		}
-
-		protected override void OnGotFocus(EventArgs e)
-		{
-			Invalidate();
-			base.OnGotFocus(e);
-		}
-
-		protected override void OnLostFocus(EventArgs e)
-		{
-			Invalidate();
-			base.OnLostFocus(e);
-		}
-
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			Rectangle frame = new Rectangle(0, 0, Width - 1, Height - 1);
@@ -119,8 +97,6 @@ namespace Crownwood.DotNetMagic.Controls
 				int y = (Height - _image.Height) / 2 + (_down ? 1 : 0);
 				e.Graphics.DrawImage(_image, new Rectangle(x, y, _image.Width, _image.Height), 0, 0, _image.Width, _image.Height, GraphicsUnit.Pixel, _imageAttributes);
 			}
-			if (Focused && TabStop)
-				ControlPaint.DrawFocusRectangle(e.Graphics, Rectangle.Inflate(ClientRectangle, -2, -2));
 			base.OnPaint(e);
 		}
 	}

@@ -39,9 +39,6 @@ namespace Crownwood.DotNetMagic.Controls
 			Controls.Add(tabs);
 		}
 
-		/// <summary>
-		/// The group new pages go into; there is a single group, so setting keeps it.
-		/// </summary>
 		public TabGroupLeaf ActiveLeaf
 		{
 			get { return _leaf; }

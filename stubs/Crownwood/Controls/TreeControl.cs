@@ -15,9 +15,6 @@ namespace Crownwood.DotNetMagic.Controls
 		Full
 	}
 
-	/// <summary>
-	/// A tree node of the program's trees.
-	/// </summary>
 	public class Node : TreeNode
 	{
 		public Node()
@@ -38,7 +35,6 @@ namespace Crownwood.DotNetMagic.Controls
 		public TreeControl()
 		{
 			base.BorderStyle = System.Windows.Forms.BorderStyle.None;
-			HideSelection = false;
 		}
 
 		public new TreeBorderStyle BorderStyle
@@ -47,9 +43,6 @@ namespace Crownwood.DotNetMagic.Controls
 			set { _borderStyle = value; base.BorderStyle = System.Windows.Forms.BorderStyle.None; }
 		}
 
-		/// <summary>
-		/// Full selects the whole row of a node.
-		/// </summary>
 		public SelectMode SelectMode
 		{
 			get { return _selectMode; }
@@ -57,28 +50,17 @@ namespace Crownwood.DotNetMagic.Controls
 			{
 				_selectMode = value;
 				FullRowSelect = value == SelectMode.Full;
-				ShowLines = !FullRowSelect;
 			}
 		}
 
-		/// <summary>
-		/// Whether several nodes may be selected; kept for the deriving control, which tracks
-		/// its own selection list.
-		/// </summary>
 		public bool MultipleSelect { get; set; }
 
-		/// <summary>
-		/// A second click on the selected node starts label editing.
-		/// </summary>
 		public bool AutoEdit
 		{
 			get { return LabelEdit; }
 			set { LabelEdit = value; }
 		}
 
-		/// <summary>
-		/// Horizontal scrolling to bring a node into view is not done when set.
-		/// </summary>
 		public bool IgnoreEnsureDisplayedH { get; set; }
 	}
 }

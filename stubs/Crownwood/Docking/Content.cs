@@ -25,8 +25,6 @@ namespace Crownwood.DotNetMagic.Docking
 		private Control _control;
 		private string _title;
 		private string _fullTitle;
-		private ImageList _imageList;
-		private int _imageIndex = -1;
 		private bool _visible;
 		private bool _docked = true;
 		private bool _autoHidden;
@@ -43,6 +41,7 @@ namespace Crownwood.DotNetMagic.Docking
 			_control = control;
 			_title = title;
 			Order = ++s_order;
+			ImageIndex = -1;
 			CaptionBar = true;
 			CloseButton = true;
 			DisplaySize = new Size(200, 200);
@@ -71,9 +70,6 @@ namespace Crownwood.DotNetMagic.Docking
 			}
 		}
 
-		/// <summary>
-		/// The caption text; the title unless set.
-		/// </summary>
 		public string FullTitle
 		{
 			get { return _fullTitle ?? _title; }
@@ -102,22 +98,8 @@ namespace Crownwood.DotNetMagic.Docking
 		public Restore DockingRestore { get; set; }
 		public Restore FloatingRestore { get; set; }
 
-		public ImageList ImageList
-		{
-			get { return _imageList; }
-			set { _imageList = value; }
-		}
-
-		public int ImageIndex
-		{
-			get { return _imageIndex; }
-			set
-			{
-				_imageIndex = value;
-				if (ParentWindowContent != null)
-					ParentWindowContent.ContentChanged(this);
-			}
-		}
+		public ImageList ImageList { get; set; }
+		public int ImageIndex { get; set; }
 
 		public bool Visible
 		{
@@ -136,9 +118,6 @@ namespace Crownwood.DotNetMagic.Docking
 			}
 		}
 
-		/// <summary>
-		/// Docked in an edge (or auto-hidden at it) rather than floating.
-		/// </summary>
 		public bool Docked
 		{
 			get { return _docked; }
@@ -175,9 +154,6 @@ namespace Crownwood.DotNetMagic.Docking
 
 		public WindowContent ParentWindowContent { get; internal set; }
 
-		/// <summary>
-		/// The edge panel holding the content while it is auto-hidden and shown.
-		/// </summary>
 		public AutoHidePanel AutoHidePanel
 		{
 			get { return _manager == null || ParentWindowContent == null ? null : _manager.AutoHidePanelOf(ParentWindowContent); }
@@ -218,9 +194,6 @@ namespace Crownwood.DotNetMagic.Docking
 			get { return string.IsNullOrEmpty(UniqueName) ? _title : UniqueName; }
 		}
 
-		/// <summary>
-		/// Makes the content the selected tab of its window.
-		/// </summary>
 		public void BringToFront()
 		{
 			if (ParentWindowContent == null)
@@ -231,9 +204,6 @@ namespace Crownwood.DotNetMagic.Docking
 				floating.Activate();
 		}
 
-		/// <summary>
-		/// Records where the content is shown now, so showing it later puts it back there.
-		/// </summary>
 		public void RecordRestore()
 		{
 			WindowContent wc = ParentWindowContent;
@@ -262,10 +232,6 @@ namespace Crownwood.DotNetMagic.Docking
 				DefaultRestore = DockingRestore = new RestoreContentDockingAffinity(wc.State, _manager.WindowIndex(wc), sibling);
 		}
 
-		/// <summary>
-		/// Links restore records read from a saved layout to this manager's contents; a
-		/// neighbour the manager does not know is dropped.
-		/// </summary>
 		public void ReconnectRestore()
 		{
 			foreach (Restore restore in new Restore[] { DefaultRestore, AutoHideRestore, DockingRestore, FloatingRestore })
@@ -274,9 +240,6 @@ namespace Crownwood.DotNetMagic.Docking
 		}
 	}
 
-	/// <summary>
-	/// Contents of a manager (which hides a removed content) or of a window.
-	/// </summary>
 	public class ContentCollection : Collection<Content>
 	{
 		private readonly DockingManager _manager;
@@ -322,16 +285,13 @@ namespace Crownwood.DotNetMagic.Docking
 		{
 			Content content = this[index];
 			if (_manager != null)
-				_manager.HideContent(content, false);
+				_manager.HideContent(content);
 			base.RemoveItem(index);
 		}
 	}
 
 	#region Restore records
 
-	/// <summary>
-	/// One link of a restore chain; saved as XML attributes of the element it is written into.
-	/// </summary>
 	public class Restore
 	{
 		private Restore _child;
@@ -367,9 +327,6 @@ namespace Crownwood.DotNetMagic.Docking
 	{
 	}
 
-	/// <summary>
-	/// The edge (or floating) the content was shown at.
-	/// </summary>
 	public class RestoreContentState : RestoreContent
 	{
 		private State _state;
@@ -401,10 +358,6 @@ namespace Crownwood.DotNetMagic.Docking
 		}
 	}
 
-	/// <summary>
-	/// A docked place: the edge, the window's position along it, and a content it shared a
-	/// window with.
-	/// </summary>
 	public class RestoreContentDockingAffinity : RestoreContentState
 	{
 		private int _index;
@@ -476,9 +429,6 @@ namespace Crownwood.DotNetMagic.Docking
 		}
 	}
 
-	/// <summary>
-	/// An auto-hidden place: the edge and a content it shared a window with.
-	/// </summary>
 	public class RestoreAutoHideAffinity : RestoreAutoHideState
 	{
 		private string _sibling;

@@ -1,7 +1,6 @@
 // Stand-in for Crownwood.DotNetMagic.Docking.DockingManager: docks contents into edge zones with splitters, tabs them, auto-hides, floats, hides and shows them, with the context menu of contents.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -10,14 +9,6 @@ using Crownwood.DotNetMagic.Controls;
 
 namespace Crownwood.DotNetMagic.Docking
 {
-	public delegate void ContentHandler(Content c, EventArgs cea);
-	public delegate void ContentHidingHandler(Content c, CancelEventArgs cea);
-	public delegate void ContextMenuHandler(ContextMenuStrip contextMenu, CancelEventArgs cea);
-
-	/// <summary>
-	/// Creates the style-specific captions and caption buttons; a class of that name in the
-	/// program (or the manager's assembly) is used when it has one.
-	/// </summary>
 	public class Factory
 	{
 		private const string Namespace = "Crownwood.DotNetMagic.Docking.";
@@ -51,14 +42,7 @@ namespace Crownwood.DotNetMagic.Docking
 
 		internal WindowDetailCaption CreateWindowDetailCaption(DockingManager manager, WindowContent wc)
 		{
-			string name;
-			switch (manager.Style)
-			{
-				case VisualStyle.Office2003: name = "WindowDetailCaptionOffice2003"; break;
-				case VisualStyle.Office2007:
-				case VisualStyle.Office2010: name = "WindowDetailCaptionOffice2007"; break;
-				default: name = "WindowDetailCaptionIDE"; break;
-			}
+			string name = manager.Style == VisualStyle.Office2003 ? "WindowDetailCaptionOffice2003" : "WindowDetailCaptionOffice2007";
 			Type type = FindType(name, manager.GetType().Assembly) ?? typeof(WindowDetailCaptionIDE);
 			EventHandler close = delegate { manager.HideContent(wc.SelectedContent); };
 			EventHandler restore = delegate { manager.InvertFloating(wc); };
@@ -79,13 +63,7 @@ namespace Crownwood.DotNetMagic.Docking
 		internal readonly List<WindowContent> Windows = new List<WindowContent>();
 		private Control _innerControl;
 		private Control _outerControl;
-		private Color _activeColor, _backColor, _activeTextColor, _inactiveTextColor;
-		private Font _captionFont = SystemFonts.MenuFont;
-
-		public event ContentHandler ContentShown;
-		public event ContentHandler ContentHidden;
-		public event ContentHidingHandler ContentHiding;
-		public event ContextMenuHandler ContextMenu;
+		private readonly Font _captionFont = SystemFonts.MenuFont;
 
 		public DockingManager(ContainerControl container, VisualStyle style)
 		{
@@ -93,10 +71,8 @@ namespace Crownwood.DotNetMagic.Docking
 			_style = style;
 			_contents = new ContentCollection(this);
 			AllowFloating = true;
-			AllowSideCaptions = true;
 			TextShowAll = "Show All";
 			TextHideAll = "Hide All";
-			DefaultActiveColor = DefaultBackColor = DefaultActiveTextColor = DefaultInactiveTextColor = true;
 			foreach (State state in new State[] { State.DockLeft, State.DockRight, State.DockTop, State.DockBottom })
 			{
 				AutoHidePanel panel = new AutoHidePanel(this, state);
@@ -128,18 +104,12 @@ namespace Crownwood.DotNetMagic.Docking
 			get { return _factory; }
 		}
 
-		/// <summary>
-		/// The container's control that docked windows stay outside of (usually the filling one).
-		/// </summary>
 		public Control InnerControl
 		{
 			get { return _innerControl; }
 			set { _innerControl = value; Reorder(); }
 		}
 
-		/// <summary>
-		/// The container's control that docked windows stay inside of.
-		/// </summary>
 		public Control OuterControl
 		{
 			get { return _outerControl; }
@@ -147,56 +117,27 @@ namespace Crownwood.DotNetMagic.Docking
 		}
 
 		public bool AllowFloating { get; set; }
-		public bool AllowSideCaptions { get; set; }
 		public int SurpressVisibleEvents { get; set; }
 		public string TextShowAll { get; set; }
 		public string TextHideAll { get; set; }
-		public bool DefaultActiveColor { get; private set; }
-		public bool DefaultBackColor { get; private set; }
-		public bool DefaultActiveTextColor { get; private set; }
-		public bool DefaultInactiveTextColor { get; private set; }
 
-		public Color ActiveColor
-		{
-			get { return DefaultActiveColor ? SystemColors.ActiveCaption : _activeColor; }
-			set { _activeColor = value; DefaultActiveColor = false; Propogate(null, null); }
-		}
-
-		public Color BackColor
-		{
-			get { return DefaultBackColor ? SystemColors.Control : _backColor; }
-			set { _backColor = value; DefaultBackColor = false; Propogate(null, null); }
-		}
-
-		public Color ActiveTextColor
-		{
-			get { return DefaultActiveTextColor ? SystemColors.ActiveCaptionText : _activeTextColor; }
-			set { _activeTextColor = value; DefaultActiveTextColor = false; Propogate(PropogateName.ActiveTextColor, value); }
-		}
-
-		public Color InactiveTextColor
-		{
-			get { return DefaultInactiveTextColor ? SystemColors.ControlText : _inactiveTextColor; }
-			set { _inactiveTextColor = value; DefaultInactiveTextColor = false; Propogate(PropogateName.InactiveTextColor, value); }
-		}
+		// Colours and caption font are the system ones.
+		public bool AllowSideCaptions { get { return true; } }
+		public bool DefaultActiveColor { get { return true; } }
+		public bool DefaultBackColor { get { return true; } }
+		public bool DefaultActiveTextColor { get { return true; } }
+		public bool DefaultInactiveTextColor { get { return true; } }
+		public Color ActiveColor { get { return SystemColors.ActiveCaption; } }
+		public Color BackColor { get { return SystemColors.Control; } }
+		public Color ActiveTextColor { get { return SystemColors.ActiveCaptionText; } }
+		public Color InactiveTextColor { get { return SystemColors.ControlText; } }
 
 		public Font CaptionFont
 		{
 			get { return _captionFont; }
-			set { _captionFont = value; Propogate(PropogateName.CaptionFont, value); }
 		}
 
 		#endregion
-
-		private void Propogate(PropogateName? name, object value)
-		{
-			foreach (WindowContent wc in Windows.ToArray())
-				foreach (WindowDetail detail in wc.WindowDetails)
-					if (name.HasValue)
-						detail.PropogateNameValue(name.Value, value);
-					else
-						detail.Invalidate();
-		}
 
 		#region Showing and hiding
 
@@ -209,31 +150,15 @@ namespace Crownwood.DotNetMagic.Docking
 			}
 			c.SetVisible(true);
 			PlaceContent(c);
-			if (SurpressVisibleEvents == 0 && ContentShown != null)
-				ContentShown(c, EventArgs.Empty);
 		}
 
 		public void HideContent(Content c)
 		{
-			HideContent(c, true);
-		}
-
-		internal void HideContent(Content c, bool allowCancel)
-		{
 			if (c == null || !c.Visible)
 				return;
-			if (allowCancel && SurpressVisibleEvents == 0 && ContentHiding != null)
-			{
-				CancelEventArgs cea = new CancelEventArgs();
-				ContentHiding(c, cea);
-				if (cea.Cancel)
-					return;
-			}
 			c.RecordRestore();
 			RemoveFromWindow(c);
 			c.SetVisible(false);
-			if (SurpressVisibleEvents == 0 && ContentHidden != null)
-				ContentHidden(c, EventArgs.Empty);
 		}
 
 		public void HideAllContents()
@@ -242,9 +167,6 @@ namespace Crownwood.DotNetMagic.Docking
 				HideContent(c);
 		}
 
-		/// <summary>
-		/// Moves the window of the content between its edge zone and the edge's auto-hide panel.
-		/// </summary>
 		public void ToggleContentAutoHide(Content c)
 		{
 			if (c == null)
@@ -273,9 +195,6 @@ namespace Crownwood.DotNetMagic.Docking
 			}
 		}
 
-		/// <summary>
-		/// Puts a shown content where its flags and restore records say.
-		/// </summary>
 		internal void PlaceContent(Content c)
 		{
 			if (!c.Docked && AllowFloating)
@@ -401,9 +320,6 @@ namespace Crownwood.DotNetMagic.Docking
 			return null;
 		}
 
-		/// <summary>
-		/// Takes the window out of its zone, auto-hide panel or floating form, keeping its contents.
-		/// </summary>
 		private void DetachWindow(WindowContent wc)
 		{
 			Zone zone = wc.Parent as Zone;
@@ -436,10 +352,6 @@ namespace Crownwood.DotNetMagic.Docking
 			ZoneFor(edge, wc.Contents[0]).AddWindow(wc, int.MaxValue);
 		}
 
-		/// <summary>
-		/// Caption double-click: a floating window docks where it was docked before, a docked one
-		/// floats at its place.
-		/// </summary>
 		internal void InvertFloating(WindowContent wc)
 		{
 			if (wc.State == State.Floating)
@@ -459,10 +371,6 @@ namespace Crownwood.DotNetMagic.Docking
 			}
 		}
 
-		/// <summary>
-		/// End of a caption drag: dropped near an edge of the container the window docks at that
-		/// edge; dropped elsewhere it floats there.
-		/// </summary>
 		internal void DropWindow(WindowContent wc, Point screenPos)
 		{
 			if (wc == null || AutoHidePanelOf(wc) != null)
@@ -517,10 +425,6 @@ namespace Crownwood.DotNetMagic.Docking
 				zone.Maximize(zone.Maximized == w ? null : w as WindowContent);
 		}
 
-		/// <summary>
-		/// Keeps the container's docking order: outer control, auto-hide panels, zones (first
-		/// created outermost), inner control.
-		/// </summary>
 		private void Reorder()
 		{
 			List<Control> ours = new List<Control>();
@@ -549,10 +453,6 @@ namespace Crownwood.DotNetMagic.Docking
 				menu.Show(screenPos);
 		}
 
-		/// <summary>
-		/// Adds an item per content (checked when shown) and Show All / Hide All, then lets
-		/// ContextMenu handlers change or cancel the menu; true when it is to be shown.
-		/// </summary>
 		public bool OnContextMenu(ContentCollection cc, ContextMenuStrip menu)
 		{
 			if (menu.Items.Count > 0)
@@ -577,19 +477,12 @@ namespace Crownwood.DotNetMagic.Docking
 					ShowContent(content);
 			}));
 			menu.Items.Add(new ToolStripMenuItem(TextHideAll, null, delegate { HideAllContents(); }));
-			CancelEventArgs cea = new CancelEventArgs();
-			if (ContextMenu != null)
-				ContextMenu(menu, cea);
-			return !cea.Cancel;
+			return true;
 		}
 
 		#endregion
 	}
 
-	/// <summary>
-	/// An edge area holding docked windows side by side, with a splitter bar on its inner edge
-	/// and between the windows.
-	/// </summary>
 	internal class Zone : Panel
 	{
 		private const int Bar = 4;
@@ -623,9 +516,6 @@ namespace Crownwood.DotNetMagic.Docking
 			get { return _state; }
 		}
 
-		/// <summary>
-		/// Windows of a left or right zone are stacked vertically.
-		/// </summary>
 		private bool Stacked
 		{
 			get { return _state == State.DockLeft || _state == State.DockRight; }
@@ -715,9 +605,6 @@ namespace Crownwood.DotNetMagic.Docking
 			}
 		}
 
-		/// <summary>
-		/// Index of the gap after which the point lies between two windows, or -1.
-		/// </summary>
 		private int GapAt(Point p)
 		{
 			if (_maximized != null)
@@ -802,9 +689,6 @@ namespace Crownwood.DotNetMagic.Docking
 		}
 	}
 
-	/// <summary>
-	/// Tool form for a floating window; closing it hides its contents.
-	/// </summary>
 	internal class FloatingForm : Form
 	{
 		private readonly DockingManager _manager;

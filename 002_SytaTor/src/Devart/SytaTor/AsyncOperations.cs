@@ -98,12 +98,8 @@ namespace Devart.SytaTor
 	[Guid("5E0C7D1A-2B64-4F0E-8C3A-7A9D4B2E6F18")]
 	public interface IAsyncOperationService : IService
 	{
-		IAsyncOperation this[string name] { get; }
 		ISynchronizeInvoke Target { get; }
-		bool IsRunning(string operationName);
 		void RegisterOperation(IAsyncOperation operation);
 		void UnregisterOperation(IAsyncOperation operation);
-		event AsyncOperationEventHandler OperationRegistered;
-		event AsyncOperationEventHandler OperationUnregistered;
 	}
 }

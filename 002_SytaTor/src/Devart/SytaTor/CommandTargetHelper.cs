@@ -23,6 +23,11 @@ namespace Devart.SytaTor
 			handlers[GetKey(commandName, commandGroup)] = new CommandHandler[] { invoke, update };
 		}
 
+		public void UnregisterCommandHandlers(string commandName, string commandGroup)
+		{
+			handlers.Remove(GetKey(commandName, commandGroup));
+		}
+
 		public virtual CommandStatus UpdateCommand(ICommand command, object instance)
 		{
 			return Process(command, instance, 1);

@@ -9,10 +9,7 @@ namespace Devart.SytaTor
 	/// </summary>
 	public abstract class HierarchyNode : INode
 	{
-		private INode parentNode;
-		private IHierarchy parentHierarchy;
 		private object nodeObject;
-		private bool isExpanded;
 		private int iconIndex;
 		protected int overlayIndex = -1;
 
@@ -50,18 +47,10 @@ namespace Devart.SytaTor
 		}
 
 		[Browsable(false)]
-		public INode ParentNode
-		{
-			get { return parentNode; }
-			set { parentNode = value; }
-		}
+		public INode ParentNode { get; set; }
 
 		[Browsable(false)]
-		public IHierarchy ParentHierarchy
-		{
-			get { return parentHierarchy; }
-			set { parentHierarchy = value; }
-		}
+		public IHierarchy ParentHierarchy { get; set; }
 
 		[Browsable(false)]
 		public object NodeObject
@@ -71,17 +60,7 @@ namespace Devart.SytaTor
 		}
 
 		[Browsable(false)]
-		public bool IsExpanded
-		{
-			get { return isExpanded; }
-			set { isExpanded = value; }
-		}
-
-		[Browsable(false)]
-		public virtual bool HasNodes
-		{
-			get { return !IsAlwaysLeaf; }
-		}
+		public bool IsExpanded { get; set; }
 
 		[Browsable(false)]
 		public virtual bool IsAlwaysLeaf

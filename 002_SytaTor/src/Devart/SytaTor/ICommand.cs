@@ -36,6 +36,7 @@ namespace Devart.SytaTor
 		Invisible = Hide,
 		Checked = 0x4,
 		Check = Checked,
+		Popup = Checked,
 		HotCommand = 0x8,
 		ToolTip = 0x10,
 		Global = 0x20,
@@ -47,8 +48,7 @@ namespace Devart.SytaTor
 		DropDown = 0x800,
 		Dialog = 0x1000,
 		Dynamic = 0x2000,
-		Popup = 0x4000,
-		Editor = 0x8000
+		Editor = 0x4000
 	}
 
 	public delegate void CommandHandler(ICommand command, ref CommandStatus status, object instance);
@@ -72,7 +72,6 @@ namespace Devart.SytaTor
 	{
 		int SelectedIndex { get; set; }
 		IList<string> Items { get; }
-		string HighlightItem { get; set; }
 	}
 
 	public interface ICommandTarget
@@ -99,7 +98,6 @@ namespace Devart.SytaTor
 		ICommand FindCommand(string commandName, string commandGroup);
 		CommandStatus InvokeCommand(string commandName, string commandGroup, object instance);
 		CommandStatus InvokeCommand(ICommand command, object instance);
-		CommandStatus UpdateCommand(string commandName, string commandGroup, object instance);
 		CommandStatus UpdateCommand(ICommand command, object instance);
 		void RegisterCommandGroup(string commandGroup, Guid moduleId);
 	}
@@ -129,7 +127,5 @@ namespace Devart.SytaTor
 	/// </summary>
 	public interface IStatusBarUser
 	{
-		bool UseStatusBar { get; set; }
-		void SetInfo();
 	}
 }

@@ -63,46 +63,36 @@ namespace Devart.SytaTor
 
 	public interface ICommandBarControl
 	{
-		string Caption { get; set; }
 		ICommand Command { get; }
-		bool Enabled { get; set; }
 		int Position { get; set; }
 		IShortcutTableEntry Shortcut { get; set; }
-		string ToolTip { get; set; }
 		CommandBarControlType Type { get; }
-		bool Visible { get; set; }
 		ICommandBar ParentBar { get; }
 	}
 
 	public interface ICommandBarListBox : ICommandBarControl
 	{
 		string this[int index] { get; set; }
-		int ItemCount { get; }
 		int SelectedIndex { get; set; }
 		int Width { get; set; }
 		int AddItem(string item);
 		void ClearItems();
-		void RemoveItem(int index);
 	}
 
 	public interface ICommandBarComboBox : ICommandBarListBox
 	{
 		bool CaptionVisible { get; set; }
 		string Text { get; set; }
-		event EventHandler Change;
 	}
 
 	public interface ICommandBarControlCollection : ICollection
 	{
-		ICommandBarControl this[int index] { get; }
 	}
 
 	public interface ICommandBar
 	{
 		string Name { get; }
 		string DisplayName { get; }
-		Guid Id { get; }
-		string ParentName { get; }
 		CommandBarType Type { get; }
 		Visibility Visibility { get; set; }
 		bool Visible { get; set; }
@@ -110,7 +100,6 @@ namespace Devart.SytaTor
 		ICommandBarControl AddControl(ICommand command, CommandBarControlType type, int position);
 		void RemoveControl(ICommandBarControl control);
 		void Delete();
-		event EventHandler Popup;
 	}
 
 	[Guid("588F2432-60A5-4B7B-9EE1-1ACBCD313EB5")]

@@ -54,7 +54,6 @@ namespace Devart.SytaTor
 	/// </summary>
 	public interface IDbConnectionExtension : IDbConnection
 	{
-		IDataConnectionSupport ConnectionSupport { get; }
 	}
 
 	/// <summary>

@@ -7,9 +7,7 @@ namespace Devart.SytaTor
 	{
 		string DisplayName { get; }
 		Guid Guid { get; }
-		Guid ModuleId { get; }
 		object CreateObject(string objectType);
-		IDatabaseProviderObjectFactory GetObjectFactory();
 	}
 
 	/// <summary>

@@ -55,7 +55,6 @@ namespace Devart.SytaTor
 	{
 		IDocumentView this[int index] { get; }
 		IDocumentView this[string name] { get; }
-		int Add(IDocumentView view);
 	}
 
 	public interface IDocument
@@ -77,7 +76,6 @@ namespace Devart.SytaTor
 		object UndoManager { get; }
 		void OnClose();
 		void OnClosing(ref SaveOptions saveOptions);
-		void OnActivate();
 		void OnActiveViewChanging(IDocumentView view, ref bool cancel);
 		void OnActiveViewChanged(IDocumentView view);
 		void OpenView(IDocumentView view);
@@ -113,13 +111,9 @@ namespace Devart.SytaTor
 	[Guid("5FFEFFE5-8CA9-4262-86D8-6CBFAA6B24AA")]
 	public interface IDocumentService : ICollection, IService
 	{
-		IDocument this[int index] { get; }
 		IDocument ActiveDocument { get; set; }
 		IDocument CreateDocument(string moniker, string view, Guid factoryId, bool createNew, IHierarchy hierarchy, INode item);
 		IDocument FindDocument(string moniker);
-		void RegisterDocumentFactory(Guid factoryId, IDocumentFactory factory);
-		string GetFactoryName(Guid factoryId);
-		ICollection GetFactoryDialogFilters(Guid factoryId, FilterUsage usageMask);
 		void NotifyDocumentChanged(IDocument document, bool reloaded);
 		bool CloseDocument(IDocument document, SaveOptions saveOptions);
 		bool CloseDocuments(ICollection documents, SaveOptions saveOptions);
@@ -127,10 +121,8 @@ namespace Devart.SytaTor
 		bool SaveDocuments(ICollection documents, SaveOptions saveOptions);
 		event EventHandler ActiveDocumentChanged;
 		event DocumentEventHandler DocumentActivated;
-		event DocumentEventHandler DocumentDeactivated;
 		event DocumentClosingEventHandler DocumentClosing;
 		event DocumentEventHandler DocumentClosed;
-		event DocumentSavingEventHandler DocumentSaving;
 		event DocumentSavedEventHandler DocumentSaved;
 		event DocumentEventHandler DocumentChanged;
 		event DocumentEventHandler DocumentReloaded;

@@ -76,18 +76,13 @@ namespace Devart.SytaTor
 	/// </summary>
 	public class HierarchyAsyncErrorEventArgs : AsyncExceptionEventArgs
 	{
-		private HierarchyErrorAction errorAction = HierarchyErrorAction.Continue;
 
 		public HierarchyAsyncErrorEventArgs(Exception exception)
 			: base(exception)
 		{
 		}
 
-		public HierarchyErrorAction ErrorAction
-		{
-			get { return errorAction; }
-			set { errorAction = value; }
-		}
+		public HierarchyErrorAction ErrorAction { get; set; } = HierarchyErrorAction.Continue;
 	}
 
 	/// <summary>
@@ -140,24 +135,6 @@ namespace Devart.SytaTor
 	/// </summary>
 	public class DataObjectCreatedArgs : EventArgs
 	{
-		private INode node;
-		private IDataObject dataObject;
-
-		public DataObjectCreatedArgs(INode node, IDataObject dataObject)
-		{
-			this.node = node;
-			this.dataObject = dataObject;
-		}
-
-		public INode Node
-		{
-			get { return node; }
-		}
-
-		public IDataObject DataObject
-		{
-			get { return dataObject; }
-		}
 	}
 
 	public interface IPopupService

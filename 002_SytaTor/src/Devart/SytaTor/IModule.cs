@@ -34,10 +34,7 @@ namespace Devart.SytaTor
 
 	public interface IModuleInfo
 	{
-		Guid Id { get; }
 		string Name { get; }
-		string Description { get; }
-		string AssemblyName { get; }
 	}
 
 	[Guid("3C3F5F8E-7D0B-4A52-8E0A-1B9F2C6D4E11")]
@@ -48,7 +45,6 @@ namespace Devart.SytaTor
 		bool IsModuleLoaded(Guid moduleId);
 		bool IsModuleRegistered(Guid moduleId);
 		IModule LoadModule(Guid moduleId);
-		void UnloadModule(Guid moduleId);
 		void SetModuleInstance(Guid moduleId, IModule module);
 	}
 

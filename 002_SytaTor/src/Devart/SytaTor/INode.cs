@@ -9,7 +9,6 @@ namespace Devart.SytaTor
 	public interface INode
 	{
 		string Text { get; }
-		string EditText { get; }
 		string ToolTip { get; }
 		int IconIndex { get; }
 		int OverlayIndex { get; }
@@ -17,7 +16,6 @@ namespace Devart.SytaTor
 		IHierarchy ParentHierarchy { get; set; }
 		object NodeObject { get; }
 		bool IsExpanded { get; set; }
-		bool HasNodes { get; }
 		bool IsAlwaysLeaf { get; }
 		bool HasNestedHierarchy { get; }
 		bool CanEditText { get; }

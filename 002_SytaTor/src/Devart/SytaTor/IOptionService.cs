@@ -14,7 +14,6 @@ namespace Devart.SytaTor
 		void EditOptions();
 		object GetValue(string groupId, string optionName);
 		void SetValue(string groupId, string optionName, object value);
-		void RaiseOptionsChanged(string groupId);
 		IOptionGroup GetOptionGroup(string groupId);
 		IOptionGroup StartEditGroup(string groupId);
 		bool FinishEditGroup(string groupId, bool applyChanges);
@@ -41,7 +40,6 @@ namespace Devart.SytaTor
 	public interface IOptionPage
 	{
 		string HelpKeyword { get; }
-		void LoadToControls();
 		void ApplyChanges();
 		void DiscardChanges();
 		void ValidateControls();

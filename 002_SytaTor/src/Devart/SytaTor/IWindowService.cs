@@ -45,7 +45,6 @@ namespace Devart.SytaTor
 	public interface IToolWindow : IWindow
 	{
 		Guid Id { get; }
-		Image Icon { get; }
 		bool IsControlCreated { get; }
 		Control HostedControl { get; }
 		bool AutoHides { get; set; }
@@ -59,10 +58,7 @@ namespace Devart.SytaTor
 	{
 		IDocument Document { get; }
 		IDocumentView ActiveView { get; set; }
-		IHierarchy Hierarchy { get; }
-		INode Item { get; }
 		void OnViewOpen(IDocumentView view);
-		void CloseView(IDocumentView view);
 		void OnDocumentStateChanged();
 		void OnDocumentClosed();
 	}

@@ -154,7 +154,7 @@ namespace Devart.SytaTor
             lbMessage.ReadOnly = true;
             lbMessage.BorderStyle = BorderStyle.None;
             lbMessage.Multiline = true;
-            lbMessage.ScrollBars = ScrollBars.None;
+            lbMessage.ScrollBars = System.Windows.Forms.ScrollBars.None;
             lbMessage.WordWrap = true;
             lbMessage.BackColor = SystemColors.Control;
             lbMessage.Visible = true;

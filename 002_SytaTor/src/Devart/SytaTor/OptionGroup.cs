@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
@@ -15,10 +16,10 @@ namespace Devart.SytaTor
 	public class OptionGroup : IOptionGroup, ICloneable
 	{
 		#region Helpers
-		private FieldInfo[] GetOptionFields()
+		private IEnumerable GetOptionFields()
 		{
-			return Array.FindAll(GetType().GetFields(BindingFlags.Public | BindingFlags.Instance),
-				delegate(FieldInfo field) { return field.IsDefined(typeof(PersistentAttribute), true); });
+			foreach (OptionInfo option in OptionGroupInfo.FromType(GetType()).Options)
+				yield return (FieldInfo)option.MemberInfo;
 		}
 
 		private FieldInfo GetField(string optionName)
@@ -119,10 +120,11 @@ namespace Devart.SytaTor
 			reader.MoveToContent();
 			while (reader.IsStartElement())
 			{
-				FieldInfo field = GetType().GetField(reader.Name, BindingFlags.Public | BindingFlags.Instance);
+				OptionInfo option = (OptionInfo)OptionGroupInfo.FromType(GetType()).MemberInfoTable[reader.Name];
 				string text = reader.ReadElementString();
-				if (field != null && field.IsDefined(typeof(PersistentAttribute), true))
+				if (option != null)
 				{
+					FieldInfo field = (FieldInfo)option.MemberInfo;
 					try
 					{
 						SetText(field, text);
@@ -148,10 +150,85 @@ namespace Devart.SytaTor
 		}
 		#endregion
 
+		/// <summary>
+		/// Whether the option can be changed now; groups whose options depend on others override
+		/// it.
+		/// </summary>
+		public virtual bool IsOptionEnabled(string optionName)
+		{
+			return true;
+		}
+
 		public virtual object Clone()
 		{
 			return MemberwiseClone();
 		}
+	}
+
+	/// <summary>
+	/// The options of an option group type: its public fields marked [Persistent], in declaration
+	/// order and by name.
+	/// </summary>
+	public sealed class OptionGroupInfo
+	{
+		private static Hashtable infos = new Hashtable();
+		private ArrayList options = new ArrayList();
+		private Hashtable memberInfoTable = new Hashtable();
+
+		private OptionGroupInfo(Type type)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (!field.IsDefined(typeof(PersistentAttribute), true))
+					continue;
+				OptionInfo option = new OptionInfo(field);
+				options.Add(option);
+				memberInfoTable[field.Name] = option;
+			}
+		}
+
+		public static OptionGroupInfo FromType(Type type)
+		{
+			lock (infos)
+			{
+				OptionGroupInfo info = (OptionGroupInfo)infos[type];
+				if (info == null)
+					infos[type] = info = new OptionGroupInfo(type);
+				return info;
+			}
+		}
+
+		public IList Options
+		{
+			get { return options; }
+		}
+
+		public Hashtable MemberInfoTable
+		{
+			get { return memberInfoTable; }
+		}
+	}
+
+	public sealed class OptionInfo
+	{
+		private MemberInfo memberInfo;
+
+		public OptionInfo(MemberInfo memberInfo)
+		{
+			this.memberInfo = memberInfo;
+		}
+
+		public MemberInfo MemberInfo
+		{
+			get { return memberInfo; }
+		}
+	}
+
+	/// <summary>
+	/// The base of the SQL formatting option groups of the providers.
+	/// </summary>
+	public class FormattingOptionGroup : OptionGroup
+	{
 	}
 
 	/// <summary>

@@ -20,6 +20,7 @@ namespace Devart.SytaTor
 		bool Modified { get; }
 		INode AddFileItem(INode parentFolder, string fileName, bool copyFile, bool open);
 		INode GetItemByMoniker(string moniker, bool deep);
+		void OnClosing(ref SaveOptions saveOptions);
 	}
 
 	/// <summary>

@@ -50,7 +50,6 @@ namespace Devart.SytaTor
 	[Flags]
 	public enum WizardButtons
 	{
-		None = 0,
 		Previous = 1,
 		Next = 2,
 		Finish = 4,

@@ -6,7 +6,6 @@ namespace Devart.SytaTor
 	[Flags]
 	public enum ValidateOptions
 	{
-		None = 0,
 		AddSchemaName = 1
 	}
 
@@ -32,9 +31,6 @@ namespace Devart.SytaTor
 			}
 		}
 
-		/// <summary>
-		/// Opens the connection, runs the query on a lent connection and returns the first value.
-		/// </summary>
 		public static object ExecuteScalar(IDataConnectionSupport connectionSupport, string sql)
 		{
 			connectionSupport.Open();

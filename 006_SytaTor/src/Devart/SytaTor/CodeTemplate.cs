@@ -107,7 +107,6 @@ namespace Devart.SytaTor
 					{
 						CodeSnippetLiteral literal = new CodeSnippetLiteral();
 						literal.ID = Read(element, "ID");
-						literal.ToolTip = Read(element, "ToolTip");
 						literal.Default = Read(element, "Default");
 						declaration.Literals.Add(literal);
 					}

@@ -178,7 +178,8 @@ namespace Devart.SytaTor.App
     {
       if (disposing)
       {
-        pictureBox.Image.Dispose();
+        if (pictureBox.Image != null)
+          pictureBox.Image.Dispose();
         if (components != null)
           components.Dispose();
       }

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using JallaRel.Common;
@@ -84,23 +83,6 @@ namespace Devart.SytaTor.Utils
 				Application.RemoveMessageFilter(messageFilter);
 			}
 			return messageFilter.QuitRequested;
-		}
-
-		public static GraphicsPath CreateRoundedRectanglePath(Rectangle rect, int radius)
-		{
-			GraphicsPath path = new GraphicsPath();
-			int d = Math.Min(radius * 2, Math.Min(rect.Width, rect.Height));
-			if (d <= 0)
-			{
-				path.AddRectangle(rect);
-				return path;
-			}
-			path.AddArc(rect.Left, rect.Top, d, d, 180, 90);
-			path.AddArc(rect.Right - d, rect.Top, d, d, 270, 90);
-			path.AddArc(rect.Right - d, rect.Bottom - d, d, d, 0, 90);
-			path.AddArc(rect.Left, rect.Bottom - d, d, d, 90, 90);
-			path.CloseFigure();
-			return path;
 		}
 
 		private class MessageFilter : IMessageFilter

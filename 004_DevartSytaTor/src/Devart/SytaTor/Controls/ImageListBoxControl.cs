@@ -28,9 +28,6 @@ namespace Devart.SytaTor.Controls
 			}
 		}
 
-		/// <summary>
-		/// Ascending or Descending sorts the items by their text at once; None keeps the order.
-		/// </summary>
 		public SortOrder SortOrder
 		{
 			get { return sortOrder; }

@@ -58,9 +58,6 @@ namespace Devart.SytaTor.DbObjects
 			get { return ownerObject == null ? null : ownerObject.Name; }
 		}
 
-		/// <summary>
-		/// The quoted name with its owners, as SQL text uses it: `db`.`table`.
-		/// </summary>
 		[Browsable(false)]
 		public string FullName
 		{
@@ -73,10 +70,6 @@ namespace Devart.SytaTor.DbObjects
 			get { return connectionSupport; }
 		}
 
-		/// <summary>
-		/// The path of the object's node: the names from the top joined by '\u0001'; without the
-		/// database when only the current database is shown.
-		/// </summary>
 		public string GetPath(SchemaType schemaType)
 		{
 			if (ownerObject == null)
@@ -180,9 +173,6 @@ namespace Devart.SytaTor.DbObjects
 		{
 		}
 
-		/// <summary>
-		/// A trigger's path goes through its table's database rather than the table.
-		/// </summary>
 		public string GetAlternativePath(SchemaType schemaType)
 		{
 			string databasePath = OwnerObject == null || OwnerObject.OwnerObject == null ? string.Empty : OwnerObject.OwnerObject.GetPath(schemaType);

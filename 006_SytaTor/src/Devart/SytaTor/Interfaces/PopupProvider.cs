@@ -17,31 +17,20 @@ namespace Devart.SytaTor.Interfaces
 			public string Name;
 			public string Group;
 			public int ImageId;
-			public CommandBarControlType ControlType;
 			public CommandHandler Invoke;
 			public CommandHandler Update;
 		}
 
-		private Type objectType;
 		private string commandGroup;
 		private string commandPrefix;
 		private ArrayList commands;
 
 		protected PopupProvider(Type objectType, string commandGroup, string commandPrefix)
 		{
-			this.objectType = objectType;
 			this.commandGroup = commandGroup;
 			this.commandPrefix = commandPrefix;
 		}
 
-		public Type ObjectType
-		{
-			get { return objectType; }
-		}
-
-		/// <summary>
-		/// The commands in menu order; Initialize registers them on the first request.
-		/// </summary>
 		public IList Commands
 		{
 			get
@@ -68,7 +57,6 @@ namespace Devart.SytaTor.Interfaces
 				commands.Add(info);
 			}
 			info.ImageId = imageId;
-			info.ControlType = controlType;
 		}
 
 		public void RegisterCommandHandlers(string commandName, string commandGroup, CommandHandler invoke, CommandHandler update)

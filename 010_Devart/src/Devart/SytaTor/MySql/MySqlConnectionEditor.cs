@@ -49,9 +49,6 @@ namespace Devart.SytaTor.MySql
 			ShowValues();
 		}
 
-		/// <summary>
-		/// Stores the connection string and names the connection user@host[:port][/database].
-		/// </summary>
 		public void SaveProperties(IDataConnection connection)
 		{
 			connection.ConnectionSupport.ConnectionString = builder.ConnectionString;

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using MySqlConnector;
+using JallaRel.Data;
+
+namespace Devart.SytaTor.MySql
+{
+	/// <summary>
+	/// A result set of a query. With CachedUpdates off, every finished row edit and every delete
+	/// is written to the database at once; otherwise Update writes all changes. A result that
+	/// is not one whole table with a key is marked "ReadOnly".
+	/// </summary>
+	public class MySqlDataTable : DataTable, IDbDataTable
+	{
+		private TableCommand selectCommand;
+		private bool posting;
+
+		public MySqlDataTable(string tableName, string commandText, IDataConnectionSupport connectionSupport)
+			: base(tableName)
+		{
+			selectCommand = new TableCommand(commandText);
+			ExtendedProperties["ConnectionSupport"] = connectionSupport;
+		}
+
+		#region IDbDataTable
+		public DbCommand SelectCommand
+		{
+			get { return selectCommand; }
+		}
+
+		public DbConnection Connection
+		{
+			get { return selectCommand.Connection; }
+		}
+
+		public bool CachedUpdates { get; set; }
+
+		public bool IsFetchFinished
+		{
+			get { return true; }
+		}
+
+		public int RecordCount
+		{
+			get { return Rows.Count; }
+		}
+
+		public event EventHandler RowFetched;
+		public event EventHandler FetchFinished;
+
+		public void Fill()
+		{
+		}
+
+		public void CancelFetch()
+		{
+		}
+
+		public void Close()
+		{
+		}
+
+		public void Update()
+		{
+			Post(null, (LockedConnection)selectCommand.Connection);
+		}
+		#endregion
+
+		internal void SetReadOnly(DataTable schema)
+		{
+			HashSet<string> tables = new HashSet<string>();
+			bool hasKey = false;
+			if (!schema.Columns.Contains("BaseTableName") || !schema.Columns.Contains("IsKey"))
+			{
+				ExtendedProperties["ReadOnly"] = true;
+				return;
+			}
+			foreach (DataRow row in schema.Rows)
+			{
+				tables.Add((schema.Columns.Contains("BaseSchemaName") ? Convert.ToString(row["BaseSchemaName"]) : string.Empty) + "." + Convert.ToString(row["BaseTableName"]));
+				if (row["IsKey"] is bool && (bool)row["IsKey"])
+					hasKey = true;
+			}
+			ExtendedProperties["ReadOnly"] = tables.Count != 1 || tables.Contains(".") || !hasKey;
+		}
+
+		protected override void OnRowChanged(DataRowChangeEventArgs e)
+		{
+			base.OnRowChanged(e);
+			if (!CachedUpdates && !posting && (e.Action == DataRowAction.Add || e.Action == DataRowAction.Change))
+				PostAtOnce(e.Row);
+		}
+
+		protected override void OnRowDeleted(DataRowChangeEventArgs e)
+		{
+			base.OnRowDeleted(e);
+			if (!CachedUpdates && !posting)
+				PostAtOnce(e.Row);
+		}
+
+		private void PostAtOnce(DataRow row)
+		{
+			IDataConnectionSupport connectionSupport = ExtendedProperties["ConnectionSupport"] as IDataConnectionSupport;
+			if (connectionSupport == null)
+				return;
+			LockedConnection connection = (LockedConnection)connectionSupport.LockIDbConnection();
+			try
+			{
+				Post(row, connection);
+			}
+			finally
+			{
+				connectionSupport.UnlockIDbConnection(connection);
+			}
+		}
+
+		private void Post(DataRow row, LockedConnection connection)
+		{
+			posting = true;
+			try
+			{
+				using (MySqlDataAdapter adapter = new MySqlDataAdapter(selectCommand.CommandText, connection.Connection))
+				using (MySqlCommandBuilder builder = new MySqlCommandBuilder(adapter))
+				{
+					adapter.ContinueUpdateOnError = false;
+					if (row == null)
+						adapter.Update(this);
+					else
+						adapter.Update(new DataRow[] { row });
+				}
+			}
+			finally
+			{
+				posting = false;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The result sets of one run.
+	/// </summary>
+	public class MySqlDataSet : DataSet, IDbDataSet
+	{
+	}
+}

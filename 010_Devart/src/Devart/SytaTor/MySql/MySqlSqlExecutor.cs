@@ -1,0 +1,185 @@
+using System;
+using System.Data;
+using System.Threading;
+using MySqlConnector;
+
+namespace Devart.SytaTor.MySql
+{
+	/// <summary>
+	/// Runs SQL text (one or more statements) on a lent connection and hands every result set
+	/// over as a table of one data set. With a page length, only the rows from PageOffset on, at
+	/// most PageLength of them, are read. Events are raised on the UI thread.
+	/// </summary>
+	public class MySqlSqlExecutor : IAsyncSqlOperation
+	{
+		private string sql = string.Empty;
+		private volatile bool isDone = true;
+		private volatile bool cancelled;
+		private MySqlCommand command;
+
+		#region Properties
+		public string Name { get; set; } = string.Empty;
+
+		public string Sql
+		{
+			get { return sql; }
+			set { sql = value; }
+		}
+
+		public string Moniker { get; set; }
+
+		public int PageLength { get; set; }
+
+		public int PageOffset { get; set; }
+
+		public bool IsFragmentaryExecute { get; set; }
+
+		public IDataConnectionSupport ConnectionSupport { get; set; }
+
+		public bool IsDone
+		{
+			get { return isDone; }
+		}
+		#endregion
+
+		public event EventHandler<ShowDataEventArgs> ShowData;
+		public event AsyncOperationEventHandler Done;
+		public event AsyncExceptionEventHandler Failed;
+
+		#region Methods
+		public void Start()
+		{
+			Begin();
+			Thread thread = new Thread(Run);
+			thread.IsBackground = true;
+			thread.Start();
+		}
+
+		public void Invoke()
+		{
+			Begin();
+			Run();
+		}
+
+		public void Cancel()
+		{
+			cancelled = true;
+			MySqlCommand running = command;
+			if (running != null)
+				running.Cancel();
+		}
+
+		private void Begin()
+		{
+			if (!isDone)
+				throw new InvalidOperationException();
+			ConnectionSupport.Open();
+			isDone = false;
+			cancelled = false;
+			if (ServiceManager.AsyncOperations != null)
+				ServiceManager.AsyncOperations.RegisterOperation(this);
+		}
+
+		private void Run()
+		{
+			MySqlDataSet dataSet = new MySqlDataSet();
+			Exception error = null;
+			IDbConnectionExtension connection = null;
+			try
+			{
+				connection = ConnectionSupport.LockIDbConnection();
+				ReadResults(((LockedConnection)connection).Connection, dataSet);
+			}
+			catch (Exception ex)
+			{
+				error = cancelled ? new OperationAbortedException() : ex;
+			}
+			finally
+			{
+				if (connection != null)
+					ConnectionSupport.UnlockIDbConnection(connection);
+			}
+			RaiseOnUIThread(new Action<MySqlDataSet, Exception>(Finish), dataSet, error);
+		}
+
+		private void ReadResults(MySqlConnection connection, MySqlDataSet dataSet)
+		{
+			using (command = new MySqlCommand(sql, connection))
+			using (MySqlDataReader reader = command.ExecuteReader())
+			{
+				string[] statements = GetQueryTexts();
+				do
+				{
+					if (reader.FieldCount == 0)
+						continue;
+					string text = statements.Length > dataSet.Tables.Count ? statements[dataSet.Tables.Count] : sql;
+					MySqlDataTable table = new MySqlDataTable("Table" + (dataSet.Tables.Count + 1), text, ConnectionSupport);
+					DataTable schema = reader.GetSchemaTable();
+					foreach (DataRow column in schema.Rows)
+					{
+						string columnName = (string)column["ColumnName"];
+						while (table.Columns.Contains(columnName))
+							columnName += "_";
+						table.Columns.Add(columnName, (Type)column["DataType"]);
+					}
+					table.SetReadOnly(schema);
+					object[] values = new object[reader.FieldCount];
+					for (int row = 0; reader.Read() && !cancelled; row++)
+					{
+						if (row < PageOffset)
+							continue;
+						if (PageLength > 0 && row >= PageOffset + PageLength)
+							break;
+						reader.GetValues(values);
+						table.Rows.Add(values);
+					}
+					table.AcceptChanges();
+					dataSet.Tables.Add(table);
+				}
+				while (!cancelled && reader.NextResult());
+			}
+			command = null;
+		}
+
+		private string[] GetQueryTexts()
+		{
+			System.Collections.Generic.List<string> texts = new System.Collections.Generic.List<string>();
+			foreach (string statement in sql.Split(';'))
+			{
+				string text = statement.Trim();
+				if (System.Text.RegularExpressions.Regex.IsMatch(text, @"^(\(|(select|show|describe|desc|explain|with|call|values|table|help|check|analyze|optimize)\b)", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+					texts.Add(text);
+			}
+			return texts.ToArray();
+		}
+
+		private void Finish(MySqlDataSet dataSet, Exception error)
+		{
+			isDone = true;
+			if (ServiceManager.AsyncOperations != null)
+				ServiceManager.AsyncOperations.UnregisterOperation(this);
+			if (error != null)
+			{
+				if (Failed != null)
+					Failed(this, new AsyncExceptionEventArgs(error));
+				if (!(error is OperationAbortedException))
+					ServiceManager.HandleException(this, error);
+				return;
+			}
+			if (dataSet.Tables.Count > 0 && ShowData != null)
+				ShowData(this, new ShowDataEventArgs(dataSet));
+			if (Done != null)
+				Done(this, new AsyncOperationEventArgs(this));
+		}
+
+		private static void RaiseOnUIThread(Delegate method, params object[] args)
+		{
+			System.Windows.Forms.Control target = ServiceManager.MarshalingControl;
+			if (target.InvokeRequired)
+				target.BeginInvoke(method, args);
+			else
+				method.DynamicInvoke(args);
+		}
+		#endregion
+	}
+}
