@@ -48,13 +48,6 @@ namespace DevExpress.XtraEditors.Controls
 				Add(b);
 		}
 
-		public void Assign(EditorButtonCollection source)
-		{
-			Clear();
-			foreach (EditorButton b in source)
-				Add(b);
-		}
-
 		protected override void OnInsertComplete(int index, object value)
 		{
 			OnChanged();
@@ -133,15 +126,6 @@ namespace DevExpress.XtraEditors.Controls
 		{
 			if (--updateCount == 0)
 				OnChanged();
-		}
-
-		public void Assign(ComboBoxItemCollection source)
-		{
-			BeginUpdate();
-			Clear();
-			foreach (object o in source)
-				Add(o);
-			EndUpdate();
 		}
 
 		protected override void OnInsertComplete(int index, object value) { OnChanged(); }

@@ -39,26 +39,12 @@ namespace DevExpress.XtraEditors.Repository
 			get { return Buttons.Count > 0 ? Buttons : (IList)new[] { new EditorButton() }; }
 		}
 
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemPopupBase source = item as RepositoryItemPopupBase;
-			if (source != null)
-				ShowDropDown = source.ShowDropDown;
-		}
 	}
 
 	public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
 	{
 		public bool CloseOnOuterMouseClick { get; set; }
 
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemPopupContainerEdit source = item as RepositoryItemPopupContainerEdit;
-			if (source != null)
-				CloseOnOuterMouseClick = source.CloseOnOuterMouseClick;
-		}
 	}
 
 	public class RepositoryItemComboBox : RepositoryItemPopupBase
@@ -107,19 +93,6 @@ namespace DevExpress.XtraEditors.Repository
 		{
 			int index = FindItem(editValue);
 			return index >= 0 ? ItemText(items[index]) : base.GetDisplayText(editValue);
-		}
-
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemComboBox source = item as RepositoryItemComboBox;
-			if (source == null)
-				return;
-			items.Assign(source.items);
-			DropDownRows = source.DropDownRows;
-			ImmediatePopup = source.ImmediatePopup;
-			AutoComplete = source.AutoComplete;
-			CaseSensitiveSearch = source.CaseSensitiveSearch;
 		}
 
 		internal virtual ComboBoxItemCollection CreateItemCollection()
@@ -175,13 +148,6 @@ namespace DevExpress.XtraEditors.Repository
 			get { return EditorInfos.MRU; }
 		}
 
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemMRUEdit source = item as RepositoryItemMRUEdit;
-			if (source != null)
-				MaxItemCount = source.MaxItemCount;
-		}
 	}
 
 	public class RepositoryItemImageComboBox : RepositoryItemComboBox
@@ -192,14 +158,6 @@ namespace DevExpress.XtraEditors.Repository
 		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.ImageComboBox; }
-		}
-
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemImageComboBox source = item as RepositoryItemImageComboBox;
-			if (source != null)
-				SmallImages = source.SmallImages;
 		}
 
 		internal override ComboBoxItemCollection CreateItemCollection()
@@ -409,16 +367,6 @@ namespace DevExpress.XtraEditors.Repository
 			return Caption ?? string.Empty;
 		}
 
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemCheckEdit source = item as RepositoryItemCheckEdit;
-			if (source == null)
-				return;
-			Caption = source.Caption;
-			ValueChecked = source.ValueChecked;
-			ValueUnchecked = source.ValueUnchecked;
-		}
 	}
 
 	public class RepositoryItemPictureEdit : RepositoryItem

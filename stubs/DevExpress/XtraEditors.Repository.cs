@@ -23,6 +23,7 @@ namespace DevExpress.XtraEditors.Repository
 		private bool readOnly;
 		private string nullText = string.Empty;
 		private int updateCount;
+		private EventHandlerList events = new EventHandlerList();
 
 		public RepositoryItem()
 		{
@@ -33,6 +34,11 @@ namespace DevExpress.XtraEditors.Repository
 		}
 
 		internal event EventHandler PropertiesChanged;
+
+		protected new EventHandlerList Events
+		{
+			get { return events; }
+		}
 
 		public event EventHandler EditValueChanged
 		{
@@ -89,9 +95,11 @@ namespace DevExpress.XtraEditors.Repository
 
 		public virtual BaseEdit CreateEditor()
 		{
-			BaseEdit edit = (BaseEdit)Activator.CreateInstance(EditorClassInfo.EditorType);
-			edit.Properties.Assign(this);
-			return edit;
+			RepositoryItem copy = (RepositoryItem)MemberwiseClone();
+			copy.events = new EventHandlerList();
+			copy.events.AddHandlers(events);
+			copy.PropertiesChanged = null;
+			return copy.CreateSharedEditor();
 		}
 
 		internal BaseEdit CreateSharedEditor()
@@ -121,25 +129,6 @@ namespace DevExpress.XtraEditors.Repository
 		protected virtual bool IsNullValue(object editValue)
 		{
 			return editValue == null || editValue is DBNull;
-		}
-
-		public virtual void Assign(RepositoryItem item)
-		{
-			BeginUpdate();
-			Name = item.Name;
-			Tag = item.Tag;
-			appearance.Assign(item.appearance);
-			displayFormat.Assign(item.displayFormat);
-			editFormat.Assign(item.editFormat);
-			AutoHeight = item.AutoHeight;
-			AllowFocused = item.AllowFocused;
-			AllowNullInput = item.AllowNullInput;
-			BorderStyle = item.BorderStyle;
-			EditValueChangedFiringMode = item.EditValueChangedFiringMode;
-			readOnly = item.readOnly;
-			nullText = item.nullText;
-			Events.AddHandlers(item.Events);
-			EndUpdate();
 		}
 
 		public virtual void BeginInit()
@@ -222,17 +211,6 @@ namespace DevExpress.XtraEditors.Repository
 			return base.GetDisplayText(editValue);
 		}
 
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemTextEdit source = item as RepositoryItemTextEdit;
-			if (source == null)
-				return;
-			mask.Assign(source.mask);
-			maxLength = source.maxLength;
-			NullValuePrompt = source.NullValuePrompt;
-			ValidateOnEnterKey = source.ValidateOnEnterKey;
-		}
 	}
 
 	public class RepositoryItemButtonEdit : RepositoryItemTextEdit
@@ -263,16 +241,6 @@ namespace DevExpress.XtraEditors.Repository
 		protected override EditorClassInfo EditorClassInfo
 		{
 			get { return EditorInfos.Button; }
-		}
-
-		public override void Assign(RepositoryItem item)
-		{
-			base.Assign(item);
-			RepositoryItemButtonEdit source = item as RepositoryItemButtonEdit;
-			if (source == null)
-				return;
-			buttons.Assign(source.buttons);
-			textEditStyle = source.textEditStyle;
 		}
 
 		internal virtual IList DisplayButtons

@@ -71,13 +71,6 @@ namespace DevExpress.XtraEditors.Mask
 			}
 		}
 
-		public void Assign(MaskProperties source)
-		{
-			EditMask = source.EditMask;
-			MaskType = source.MaskType;
-			UseMaskAsDisplayFormat = source.UseMaskAsDisplayFormat;
-			BeepOnError = source.BeepOnError;
-		}
 	}
 }
 
