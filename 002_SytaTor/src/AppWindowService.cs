@@ -75,7 +75,10 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 						int imageId = Convert.ToInt32(windowKey.GetValue("Image", -1));
 						Image icon = imageId < 0 ? null : ServiceManager.Images.GetImage(imageId);
 						string caption = MiscUtils.GetStringResource(windowKey, "Name", name);
-						List.Add(new AppToolWindow(this, new Guid(name), moduleId, caption, icon == null ? null : (Image)icon.Clone()));
+						// Hidden by default: the layout saves the live visibility of such windows.
+						AppToolWindow toolWindow = new AppToolWindow(this, new Guid(name), moduleId, caption, icon == null ? null : (Image)icon.Clone());
+						toolWindow.DefaultVisibility = WindowVisibility.Hidden;
+						List.Add(toolWindow);
 					}
 					catch (Exception e)
 					{
@@ -154,12 +157,18 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 		return null;
 	}
 
+	/// <summary>
+	/// The document joins the open documents, and its window becomes the active one.
+	/// </summary>
 	public IDocumentWindow CreateDocumentWindow(IDocument document)
 	{
 		if (document == null)
 			return null;
 		if (document.Window != null)
 			return document.Window;
+		DocumentCollection documents = (DocumentCollection)ServiceManager.Documents;
+		if (!((IList)documents).Contains(document))
+			documents.Add(document);
 		DocumentWindow window = new DocumentWindow(this, document);
 		List.Add(window);
 		documentArea.Visible = true;
@@ -491,7 +500,7 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 		unloading = true;
 		Application.Idle -= new EventHandler(OnIdle);
 		foreach (IWindow window in new ArrayList(List))
-			((AppWindowBase)window).Dispose();
+			window.Dispose();
 		List.Clear();
 	}
 }

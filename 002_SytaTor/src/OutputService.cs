@@ -19,6 +19,14 @@ internal class OutputService : OutputServiceBase
 	protected override void Initialize()
 	{
 		ToolWindow = ServiceManager.Windows.FindToolWindow(ConfigRes.OutputWindowId);
+	}
+
+	/// <summary>
+	/// The layout is restored once the panes are loaded.
+	/// </summary>
+	public override void LoadFromCache(System.IO.Stream stream)
+	{
+		base.LoadFromCache(stream);
 		RestoreLayout();
 	}
 
@@ -72,6 +80,7 @@ internal class OutputService : OutputServiceBase
 		BufferedOutputPane pane = GetPane(paneName) as BufferedOutputPane;
 		if (pane == null)
 			return;
+		paneName = pane.GetName();
 		CommonOptionGroup options = ServiceManager.Options.GetOptionGroup("Common") as CommonOptionGroup;
 		if (options != null && options.ShowEventTime)
 			text = DateTime.Now.ToLongTimeString() + " " + text;

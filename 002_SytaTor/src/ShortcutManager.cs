@@ -126,8 +126,11 @@ internal class ShortcutManager : IShortcutManager, IMessageFilter, IDisposable
 		Keys keyCode = (Keys)(int)m.WParam & Keys.KeyCode;
 		if (keyCode == Keys.ControlKey || keyCode == Keys.ShiftKey || keyCode == Keys.Menu)
 			return false;
+		// Keys that reach no window at all count as the main window's while it is enabled, that
+		// is, while no modal dialog is open.
 		Form mainForm = ServiceManager.GetService(typeof(IMainForm)) as Form;
-		if (mainForm == null || Form.ActiveForm != mainForm)
+		Control target = Control.FromChildHandle(m.HWnd);
+		if (target == null ? m.HWnd != IntPtr.Zero || !mainForm.Enabled : target.FindForm() != mainForm)
 			return false;
 		Shortcut key = (Shortcut)(keyCode | Control.ModifierKeys);
 		try

@@ -105,6 +105,15 @@ internal sealed class StartPageControl : Devart.SytaTor.Controls.ToolWindowContr
       base.WndProc(ref m);
     }
 
+    protected override void OnPaintBackground(PaintEventArgs e)
+    {
+      // Mono sends no WM_ERASEBKGND; the paint's DC goes to the same handler.
+      IntPtr hdc = e.Graphics.GetHdc();
+      Message m = Message.Create(Handle, WM_ERASEBKGND, hdc, IntPtr.Zero);
+      StartPageControl.HandleContentMessage(this, ref m);
+      e.Graphics.ReleaseHdc(hdc);
+    }
+
     #endregion
   }
 

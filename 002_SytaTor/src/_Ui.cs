@@ -547,7 +547,7 @@ internal sealed class WorkspaceControl:Control, IPanelContent
 	/// </summary>
 	private void OnOptionsChanged(string section)
 	{
-		if (section == "Shell" && filled && (int)Devart.SytaTor.ServiceManager.Options.GetValue("Shell", "StartupAction") != startCombo.SelectedIndex)
+		if (section == "Shell" && filled && (int)Devart.SytaTor.ServiceManager.Options.GetValue("Shell", "StartupAction") != (startCombo.SelectedIndex >= 1 ? startCombo.SelectedIndex + 1 : startCombo.SelectedIndex))
 		{
 			filled = false;
 			LoadStartupAction();

@@ -340,6 +340,23 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 
 	#endregion
 
+	/// <summary>
+	/// Offers the templates of a Tab shortcut, or for Insert Template all templates of the source,
+	/// as the completion list.
+	/// </summary>
+	protected override void DoCodeCompletion(ISyntaxParser parser, string text, Point position, CodeCompletionArgs e)
+	{
+		base.DoCodeCompletion(parser, text, position, e);
+		IList<ICodeTemplate> templates = e is CustomCompletionArgs ? ((CustomCompletionArgs)e).Templates : null;
+		if (templates == null && e.CompletionType == CodeCompletionType.CodeSnippets && textEditor != null && textEditor.Source != null)
+		{
+			Point start = new Point(0, position.Y);
+			templates = textEditor.Source.GetCodeTemplates(ref start);
+		}
+		if (templates != null)
+			e.Provider = new TemplateList(templates);
+	}
+
 	#region Events
 
 	/// <summary>
@@ -661,6 +678,39 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 	}
 
 	#endregion
+
+	/// <summary>
+	/// Code templates as a completion list; choosing one inserts it.
+	/// </summary>
+	private class TemplateList : List<ICodeTemplate>, ICodeCompletionList
+	{
+		public TemplateList(IList<ICodeTemplate> templates)
+			: base(templates)
+		{
+		}
+
+		public bool MaxMatch
+		{
+			get { return true; }
+		}
+
+		public string GetText(int index)
+		{
+			return this[index].Title;
+		}
+
+		public int FindMember(string text, ref bool exactMatch)
+		{
+			int index = FindIndex(delegate(ICodeTemplate template) { return template.Title.StartsWith(text, StringComparison.OrdinalIgnoreCase); });
+			exactMatch = index >= 0 && string.Equals(this[index].Title, text, StringComparison.OrdinalIgnoreCase);
+			return index;
+		}
+
+		public bool GetFullMatch(int index)
+		{
+			return false;
+		}
+	}
 
 	/// <summary>
 	/// Printing of an editor's text with the print dialog and an EditorPrintDocument.

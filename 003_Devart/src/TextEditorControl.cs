@@ -582,7 +582,7 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 	{
 		get
 		{
-			return this.mainEdit.Text;
+			return this.mainEdit != null ? this.mainEdit.Text : base.Text;
 		}
 		set
 		{

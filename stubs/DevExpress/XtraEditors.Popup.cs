@@ -63,11 +63,6 @@ namespace DevExpress.XtraEditors
 			popupForm.ShowPopupForm();
 		}
 
-		public void ClosePopup()
-		{
-			ClosePopup(true);
-		}
-
 		internal void ClosePopup(bool accept)
 		{
 			if (!IsPopupOpen)
@@ -140,13 +135,12 @@ namespace DevExpress.XtraEditors
 
 	public class ListBoxDrawItemEventArgs : EventArgs
 	{
-		public ListBoxDrawItemEventArgs(Graphics graphics, AppearanceObject appearance, Rectangle bounds, object item, int index, DrawItemState state)
+		public ListBoxDrawItemEventArgs(Graphics graphics, AppearanceObject appearance, Rectangle bounds, object item, DrawItemState state)
 		{
 			Graphics = graphics;
 			Appearance = appearance;
 			Bounds = bounds;
 			Item = item;
-			Index = index;
 			State = state;
 		}
 
@@ -154,7 +148,6 @@ namespace DevExpress.XtraEditors
 		public AppearanceObject Appearance { get; private set; }
 		public Rectangle Bounds { get; private set; }
 		public object Item { get; private set; }
-		public int Index { get; private set; }
 		public DrawItemState State { get; private set; }
 		public bool Handled { get; set; }
 	}
@@ -702,7 +695,7 @@ namespace DevExpress.XtraEditors.Popup
 				return;
 			RepositoryItemComboBox p = OwnerEdit.Properties;
 			object item = list.Items[e.Index];
-			ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(e.Graphics, p.Appearance, e.Bounds, item, e.Index,
+			ListBoxDrawItemEventArgs args = new ListBoxDrawItemEventArgs(e.Graphics, p.Appearance, e.Bounds, item,
 				(e.State & DrawItemState.Selected) != 0 ? DrawItemState.Selected : DrawItemState.None);
 			p.RaiseEvent(RepositoryItemComboBox.DrawItemKey, OwnerEdit, args);
 			if (args.Handled)

@@ -1204,7 +1204,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				case Keys.Down:
 				case Keys.PageUp:
 				case Keys.PageDown:
-					if (!memo && !e.Alt)
+					if (!memo && !e.Alt && !(sender is BaseSpinEdit))
 					{
 						CloseEditor();
 						if (activeEditor == null)

@@ -341,7 +341,6 @@ namespace VelneNo.Editor
 			: base(owner)
 		{
 			DropDownCount = 8;
-			Sorted = true;
 			CompletionFlags |= CodeCompletionFlags.ArrowFocus;
 		}
 
@@ -372,7 +371,6 @@ namespace VelneNo.Editor
 		{
 			base.SetProvider(provider);
 			ListBox.Items.Clear();
-			ListBox.Sorted = Sorted;
 			if (provider is ICollection)
 				foreach (object item in (ICollection)provider)
 					ListBox.Items.Add(item);
@@ -450,6 +448,11 @@ namespace VelneNo.Editor
 		{
 			if (ListBox.SelectedIndex < 0)
 				return;
+			if (ListBox.SelectedItem is ICodeSnippet)
+			{
+				owner.InsertCodeSnippet((ICodeSnippet)ListBox.SelectedItem, StartPos, owner.Position, false);
+				return;
+			}
 			ICodeCompletionList list = Provider as ICodeCompletionList;
 			string text = list != null ? list.GetText(ListBox.SelectedIndex) : ListBox.SelectedItem.ToString();
 			((TextSource)owner.Source).BeginUpdate(UpdateReason.Edit);

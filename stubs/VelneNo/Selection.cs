@@ -103,6 +103,13 @@ namespace VelneNo.Editor
 			SetSelection(SelectionType.Stream, anchor, point);
 		}
 
+		// An empty selection stays at the caret.
+		internal void Follow(Point caret)
+		{
+			if (IsEmpty)
+				start = end = caret;
+		}
+
 		internal void Delete()
 		{
 			if (IsEmpty || owner.ReadOnly)

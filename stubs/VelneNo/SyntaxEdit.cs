@@ -383,7 +383,7 @@ namespace VelneNo.Editor
 
 		public override string Text
 		{
-			get { return Lines.Text; }
+			get { return source != null ? Lines.Text : base.Text; }
 			set { ((TextSource)source).Text = value; }
 		}
 
@@ -396,6 +396,7 @@ namespace VelneNo.Editor
 				if (p == position)
 					return;
 				position = p;
+				selection.Follow(p);
 				Invalidate();
 				source.State |= NotifyState.PositionChanged;
 			}
@@ -668,6 +669,8 @@ namespace VelneNo.Editor
 			g.SetClip(new Rectangle(location, rect.Size));
 			if (drawBackground)
 				p.FillRectangle(DisableColorPaint ? Color.White : BackColor, new Rectangle(location, rect.Size));
+			if (drawGutter && gutterWidth > 0)
+				p.FillRectangle(gutter.LineNumbersBackColor, new Rectangle(location.X, location.Y, gutterWidth, rect.Height));
 			OnCustomDraw(painter, DrawStage.Before, DrawState.Control, new Rectangle(location, rect.Size), null);
 			Point selStart = selection.Start;
 			Point selEnd = selection.End;
@@ -733,7 +736,6 @@ namespace VelneNo.Editor
 
 		private void PaintGutter(Painter p, Rectangle rect, Point textPoint, ArrayList styles)
 		{
-			p.FillRectangle(gutter.LineNumbersBackColor, rect);
 			if (textPoint.X != 0)
 				return;
 			foreach (BookMark mark in source.BookMarks)

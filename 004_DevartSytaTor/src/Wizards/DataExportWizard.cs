@@ -899,13 +899,9 @@ namespace Devart.SytaTor.Wizards
                         break;
 
                     case RangeType.Range:
-                        // The Range estimate falls back to the full grid row count when it comes
-                        // out below 1 or above that count. For example, 100 rows minus a start of
-                        // 10 minus a count of 20 gives 70.
-                        totalRowCount = gridView.DataRowCount - ExportInstance.StartRecordIndex - ExportInstance.ExportRecordCount;
-
-                        if (totalRowCount < 1 || totalRowCount > gridView.DataRowCount)
-                            totalRowCount = gridView.DataRowCount;
+                        // Like a table source, the full row count; instance_RowExporting narrows
+                        // it to the range.
+                        totalRowCount = gridView.DataRowCount;
                         break;
                     case RangeType.Selected:
 
@@ -1056,16 +1052,16 @@ namespace Devart.SytaTor.Wizards
             long totalRowsCount = totalRowCount;
             if (Property_RangeType == RangeType.Range)
             {
-                // A positive ExportRecordCount caps the total. Zero or less leaves the full row
-                // count in place, so the range runs to the end.
-                if (ExportInstance.ExportRecordCount > 0)
-                    totalRowsCount = ExportInstance.ExportRecordCount;
-
                 // The start offset is only subtracted when it lies inside the total, so the
                 // divisor below stays positive. For example, with 100 rows and a start of 30 the
                 // total becomes 70, while a start of 150 leaves it at 100.
                 if (ExportInstance.StartRecordIndex < totalRowsCount)
                     totalRowsCount -= ExportInstance.StartRecordIndex;
+
+                // A positive ExportRecordCount caps the total. Zero or less leaves the rest of the
+                // rows in place, so the range runs to the end.
+                if (ExportInstance.ExportRecordCount > 0 && ExportInstance.ExportRecordCount < totalRowsCount)
+                    totalRowsCount = ExportInstance.ExportRecordCount;
             }
 
             // Progress is a percentage of the rows expected in the current range;

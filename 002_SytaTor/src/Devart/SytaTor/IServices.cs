@@ -80,7 +80,7 @@ namespace Devart.SytaTor
 	#endregion
 
 	#region Error list
-	public enum ErrorCategory : byte
+	public enum ErrorCategory
 	{
 		Error = 0,
 		Warning = 1,

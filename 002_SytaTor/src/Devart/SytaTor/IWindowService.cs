@@ -31,7 +31,7 @@ namespace Devart.SytaTor
 		MdiLayout = 2
 	}
 
-	public interface IWindow
+	public interface IWindow : IDisposable
 	{
 		string Caption { get; set; }
 		bool Visible { get; set; }

@@ -84,7 +84,7 @@ namespace Devart.SytaTor
 			string folder = registryRoot.Trim('\\');
 			if (folder.StartsWith(@"Software\", StringComparison.OrdinalIgnoreCase))
 				folder = folder.Substring(9);
-			configFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), folder);
+			configFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), folder.Replace('\\', Path.DirectorySeparatorChar));
 			Directory.CreateDirectory(configFolder);
 
 			marshalControl = ServiceManager.MarshalingControl;
@@ -387,7 +387,7 @@ namespace Devart.SytaTor
 			SqlDocumentCommands.RegisterSqlCommands();
 			DataViewCommands.RegisterDataViewCommands();
 			commands.AddCommand("ConnectionList", "Standard", "Database", SR.ConnectionListCmdText, SR.ConnectionListCmdToolTip, -1, CommandFlags.None);
-			ServiceManager.CommandBars.AddBarControl(CommandBarControlType.ComboBox, "ConnectionList", "Standard", "SQL", 10, null);
+			ServiceManager.CommandBars.AddBarComboBox(CommandBarControlType.ComboBox, "ConnectionList", "Standard", "SQL", 10, 180, false);
 		}
 
 		/// <summary>

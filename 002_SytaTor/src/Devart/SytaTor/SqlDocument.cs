@@ -50,6 +50,16 @@ namespace Devart.SytaTor
 			get { return 509; }
 		}
 
+		/// <summary>
+		/// SQL comes first and is the format of the document; plain text follows.
+		/// </summary>
+		public override void GetFormatList(System.Collections.IList formatList, ref int currentFormatIndex)
+		{
+			base.GetFormatList(formatList, ref currentFormatIndex);
+			formatList.Insert(0, GlossaryRes.SqlFileFilter);
+			currentFormatIndex = 0;
+		}
+
 		private ITextEditor Editor
 		{
 			get { return (ITextEditor)views["Text"].Control; }

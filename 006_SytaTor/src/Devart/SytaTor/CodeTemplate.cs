@@ -128,7 +128,12 @@ namespace Devart.SytaTor
 			}
 		}
 
-		private static string Read(XmlElement parent, string name)
+		public override string ToString()
+		{
+			return Title;
+		}
+
+				private static string Read(XmlElement parent, string name)
 		{
 			XmlNode node = parent.GetElementsByTagName(name)[0];
 			return node != null ? node.InnerText : string.Empty;

@@ -17,7 +17,7 @@ namespace Devart.SytaTor
 			using (Form form = new SizeableDialog())
 			{
 				form.Text = productInfo.ProductName;
-				form.ClientSize = new Size(420, 270);
+				form.ClientSize = new Size(480, 270);
 				form.FormBorderStyle = FormBorderStyle.FixedDialog;
 				int y = 12;
 				AddLabel(form, productInfo.ProductName, ref y).Font = WinUtils.FontTahomaBold;
@@ -28,7 +28,7 @@ namespace Devart.SytaTor
 				AddLink(form, CommonRes.AboutForm_lbEmailText, productInfo.Email, ref y);
 				Label warning = AddLabel(form, CommonRes.AboutForm_lbWarningText, ref y);
 				warning.AutoSize = false;
-				warning.Size = new Size(396, 70);
+				warning.Size = new Size(456, 70);
 				Button ok = new Button();
 				ok.Text = CommonRes.AboutForm_btOkText;
 				ok.DialogResult = DialogResult.OK;

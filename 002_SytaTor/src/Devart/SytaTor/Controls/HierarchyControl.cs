@@ -66,6 +66,7 @@ namespace Devart.SytaTor.Controls
 		private List<INode> history = new List<INode>();
 		private int historyIndex = -1;
 		private bool navigating;
+		private TreeNode mouseDownNode;
 		private int lockCount;
 		private bool checking;
 		#endregion
@@ -759,6 +760,14 @@ namespace Devart.SytaTor.Controls
 			}
 		}
 
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			// The drag takes the node pressed on (the tree may report the node under the pointer
+			// when the drag begins).
+			mouseDownNode = GetNodeAt(e.Location);
+			base.OnMouseDown(e);
+		}
+
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			base.OnMouseUp(e);
@@ -786,7 +795,7 @@ namespace Devart.SytaTor.Controls
 		protected override void OnItemDrag(ItemDragEventArgs e)
 		{
 			base.OnItemDrag(e);
-			INode node = ((TreeNode)e.Item).Tag as INode;
+			INode node = (mouseDownNode ?? (TreeNode)e.Item).Tag as INode;
 			IDataObject data = node == null ? null : node.CreateDataObject();
 			if (data == null)
 				return;

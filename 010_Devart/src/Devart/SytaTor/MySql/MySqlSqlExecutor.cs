@@ -16,6 +16,7 @@ namespace Devart.SytaTor.MySql
 		private volatile bool isDone = true;
 		private volatile bool cancelled;
 		private MySqlCommand command;
+		private System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
 
 		#region Properties
 		public string Name { get; set; } = string.Empty;
@@ -76,6 +77,7 @@ namespace Devart.SytaTor.MySql
 			ConnectionSupport.Open();
 			isDone = false;
 			cancelled = false;
+			messages.Clear();
 			if (ServiceManager.AsyncOperations != null)
 				ServiceManager.AsyncOperations.RegisterOperation(this);
 		}
@@ -89,6 +91,8 @@ namespace Devart.SytaTor.MySql
 			{
 				connection = ConnectionSupport.LockIDbConnection();
 				ReadResults(((LockedConnection)connection).Connection, dataSet);
+				if (cancelled)
+					error = new OperationAbortedException();
 			}
 			catch (Exception ex)
 			{
@@ -123,6 +127,8 @@ namespace Devart.SytaTor.MySql
 						table.Columns.Add(columnName, (Type)column["DataType"]);
 					}
 					table.SetReadOnly(schema);
+					// Rows read from the server are not posted back to it.
+					table.CachedUpdates = true;
 					object[] values = new object[reader.FieldCount];
 					for (int row = 0; reader.Read() && !cancelled; row++)
 					{
@@ -134,9 +140,13 @@ namespace Devart.SytaTor.MySql
 						table.Rows.Add(values);
 					}
 					table.AcceptChanges();
+					table.CachedUpdates = false;
 					dataSet.Tables.Add(table);
+					messages.Add(string.Format("{0}: {1} row(s) fetched.", table.TableName, table.Rows.Count));
 				}
 				while (!cancelled && reader.NextResult());
+				if (reader.RecordsAffected >= 0)
+					messages.Add(string.Format("{0} row(s) affected.", reader.RecordsAffected));
 			}
 			command = null;
 		}
@@ -158,6 +168,12 @@ namespace Devart.SytaTor.MySql
 			isDone = true;
 			if (ServiceManager.AsyncOperations != null)
 				ServiceManager.AsyncOperations.UnregisterOperation(this);
+			if (error is OperationAbortedException)
+				messages.Add("Execution stopped.");
+			else if (error != null)
+				messages.Add(error.Message);
+			foreach (string message in messages)
+				ServiceManager.Output.OutputString("General", message);
 			if (error != null)
 			{
 				if (Failed != null)
