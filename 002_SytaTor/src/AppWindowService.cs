@@ -27,7 +27,6 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 	private ImageList imageList = new ImageList();
 	private IWindow activeWindow;
 	private ArrayList windowStack = new ArrayList();
-	private ArrayList tabbedWindows = new ArrayList();
 	private string activeContext;
 	private int layoutCount;
 	private int modalCount;
@@ -48,8 +47,8 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 		documentArea.Dock = DockStyle.Fill;
 		documentArea.Visible = false;
 		mainForm.DockingInnerControl.Controls.Add(documentArea);
-		documentArea.ActiveLeaf.TabControl.SelectionChanged += new SelectTabHandler(OnSelectedTabChanged);
-		documentArea.ActiveLeaf.TabControl.ClosePressed += new EventHandler(OnTabClosePressed);
+		documentArea.SelectionChanged += new SelectTabHandler(OnSelectedTabChanged);
+		documentArea.ClosePressed += new EventHandler(OnTabClosePressed);
 		LoadToolWindows();
 		Application.Idle += new EventHandler(OnIdle);
 		RegisterCommandHandlers();
@@ -116,6 +115,8 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 			if (documentWindow != null)
 			{
 				ServiceManager.Documents.ActiveDocument = documentWindow.Document;
+				// Runs after the current event, as it may show a modal dialog.
+				ServiceManager.MarshalingControl.BeginInvoke(new MethodInvoker(documentWindow.Document.OnActivate));
 				SetActiveContext(documentWindow.ActiveView);
 			}
 			else if (value == null || ActiveDocumentWindow == null)
@@ -232,35 +233,43 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 	}
 
 	/// <summary>
-	/// Tool windows shown as document tabs go back to the docking manager, so that a layout can
-	/// be saved or loaded; RestoreTabbedWindows puts them back.
+	/// Tool windows shown as document tabs go back to the docking manager, marked Tabbed (and
+	/// TabbedVisible when shown), so that a layout saves them; RestoreTabbedWindows makes the
+	/// windows a loaded layout marks Tabbed document tabs again.
 	/// </summary>
 	public void RemoveTabbedWindows()
 	{
-		foreach (IWindow window in List)
+		foreach (IWindow window in new ArrayList(List))
 		{
 			AppToolWindow toolWindow = window as AppToolWindow;
 			if (toolWindow != null && !toolWindow.Linkable)
 			{
-				tabbedWindows.Add(toolWindow);
+				bool visible = toolWindow.Visible;
 				toolWindow.EnableLinking();
+				toolWindow.GetContent().Tabbed = true;
+				toolWindow.GetContent().TabbedVisible = visible;
 			}
 		}
 	}
 
 	public void RestoreTabbedWindows()
 	{
-		foreach (AppToolWindow toolWindow in tabbedWindows)
+		foreach (IWindow window in new ArrayList(List))
 		{
+			AppToolWindow toolWindow = window as AppToolWindow;
+			if (toolWindow == null || !toolWindow.GetContent().Tabbed)
+				continue;
+			toolWindow.GetContent().Tabbed = false;
 			toolWindow.DisableLinking();
-			toolWindow.Visible = true;
+			if (toolWindow.GetContent().TabbedVisible)
+				toolWindow.Visible = true;
 		}
-		tabbedWindows.Clear();
 	}
 
 	public void PrepareToSave()
 	{
 		unloading = true;
+		RemoveTabbedWindows();
 	}
 	#endregion
 
@@ -368,7 +377,7 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 	private void OnIdle(object sender, EventArgs e)
 	{
 		Form form = mainForm as Form;
-		if (form == null || Form.ActiveForm != form || modalCount > 0)
+		if (form == null || !form.Enabled || modalCount > 0)
 			return;
 		Control focused = form.ActiveControl;
 		while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)
@@ -391,6 +400,8 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 		shell.RegisterCommandHandlers("CloseDocumentWindow", "Standard", new CommandHandler(OnCloseDocument), new CommandHandler(OnDocumentCommandUpdate));
 		shell.RegisterCommandHandlers("CloseAll", "Standard", new CommandHandler(OnCloseAll), new CommandHandler(OnDocumentCommandUpdate));
 		shell.RegisterCommandHandlers("Windows", "Standard", new CommandHandler(OnWindows), new CommandHandler(OnDocumentCommandUpdate));
+		foreach (string name in new string[] { "NewHorizontalGroup", "NewVerticalGroup", "NextGroup", "PreviousGroup" })
+			shell.RegisterCommandHandlers(name, "Standard", new CommandHandler(OnGroupCommand), new CommandHandler(OnGroupCommandUpdate));
 		for (int i = 0; ; i++)
 		{
 			ICommand command = ServiceManager.Commands.FindCommand("RecentWindow" + i, "Standard");
@@ -456,6 +467,41 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 	private void OnCloseAll(ICommand command, ref CommandStatus status, object instance)
 	{
 		ServiceManager.Documents.CloseDocuments(new ArrayList(ServiceManager.Documents), SaveOptions.None);
+	}
+
+	/// <summary>
+	/// New groups split the document area (horizontal: one under another, vertical: side by side);
+	/// the selected tab of the active group moves into the new, next or previous group.
+	/// </summary>
+	private void OnGroupCommandUpdate(ICommand command, ref CommandStatus status, object instance)
+	{
+		TabGroupLeaf leaf = documentArea.ActiveLeaf;
+		bool single = documentArea.NextLeaf(documentArea.FirstLeaf()) == null;
+		if (command.Name == "NewHorizontalGroup" || command.Name == "NewVerticalGroup")
+			command.Enabled = documentArea.Visible && leaf.TabPages.Count > 1 && (single || documentArea.Orientation ==
+				(command.Name == "NewHorizontalGroup" ? Orientation.Horizontal : Orientation.Vertical));
+		else
+			command.Enabled = (command.Name == "NextGroup" ? documentArea.NextLeaf(leaf) : documentArea.PreviousLeaf(leaf)) != null;
+	}
+
+	private void OnGroupCommand(ICommand command, ref CommandStatus status, object instance)
+	{
+		TabGroupLeaf leaf = documentArea.ActiveLeaf;
+		TabPage page = leaf.TabControl.SelectedTab;
+		if (page == null)
+			return;
+		TabGroupLeaf target;
+		if (command.Name == "NewHorizontalGroup")
+			target = documentArea.NewLeaf(Orientation.Horizontal);
+		else if (command.Name == "NewVerticalGroup")
+			target = documentArea.NewLeaf(Orientation.Vertical);
+		else
+			target = command.Name == "NextGroup" ? documentArea.NextLeaf(leaf) : documentArea.PreviousLeaf(leaf);
+		if (target == null)
+			return;
+		leaf.TabPages.Remove(page);
+		target.TabPages.Add(page);
+		((IWindow)page.Tag).Activate();
 	}
 
 	private void OnWindows(ICommand command, ref CommandStatus status, object instance)

@@ -80,7 +80,8 @@ internal sealed class CommandLineParser
                 string str = commandLine.Substring(index, nextIndex - index).Trim('"');
                 // Only a switch character in first place starts a new switch; every other token
                 // becomes a value of the last switch added.
-                if (str.Length > 0 && str[0] == switchChar) switchs.Add(new CommandLineArgument(str.TrimStart(switchChar)));
+                // A token with another switch character in it is a Unix path such as /tmp/a.sql.
+                if (str.Length > 0 && str[0] == switchChar && str.IndexOf(switchChar, 1) < 0) switchs.Add(new CommandLineArgument(str.TrimStart(switchChar)));
                 else switchs[switchs.Count - 1].AddValue(str);
 
                 // Skips the separator: for a quoted token this is the closing quote, and the space

@@ -238,7 +238,7 @@ internal sealed class DocumentationView : ActionListBox, IPanelContent {
 
     System.IO.Stream stream = null;
     if(!String.IsNullOrEmpty(filename))
-      stream = System.Reflection.Assembly.GetEntryAssembly().GetManifestResourceStream(filename);
+      stream = typeof(DocumentationView).Assembly.GetManifestResourceStream(filename);
 
     if(stream == null) {
       Items.Add(new ActionItem("error", ServiceManager.Shell.ProductInfo.WebAddress, "No topics found.", -1));

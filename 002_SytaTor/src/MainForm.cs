@@ -45,7 +45,7 @@ internal sealed class MainForm : Form, IMainForm
 		Font = WinUtils.FontTahoma;
 
 		barManager.UseF10KeyForMenu = false;
-		Icon = new Icon(Assembly.GetEntryAssembly().GetManifestResourceStream("App.ico"));
+		Icon = new Icon(typeof(MainForm).Assembly.GetManifestResourceStream("App.ico"));
 		// Starts at 80% of the primary screen work area, for example 1536x826 on a 1920x1032 area.
 		// Saved registry size may replace this in CreateHandle.
 		Width = Screen.PrimaryScreen.WorkingArea.Width * 80 / 100;

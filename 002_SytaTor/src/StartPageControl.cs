@@ -108,6 +108,7 @@ internal sealed class StartPageControl : Devart.SytaTor.Controls.ToolWindowContr
     protected override void OnPaintBackground(PaintEventArgs e)
     {
       // Mono sends no WM_ERASEBKGND; the paint's DC goes to the same handler.
+      e.Graphics.FillRectangle(headerBrush, ClientRectangle);
       IntPtr hdc = e.Graphics.GetHdc();
       Message m = Message.Create(Handle, WM_ERASEBKGND, hdc, IntPtr.Zero);
       StartPageControl.HandleContentMessage(this, ref m);
@@ -165,7 +166,7 @@ internal sealed class StartPageControl : Devart.SytaTor.Controls.ToolWindowContr
   {
     // The images, brushes and font are static and shared by every instance, so each is created
     // only once, from resources of the entry assembly.
-    Assembly assem = Assembly.GetEntryAssembly();
+    Assembly assem = typeof(StartPageControl).Assembly;
     if (headerImage == null)
       headerImage = MiscUtils.GetBitmap(assem, "header.png");
     if (groupBoxImage == null)

@@ -422,7 +422,16 @@ namespace DevExpress.XtraBars
 		public bool Down
 		{
 			get { return down; }
-			set { if (down != value) { down = value; UpdateLinks(); } }
+			set
+			{
+				if (down == value) return;
+				down = value;
+				if (value && GroupIndex != 0 && Manager != null)
+					foreach (BarItem other in Manager.Items)
+						if (other != this && other is BarBaseButtonItem && ((BarBaseButtonItem)other).GroupIndex == GroupIndex)
+							((BarBaseButtonItem)other).Down = false;
+				UpdateLinks();
+			}
 		}
 
 		public virtual bool CanDown
@@ -444,14 +453,8 @@ namespace DevExpress.XtraBars
 			{
 				if (GroupIndex == 0)
 					Down = !Down;
-				else if (!Down)
-				{
+				else
 					Down = true;
-					if (Manager != null)
-						foreach (BarItem other in Manager.Items)
-							if (other != this && other is BarBaseButtonItem && ((BarBaseButtonItem)other).GroupIndex == GroupIndex)
-								((BarBaseButtonItem)other).Down = false;
-				}
 			}
 			base.OnClick(link);
 		}

@@ -351,11 +351,6 @@ namespace DevExpress.XtraEditors
 			return EditValue;
 		}
 
-		protected override void OnLeave(EventArgs e)
-		{
-			base.OnLeave(e);
-			UpdateMaskBoxDisplayText();
-		}
 	}
 
 	public class BaseSpinEdit : ButtonEdit
@@ -379,12 +374,6 @@ namespace DevExpress.XtraEditors
 				e.Handled = true;
 			}
 			base.OnKeyDown(e);
-		}
-
-		protected override void OnLeave(EventArgs e)
-		{
-			base.OnLeave(e);
-			UpdateMaskBoxDisplayText();
 		}
 
 		private void DoSpin(bool up)

@@ -207,7 +207,17 @@ namespace DevExpress.XtraEditors.Repository
 		public override string GetDisplayText(object editValue)
 		{
 			if (!IsNullValue(editValue) && !string.IsNullOrEmpty(mask.EditMask) && editValue is IFormattable)
-				return ((IFormattable)editValue).ToString(mask.EditMask, null);
+			{
+				try
+				{
+					return ((IFormattable)editValue).ToString(mask.EditMask, null);
+				}
+				catch (FormatException)
+				{
+					if (editValue is decimal)
+						return GetDisplayText((long)(decimal)editValue);
+				}
+			}
 			return base.GetDisplayText(editValue);
 		}
 

@@ -182,6 +182,7 @@ namespace DevExpress.XtraEditors
 	public class TextEdit : BaseEdit
 	{
 		private readonly TextBoxMaskBox maskBox = new TextBoxMaskBox();
+		private bool typing;
 
 		public TextEdit()
 		{
@@ -245,14 +246,28 @@ namespace DevExpress.XtraEditors
 		protected virtual void OnMaskBoxTextChanged()
 		{
 			IsModified = true;
-			base.EditValue = ParseText(maskBox.Text);
+			typing = true;
+			try
+			{
+				base.EditValue = ParseText(maskBox.Text);
+			}
+			finally
+			{
+				typing = false;
+			}
 		}
 
 		protected override void OnEditValueChanged()
 		{
-			if (!ContainsFocus || !Equals(ParseText(maskBox.Text), EditValue))
+			if (!typing)
 				UpdateMaskBoxDisplayText();
 			base.OnEditValueChanged();
+		}
+
+		protected override void OnLeave(EventArgs e)
+		{
+			base.OnLeave(e);
+			UpdateMaskBoxDisplayText();
 		}
 
 		protected virtual void UpdateMaskBoxDisplayText()

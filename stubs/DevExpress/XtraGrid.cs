@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Drawing.Printing;
 using System.Windows.Forms;
 using DevExpress.Data;
 using DevExpress.LookAndFeel;
@@ -538,18 +537,29 @@ namespace DevExpress.XtraGrid
 
 		#region Printing
 
+		private GridPrinter printer;
+
 		public virtual void ShowPrintPreview()
 		{
-			using (PrintPreviewDialog dialog = new PrintPreviewDialog())
-			{
-				dialog.Document = CreatePrintDocument();
-				dialog.ShowDialog(this);
-			}
+			DevExpress.XtraPrinting.PrintableComponentLink link = new DevExpress.XtraPrinting.PrintableComponentLink();
+			link.Component = this;
+			link.ShowPreviewDialog(this, LookAndFeel);
 		}
 
-		public PrintDocument CreatePrintDocument()
+		public bool PrintPage(Graphics g, Rectangle bounds, int pageIndex)
 		{
-			return new GridPrintDocument(DefaultView as ColumnView);
+			if (pageIndex == 0 || printer == null)
+				printer = new GridPrinter(DefaultView as ColumnView);
+			return printer.PrintPage(g, bounds);
+		}
+
+		public System.Drawing.Printing.PrintDocument CreatePrintDocument()
+		{
+			System.Drawing.Printing.PrintDocument document = new System.Drawing.Printing.PrintDocument();
+			int page = 0;
+			document.BeginPrint += delegate { page = 0; };
+			document.PrintPage += delegate(object sender, System.Drawing.Printing.PrintPageEventArgs e) { e.HasMorePages = PrintPage(e.Graphics, e.MarginBounds, page++); };
+			return document;
 		}
 
 		#endregion
@@ -637,30 +647,20 @@ namespace DevExpress.XtraGrid
 		}
 	}
 
-	internal class GridPrintDocument : PrintDocument
+	internal class GridPrinter
 	{
 		private readonly ColumnView view;
 		private int nextRow;
 
-		public GridPrintDocument(ColumnView view)
+		public GridPrinter(ColumnView view)
 		{
 			this.view = view;
-			DocumentName = view == null ? "Grid" : view.Name;
 		}
 
-		protected override void OnBeginPrint(PrintEventArgs e)
+		public bool PrintPage(Graphics g, Rectangle area)
 		{
-			nextRow = 0;
-			base.OnBeginPrint(e);
-		}
-
-		protected override void OnPrintPage(PrintPageEventArgs e)
-		{
-			base.OnPrintPage(e);
 			if (view == null)
-				return;
-			Graphics g = e.Graphics;
-			Rectangle area = e.MarginBounds;
+				return false;
 			Font font = view.GetDisplayFont();
 			int lineHeight = font.Height + 4;
 			GridColumn[] columns = view.GetVisibleColumns();
@@ -731,7 +731,7 @@ namespace DevExpress.XtraGrid
 						g.DrawLine(Pens.Gray, x, top, x, y);
 				format.Dispose();
 			}
-			e.HasMorePages = nextRow < view.RowCount;
+			return nextRow < view.RowCount;
 		}
 	}
 }

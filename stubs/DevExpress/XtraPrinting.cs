@@ -9,14 +9,11 @@ namespace DevExpress.XtraPrinting
 {
 	public interface IPrintable
 	{
-		PrintDocument CreatePrintDocument();
+		bool PrintPage(Graphics graphics, Rectangle bounds, int pageIndex);
 	}
 
 	public class PrintingSystem
 	{
-		private readonly PageSettings pageSettings = new PageSettings();
-
-		public PageSettings PageSettings { get { return pageSettings; } }
 	}
 
 	public static class PrintHelper
@@ -29,6 +26,7 @@ namespace DevExpress.XtraPrinting
 		}
 	}
 
+	// Renders the component's pages (A4 at 100 dpi) into images and shows them; Print sends the same pages to a printer.
 	public class PrintableComponentLink
 	{
 		public PrintingSystem PrintingSystem { get; set; }
@@ -39,14 +37,59 @@ namespace DevExpress.XtraPrinting
 			IPrintable printable = Component as IPrintable;
 			if (printable == null)
 				return;
-			using (PrintDocument document = printable.CreatePrintDocument())
-			using (PrintPreviewDialog dialog = new PrintPreviewDialog())
+			using (Form form = new Form())
 			{
-				if (PrintingSystem != null)
-					document.DefaultPageSettings = (PageSettings)PrintingSystem.PageSettings.Clone();
+				Panel pages = new Panel();
+				pages.Dock = DockStyle.Fill;
+				pages.AutoScroll = true;
+				pages.BackColor = SystemColors.AppWorkspace;
+				Button print = new Button();
+				print.Text = "Print...";
+				print.Dock = DockStyle.Top;
+				print.Click += delegate { Print(printable, form); };
+				form.Controls.Add(pages);
+				form.Controls.Add(print);
+				form.Text = "Print Preview";
+				form.Size = new Size(900, 700);
+				form.StartPosition = FormStartPosition.CenterParent;
+				bool more = true;
+				for (int i = 0; more && i < 500; i++)
+				{
+					Bitmap page = new Bitmap(827, 1169);
+					using (Graphics g = Graphics.FromImage(page))
+					{
+						g.Clear(Color.White);
+						more = printable.PrintPage(g, new Rectangle(50, 50, 727, 1069), i);
+					}
+					PictureBox box = new PictureBox();
+					box.Image = page;
+					box.SizeMode = PictureBoxSizeMode.AutoSize;
+					box.Location = new Point(10, 10 + i * 1179);
+					pages.Controls.Add(box);
+				}
+				form.ShowDialog(owner);
+				foreach (Control box in pages.Controls)
+					((PictureBox)box).Image.Dispose();
+			}
+		}
+
+		private static void Print(IPrintable printable, Form owner)
+		{
+			using (PrintDocument document = new PrintDocument())
+			using (PrintDialog dialog = new PrintDialog())
+			{
+				int page = 0;
+				document.PrintPage += delegate(object sender, PrintPageEventArgs e) { e.HasMorePages = printable.PrintPage(e.Graphics, e.MarginBounds, page++); };
 				dialog.Document = document;
-				dialog.WindowState = FormWindowState.Maximized;
-				dialog.ShowDialog(owner);
+				try
+				{
+					if (dialog.ShowDialog(owner) == DialogResult.OK)
+						document.Print();
+				}
+				catch (InvalidPrinterException ex)
+				{
+					MessageBox.Show(owner, ex.Message, owner.Text);
+				}
 			}
 		}
 	}

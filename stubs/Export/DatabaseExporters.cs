@@ -181,9 +181,10 @@ namespace Devart.Data.Export.Odbc
 			StringBuilder names = new StringBuilder();
 			StringBuilder marks = new StringBuilder();
 			insert = connection.CreateCommand();
+			OdbcCommandBuilder builder = new OdbcCommandBuilder();
 			for (int i = 0; i < exportColumns.Count; i++)
 			{
-				string name = "\"" + exportColumns[i].Caption.Replace("\"", "\"\"") + "\"";
+				string name = builder.QuoteIdentifier(exportColumns[i].Caption, connection);
 				string separator = i > 0 ? ", " : string.Empty;
 				create.Append(separator + name + " " + GetSqlType(types[i]));
 				names.Append(separator + name);

@@ -902,9 +902,7 @@ namespace VelneNo.Editor
 				case Keys.Tab:
 					if (ReadOnly || control)
 						return false;
-					if (!shift && selection.IsEmpty && SelectSnippet(position, true, true))
-						return true;
-					if (shift && SelectSnippet(position, false, false))
+					if (SelectSnippet(position, !shift, !shift && selection.IsEmpty))
 						return true;
 					if (shift)
 						selection.UnIndent();
@@ -1163,10 +1161,16 @@ namespace VelneNo.Editor
 
 		protected virtual bool SelectSnippet(Point position, bool selectNext, bool insertNew)
 		{
-			SnippetRanges snippets = ((TextSource)source).CodeSnippets;
+			TextSource textSource = (TextSource)source;
+			SnippetRanges snippets = textSource.CodeSnippets;
 			int index;
 			if (!snippets.FindSnippet(position, false, out index))
 				return false;
+			if (snippets.IsFirstSnippet(index) && selectNext)
+			{
+				textSource.UnhighlightCodeSnippets();
+				return false;
+			}
 			IRange range = (IRange)snippets[selectNext ? snippets.GetNextSnippet(index) : snippets.GetPrevSnippet(index)];
 			Position = range.StartPoint;
 			selection.SetSelection(SelectionType.Stream, range.StartPoint, range.EndPoint);
@@ -1220,6 +1224,8 @@ namespace VelneNo.Editor
 				int offset = textSource.TextPointToAbsolutePosition(start);
 				Point end = textSource.ReplaceText(start, start, code, UpdateReason.InsertBlock);
 				textSource.CodeSnippets.Clear();
+				if (literals.Count > 0)
+					textSource.CodeSnippets.Add(new SnippetRange(start, end));
 				foreach (int[] literal in literals)
 				{
 					Point from = textSource.AbsolutePositionToTextPoint(offset + literal[0]);
@@ -1227,9 +1233,9 @@ namespace VelneNo.Editor
 					textSource.CodeSnippets.Add(new SnippetRange(from, to));
 				}
 				Position = caret >= 0 ? textSource.AbsolutePositionToTextPoint(offset + caret) : end;
-				if (textSource.CodeSnippets.Count > 0)
+				if (textSource.CodeSnippets.Count > 1)
 				{
-					IRange first = (IRange)textSource.CodeSnippets[0];
+					IRange first = (IRange)textSource.CodeSnippets[1];
 					Position = first.StartPoint;
 					selection.SetSelection(SelectionType.Stream, first.StartPoint, first.EndPoint);
 				}

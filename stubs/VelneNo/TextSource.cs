@@ -303,23 +303,23 @@ namespace VelneNo.Syntax
 	// The literal ranges of the last inserted snippet, in text order.
 	public class SnippetRanges : RangeList
 	{
+		// Range 0 is the whole inserted snippet, the others its literals; a literal is found first.
 		public bool FindSnippet(Point position, bool exact, out int index)
 		{
-			for (index = 0; index < Count; index++)
+			for (index = Count - 1; index >= 0; index--)
 			{
 				IRange range = (IRange)this[index];
 				if (ComparePoints(range.StartPoint, position) <= 0 && ComparePoints(position, range.EndPoint) <= 0 && (!exact || range.StartPoint == position))
 					return true;
 			}
-			index = -1;
 			return false;
 		}
 
 		public bool IsFirstSnippet(int index) => index == 0;
 
-		public int GetNextSnippet(int index) => Count == 0 ? index : (index + 1) % Count;
+		public int GetNextSnippet(int index) => Count < 2 ? index : (index >= Count - 1 ? 1 : index + 1);
 
-		public int GetPrevSnippet(int index) => Count == 0 ? index : (index + Count - 1) % Count;
+		public int GetPrevSnippet(int index) => Count < 2 ? index : (index <= 1 ? Count - 1 : index - 1);
 
 		public static int ComparePoints(Point a, Point b) => a.Y != b.Y ? a.Y - b.Y : a.X - b.X;
 	}

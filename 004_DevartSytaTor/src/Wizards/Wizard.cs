@@ -930,9 +930,9 @@ namespace Devart.SytaTor.Wizards
 				ValidatePathResult res = FileUtils.ValidatePath(ref fileName, null, options);
 				HandleProgress(fileName, res);
 
-				// AcceptedWithQuestion counts as valid only when the options allow an existing
-				// file to be overwritten.
-				return (res == ValidatePathResult.Valid || (!MiscUtils.GetBit((int)ValidatePathOptions.FileMustNotExist, (int)options) && res == ValidatePathResult.AcceptedWithQuestion));
+				// AcceptedWithQuestion counts as valid only when the options asked before an
+				// existing file is overwritten.
+				return (res == ValidatePathResult.Valid || (MiscUtils.GetBit((int)ValidatePathOptions.FileMustNotExist, (int)options) && res == ValidatePathResult.AcceptedWithQuestion));
 			}
 			catch (ArgumentException e)
 			{

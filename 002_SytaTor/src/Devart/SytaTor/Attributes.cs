@@ -60,13 +60,15 @@ namespace Devart.SytaTor
 		}
 
 		/// <summary>
-		/// The string; null when the resource class has no such string.
+		/// The string; throws MissingManifestResourceException when the class has no such string.
 		/// </summary>
 		public string GetValue()
 		{
 			PropertyInfo property = resourceClass.GetProperty("ResourceManager", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-			ResourceManager manager = (ResourceManager)property.GetValue(null, null);
-			return manager.GetString(name);
+			string value = ((ResourceManager)property.GetValue(null, null)).GetString(name);
+			if (value == null)
+				throw new MissingManifestResourceException(name);
+			return value;
 		}
 	}
 

@@ -47,7 +47,7 @@ namespace Devart.SytaTor
 		Listed = 0x400,
 		DropDown = 0x800,
 		Dialog = 0x1000,
-		Dynamic = 0x2000,
+		Dynamic = ToolTip,
 		Editor = 0x4000
 	}
 

@@ -75,6 +75,7 @@ namespace Devart.SytaTor
 		bool Virtual { get; set; }
 		object UndoManager { get; }
 		void OnClose();
+		void OnActivate();
 		void OnClosing(ref SaveOptions saveOptions);
 		void OnActiveViewChanging(IDocumentView view, ref bool cancel);
 		void OnActiveViewChanged(IDocumentView view);

@@ -34,7 +34,7 @@ namespace Devart.SytaTor
 	/// </summary>
 	public static class DialogWindowKind
 	{
-		public const int Days = 30;
+		public const int Days = 7;
 	}
 
 	/// <summary>

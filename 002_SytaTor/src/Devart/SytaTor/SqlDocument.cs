@@ -21,6 +21,7 @@ namespace Devart.SytaTor
 	internal class SqlDocument : TextDocument, ISqlDocument, IConnectable, ICommandTarget, IErrorProvider
 	{
 		private DataViewControl dataView;
+		private SqlOutlineControl outline;
 		private CommandTargetHelper commands = new CommandTargetHelper();
 
 		public SqlDocument(string fileName, IHierarchy hierarchy, INode item)
@@ -58,6 +59,16 @@ namespace Devart.SytaTor
 			base.GetFormatList(formatList, ref currentFormatIndex);
 			formatList.Insert(0, GlossaryRes.SqlFileFilter);
 			currentFormatIndex = 0;
+		}
+
+		/// <summary>
+		/// The statements of the text, the same control on each request.
+		/// </summary>
+		public override Control GetOutline()
+		{
+			if (outline == null)
+				outline = new SqlOutlineControl(Editor);
+			return outline;
 		}
 
 		private ITextEditor Editor
@@ -176,6 +187,8 @@ namespace Devart.SytaTor
 
 		private void OnExecutionFailed(object sender, AsyncExceptionEventArgs e)
 		{
+			if (e.Exception is OperationAbortedException)
+				return;
 			ServiceManager.ErrorList.Add(new SqlError(this, e.Exception.Message));
 			ServiceManager.ErrorList.Window.ShowNoActivate();
 		}
@@ -248,7 +261,7 @@ namespace Devart.SytaTor
 		{
 			if (!createNew && !File.Exists(moniker))
 				return null;
-			if (string.IsNullOrEmpty(view))
+			if (view != "Data")
 				view = "Text";
 			SqlDocument document = new SqlDocument(moniker, hierarchy, item);
 			if (!createNew)

@@ -156,7 +156,8 @@ namespace Devart.SytaTor
 				else
 					length = 1;
 				
-				using (MemoryFailPoint failPoint = new MemoryFailPoint(length))
+				// Mono does not implement MemoryFailPoint.
+				using (IDisposable failPoint = Type.GetType("Mono.Runtime") == null ? new MemoryFailPoint(length) : null)
 				{
 					StreamReader streamReader = new StreamReader(fileName, Encoding.Default);
 					if (streamReader != null)

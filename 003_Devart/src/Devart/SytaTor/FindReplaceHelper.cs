@@ -357,7 +357,7 @@ namespace Devart.SytaTor
             {
                 inSearchProcess = false;
             }
-            return false;
+            return result;
         }
 
         /// <summary>

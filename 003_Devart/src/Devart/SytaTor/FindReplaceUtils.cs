@@ -141,7 +141,7 @@ namespace Devart.SytaTor
 				position = reverse ? text.Length : 0;
 				match = NextMatch();
 			}
-			if (match != null && boundPassed && (reverse ? match.Index < startOffset : match.Index + match.Length > startOffset))
+			if (match != null && boundPassed && (reverse ? match.Index + match.Length <= startOffset : match.Index >= startOffset))
 				match = null;
 			if (match == null)
 			{

@@ -90,7 +90,7 @@ namespace Devart.SytaTor
 
 		public Icon Icon
 		{
-			get { return new Icon(Assembly.GetEntryAssembly().GetManifestResourceStream("App.ico")); }
+			get { return new Icon(typeof(ProductInfo).Assembly.GetManifestResourceStream("App.ico")); }
 		}
 		#endregion
 
@@ -150,7 +150,7 @@ namespace Devart.SytaTor
 
 		public Image GetImage(ProductImage id)
 		{
-			return MiscUtils.GetBitmap(Assembly.GetEntryAssembly(), "logo.png");
+			return MiscUtils.GetBitmap(typeof(ProductInfo).Assembly, "logo.png");
 		}
 
 		/// <summary>

@@ -15,7 +15,7 @@ namespace Devart.SytaTor.Common
         /// The report always goes to one fixed file in the roaming application data folder, so each
         /// new report replaces the one before it.
         /// </summary>
-        static readonly string reportFileFullName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + @"\" + reportFileName;
+        static readonly string reportFileFullName = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), reportFileName);
         static readonly string div = Environment.NewLine + "=========================";
         /// <summary>
         /// A section header is the divider line, a new line and a leading space, then the title,

@@ -89,11 +89,12 @@ namespace Devart.SytaTor.Controls
 		private void StartSplit()
 		{
 			splitting = true;
+			// Read before the capture: Mono's Splitter reports its own drag position while captured.
+			oldPosition = SplitPosition;
 			// Capture keeps mouse-up coming here even when the button is released outside the
 			// splitter.
 			JallaRel.Common.UnsafeNativeMethods.SetCapture(this.Handle);
 			mPos = Control.MousePosition;
-			oldPosition = SplitPosition;
 		}
 
 		private void EndSplit()

@@ -566,7 +566,7 @@ namespace Devart.SytaTor.App
 
 				// The built-in layout is an embedded resource of the entry assembly. If it is
 				// missing, nothing is loaded and the current arrangement stays.
-				Stream s = Assembly.GetEntryAssembly().GetManifestResourceStream("DefaultLayout.xml");
+				Stream s = typeof(AppLayoutManager).Assembly.GetManifestResourceStream("DefaultLayout.xml");
 				if (s != null)
 				{
 					AppLayoutManager.LoadLayout((DockingManager)appWindowService.DockingManager, null, s, false, -1);

@@ -875,6 +875,7 @@ namespace Devart.SytaTor.App
             IToolWindow startPage = ServiceManager.Windows.FindToolWindow(ConfigRes.StartPageWindowId);
             if (startPage != null)
             {
+                startPage.Linkable = false;
                 startPage.Activate();
             }
         }

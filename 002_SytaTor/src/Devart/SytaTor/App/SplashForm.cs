@@ -46,7 +46,7 @@ namespace Devart.SytaTor.App
       {
         // Without the bitmap no splash is shown, and later Update, Hide and EnterModalLoop calls
         // do nothing.
-        splashImage = MiscUtils.GetBitmap(Assembly.GetEntryAssembly(), "Splash.jpg");
+        splashImage = MiscUtils.GetBitmap(typeof(SplashForm).Assembly, "Splash.jpg");
         if (splashImage == null)
           return;
         instance = new SplashForm();

@@ -92,14 +92,31 @@ namespace Devart.SytaTor.Utils
 
 		#region UI
 		/// <summary>
-		/// Makes the main control of a tool window fill the rest of it.
+		/// Places the main control of a tool window in the area its docked bars leave free, one
+		/// pixel in from every side (the host paints the frame there), anchored to all sides.
 		/// </summary>
 		public static void SetToolWindowControlLayout(Control toolWindow, Control mainControl)
 		{
 			if (mainControl == null)
 				return;
-			mainControl.Dock = DockStyle.Fill;
-			mainControl.BringToFront();
+			Rectangle area = toolWindow.ClientRectangle;
+			foreach (Control child in toolWindow.Controls)
+			{
+				if (child == mainControl || !child.Visible)
+					continue;
+				if (child.Dock == DockStyle.Top)
+					area = Rectangle.FromLTRB(area.Left, Math.Max(area.Top, child.Bottom), area.Right, area.Bottom);
+				else if (child.Dock == DockStyle.Bottom)
+					area = Rectangle.FromLTRB(area.Left, area.Top, area.Right, Math.Min(area.Bottom, child.Top));
+				else if (child.Dock == DockStyle.Left)
+					area = Rectangle.FromLTRB(Math.Max(area.Left, child.Right), area.Top, area.Right, area.Bottom);
+				else if (child.Dock == DockStyle.Right)
+					area = Rectangle.FromLTRB(area.Left, area.Top, Math.Min(area.Right, child.Left), area.Bottom);
+			}
+			area.Inflate(-1, -1);
+			mainControl.Dock = DockStyle.None;
+			mainControl.Bounds = area;
+			mainControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 		}
 
 		/// <summary>

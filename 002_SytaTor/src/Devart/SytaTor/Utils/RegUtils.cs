@@ -54,7 +54,9 @@ namespace Devart.SytaTor.Utils
 					return;
 				try
 				{
-					float scaleX = ReadFloat(key, "ScaleX"), scaleY = ReadFloat(key, "ScaleY");
+					// A best-size dialog computes its size after scaling, so its size is read as saved.
+					bool scaled = (info & LayoutInfo.BestSize) == 0;
+					float scaleX = scaled ? ReadFloat(key, "ScaleX") : 1, scaleY = scaled ? ReadFloat(key, "ScaleY") : 1;
 					Rectangle bounds = new Rectangle((int)key.GetValue("Left", form.Left), (int)key.GetValue("Top", form.Top),
 						(int)((int)key.GetValue("Width", form.Width) / scaleX), (int)((int)key.GetValue("Height", form.Height) / scaleY));
 					Rectangle screen = Screen.GetWorkingArea(bounds);

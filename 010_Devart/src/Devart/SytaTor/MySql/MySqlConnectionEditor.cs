@@ -89,7 +89,9 @@ namespace Devart.SytaTor.MySql
 			if (loading)
 				return;
 			builder.Server = edHost.Text.Trim();
-			builder.Port = (uint)edPort.Value;
+			uint port;
+			// The typed text is read, as the editor's Value follows it only on validation.
+			builder.Port = uint.TryParse(edPort.Text, out port) && port > 0 ? port : (uint)edPort.Value;
 			builder.UserID = edUser.Text.Trim();
 			builder.Password = edPassword.Text;
 			builder.Database = edDatabase.Text.Trim();

@@ -48,6 +48,8 @@ namespace Devart.SytaTor.MySql
 					return new MySqlWizardFactory();
 				case "SchemaObjectNameConverter":
 					return new MySqlNameConverter();
+				case "LanguageService":
+					return new SqlLanguageService();
 				default:
 					throw new NotSupportedException(objectType);
 			}

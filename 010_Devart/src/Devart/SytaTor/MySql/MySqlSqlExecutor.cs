@@ -124,7 +124,9 @@ namespace Devart.SytaTor.MySql
 						string columnName = (string)column["ColumnName"];
 						while (table.Columns.Contains(columnName))
 							columnName += "_";
-						table.Columns.Add(columnName, (Type)column["DataType"]);
+						DataColumn dataColumn = table.Columns.Add(columnName, (Type)column["DataType"]);
+						// The grid picks the LOB editor for long text by this size.
+						dataColumn.ExtendedProperties["size"] = Convert.ToInt64(column["ColumnSize"]);
 					}
 					table.SetReadOnly(schema);
 					// Rows read from the server are not posted back to it.
