@@ -97,14 +97,24 @@ namespace QueryBuilder.Tests
 			Invoke(delegate { Application.DoEvents(); });
 		}
 
+		/// <summary>
+		/// Closes the program; gives up after 10 s (a left-over modal prompt must not hang the run).
+		/// </summary>
 		public void Dispose()
 		{
-			Invoke(delegate
+			IAsyncResult result = ServiceManager.MarshalingControl.BeginInvoke(new MethodInvoker(delegate
 			{
-				shell.MainForm.Close();
-				shell.Dispose();
-				Application.ExitThread();
-			});
+				try
+				{
+					shell.MainForm.Close();
+					shell.Dispose();
+				}
+				finally
+				{
+					Application.ExitThread();
+				}
+			}));
+			result.AsyncWaitHandle.WaitOne(10000);
 		}
 
 		private sealed class TestShell : AppShell

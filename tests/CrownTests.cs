@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -166,12 +167,11 @@ namespace QueryBuilder.Tests
 		{
 			app.Invoke(() =>
 			{
-				Guid[] ids = { ConfigRes.OutputWindowId, ConfigRes.ErrorListWindowId, ConfigRes.PropertyBrowserWindowId };
-				foreach (Guid id in ids)
-				{
-					Tool(id).Linkable = false;
-					Tool(id).Visible = true;
-				}
+				Run("NewSql");
+				Run("NewSql");
+				AppToolWindow output = Tool(ConfigRes.OutputWindowId);
+				output.Linkable = false;
+				output.Visible = true;
 				using (OpenWindowListForm form = new OpenWindowListForm())
 				{
 					form.Show();
@@ -182,8 +182,8 @@ namespace QueryBuilder.Tests
 					typeof(Button).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.Controls["btCloseWindow"], new object[] { EventArgs.Empty });
 					Assert.Empty(list.Items);
 				}
-				foreach (Guid id in ids)
-					Assert.False(Tool(id).Visible);
+				Assert.Empty((ICollection)ServiceManager.Documents);
+				Assert.False(output.Visible);
 			});
 		}
 

@@ -65,12 +65,12 @@ internal class CommandBarHost : CommandBarHostBase
 
 		foreach (BarCommandItem bar in barList)
 		{
-			// A bar that is hidden by its own setting is still shown when any bar group's
-			// collection holds it.
+			// A bar that is hidden by its own setting is still shown when an active context
+			// holds it.
 			bool visible = bar.InitBarVisibility();
 			if (!visible)
 			{
-				foreach (IBarGroup barGroup in GetBarGroups())
+				foreach (IBarGroup barGroup in GetActiveContexts())
 				{
 					if (((CommandBarCollection)barGroup.CommandBars).Contains(bar))
 					{

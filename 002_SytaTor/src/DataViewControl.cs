@@ -2570,8 +2570,8 @@ internal class DataViewControl : ToolWindowControl, IDataView, ITextSearchProvid
     // 
     // DelRow
     // 
-    this.NewRow.Id = -1;
-    this.NewRow.Name = "NewRow";
+    this.DelRow.Id = -1;
+    this.DelRow.Name = "DelRow";
     this.DelRow.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.miDelRow_Click);
     // 
     // Print

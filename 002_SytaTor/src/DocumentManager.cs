@@ -1083,10 +1083,10 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 			string oldMoniker = document.Moniker;
 
 			IPersistFileFormat pt = document as IPersistFileFormat;
-			// A new file-backed document is named after its moniker, inside the current target
-			// folder. This runs before the NoSave check, so the name is set even when nothing is
-			// written.
-			if (pt != null && document.IsNew)
+			// A new file-backed document without a given name is named after its moniker, inside
+			// the current target folder. This runs before the NoSave check, so the name is set
+			// even when nothing is written.
+			if (pt != null && document.IsNew && string.IsNullOrEmpty(newFileName))
 				newFileName = Path.Combine (targetDir, Path.GetFileName(document.Moniker));
 
 			if (saveOptions == SaveOptions.NoSave)

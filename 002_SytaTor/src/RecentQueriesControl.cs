@@ -81,10 +81,11 @@ sealed class RecentQueriesControl : Control, IPanelContent
         this.listQueries.SelectedIndex = index;
       else
       {
-        this.listQueries.SelectedIndex = 0;
         // Requires the start page window to exist and host a StartPageControl.
         StartPageControl startPageControl = ServiceManager.Windows.FindToolWindow(ConfigRes.StartPageWindowId).HostedControl as StartPageControl;
         startPageControl.LayoutContent();
+        // Selected after the layout: Mono's ListBox throws selecting in a list lower than an item.
+        this.listQueries.SelectedIndex = 0;
       }
     }
 

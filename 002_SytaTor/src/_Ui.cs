@@ -128,6 +128,12 @@ internal class CommandBarContext:IBarGroup
 			Devart.SytaTor.ICommandBar toolBar = (Devart.SytaTor.ICommandBar)enumerator.Current;
 			if (toolBar.Visible)
 			{
+				// Shown again by the user after an earlier Deactivate marked it Neither, so the
+				// next Activate shows it again too.
+				if (toolBar.Visibility == Devart.SytaTor.Visibility.Neither)
+				{
+					toolBar.Visibility = Devart.SytaTor.Visibility.Undefined;
+				}
 				// Bars marked AtMenuLayout stay visible when their context goes off.
 				if (toolBar.Visibility != Devart.SytaTor.Visibility.AtMenuLayout)
 				{

@@ -469,6 +469,7 @@ namespace DevExpress.XtraEditors
 			swatch.Dock = DockStyle.Left;
 			swatch.Width = 20;
 			swatch.BorderStyle = BorderStyle.FixedSingle;
+			swatch.Click += delegate { ShowPopup(); };
 			Controls.Add(swatch);
 		}
 
@@ -517,7 +518,24 @@ namespace DevExpress.XtraEditors
 		protected override void OnPropertiesChanged()
 		{
 			base.OnPropertiesChanged();
-			swatch.Dock = Properties.ColorAlignment == HorzAlignment.Far ? DockStyle.Right : DockStyle.Left;
+			LayoutSwatch();
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			LayoutSwatch();
+		}
+
+		private void LayoutSwatch()
+		{
+			bool narrow = Width < 90;
+			MaskBox.Visible = !narrow;
+			swatch.Dock = narrow ? DockStyle.Fill : Properties.ColorAlignment == HorzAlignment.Far ? DockStyle.Right : DockStyle.Left;
+			if (narrow)
+				swatch.BringToFront();
+			else
+				swatch.SendToBack();
 		}
 
 		protected override object ParseText(string text)

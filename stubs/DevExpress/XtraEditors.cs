@@ -187,6 +187,7 @@ namespace DevExpress.XtraEditors
 		public TextEdit()
 		{
 			maskBox.BorderStyle = BorderStyle.FixedSingle;
+			maskBox.AutoSize = false;
 			maskBox.Dock = DockStyle.Fill;
 			maskBox.TextChanged += delegate
 			{
@@ -356,8 +357,33 @@ namespace DevExpress.XtraEditors
 				c.Width = b.Width > 0 ? b.Width : 18;
 				c.Height = Height;
 				c.Click += delegate { OnClickButton(new EditorButtonObjectInfoArgs(button)); };
-				buttonPanel.Controls.Add(c);
+				if (b.Kind != ButtonPredefines.SpinUp && b.Kind != ButtonPredefines.SpinDown)
+					buttonPanel.Controls.Add(c);
+				else
+					AddSpinButton(c);
 			}
+		}
+
+		private void AddSpinButton(Control button)
+		{
+			Panel spin = buttonPanel.Controls.Count > 0 ? buttonPanel.Controls[0] as Panel : null;
+			if (spin == null)
+			{
+				spin = new Panel();
+				spin.Margin = Padding.Empty;
+				spin.Size = new Size(16, Height);
+				spin.Resize += delegate
+				{
+					int h = spin.Height / 2;
+					spin.Controls[0].SetBounds(0, 0, spin.Width, h);
+					if (spin.Controls.Count > 1)
+						spin.Controls[1].SetBounds(0, h, spin.Width, spin.Height - h);
+				};
+				buttonPanel.Controls.Add(spin);
+			}
+			spin.Controls.Add(button);
+			spin.Height++;
+			spin.Height--;
 		}
 
 		protected override void OnResize(EventArgs e)

@@ -645,8 +645,7 @@ namespace DevExpress.XtraGrid.Views.Card.ViewInfo
 {
 	public enum CardHitTest
 	{
-		None, EmptyRow, Card, CardCaption, CardCaptionIndent, CardExpandButton, Field, FieldCaption, FieldValue,
-		CloseZoomButton, QuickCustomizeButton, HScrollBar, VScrollBar
+		None, EmptyRow, Card, CardCaption, CardCaptionIndent, Field, FieldCaption, FieldValue
 	}
 
 	public class CardHitInfo : BaseHitInfo

@@ -1100,9 +1100,8 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 {
 	public enum GridHitTest
 	{
-		None, Column, ColumnButton, ColumnEdge, ColumnFilterButton, ColumnPanel, ColumnCustomizationForm,
-		EmptyRow, Row, RowCell, RowIndicator, RowPreview, RowFooter, RowGroupButton, RowEdge, RowDetail,
-		Footer, FooterCell, FilterPanel, GroupPanel, GroupPanelColumn, HScrollBar, VScrollBar, MasterTabPageHeader
+		None, Column, ColumnButton, ColumnPanel, EmptyRow, Row, RowCell, RowIndicator, RowPreview, RowFooter,
+		FooterCell, FilterPanel, GroupPanel, GroupPanelColumn, HScrollBar, VScrollBar
 	}
 
 	public class GridHitInfo : BaseHitInfo

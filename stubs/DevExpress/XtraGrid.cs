@@ -553,15 +553,6 @@ namespace DevExpress.XtraGrid
 			return printer.PrintPage(g, bounds);
 		}
 
-		public System.Drawing.Printing.PrintDocument CreatePrintDocument()
-		{
-			System.Drawing.Printing.PrintDocument document = new System.Drawing.Printing.PrintDocument();
-			int page = 0;
-			document.BeginPrint += delegate { page = 0; };
-			document.PrintPage += delegate(object sender, System.Drawing.Printing.PrintPageEventArgs e) { e.HasMorePages = PrintPage(e.Graphics, e.MarginBounds, page++); };
-			return document;
-		}
-
 		#endregion
 	}
 

@@ -195,6 +195,8 @@ namespace VelneNo.Editor
 			hScrollBar.LargeChange = Math.Max(1, pageColumns);
 			hScrollBar.Maximum = Math.Max(0, columns);
 			hScrollBar.Visible = !owner.WordWrap;
+			if (owner.WordWrap)
+				hScrollBar.Value = 0;
 		}
 	}
 

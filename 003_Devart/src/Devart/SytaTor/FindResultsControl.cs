@@ -20,6 +20,7 @@ namespace Devart.SytaTor
 		public FindResultsControl()
 		{
 			lbResults.Dock = DockStyle.Fill;
+			lbResults.BackColor = System.Drawing.SystemColors.Window;
 			lbResults.IntegralHeight = false;
 			lbResults.HorizontalScrollbar = true;
 			lbResults.DoubleClick += delegate { GotoSelectedResult(); };

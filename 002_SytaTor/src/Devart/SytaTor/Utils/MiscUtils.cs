@@ -92,13 +92,21 @@ namespace Devart.SytaTor.Utils
 
 		#region UI
 		/// <summary>
-		/// Places the main control of a tool window in the area its docked bars leave free, one
-		/// pixel in from every side (the host paints the frame there), anchored to all sides.
+		/// Keeps the main control of a tool window in the area its docked bars leave free, one
+		/// pixel in from every side (the host paints the frame there).
 		/// </summary>
 		public static void SetToolWindowControlLayout(Control toolWindow, Control mainControl)
 		{
 			if (mainControl == null)
 				return;
+			mainControl.Dock = DockStyle.None;
+			mainControl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+			PlaceInFreeArea(toolWindow, mainControl);
+			toolWindow.Resize += delegate { PlaceInFreeArea(toolWindow, mainControl); };
+		}
+
+		private static void PlaceInFreeArea(Control toolWindow, Control mainControl)
+		{
 			Rectangle area = toolWindow.ClientRectangle;
 			foreach (Control child in toolWindow.Controls)
 			{
@@ -114,9 +122,7 @@ namespace Devart.SytaTor.Utils
 					area = Rectangle.FromLTRB(area.Left, area.Top, Math.Min(area.Right, child.Left), area.Bottom);
 			}
 			area.Inflate(-1, -1);
-			mainControl.Dock = DockStyle.None;
 			mainControl.Bounds = area;
-			mainControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 		}
 
 		/// <summary>

@@ -1,0 +1,355 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using Devart.SytaTor;
+using Devart.SytaTor.Controls;
+using Devart.SytaTor.MySql;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Card;
+using MySqlConnector;
+using Xunit;
+
+namespace QueryBuilder.Tests
+{
+	[Collection("App")]
+	public class DataGridTests
+	{
+		private const string Server = "Server=127.0.0.1;Port=3306;User ID=qb;Password=qb;Database=qbtest";
+		private readonly AppFixture app;
+
+		public DataGridTests(AppFixture app)
+		{
+			this.app = app;
+		}
+
+		private static MySqlDataSet Rows(int count)
+		{
+			MySqlDataSet set = new MySqlDataSet();
+			MySqlDataTable table = new MySqlDataTable("Table1", "SELECT id, name FROM dxgrid_none", null);
+			table.CachedUpdates = true;
+			table.ExtendedProperties.Remove("ConnectionSupport");
+			table.Columns.Add("id", typeof(int));
+			table.Columns.Add("name", typeof(string));
+			for (int i = 0; i < count; i++)
+				table.Rows.Add(i, "row" + i);
+			table.AcceptChanges();
+			set.Tables.Add(table);
+			return set;
+		}
+
+		private static DataViewControl Show(DataSet data)
+		{
+			DataViewControl view = (DataViewControl)ServiceManager.DataView.CreateDataView();
+			Form form = new Form();
+			view.Dock = DockStyle.Fill;
+			form.Controls.Add(view);
+			form.Show();
+			if (data != null)
+				view.ViewData(data);
+			Application.DoEvents();
+			return view;
+		}
+
+		private static ColumnView MainView(DataViewControl view)
+		{
+			return (ColumnView)view.GetGridControl().MainView;
+		}
+
+		private static void Sql(string text)
+		{
+			using (MySqlConnection connection = new MySqlConnection(Server))
+			{
+				connection.Open();
+				new MySqlCommand(text, connection).ExecuteNonQuery();
+			}
+		}
+
+		private static string Column(string query)
+		{
+			using (MySqlConnection connection = new MySqlConnection(Server))
+			{
+				connection.Open();
+				using (MySqlDataReader reader = new MySqlCommand(query, connection).ExecuteReader())
+				{
+					string result = string.Empty;
+					while (reader.Read())
+						result += (result.Length == 0 ? string.Empty : ",") + (reader.IsDBNull(0) ? "NULL" : reader.GetValue(0).ToString());
+					return result;
+				}
+			}
+		}
+
+		[Fact]
+		public void EditsQueryResultsInCachedModeAndAppliesThemToTheServer()
+		{
+			Sql("DROP TABLE IF EXISTS dxgrid_t; CREATE TABLE dxgrid_t (id INT PRIMARY KEY, name VARCHAR(20), data BLOB, born DATE, at TIME);" +
+				"INSERT INTO dxgrid_t VALUES (1,'one',X'0102','2020-01-05','08:30:00'),(2,'two',NULL,NULL,NULL),(3,'three',NULL,NULL,NULL)");
+			DataViewControl view = app.Invoke(delegate
+			{
+				DataViewControl v = Show(null);
+				IDataConnectionSupport connection = (IDataConnectionSupport)ServiceManager.Providers.FindProviderByGuid(MySqlModule.ProviderId).CreateObject("DataConnectionSupport");
+				connection.ConnectionString = Server;
+				v.ConnectionSupport = connection;
+				v.RunSqlSynchronously("SELECT * FROM dxgrid_t ORDER BY id");
+				return v;
+			});
+			for (int i = 0; i < 100 && app.Invoke(() => MainView(view).RowCount) == 0; i++)
+				Thread.Sleep(100);
+			app.Invoke(delegate
+			{
+				ColumnView grid = MainView(view);
+				Assert.Equal(3, grid.RowCount);
+				Assert.IsType<RepositoryItemBlobEdit>(grid.Columns["data"].ColumnEdit);
+				Assert.IsType<RepositoryItemDateTimeEdit>(grid.Columns["born"].ColumnEdit);
+				Assert.IsType<RepositoryItemTimeSpanEdit>(grid.Columns["at"].ColumnEdit);
+				if (!view.IsCachedUpdatesMode())
+					view.ToggleCachedUpdates();
+				grid.FocusedRowHandle = 0;
+				grid.SetRowCellValue(0, grid.Columns["name"], "uno");
+				grid.FocusedRowHandle = 1;
+				grid.FocusedColumn = grid.Columns["name"];
+				view.ClearCellValue();
+				grid.FocusedRowHandle = 2;
+				grid.ClearSelection();
+				grid.SelectRow(2);
+				view.HandleNavigatorButton(NavigatorButtonType.Remove);
+				view.HandleNavigatorButton(NavigatorButtonType.Append);
+				grid.SetRowCellValue(grid.FocusedRowHandle, grid.Columns["id"], 4);
+				grid.SetRowCellValue(grid.FocusedRowHandle, grid.Columns["name"], "four");
+				grid.UpdateCurrentRow();
+				Assert.Equal("one", Column("SELECT name FROM dxgrid_t WHERE id = 1"));
+				Assert.True(view.HasPendingEdits());
+				view.CommitChanges();
+				view.FindForm().Close();
+			});
+			Assert.Equal("uno,NULL,four", Column("SELECT name FROM dxgrid_t ORDER BY id"));
+			Assert.Empty(app.Errors);
+		}
+
+		[Fact]
+		public void DiscardingChangesRestoresTheRows()
+		{
+			app.Invoke(delegate
+			{
+				DataViewControl view = Show(Rows(3));
+				ColumnView grid = MainView(view);
+				grid.FocusedRowHandle = 1;
+				grid.SetRowCellValue(1, grid.Columns["name"], "changed");
+				grid.UpdateCurrentRow();
+				grid.DeleteRow(0);
+				Assert.Equal(2, grid.RowCount);
+				view.DiscardChanges();
+				Assert.Equal(3, grid.RowCount);
+				Assert.Equal("row1", grid.GetRowCellValue(1, grid.Columns["name"]));
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
+		public void InvalidCellValueKeepsTheEditorOpen()
+		{
+			app.Invoke(delegate
+			{
+				DataViewControl view = Show(Rows(2));
+				ColumnView grid = MainView(view);
+				grid.FocusedRowHandle = 0;
+				grid.FocusedColumn = grid.Columns["id"];
+				view.HandleNavigatorButton(NavigatorButtonType.Edit);
+				((TextEdit)grid.ActiveEditor).MaskBox.Text = "abc";
+				Assert.Throws<Devart.SytaTor.OperationAbortedException>(() => grid.CloseEditor());
+				Assert.NotNull(grid.ActiveEditor);
+				grid.HideEditor();
+				Assert.Equal(0, grid.GetRowCellValue(0, grid.Columns["id"]));
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
+		public void UpdateErrorsAreWrappedForTheUser()
+		{
+			Exception wrapped = DataColumnViewHelper.WrapUpdateException(new DataException("bad row"));
+			Assert.IsType<DbToolsException>(wrapped);
+			Assert.Equal("bad row", wrapped.Message);
+			Assert.Equal(ErrorsRes.DataViewControl_CannotGenerateCommand, DataColumnViewHelper.WrapUpdateException(new InvalidOperationException()).Message);
+			Exception other = new IOException();
+			Assert.Same(other, DataColumnViewHelper.WrapUpdateException(other));
+		}
+
+		[Fact]
+		public void CardViewShowsTheSameFocusedRow()
+		{
+			app.Invoke(delegate
+			{
+				DataViewControl view = Show(Rows(5));
+				MainView(view).FocusedRowHandle = 3;
+				view.SetCardViewMode(true);
+				CardView cards = Assert.IsAssignableFrom<CardView>(MainView(view));
+				Assert.Equal(3, cards.FocusedRowHandle);
+				Assert.Equal(2, cards.Columns.Count);
+				view.SetCardViewMode(false);
+				Assert.Equal(3, MainView(view).FocusedRowHandle);
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
+		public void FindsCellTextInGridAndWraps()
+		{
+			app.Invoke(delegate
+			{
+				DataViewControl view = Show(Rows(20));
+				CustomGridControl grid = (CustomGridControl)view.GetGridControl();
+				ColumnView columns = MainView(view);
+				columns.FocusedRowHandle = 15;
+				Assert.True(grid.Find("row1", TextSearchOptions.WraparoundSearch, null));
+				Assert.Equal(15, columns.FocusedRowHandle);
+				Assert.Equal("name", columns.FocusedColumn.FieldName);
+				Assert.True(grid.FindNext());
+				Assert.Equal(16, columns.FocusedRowHandle);
+				Assert.False(grid.Find("absent", TextSearchOptions.None, null));
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
+		public void PagedGridReportsAbsoluteRecordNumbers()
+		{
+			app.Invoke(delegate
+			{
+				DataViewControl view = Show(Rows(10));
+				CustomGridControl grid = (CustomGridControl)view.GetGridControl();
+				grid.CurrentPageOffset = 200;
+				MainView(view).FocusedRowHandle = 4;
+				INavigatableControl navigation = grid;
+				Assert.Equal(210, navigation.RecordCount);
+				Assert.Equal(204, navigation.Position);
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
+		public void ColumnEditorsFollowTypeAndSize()
+		{
+			app.Invoke(delegate
+			{
+				MySqlDataSet set = Rows(1);
+				DataTable table = set.Tables[0];
+				table.Columns.Add("short", typeof(string)).ExtendedProperties["size"] = 100L;
+				table.Columns.Add("long", typeof(string)).ExtendedProperties["size"] = 70000L;
+				DataViewControl view = Show(set);
+				ColumnView grid = MainView(view);
+				Assert.Null(grid.Columns["short"].ColumnEdit);
+				Assert.IsType<RepositoryItemClobEdit>(grid.Columns["long"].ColumnEdit);
+				Assert.Equal("(null)", grid.GetRowCellDisplayText(0, grid.Columns["long"]));
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
+		public void LobDetectsFormatsAndConverts()
+		{
+			byte[] png;
+			using (Bitmap bitmap = new Bitmap(4, 3))
+			using (MemoryStream stream = new MemoryStream())
+			{
+				bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+				png = stream.ToArray();
+			}
+			Lob blob = new Lob(true);
+			blob.Initialize(png);
+			Assert.Equal(LobFormat.Image, blob.DetectedFormat);
+			Assert.Equal(3, ((Image)blob.GetFormattedValue(LobFormat.Image)).Height);
+			blob.Initialize(new byte[] { 0, 1, 2 });
+			Assert.Equal(LobFormat.Binary, blob.DetectedFormat);
+			Assert.False(blob.Modified);
+			blob.Value = "text";
+			Assert.True(blob.Modified);
+			Assert.Equal(LobFormat.PlainText, blob.DetectedFormat);
+			Assert.IsType<byte[]>(blob.Value);
+
+			Lob clob = new Lob(false);
+			clob.Initialize(@"{\rtf1 hello}");
+			Assert.Equal(LobFormat.RtfText, clob.DetectedFormat);
+			Assert.Throws<InvalidCastException>(() => clob.GetFormattedValue(LobFormat.Image));
+			clob.Initialize(DBNull.Value);
+			Assert.Equal(0L, clob.Size);
+			Assert.Equal(LobFormat.NotSet, clob.DetectedFormat);
+		}
+
+		[Fact]
+		public void LobEditorWritesEditedTextBack()
+		{
+			app.Invoke(delegate
+			{
+				Lob lob = new Lob(false);
+				lob.Initialize("old text");
+				Form form = new Form();
+				LobViewControl control = new LobViewControl(false);
+				control.Dock = DockStyle.Fill;
+				form.Controls.Add(control);
+				form.Show();
+				control.BeginEdit(lob);
+				IHexEditor editor = null;
+				foreach (Control child in control.Controls)
+					editor = editor ?? child as IHexEditor;
+				Assert.Equal("old text", editor.Text);
+				editor.Text = "new text";
+				editor.Modified = true;
+				control.ApplyChanges();
+				Assert.Equal("new text", lob.Value);
+				Assert.True(lob.Modified);
+				control.ClearData();
+				Assert.Equal(DBNull.Value, lob.Value);
+				form.Close();
+			});
+		}
+
+		[Fact]
+		public void LobSavesAndLoadsFiles()
+		{
+			string file = Path.GetTempFileName();
+			try
+			{
+				Lob clob = new Lob(false);
+				clob.Initialize("line one\nline two");
+				clob.Save(file, LobFormat.PlainText);
+				Lob blob = new Lob(true);
+				blob.Load(file, LobFormat.NotSet);
+				Assert.Equal(File.ReadAllBytes(file), (byte[])blob.Value);
+				clob.Initialize(DBNull.Value);
+				clob.Load(file, LobFormat.NotSet);
+				Assert.Equal("line one\nline two", clob.Value);
+				Assert.True(clob.Modified);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void HexDumpSearchFindsBytesAndWraps()
+		{
+			byte[] data = { 0x10, 0x0A, 0x1B, 0x20, 0x0A, 0x1B };
+			BinarySearcher searcher = new BinarySearcher(data, new byte[] { 0x0A, 0x1B }, TextSearchOptions.None);
+			searcher.StartPosition = 3;
+			Assert.Equal(4, searcher.GetFirst().StartOffset);
+			Assert.Equal(1, searcher.GetFirst().StartOffset);
+			Assert.True(searcher.BoundPassed);
+			Assert.Null(searcher.GetFirst());
+			BinarySearcher reverse = new BinarySearcher(data, new byte[] { 0x0A, 0x1B }, TextSearchOptions.SearchReverse);
+			Assert.Equal(4, reverse.GetFirst().StartOffset);
+			Assert.Equal(1, reverse.GetFirst().StartOffset);
+
+			HexFormatter formatter = new HexFormatter();
+			formatter.Format(new byte[20]);
+			string[] rows = formatter.FormattedText.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+			Assert.Equal(formatter.RowWidth - Environment.NewLine.Length, rows[0].Length);
+			Assert.StartsWith("00000010  00 00 00 00", rows[1]);
+		}
+	}
+}
