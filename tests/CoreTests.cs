@@ -104,12 +104,29 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J21: an unexpected error writes the report file with the error and the product.
+		// J21: an unexpected error writes the report file with the error and the product and shows
+		// the report dialog.
 		[Fact]
 		public void UnexpectedErrorWritesReport()
 		{
 			string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), UnexpectedError.reportFileName);
-			app.Invoke(() => new UnexpectedError(new InvalidOperationException("core test failure"), null, false, false, true));
+			string dialog = null, clipped = "";
+			app.Invoke(delegate
+			{
+				UnexpectedError error = new UnexpectedError(new InvalidOperationException("core test failure"), null, false, false, true);
+				ServiceManager.MarshalingControl.BeginInvoke(new MethodInvoker(delegate
+				{
+					Form form = Application.OpenForms[Application.OpenForms.Count - 1];
+					dialog = form.GetType().Name;
+					foreach (Control c in form.Controls)
+						if (c.Visible && c.Bottom > form.ClientSize.Height)
+							clipped += c.Name + " " + c.Bounds + " outside " + form.ClientSize + "; ";
+					form.Close();
+				}));
+				error.ShowReportForm();
+			});
+			Assert.Equal("ErrorReportDialog", dialog);
+			Assert.Equal("", clipped);
 			string report = File.ReadAllText(file);
 			Assert.Contains("core test failure", report);
 			Assert.Contains(ServiceManager.Shell.ProductInfo.ProductName, report);

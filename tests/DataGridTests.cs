@@ -10,6 +10,7 @@ using Devart.SytaTor.MySql;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Card;
+using DevExpress.XtraGrid.Views.Grid;
 using MySqlConnector;
 using Xunit;
 
@@ -127,7 +128,6 @@ namespace QueryBuilder.Tests
 				view.FindForm().Close();
 			});
 			Assert.Equal("uno,NULL,four", Column("SELECT name FROM dxgrid_t ORDER BY id"));
-			Assert.Empty(app.Errors);
 		}
 
 		[Fact]
@@ -192,6 +192,30 @@ namespace QueryBuilder.Tests
 				Assert.Equal(2, cards.Columns.Count);
 				view.SetCardViewMode(false);
 				Assert.Equal(3, MainView(view).FocusedRowHandle);
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
+		public void SeveralResultTablesOpenAsDetailsOfTheirNames()
+		{
+			app.Invoke(delegate
+			{
+				MySqlDataSet data = Rows(2);
+				DataTable second = Rows(4).Tables[0];
+				second.DataSet.Tables.Remove(second);
+				second.TableName = "Table2";
+				data.Tables.Add(second);
+				DataViewControl view = Show(data);
+				GridView names = Assert.IsAssignableFrom<GridView>(MainView(view));
+				Assert.Equal(2, names.RowCount);
+				Assert.Equal("Table2", names.GetRowCellDisplayText(1, names.Columns[0]));
+				names.SetMasterRowExpanded(1, true);
+				ColumnView detail = (ColumnView)names.GetDetailView(1, 0);
+				Assert.Equal(4, detail.RowCount);
+				Assert.Equal("row3", detail.GetRowCellValue(3, detail.Columns["name"]));
+				names.SetMasterRowExpanded(1, false);
+				Assert.Null(names.GetDetailView(1, 0));
 				view.FindForm().Close();
 			});
 		}

@@ -231,6 +231,42 @@ namespace QueryBuilder.Tests
 			});
 		}
 
+		private static void Key(Control control, string handler, EventArgs e)
+		{
+			typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(control, new object[] { e });
+		}
+
+		[Fact]
+		public void IncrementalSearchSelectsWhileTypingAndEndsOnEscape()
+		{
+			WithSqlEditor("abc select abd", editor =>
+			{
+				ITextEditor previous = ServiceManager.TextEditors.ActiveEditor;
+				ServiceManager.TextEditors.ActiveEditor = editor;
+				try
+				{
+					editor.CaretPosition = Point.Empty;
+					Run(editor, "TextEditor", "IncSearch");
+					foreach (char ch in "abd")
+					{
+						Key(editor.EditorContext, "OnKeyDown", new KeyEventArgs((Keys)char.ToUpper(ch)));
+						Key(editor.EditorContext, "OnKeyPress", new KeyPressEventArgs(ch));
+					}
+					Assert.Equal(new Point(14, 0), editor.CaretPosition);
+					Key(editor.EditorContext, "OnKeyDown", new KeyEventArgs(Keys.Back));
+					Assert.Equal("ab", editor.SelectedText);
+					Assert.Equal(new Point(2, 0), editor.CaretPosition);
+					Key(editor.EditorContext, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+					Key(editor.EditorContext, "OnKeyPress", new KeyPressEventArgs('X'));
+					Assert.Equal("Xc select abd", editor.Text);
+				}
+				finally
+				{
+					ServiceManager.TextEditors.ActiveEditor = previous;
+				}
+			});
+		}
+
 		[Fact]
 		public void FindInFilesSearchesTheMaskInSubfoldersAndReplacesOnDisk()
 		{
@@ -275,6 +311,10 @@ namespace QueryBuilder.Tests
 				CodeTemplate bad = new CodeTemplate(Path.Combine(dir, "Queries", "Bad.snippet"));
 				bad.Load(true);
 				Assert.False(bad.IsValid);
+				// a second start reads the index written by the first: its paths must lead to the files
+				hierarchy = new Devart.SytaTor.CodeTemplates.CodeTemplateHierarchy(ServiceManager.Providers[0], dir, ServiceManager.Images.ImageList);
+				found = hierarchy.FindSnippetByShortcut(new List<string> { "ssf" }, out matchCount) as CodeTemplate;
+				Assert.Equal(Path.Combine(dir, "Queries", "Select.snippet"), found.Path);
 			});
 			Assert.True(File.Exists(Path.Combine(dir, "SnippetsIndex.xml")));
 		}

@@ -111,7 +111,7 @@ namespace QueryBuilder.Tests
 		{
 			Control output = Open("Output", ConfigRes.OutputWindowId);
 			ITextEditor editor = app.Invoke(() => (ITextEditor)output.Controls["edOutput"]);
-			app.Invoke(() => ServiceManager.Output.OutputString("General", "tools: first line", true));
+			app.Invoke(() => ServiceManager.Output.OutputString("General", "tools: first line", false));
 			app.DoEvents();
 			Assert.Contains("tools: first line", app.Invoke(() => editor.Text));
 
@@ -252,7 +252,21 @@ namespace QueryBuilder.Tests
 				explorer.SelectedObject = selected;
 			});
 			Assert.Same(selected, app.Invoke(() => grid.SelectedObject));
-			app.Invoke(() => ServiceManager.Windows.FindToolWindow(ConfigRes.ExplorerWindowId).SelectedObject = null);
+
+			// A browser control that missed the selection (one created after it) gets it when
+			// the window is activated.
+			app.Invoke(() =>
+			{
+				((PropertyBrowserControl)browser).SetSelectedObject(null);
+				ServiceManager.PropertyBrowser.Window.Activate();
+			});
+			Assert.Same(selected, app.Invoke(() => grid.SelectedObject));
+			app.Invoke(() =>
+			{
+				IWindow explorer = ServiceManager.Windows.FindToolWindow(ConfigRes.ExplorerWindowId);
+				explorer.Activate();
+				explorer.SelectedObject = null;
+			});
 			Assert.Null(app.Invoke(() => grid.SelectedObject));
 		}
 

@@ -46,9 +46,11 @@ internal class PropertyBrowserService : IPropertyBrowserService
     {
         IWindow win = ServiceManager.Windows.ActiveWindow;
         // Activating the property browser itself must not replace the selection with its own
-        // selected object.
+        // selected object; a control created since then is given the kept selection.
         if (win != ToolWindow)
             ChangeSelectedObject(win == null ? null : win.SelectedObject);
+        else if (ToolWindow.IsControlCreated)
+            ((PropertyBrowserControl)ToolWindow.HostedControl).SetSelectedObject(SelectedObject);
     }
 
     public event BrowseObjectChangedEventHandler SelectionChanged

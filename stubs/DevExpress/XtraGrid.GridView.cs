@@ -949,9 +949,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 			{
 				int handle = view.HandleOf(e.RowIndex);
 				e.Paint(e.CellBounds, DataGridViewPaintParts.All & ~DataGridViewPaintParts.ContentBackground);
-				string mark = handle == GridControl.NewItemRowHandle ? "*" : handle == view.FocusedRowHandle ? (view.FocusedRowModified ? "\u270E" : "\u25BA") : view.IsMasterRow(handle) && view.OptionsView.ShowDetailButtons ? (view.GetMasterRowExpanded(handle) ? "-" : "+") : null;
+				string mark = handle == GridControl.NewItemRowHandle ? "*" : handle == view.FocusedRowHandle ? (view.FocusedRowModified ? "\u270E" : "\u25BA") : null;
+				bool button = view.IsMasterRow(handle) && view.OptionsView.ShowDetailButtons;
 				if (mark != null)
-					TextRenderer.DrawText(e.Graphics, mark, Font, e.CellBounds, SystemColors.ControlText, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+					TextRenderer.DrawText(e.Graphics, mark, Font, e.CellBounds, SystemColors.ControlText, (button ? TextFormatFlags.Right : TextFormatFlags.HorizontalCenter) | TextFormatFlags.VerticalCenter);
+				if (button)
+					TextRenderer.DrawText(e.Graphics, view.GetMasterRowExpanded(handle) ? "-" : "+", Font, e.CellBounds, SystemColors.ControlText, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
 				e.Handled = true;
 			}
 		}
@@ -1049,8 +1052,19 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
-			if (!view.RaiseMouse(view.ToGrid(e), 0))
-				base.OnMouseDown(e);
+			if (view.RaiseMouse(view.ToGrid(e), 0))
+				return;
+			HitTestInfo hit = HitTest(e.X, e.Y);
+			int handle = hit.RowIndex >= 0 ? view.HandleOf(hit.RowIndex) : GridControl.InvalidRowHandle;
+			if (hit.Type == DataGridViewHitTestType.RowHeader && e.Button == MouseButtons.Left && e.Clicks == 1 && view.IsMasterRow(handle) && view.OptionsView.ShowDetailButtons)
+			{
+				view.MoveFocus(hit.RowIndex, null, false);
+				view.SetMasterRowExpanded(handle, !view.GetMasterRowExpanded(handle));
+				if (view.GetDetailView(handle, 0) != null)
+					view.GridControl.FocusedView = view.GetDetailView(handle, 0);
+				return;
+			}
+			base.OnMouseDown(e);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)

@@ -241,6 +241,7 @@ namespace Devart.SytaTor.Wizards
         private void LoadPageOptions<TPageHeader, TSizeUnit, TDataUnit>(PageOptions<TPageHeader, TSizeUnit, TDataUnit> pageOptions, BasePageHeader header, BasePageHeader footer) where TPageHeader : new()
         {
             rbPortrait.Checked = pageOptions.Orientation == PageOrientation.Portrait;
+            rbLandscape.Checked = pageOptions.Orientation == PageOrientation.Landscape;
             cbPageSize.SelectedIndex = (int)pageOptions.Format;
             pagePreview.TopMargin = pageOptions.MarginTop;
             pagePreview.BottomMargin = pageOptions.MarginBottom;

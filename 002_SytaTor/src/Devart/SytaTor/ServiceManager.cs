@@ -173,7 +173,8 @@ namespace Devart.SytaTor
 		public static bool DesignMode { get { return shell == null; } }
 		public static CultureInfo CultureInfo { get { return CultureInfo.CurrentUICulture; } }
 		public static CultureInfo OriginalCulture { get { return originalCulture; } }
-		public static RegionInfo OriginalRegionInfo { get { return new RegionInfo(originalCulture.LCID); } }
+		// The invariant or a neutral culture has no region: the region of the United States then.
+		public static RegionInfo OriginalRegionInfo { get { return new RegionInfo(originalCulture.IsNeutralCulture || originalCulture.LCID == CultureInfo.InvariantCulture.LCID ? "US" : originalCulture.Name); } }
 
 		/// <summary>
 		/// A control created on the UI thread; other threads marshal their calls through it.

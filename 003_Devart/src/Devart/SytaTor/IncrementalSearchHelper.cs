@@ -7,8 +7,8 @@ namespace Devart.SytaTor
 {
 	/// <summary>
 	/// Incremental search in an editor: typed characters extend the search text and the next match
-	/// from the start point is selected; Backspace shortens the text; the search ends on any other
-	/// key, a click or loss of focus.
+	/// from the start point is selected; Backspace shortens the text; the search ends on a moving or
+	/// command key, a click or loss of focus.
 	/// </summary>
 	internal class IncrementalSearchHelper
 	{
@@ -56,12 +56,18 @@ namespace Devart.SytaTor
 				reverse = e.Shift;
 				Search(editor.Source.TextPointToAbsolutePosition(reverse ? editor.Selection.SelectionRect.Location : editor.Position));
 			}
-			else if (e.KeyCode != Keys.ShiftKey && e.KeyCode != Keys.ControlKey)
+			else if (e.Control || e.Alt || e.KeyCode == Keys.Escape || e.KeyCode == Keys.Enter || e.KeyCode == Keys.Tab
+				|| e.KeyCode == Keys.Delete || (e.KeyCode >= Keys.PageUp && e.KeyCode <= Keys.Down))
 			{
+				// typed characters go on in OnKeyPress; commands and moves end the search
+				if (e.KeyCode == Keys.ControlKey || e.KeyCode == Keys.Menu)
+					return;
 				Stop();
 				if (e.KeyCode != Keys.Escape && e.KeyCode != Keys.Enter)
 					return;
 			}
+			else
+				return;
 			e.Handled = true;
 		}
 

@@ -22,6 +22,7 @@ namespace Devart.SytaTor.Controls
 		private bool processingHelp;
 		private Control oldBarManagerForm;
 		protected bool hasParentWindow;
+		private Size createClientSize;
 
 		public SizeableDialog() : base()
 		{
@@ -117,9 +118,12 @@ namespace Devart.SytaTor.Controls
 			bool lastVisible = Visible;
 			if (lastVisible)
 				Visible = false;
+			Size designSize = Size;
 			if (useRegistrySaving)
 				RegUtils.LoadRegistryWindowInfo(ServiceManager.Shell.RegistryRoot + @"Dialogs\" + Name, this,
 					layoutInfo, new RegUtils.RegistryInfoHandler(LoadRegistryAdditionalInfo));
+			// A size read from the registry is an outer size and is left as it is.
+			createClientSize = Size == designSize ? ClientSize : Size.Empty;
 			base.CreateHandle();
 			if (useBarManager)
 			{
@@ -142,6 +146,11 @@ namespace Devart.SytaTor.Controls
 		protected override void OnHandleCreated(EventArgs e)
 		{
 			base.OnHandleCreated(e);
+			// The client size is kept when the handle is made, as .NET does. Mono keeps the outer
+			// size instead, and the caption then takes its height from the client area (the error
+			// report dialog lost its buttons at the bottom).
+			if (!createClientSize.IsEmpty && ClientSize != createClientSize)
+				ClientSize = createClientSize;
 			InitScaleMode();
 		}
 

@@ -747,7 +747,7 @@ namespace Devart.SytaTor.App
 			switch (id)
 			{
 				case "EnvGeneral":
-					return new AppEnvGeneralOptions();
+					return new EnvGeneralOptions();
 				case "EnvKeyboard":
 					return new EnvShortcutOptions();
                 case "TextEditorCompletion":

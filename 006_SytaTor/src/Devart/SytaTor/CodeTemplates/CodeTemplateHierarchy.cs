@@ -120,7 +120,7 @@ namespace Devart.SytaTor.CodeTemplates
 
 		internal string GetRelativePath(string path)
 		{
-			return "." + Path.GetFullPath(path.Trim(new char[] { '\\', '/' })).Substring(_rootDir.Length);
+			return "." + Path.GetFullPath(path.TrimEnd(new char[] { '\\', '/' })).Substring(_rootDir.Length);
 		}
 
 		/// <summary>
