@@ -87,15 +87,17 @@ namespace QueryBuilder.Tests
 		[Fact]
 		public void EditsQueryResultsInCachedModeAndAppliesThemToTheServer()
 		{
-			Sql("DROP TABLE IF EXISTS dxgrid_t; CREATE TABLE dxgrid_t (id INT PRIMARY KEY, name VARCHAR(20), data BLOB, born DATE, at TIME);" +
-				"INSERT INTO dxgrid_t VALUES (1,'one',X'0102','2020-01-05','08:30:00'),(2,'two',NULL,NULL,NULL),(3,'three',NULL,NULL,NULL)");
+			// One table per test process: concurrent runs must not change each other's rows.
+			string name = "dxgrid_t" + System.Diagnostics.Process.GetCurrentProcess().Id;
+			Sql("DROP TABLE IF EXISTS " + name + "; CREATE TABLE " + name + " (id INT PRIMARY KEY, name VARCHAR(20), data BLOB, born DATE, at TIME);" +
+				"INSERT INTO " + name + " VALUES (1,'one',X'0102','2020-01-05','08:30:00'),(2,'two',NULL,NULL,NULL),(3,'three',NULL,NULL,NULL)");
 			DataViewControl view = app.Invoke(delegate
 			{
 				DataViewControl v = Show(null);
 				IDataConnectionSupport connection = (IDataConnectionSupport)ServiceManager.Providers.FindProviderByGuid(MySqlModule.ProviderId).CreateObject("DataConnectionSupport");
 				connection.ConnectionString = Server;
 				v.ConnectionSupport = connection;
-				v.RunSqlSynchronously("SELECT * FROM dxgrid_t ORDER BY id");
+				v.RunSqlSynchronously("SELECT * FROM " + name + " ORDER BY id");
 				return v;
 			});
 			for (int i = 0; i < 100 && app.Invoke(() => MainView(view).RowCount) == 0; i++)
@@ -107,7 +109,8 @@ namespace QueryBuilder.Tests
 				Assert.IsType<RepositoryItemBlobEdit>(grid.Columns["data"].ColumnEdit);
 				Assert.IsType<RepositoryItemDateTimeEdit>(grid.Columns["born"].ColumnEdit);
 				Assert.IsType<RepositoryItemTimeSpanEdit>(grid.Columns["at"].ColumnEdit);
-				if (!view.IsCachedUpdatesMode())
+				bool cached = view.IsCachedUpdatesMode();
+				if (!cached)
 					view.ToggleCachedUpdates();
 				grid.FocusedRowHandle = 0;
 				grid.SetRowCellValue(0, grid.Columns["name"], "uno");
@@ -122,12 +125,16 @@ namespace QueryBuilder.Tests
 				grid.SetRowCellValue(grid.FocusedRowHandle, grid.Columns["id"], 4);
 				grid.SetRowCellValue(grid.FocusedRowHandle, grid.Columns["name"], "four");
 				grid.UpdateCurrentRow();
-				Assert.Equal("one", Column("SELECT name FROM dxgrid_t WHERE id = 1"));
+				Assert.Equal("one", Column("SELECT name FROM " + name + " WHERE id = 1"));
 				Assert.True(view.HasPendingEdits());
 				view.CommitChanges();
+				if (!cached)
+					view.ToggleCachedUpdates();
 				view.FindForm().Close();
 			});
-			Assert.Equal("uno,NULL,four", Column("SELECT name FROM dxgrid_t ORDER BY id"));
+			string names = Column("SELECT name FROM " + name + " ORDER BY id");
+			Sql("DROP TABLE " + name);
+			Assert.Equal("uno,NULL,four", names);
 		}
 
 		[Fact]

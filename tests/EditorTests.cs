@@ -96,6 +96,24 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void TypingUndoesAsOneStepUntilTheCaretMovesAway()
+		{
+			WithSqlEditor(string.Empty, editor =>
+			{
+				foreach (char ch in "ab")
+					Key(editor.EditorContext, "OnKeyPress", new KeyPressEventArgs(ch));
+				editor.CaretPosition = Point.Empty;
+				Key(editor.EditorContext, "OnKeyPress", new KeyPressEventArgs('c'));
+				ServiceManager.Commands.InvokeCommand("Undo", "Standard", null);
+				Assert.Equal("ab", editor.Text);
+				ServiceManager.Commands.InvokeCommand("Undo", "Standard", null);
+				Assert.Equal(string.Empty, editor.Text);
+				ServiceManager.Commands.InvokeCommand("Redo", "Standard", null);
+				Assert.Equal("ab", editor.Text);
+			});
+		}
+
+		[Fact]
 		public void BookmarksToggleAndLeadFromLineToLine()
 		{
 			WithSqlEditor("a\r\nb\r\nc\r\nd", editor =>
@@ -228,6 +246,28 @@ namespace QueryBuilder.Tests
 				control.CurrentOptions = TextSearchOptions.MatchWholeWord;
 				Assert.Equal(2, FindReplaceHelper.ReplaceAll(null));
 				Assert.Equal("select y from t where xx = 'y'", editor.Text);
+				// the window's own regex syntax: {..} tags a group, :z a number; \1 in the replacement
+				editor.Text = "1-22 3-4";
+				control.CurrentOptions = TextSearchOptions.None;
+				control.CurrentPattern = SearchPattern.Regex;
+				control.FindWhat = "{:z}-{:z}";
+				control.Controls.Find("cbReplace", true)[0].Text = @"\2-\1";
+				Assert.Equal(2, FindReplaceHelper.ReplaceAll(null));
+				Assert.Equal("22-1 4-3", editor.Text);
+				control.CurrentPattern = SearchPattern.Wildcard;
+				control.FindWhat = "2?-";
+				control.Controls.Find("cbReplace", true)[0].Text = "#";
+				Assert.Equal(1, FindReplaceHelper.ReplaceAll(null));
+				Assert.Equal("#1 4-3", editor.Text);
+				control.CurrentPattern = SearchPattern.Simple;
+				editor.Text = "x x x x";
+				editor.Selection = new Rectangle(2, 0, 3, 0);
+				FindReplaceHelper.StartSearch(SearchMode.Replace);
+				control.CurrentLookIn = LookInPlace.Selection;
+				control.FindWhat = "x";
+				control.Controls.Find("cbReplace", true)[0].Text = "y";
+				Assert.Equal(2, FindReplaceHelper.ReplaceAll(null));
+				Assert.Equal("x y y x", editor.Text);
 			});
 		}
 

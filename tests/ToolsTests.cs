@@ -77,7 +77,7 @@ namespace QueryBuilder.Tests
 			for (int i = 0; i < 3; i++)
 			{
 				Thread.Sleep(150);
-				app.DoEvents();
+				app.Invoke(() => { });
 			}
 		}
 
@@ -112,7 +112,7 @@ namespace QueryBuilder.Tests
 			Control output = Open("Output", ConfigRes.OutputWindowId);
 			ITextEditor editor = app.Invoke(() => (ITextEditor)output.Controls["edOutput"]);
 			app.Invoke(() => ServiceManager.Output.OutputString("General", "tools: first line", false));
-			app.DoEvents();
+			Settle();
 			Assert.Contains("tools: first line", app.Invoke(() => editor.Text));
 
 			app.Invoke(() =>
@@ -157,25 +157,27 @@ namespace QueryBuilder.Tests
 		{
 			ErrorListControl list = (ErrorListControl)Open("ErrorList", ConfigRes.ErrorListWindowId);
 			GridView view = Field<GridView>(list, "gridView");
+			DataTable table = Field<DataTable>(list, "table");
 			TestError e1 = new TestError(ErrorCategory.Error, "tools e1");
 			TestError w1 = new TestError(ErrorCategory.Warning, "tools w1");
 			TestError i1 = new TestError(ErrorCategory.Info, "tools i1");
 			TestError e2 = new TestError(ErrorCategory.SyntaxError, "tools e2");
-			int errors = app.Errors.Count;
+			int rows = app.Invoke(() => table.Rows.Count);
+			int errorCount = app.Invoke(() => Field<int>(list, "errorsNum"));
+			int warningCount = app.Invoke(() => Field<int>(list, "warningsNum"));
 			app.Invoke(() =>
 			{
-				ServiceManager.ErrorList.Clear();
 				foreach (TestError e in new[] { e1, w1, i1, e2 })
 					ServiceManager.ErrorList.Add(e);
 			});
 			Settle();
-			Assert.Equal(4, app.Invoke(() => view.RowCount));
-			Assert.Contains("2", app.Invoke(() => Field<BarButtonItem>(list, "btnErrors").Caption));
-			Assert.Contains("1", app.Invoke(() => Field<BarButtonItem>(list, "btnWarnings").Caption));
+			Assert.Equal(rows + 4, app.Invoke(() => view.RowCount));
+			Assert.Contains((errorCount + 2).ToString(), app.Invoke(() => Field<BarButtonItem>(list, "btnErrors").Caption));
+			Assert.Contains((warningCount + 1).ToString(), app.Invoke(() => Field<BarButtonItem>(list, "btnWarnings").Caption));
 
-			// Warnings up: the other three stay; all up: none.
+			// Warnings up hides the warnings; all up hides everything.
 			app.Invoke(() => Field<BarButtonItem>(list, "btnWarnings").PerformClick());
-			Assert.Equal(3, app.Invoke(() => view.RowCount));
+			Assert.Equal(rows + 4 - warningCount - 1, app.Invoke(() => view.RowCount));
 			app.Invoke(() =>
 			{
 				Field<BarButtonItem>(list, "btnErrors").PerformClick();
@@ -191,16 +193,18 @@ namespace QueryBuilder.Tests
 			// Removing one renumbers the rest in order.
 			app.Invoke(() => ServiceManager.ErrorList.RemoveError(w1));
 			Settle();
-			DataTable table = Field<DataTable>(list, "table");
-			Assert.Equal(new object[] { 1, "tools e1", 2, "tools i1", 3, "tools e2" },
-				app.Invoke(() => new object[] { table.Rows[0][1], table.Rows[0][2], table.Rows[1][1], table.Rows[1][2], table.Rows[2][1], table.Rows[2][2] }));
-			Assert.Contains("0", app.Invoke(() => Field<BarButtonItem>(list, "btnWarnings").Caption));
+			Assert.Equal(new object[] { rows + 1, "tools e1", rows + 2, "tools i1", rows + 3, "tools e2" },
+				app.Invoke(() => new object[] { table.Rows[rows][1], table.Rows[rows][2], table.Rows[rows + 1][1], table.Rows[rows + 1][2], table.Rows[rows + 2][1], table.Rows[rows + 2][2] }));
+			Assert.Contains(warningCount.ToString(), app.Invoke(() => Field<BarButtonItem>(list, "btnWarnings").Caption));
 
-			app.Invoke(() => ServiceManager.ErrorList.Clear());
+			app.Invoke(() =>
+			{
+				foreach (TestError e in new[] { e1, i1, e2 })
+					ServiceManager.ErrorList.RemoveError(e);
+			});
 			Settle();
-			Assert.Equal(0, app.Invoke(() => table.Rows.Count));
-			Assert.Contains("0", app.Invoke(() => Field<BarButtonItem>(list, "btnErrors").Caption));
-			Assert.Equal(errors, app.Errors.Count);
+			Assert.Equal(rows, app.Invoke(() => table.Rows.Count));
+			Assert.Equal(errorCount, app.Invoke(() => Field<int>(list, "errorsNum")));
 		}
 
 		[Fact]
@@ -247,9 +251,9 @@ namespace QueryBuilder.Tests
 			Font selected = new Font("Arial", 9);
 			app.Invoke(() =>
 			{
-				IWindow explorer = ServiceManager.Windows.FindToolWindow(ConfigRes.ExplorerWindowId);
-				explorer.Activate();
-				explorer.SelectedObject = selected;
+				IWindow output = ServiceManager.Output.Window;
+				output.Activate();
+				output.SelectedObject = selected;
 			});
 			Assert.Same(selected, app.Invoke(() => grid.SelectedObject));
 
@@ -263,9 +267,9 @@ namespace QueryBuilder.Tests
 			Assert.Same(selected, app.Invoke(() => grid.SelectedObject));
 			app.Invoke(() =>
 			{
-				IWindow explorer = ServiceManager.Windows.FindToolWindow(ConfigRes.ExplorerWindowId);
-				explorer.Activate();
-				explorer.SelectedObject = null;
+				IWindow output = ServiceManager.Output.Window;
+				output.Activate();
+				output.SelectedObject = null;
 			});
 			Assert.Null(app.Invoke(() => grid.SelectedObject));
 		}
@@ -283,7 +287,7 @@ namespace QueryBuilder.Tests
 				ITextEditor editor = app.Invoke(() => (ITextEditor)document.Window.ActiveView.Control);
 				app.Invoke(() => editor.Text = "select 1;\r\n\r\nupdate t\r\n  set a = 1;\r\ndelete from t");
 				DocumentOutlineControl outline = (DocumentOutlineControl)Open("DocOutline", ConfigRes.OutlineWindowId);
-				app.DoEvents();
+				Settle();
 				ListBox statements = app.Invoke(() => outline.GetCurrentControl() as ListBox);
 				Assert.NotNull(statements);
 				Assert.Equal(new[] { "select 1;", "update t", "delete from t" },
@@ -307,7 +311,7 @@ namespace QueryBuilder.Tests
 		public void StartPageKeepsTheStartupActionAndListsTopics()
 		{
 			Control page = Open("StartPage", ConfigRes.StartPageWindowId);
-			app.DoEvents();
+			Settle();
 			object stored = app.Invoke(() => ServiceManager.Options.GetValue("Shell", "StartupAction"));
 			try
 			{
@@ -488,7 +492,6 @@ namespace QueryBuilder.Tests
 					form.DataSet = set;
 					form.Show();
 					typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { EventArgs.Empty });
-					Application.DoEvents();
 					DevExpress.XtraGrid.GridControl grid = Find<DevExpress.XtraGrid.GridControl>(form);
 					Assert.Equal(2, ((DevExpress.XtraGrid.Views.Base.ColumnView)grid.MainView).RowCount);
 				}

@@ -410,7 +410,7 @@ namespace QueryBuilder.Tests
 
 		#region Documents (J6)
 		[Fact]
-		public void NewSqlSavedUnderANameIsWrittenAndReopensFromRecentFiles()
+		public void NewSqlSavedUnderANameReopensFromRecentFilesAndSaveAllWritesIt()
 		{
 			string file = Path.Combine(TempDir("save"), "saved.sql");
 			IDocument first = NewSql();
@@ -438,6 +438,13 @@ namespace QueryBuilder.Tests
 				Run(recent.Name);
 				first = app.Invoke(() => ServiceManager.Documents.FindDocument(file));
 				Assert.Equal("select 1", app.Invoke(() => Editor(first).Text));
+
+				// Save All writes the modified document (the new one would ask for a name).
+				Close(second);
+				app.Invoke(() => Editor(first).Text = "select 2");
+				Run("SaveAll");
+				Assert.Equal("select 2", File.ReadAllText(file));
+				Assert.False(first.Modified);
 			}
 			finally
 			{

@@ -559,10 +559,34 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 		searchOptions = options;
 	}
 
-	public bool FindAll(string what, TextSearchOptions options, Regex expression, IList<ISearchResult> results)
+	/// <summary>
+	/// The searched part of the text: the selection with SearchSelection, else all of it.
+	/// </summary>
+	private bool GetScope(TextSearchOptions options, out int from, out int to)
+	{
+		from = 0;
+		to = Text.Length;
+		if ((options & TextSearchOptions.SearchSelection) == 0 || Selection.IsEmpty)
+			return false;
+		Rectangle r = Selection.SelectionRect;
+		from = Source.TextPointToAbsolutePosition(r.Location);
+		to = Source.TextPointToAbsolutePosition(new Point(r.Right, r.Bottom));
+		return true;
+	}
+
+	private List<ISearchResult> FindInScope(string what, TextSearchOptions options, Regex expression)
 	{
 		List<ISearchResult> entries = new List<ISearchResult>();
 		new FindReplaceUtils(what, Text, options, expression).GetAllEntries(entries);
+		int from, to;
+		GetScope(options, out from, out to);
+		entries.RemoveAll(e => ((SearchResult)e).StartOffset < from || ((SearchResult)e).EndOffset > to);
+		return entries;
+	}
+
+	public bool FindAll(string what, TextSearchOptions options, Regex expression, IList<ISearchResult> results)
+	{
+		List<ISearchResult> entries = FindInScope(what, options, expression);
 		foreach (SearchResult result in entries)
 		{
 			Point start = Source.AbsolutePositionToTextPoint(result.StartOffset);
@@ -581,8 +605,7 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 	{
 		if (clearPrevious)
 			Source.BookMarks.ClearAllBookMarks();
-		List<ISearchResult> entries = new List<ISearchResult>();
-		new FindReplaceUtils(what, Text, options, expression).GetAllEntries(entries);
+		List<ISearchResult> entries = FindInScope(what, options, expression);
 		int lastLine = -1;
 		foreach (SearchResult result in entries)
 		{
@@ -619,7 +642,12 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 		if (ReadOnly)
 			return 0;
 		Regex regex = FindReplaceUtils.CreateRegex(replaceWhat, options & ~TextSearchOptions.SearchReverse, expression);
-		MatchCollection matches = regex.Matches(Text);
+		int from, to;
+		bool inSelection = GetScope(options, out from, out to);
+		List<Match> matches = new List<Match>();
+		foreach (Match match in regex.Matches(Text))
+			if (match.Index >= from && match.Index + match.Length <= to)
+				matches.Add(match);
 		if (matches.Count == 0)
 			return 0;
 		TextSource source = (TextSource)Source;
@@ -638,12 +666,16 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 				result.LocationInfo = string.Format("{0}({1},{2})", DocumentMoniker, start.Y + 1, start.X + 1);
 				result.MatchTextLine = Lines[start.Y];
 				results.Add(result);
+				to += value.Length - match.Length;
 			}
 		}
 		finally
 		{
 			source.EndUpdate();
 		}
+		// a replaced selection stays selected, grown or shrunk by the changes
+		if (inSelection)
+			Selection.SetSelection(SelectionType.Stream, ToTextPoint(from), ToTextPoint(to));
 		return matches.Count;
 	}
 

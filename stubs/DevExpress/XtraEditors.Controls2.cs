@@ -206,6 +206,12 @@ namespace DevExpress.XtraEditors
 		public bool ShowToolTips { get; set; }
 		public int ItemCount { get { return items.Count; } }
 
+		public override int ItemHeight
+		{
+			get { return base.ItemHeight; }
+			set { base.ItemHeight = Math.Max(value, Font.Height); }
+		}
+
 		public new BorderStyles BorderStyle
 		{
 			get { return base.BorderStyle == System.Windows.Forms.BorderStyle.None ? BorderStyles.NoBorder : BorderStyles.Default; }

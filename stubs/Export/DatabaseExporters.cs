@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.Odbc;
 using System.Globalization;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Text;
 using Devart.Data.Export;
 using Devart.Data.Export.Access;
@@ -297,60 +296,5 @@ public class AccessExport : ExportBase<AccessOptions>
 
 	protected override void EndExport()
 	{
-	}
-}
-
-public static class OdbcUtils
-{
-	[DllImport("odbc32.dll")]
-	private static extern short SQLAllocHandle(short handleType, IntPtr inputHandle, out IntPtr outputHandle);
-
-	[DllImport("odbc32.dll")]
-	private static extern short SQLSetEnvAttr(IntPtr environment, int attribute, IntPtr value, int length);
-
-	[DllImport("odbc32.dll", CharSet = CharSet.Ansi)]
-	private static extern short SQLDataSources(IntPtr environment, ushort direction, StringBuilder serverName, short bufferLength1,
-		out short nameLength1, StringBuilder description, short bufferLength2, out short nameLength2);
-
-	[DllImport("odbc32.dll")]
-	private static extern short SQLFreeHandle(short handleType, IntPtr handle);
-
-	public static string[] GetDataSourceNames()
-	{
-		List<string> names = new List<string>();
-		IntPtr environment;
-		try
-		{
-			if (SQLAllocHandle(1, IntPtr.Zero, out environment) != 0)
-				return names.ToArray();
-		}
-		catch (DllNotFoundException)
-		{
-			return names.ToArray();
-		}
-		try
-		{
-			SQLSetEnvAttr(environment, 200, (IntPtr)3, 0);
-			StringBuilder name = new StringBuilder(256);
-			StringBuilder description = new StringBuilder(256);
-			short nameLength, descriptionLength;
-			ushort direction = 2;
-			while (SQLDataSources(environment, direction, name, (short)name.Capacity, out nameLength, description, (short)description.Capacity, out descriptionLength) == 0)
-			{
-				names.Add(name.ToString());
-				direction = 1;
-			}
-		}
-		finally
-		{
-			SQLFreeHandle(1, environment);
-		}
-		names.Sort(StringComparer.OrdinalIgnoreCase);
-		return names.ToArray();
-	}
-
-	public static string DriverConnect(IntPtr parentWindow)
-	{
-		return null;
 	}
 }

@@ -546,7 +546,7 @@ namespace VelneNo.Editor
 		public SnippetRanges CodeSnippets { get; } = new SnippetRanges();
 		public IList UndoList => undoList;
 		public IList RedoList => redoList;
-		public UndoOptions UndoOptions { get; set; } = UndoOptions.AllowUndo;
+		public UndoOptions UndoOptions { get; set; } = UndoOptions.AllowUndo | UndoOptions.GroupUndo;
 		public object Lexer { get; set; }
 		public bool ReadOnly { get; set; }
 
@@ -631,6 +631,9 @@ namespace VelneNo.Editor
 		{
 			if (updateCount > 0 && --updateCount == 0)
 			{
+				// the top entry of a step counts 0 like its bottom one (the undo manager's rule)
+				if (!undoing && stepEntries > 1)
+					((UndoData)undoList[undoList.Count - 1]).UpdateCount = 0;
 				compound = false;
 				Notify();
 			}
@@ -716,9 +719,16 @@ namespace VelneNo.Editor
 			}
 		}
 
-		public void Undo() => Step(undoList, redoList);
+		// A Navigate entry alone is no step of its own: the step below it goes with it.
+		public void Undo()
+		{
+			while (Step(undoList, redoList)) { }
+		}
 
-		public void Redo() => Step(redoList, undoList);
+		public void Redo()
+		{
+			while (Step(redoList, undoList)) { }
+		}
 
 		private Point Insert(Point position, string text)
 		{
@@ -761,16 +771,33 @@ namespace VelneNo.Editor
 				data.CompoundGroupId = compoundGroup;
 				data.CompoundName = compoundName;
 			}
+			// GroupUndo joins steps of one reason into one undo unit; only typing that goes on
+			// where the last key left off stays joined, a Navigate entry parts the rest.
+			UndoData last = undoList.Count > 0 ? (UndoData)undoList[undoList.Count - 1] : null;
+			if (last != null && data.UpdateCount == 0 && last.Reason == data.Reason && last.CompoundGroupId == data.CompoundGroupId && !Continues(last, data))
+				undoList.Add(new UndoData { Operation = UndoOperation.Navigate, Position = position, UndoFlag = UndoFlags.SingleUndo });
 			undoList.Add(data);
 		}
 
+		private static bool Continues(UndoData last, UndoData data)
+		{
+			string lastText = (string)last.Data, text = (string)data.Data;
+			if (last.Position.Y != data.Position.Y || lastText.IndexOf('\n') >= 0 || text.IndexOf('\n') >= 0)
+				return false;
+			if (data.Reason == UpdateReason.Insert)
+				return last.Operation == UndoOperation.Insert && data.Position.X == last.Position.X + lastText.Length;
+			// Backspace or Delete key
+			return data.Reason == UpdateReason.Delete && (data.Position.X + text.Length == last.Position.X || data.Position.X == last.Position.X);
+		}
+
 		// Undoes (or redoes) the top step of one list and records its inverse on the other.
-		private void Step(ArrayList from, ArrayList to)
+		private bool Step(ArrayList from, ArrayList to)
 		{
 			if (from.Count == 0)
-				return;
+				return false;
 			int first = from.Count - 1;
-			while (first > 0 && ((UndoData)from[first]).UpdateCount > 0)
+			bool navigate = ((UndoData)from[first]).Operation == UndoOperation.Navigate;
+			while (first > 0 && (((UndoData)from[first]).UndoFlag & UndoFlags.SingleUndo) == 0)
 				first--;
 			BeginUpdate(UpdateReason.Edit);
 			undoing = true;
@@ -781,7 +808,9 @@ namespace VelneNo.Editor
 				{
 					UndoData data = (UndoData)from[i];
 					string text = (string)data.Data;
-					if (data.Operation == UndoOperation.Insert)
+					if (data.Operation == UndoOperation.Navigate)
+						caret = data.Position;
+					else if (data.Operation == UndoOperation.Insert)
 					{
 						string[] parts = SyntaxStrings.SplitLines(text);
 						Delete(data.Position, new Point(parts.Length > 1 ? parts[parts.Length - 1].Length : data.Position.X + text.Length, data.Position.Y + parts.Length - 1));
@@ -790,11 +819,13 @@ namespace VelneNo.Editor
 					else
 						caret = Insert(data.Position, text);
 					UndoData inverse = data.Clone();
-					inverse.Operation = data.Operation == UndoOperation.Insert ? UndoOperation.Delete : UndoOperation.Insert;
+					if (data.Operation != UndoOperation.Navigate)
+						inverse.Operation = data.Operation == UndoOperation.Insert ? UndoOperation.Delete : UndoOperation.Insert;
 					inverse.UpdateCount = from.Count - 1 - i;
 					inverse.UndoFlag = inverse.UpdateCount == 0 ? UndoFlags.SingleUndo : UndoFlags.None;
 					to.Add(inverse);
 				}
+				((UndoData)to[to.Count - 1]).UpdateCount = 0;
 				from.RemoveRange(first, from.Count - first);
 				if (ActiveEdit != null)
 					ActiveEdit.Position = caret;
@@ -804,6 +835,7 @@ namespace VelneNo.Editor
 				undoing = false;
 				EndUpdate();
 			}
+			return navigate && from.Count > 0;
 		}
 
 		// Moves the marks after an edit at a position by the change of the text.

@@ -579,7 +579,9 @@ namespace Devart.SytaTor
                         // Stops HandleSearchResult from reacting while the target replaces its
                         // matches.
                         suppressResultHandling = true;
-                        result = searchTarget.ReplaceAll(FindReplaceControl.FindWhat, FindReplaceControl.ReplaceWith, FindReplaceControl.CurrentOptions, FindReplaceControl.Regex, matches);
+                        // The regex is built first: ReplaceWith converts \N by its group count.
+                        Regex regex = FindReplaceControl.Regex;
+                        result = searchTarget.ReplaceAll(FindReplaceControl.FindWhat, FindReplaceControl.ReplaceWith, FindReplaceControl.CurrentOptions, regex, matches);
                         results[searchTarget.DocumentMoniker] = new SearchResultList(searchTarget.DocumentView, matches);
                         ShowTargetResults(searchTarget, true);
                     }

@@ -73,9 +73,10 @@ namespace Devart.SytaTor
 				TextElement element = (TextElement)entry.Value;
 				elements[entry.Key] = new TextElement(element.ForeColor, element.BackColor, element.Bordered);
 			}
+			// a font not installed here is still offered, so OK keeps it
+			if (!cbFont.Items.Contains(options.FontName))
+				cbFont.Items.Add(options.FontName);
 			cbFont.SelectedItem = options.FontName;
-			if (cbFont.SelectedIndex < 0)
-				cbFont.Text = options.FontName;
 			edSize.Value = Math.Max(edSize.Minimum, Math.Min(edSize.Maximum, (decimal)options.FontSize));
 			lbElements.Items.Clear();
 			foreach (string name in elements.Keys)

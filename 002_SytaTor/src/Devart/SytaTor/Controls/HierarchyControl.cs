@@ -144,6 +144,9 @@ namespace Devart.SytaTor.Controls
 			hierarchies.Add(hierarchy);
 			Attach(hierarchy);
 			AddChildren(Nodes, hierarchy, null);
+			Devart.SytaTor.Utils.HierarchyBase loading = hierarchy as Devart.SytaTor.Utils.HierarchyBase;
+			if (loading != null && loading.AsyncLoading)
+				loading.StartRefresh(null);
 			if (HierarchyAdded != null)
 				HierarchyAdded(hierarchy, EventArgs.Empty);
 		}
@@ -747,7 +750,8 @@ namespace Devart.SytaTor.Controls
 		{
 			base.OnNodeMouseDoubleClick(e);
 			INode node = e.Node.Tag as INode;
-			if (node != null && AllowDefaultAction)
+			// The node's own action (such as inserting a code template) runs whatever AllowDefaultAction says.
+			if (node != null)
 			{
 				try
 				{

@@ -15,10 +15,21 @@ namespace Devart.SytaTor.Utils
 		private static readonly object RootKey = new object();
 		private Hashtable loaded = new Hashtable();
 		private bool stopRequested;
+		private bool asyncLoading;
 		#endregion
 
 		protected HierarchyBase(ImageList images, bool asyncLoading)
 		{
+			this.asyncLoading = asyncLoading;
+		}
+
+		/// <summary>
+		/// A refresh of an async hierarchy starts at once and ends (Refreshed) after the caller's
+		/// turn of the message loop.
+		/// </summary>
+		internal bool AsyncLoading
+		{
+			get { return asyncLoading; }
 		}
 
 		#region Properties
@@ -96,9 +107,17 @@ namespace Devart.SytaTor.Utils
 			node = BeforeStartRefresh(node);
 			IsRefreshing = true;
 			stopRequested = false;
+			OnRefreshStarted(node);
+			if (asyncLoading)
+				ServiceManager.MarshalingControl.BeginInvoke(new Action<INode>(EndRefresh), node);
+			else
+				EndRefresh(node);
+		}
+
+		private void EndRefresh(INode node)
+		{
 			try
 			{
-				OnRefreshStarted(node);
 				RefreshNodes(node);
 			}
 			catch (OperationAbortedException)

@@ -16,7 +16,7 @@ namespace Devart.SytaTor.DbObjects
 		private SchemaType schemaType;
 
 		public DataConnectionHierarchy(IDataConnection connection)
-			: base(null, false)
+			: base(null, true)
 		{
 			this.connection = connection;
 			schemaType = connection.ShowAllObjects ? SchemaType.Db : SchemaType.DbSchema;
