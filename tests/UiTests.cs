@@ -378,6 +378,44 @@ namespace QueryBuilder.Tests
 			}, () => ServiceManager.Options.EditOptions());
 		}
 
+		private static void AddNodes(TreeNodeCollection nodes, System.Collections.Generic.List<TreeNode> list)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				list.Add(node);
+				AddNodes(node.Nodes, list);
+			}
+		}
+
+		[Fact]
+		public void EveryOptionsPageOfTheTreeOpens()
+		{
+			System.Collections.Generic.List<string> failed = new System.Collections.Generic.List<string>();
+			int count = 0;
+			int errors = app.Errors.Count;
+			Answer("OptionsDialog", dialog =>
+			{
+				TreeView tree = (TreeView)dialog.Controls.Find("treeView", true)[0];
+				// A page that cannot be made shows the failure label in the page area instead.
+				Control area = dialog.Controls.Find("pageArea", true)[0];
+				System.Collections.Generic.List<TreeNode> nodes = new System.Collections.Generic.List<TreeNode>();
+				AddNodes(tree.Nodes, nodes);
+				count = nodes.Count;
+				foreach (TreeNode node in nodes)
+				{
+					tree.SelectedNode = node;
+					foreach (Control page in area.Controls)
+						if (page.GetType() == typeof(Label) && page.Visible)
+							failed.Add(node.FullPath);
+				}
+				Find<Button>(dialog, "btCancel").PerformClick();
+			}, () => ServiceManager.Options.EditOptions());
+			// Environment, Text Editor, Data Editor, Diagram, Database Explorer, MySQL and their pages.
+			Assert.True(count > 15, count.ToString());
+			Assert.Empty(failed);
+			Assert.Equal(errors, app.Errors.Count);
+		}
+
 		[Fact]
 		public void OptionsDialogAppliesOnOkDropsOnCancelAndStoresTheGroup()
 		{
