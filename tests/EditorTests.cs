@@ -197,6 +197,32 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void PrintWithoutAPrinterPreviewsTheTextInPages()
+		{
+			WithSqlEditor(string.Join(Environment.NewLine, Array.ConvertAll(new int[200], i => "select 1;")), editor =>
+			{
+				int pages = 0;
+				using (Timer timer = new Timer())
+				{
+					timer.Tick += delegate
+					{
+						foreach (Form form in Application.OpenForms)
+							if (form.Modal)
+							{
+								timer.Stop();
+								pages = form.Text == "Print Preview" ? form.Controls[0].Controls.Count : 0;
+								form.Close();
+								break;
+							}
+					};
+					timer.Start();
+					Run(editor, "Standard", "Print");
+				}
+				Assert.True(pages > 1);
+			});
+		}
+
+		[Fact]
 		public void FindFollowsCaseWordDirectionAndWraps()
 		{
 			WithSqlEditor("Abc abc xabc" + Environment.NewLine + "abc", editor =>

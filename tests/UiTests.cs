@@ -309,6 +309,20 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void DefaultKeysReachModuleCommandsAndTheLiveCommands()
+		{
+			// Replace comes from the TextEditor module, set up after the shell made the manager;
+			// Save is the shell's, whose command object the UI cache replaced.
+			app.Invoke(() =>
+			{
+				ShortcutContext global = (ShortcutContext)ServiceManager.Shortcuts.Contexts["Global"];
+				bool group;
+				Assert.Same(ServiceManager.Commands.FindCommand("Replace", "TextEditor"), global.GetCommand(Shortcut.CtrlH, out group));
+				Assert.Same(ServiceManager.Commands.FindCommand("Save", "Standard"), global.GetCommand(Shortcut.CtrlS, out group));
+			});
+		}
+
+		[Fact]
 		public void KeyOfTheActiveViewsContextComesFirstAndChordsWaitForTheSecondKey()
 		{
 			IDocument document = NewSql();
@@ -421,12 +435,21 @@ namespace QueryBuilder.Tests
 		{
 			Func<bool> value = () => app.Invoke(() => (bool)ServiceManager.Options.GetValue("Common", "ShowEventTime"));
 			bool original = value();
+			System.Collections.Generic.List<string> changed = new System.Collections.Generic.List<string>();
+			OptionsChangedEventHandler listen = delegate(string groupId) { changed.Add(groupId); };
+			app.Invoke(() => ServiceManager.Options.OptionsChanged += listen);
 			try
 			{
 				EditShowEventTime(!original, DialogResult.Cancel);
 				Assert.Equal(original, value());
+				// A group of the MySQL provider module is stored with the others on OK.
+				app.Invoke(() => ServiceManager.Options.SetValue("MySqlFormatting", "NewLinesLimitInSelect", false));
 				EditShowEventTime(!original, DialogResult.OK);
 				Assert.Equal(!original, value());
+				// Open editors and grids listen for the group under the name they spell.
+				Assert.Contains("Common", changed);
+				using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(app.Invoke(() => ServiceManager.Shell.RegistryRoot) + "Options\\MySqlFormatting"))
+					Assert.Equal("False", key.GetValue("NewLinesLimitInSelect"));
 				bool stored = app.Invoke(() =>
 				{
 					IOptionGroup group = (IOptionGroup)((ICloneable)ServiceManager.Options.GetOptionGroup("Common")).Clone();
@@ -439,6 +462,8 @@ namespace QueryBuilder.Tests
 			}
 			finally
 			{
+				app.Invoke(() => ServiceManager.Options.OptionsChanged -= listen);
+				app.Invoke(() => ServiceManager.Options.SetValue("MySqlFormatting", "NewLinesLimitInSelect", true));
 				// A later session of the dialog applies as well.
 				EditShowEventTime(original, DialogResult.OK);
 			}

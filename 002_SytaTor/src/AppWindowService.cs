@@ -385,6 +385,8 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 		IWindow window = GetWindowFromControl(focused);
 		if (window != null && window != activeWindow)
 			ActiveWindow = window;
+		else if (window == null && activeWindow is IToolWindow && !activeWindow.Visible)
+			ActiveWindow = null;
 	}
 
 	#region Window commands
@@ -416,7 +418,10 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 		AppToolWindow window = activeWindow as AppToolWindow;
 		command.Enabled = window != null;
 		if (window == null)
+		{
+			command.Checked = false;
 			return;
+		}
 		if (command.Name == "Dockable")
 			command.Checked = window.Linkable;
 		else if (command.Name == "Tabbed")

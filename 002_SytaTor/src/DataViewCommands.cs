@@ -89,7 +89,7 @@ internal class DataViewCommands
 		barService.AddBarControl(CommandBarControlType.Button, "PreviousPage", "DataView", "Data", 1530, null);
 		// The page-size combo box is 50 wide. Its items are added later in BindCommandHandlers,
 		// not here.
-		barService.AddBarComboBox(CommandBarControlType.ComboBox, "PageLength", "DataView", "Data", 1540, 50, false);
+		barService.AddBarComboBox(CommandBarControlType.DropDownComboBox, "PageLength", "DataView", "Data", 1540, 50, false);
 		barService.AddBarControl(CommandBarControlType.Button, "NextPage", "DataView", "Data", 1550, null);
 		barService.AddBarControl(CommandBarControlType.Button, "LastPage", "DataView", "Data", 1560, null);
 		barService.AddBarControl(CommandBarControlType.Button, "GridViewMode", "DataView", "Data", 2010, null);

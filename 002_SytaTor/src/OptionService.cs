@@ -504,7 +504,8 @@ internal class OptionService : IOptionService, ICacheable, IUserSettings
 				// Copies the clone into the live group and notifies listeners. It does not save to
 				// the registry; that happens in SaveAll or SaveAndNotify.
 				info.SecondaryGroup.CopyTo(info.PrimaryGroup);
-				RaiseOptionsChanged(info.Name);
+				// The caller's spelling: Mono's registry gives the group key names in lower case.
+				RaiseOptionsChanged(groupId);
 			}
 
 			info.SecondaryGroup = null;

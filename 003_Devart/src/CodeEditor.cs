@@ -335,6 +335,7 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 			Selection.Clear();
 			Position = new Point(0, (int)number.Value - 1);
 			MakeVisible(Position, true);
+			Focus();
 		}
 	}
 
@@ -745,7 +746,7 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 	}
 
 	/// <summary>
-	/// Printing of an editor's text with the print dialog and an EditorPrintDocument.
+	/// Printing of an editor's text with the print dialog, or a preview when no printer is installed.
 	/// </summary>
 	internal class EditorPrinting : IPrinting
 	{
@@ -779,7 +780,15 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 
 		public DialogResult ExecutePrintDialog()
 		{
-			document = new EditorPrintDocument(this, new PrinterSettings());
+			document = new PageDocument(this);
+			// Mono prints, to a file too, only through an installed (CUPS) printer; without one the pages are previewed.
+			if (PrinterSettings.InstalledPrinters.Count == 0)
+			{
+				DevExpress.XtraPrinting.PrintableComponentLink link = new DevExpress.XtraPrinting.PrintableComponentLink();
+				link.Component = document;
+				Print(delegate { link.ShowPreviewDialog(owner.FindForm(), null); });
+				return DialogResult.Cancel;
+			}
 			using (PrintDialog dialog = new PrintDialog())
 			{
 				dialog.Document = document;
@@ -793,18 +802,43 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 		public void Print()
 		{
 			if (document == null)
-				document = new EditorPrintDocument(this, new PrinterSettings());
+				document = new PageDocument(this);
+			Print(document.Print);
+		}
+
+		private void Print(Action print)
+		{
 			Options = document.PrinterSettings.PrintRange == PrintRange.Selection ? Options | PrintOptions.PrintSelection : Options & ~PrintOptions.PrintSelection;
 			document.Init(owner);
 			try
 			{
-				document.Print();
+				print();
 			}
 			finally
 			{
 				printEdit.Dispose();
 				printEdit = null;
 				document = null;
+			}
+		}
+
+		/// <summary>
+		/// The print document that also renders its pages one by one for the preview.
+		/// </summary>
+		private class PageDocument : EditorPrintDocument, DevExpress.XtraPrinting.IPrintable
+		{
+			public PageDocument(IPrinting printing)
+				: base(printing, new PrinterSettings())
+			{
+			}
+
+			public bool PrintPage(Graphics graphics, Rectangle bounds, int pageIndex)
+			{
+				if (pageIndex == 0)
+					OnBeginPrint(new PrintEventArgs());
+				PrintPageEventArgs e = new PrintPageEventArgs(graphics, bounds, bounds, null);
+				OnPrintPage(e);
+				return e.HasMorePages;
 			}
 		}
 	}

@@ -651,6 +651,8 @@ namespace DevExpress.XtraBars
 			editor.EditValueChanged += delegate(object sender, EventArgs e) { if (sender == editor) EditValue = editor.EditValue; };
 			editor.Enter += delegate { if (Manager != null) Manager.ActiveEditor = editor; };
 			editor.Leave += delegate { if (Manager != null && Manager.ActiveEditor == editor) Manager.ActiveEditor = null; };
+			// Enter ends the entry as leaving the editor does.
+			editor.KeyDown += delegate(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Enter && !e.Handled) editor.DoValidate(); };
 			return new ToolStripControlHost(editor);
 		}
 

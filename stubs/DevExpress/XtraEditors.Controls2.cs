@@ -218,6 +218,18 @@ namespace DevExpress.XtraEditors
 			set { base.BorderStyle = value == BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.Fixed3D; }
 		}
 
+		private MouseEventHandler mouseDown;
+
+		// Handlers see a press before the list toggles the item under the pointer.
+		public new event MouseEventHandler MouseDown { add { mouseDown += value; } remove { mouseDown -= value; } }
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			if (mouseDown != null)
+				mouseDown(this, e);
+			base.OnMouseDown(e);
+		}
+
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
 			base.OnMouseWheel(e);

@@ -145,6 +145,11 @@ namespace DevExpress.XtraEditors
 			Properties.RaiseValidating(this, e);
 		}
 
+		internal void DoValidate()
+		{
+			OnValidating(new CancelEventArgs());
+		}
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);

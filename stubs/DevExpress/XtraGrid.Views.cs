@@ -531,7 +531,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				if (activeEditor != null)
 					return;
 			}
-			if (updateCurrentRow && editingRow != null && !UpdateCurrentRow())
+			if (updateCurrentRow && !LeaveCurrentRow())
 				return;
 			focusedRowHandle = newRowHandle;
 			if (!IsMultiSelect)
@@ -636,7 +636,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			IEditableObject editable = row as IEditableObject;
 			if (rowHandle == focusedRowHandle && editable != null && editingRow != row)
 			{
-				if (editingRow != null && !UpdateCurrentRow())
+				if (!LeaveCurrentRow())
 					return;
 				editable.BeginEdit();
 				editingRow = row;
@@ -689,11 +689,9 @@ namespace DevExpress.XtraGrid.Views.Base
 				return false;
 			if (editingRow == null)
 				return true;
+			// A new row nothing was typed into stays open; leaving it drops it.
 			if (!rowModified && IsNewRow(editingRow))
-			{
-				CancelUpdateCurrentRow();
 				return true;
-			}
 			object row = editingRow;
 			int focusedBefore = focusedRowHandle;
 			try
@@ -736,6 +734,14 @@ namespace DevExpress.XtraGrid.Views.Base
 			return true;
 		}
 
+		private bool LeaveCurrentRow()
+		{
+			if (editingRow == null || rowModified || !IsNewRow(editingRow))
+				return editingRow == null || UpdateCurrentRow();
+			CancelUpdateCurrentRow();
+			return true;
+		}
+
 		public void CancelUpdateCurrentRow()
 		{
 			HideEditor();
@@ -755,7 +761,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		internal void AddNewRow()
 		{
 			IBindingList list = DataController.ListSource as IBindingList;
-			if (list == null || !list.AllowNew || !UpdateCurrentRow())
+			if (list == null || !list.AllowNew || !LeaveCurrentRow())
 				return;
 			object row = list.AddNew();
 			DoChangeFocusedRowInternal(HandleOf(list.IndexOf(row)), false);

@@ -64,6 +64,7 @@ namespace DevExpress.XtraPrinting
 				for (int i = 0; more && i < 500; i++)
 				{
 					Bitmap page = new Bitmap(827, 1169);
+					page.SetResolution(100, 100);
 					using (Graphics g = Graphics.FromImage(page))
 					{
 						g.Clear(Color.White);

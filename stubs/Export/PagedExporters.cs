@@ -236,6 +236,7 @@ namespace Devart.Data.Export
 		private StreamWriter writer;
 		private IList<ExportColumn> columns;
 		private int[] cellEdges;
+		private readonly Encoding ansi = FileEncoding(Encoding.Default);
 		private int rowCount;
 
 		public PrintableFormatOptions<PageOptions<RtfPageHeader, RtfSizeUnit, float>> PrintableFormatOptions
@@ -256,7 +257,7 @@ namespace Devart.Data.Export
 			for (int i = 0; i < cellEdges.Length; i++)
 				cellEdges[i] = width * (i + 1) / cellEdges.Length;
 			writer = new StreamWriter(fileName, false, Encoding.ASCII);
-			writer.Write("{\\rtf1\\ansi\\deff0{\\fonttbl{\\f0 " + FontName(style.RowFont) + ";}{\\f1 " + FontName(style.HeaderFont) + ";}}");
+			writer.Write("{\\rtf1\\ansi" + (ansi.IsSingleByte ? "\\ansicpg" + ansi.CodePage : string.Empty) + "\\deff0{\\fonttbl{\\f0 " + FontName(style.RowFont) + ";}{\\f1 " + FontName(style.HeaderFont) + ";}}");
 			writer.Write("{\\colortbl;" + RtfColor(style.HeaderTextColor) + RtfColor(style.HeaderBackColor) + RtfColor(style.RowTextColor) +
 				RtfColor(style.RowBackColor) + RtfColor(style.AltRowTextColor) + RtfColor(style.AltRowBackColor) + RtfColor(style.BorderColor) + "}");
 			writer.Write("\\paperw" + Twips(paper.Width) + "\\paperh" + Twips(paper.Height) + "\\margl" + marginLeft + "\\margr" + marginRight +
@@ -317,7 +318,11 @@ namespace Devart.Data.Export
 				else if (c == '\r')
 					continue;
 				else if (c > 127)
-					result.Append(Options.UseUnicode ? "\\u" + (short)c + "?" : "?");
+				{
+					// Without Unicode a character of the system code page is written as its byte.
+					byte[] bytes = ansi.GetBytes(new[] { c });
+					result.Append(!Options.UseUnicode && ansi.IsSingleByte && bytes[0] != '?' ? "\\'" + bytes[0].ToString("x2") : "\\u" + (short)c + "?");
+				}
 				else
 					result.Append(c);
 			}

@@ -127,7 +127,11 @@ namespace Devart.SytaTor
 			bool ended = (trial & 0xFFFF) == 0;
 			TrialForm.Show(this, ended ? 0 : showThreshold, trial);
 			if (ended)
+			{
 				Application.Exit();
+				// Ends at once: the caller's further steps and any dialog's modal loop would run on.
+				Environment.Exit(0);
+			}
 		}
 		#endregion
 

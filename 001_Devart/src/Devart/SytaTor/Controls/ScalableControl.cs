@@ -68,8 +68,13 @@ namespace Devart.SytaTor.Controls
 
     protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
     {
+      // Mono scales the children after this call even when it returns early, so a later pass
+      // turns their scaling off as well.
       if(scaling)
+      {
+        scaleControls = false;
         return;
+      }
       AdjustControls();
       // Tells SetBoundsCore to skip the next AdjustControls call, since it has just run before the
       // base scaling.

@@ -259,7 +259,12 @@ namespace Devart.SytaTor.App
 		    ServiceManager.GetService(typeof(ICommandService));
 			ServiceManager.GetService(typeof(ICommandBarService));
 			ServiceManager.GetService(typeof(IWindowService));
-			ServiceManager.GetService(typeof(IShortcutManager));
+			// The scheme is read again: made in SetupUI before the modules added their commands,
+			// it lacked their shortcuts and held the commands that the UI cache replaced.
+			IShortcutScheme scheme = ServiceManager.Shortcuts.ActiveScheme;
+			scheme.Unload();
+			scheme.Load(false);
+			((ShortcutManager)ServiceManager.Shortcuts).InitializeServices();
 			ServiceManager.GetService(typeof(IDocumentService));
 			// The text editor service is required. Without it the process shows an error and is
 			// terminated at once with exit code 0, skipping all normal shutdown.

@@ -242,7 +242,7 @@ namespace Devart.SytaTor.App
       this.ClientSize = new System.Drawing.Size(292, 266);
       this.Controls.AddRange(new System.Windows.Forms.Control[] {
                                                                     this.pictureBox});
-      this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
+      this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
       this.Name = "SplashForm";
       this.ControlBox = false;
       this.Cursor = System.Windows.Forms.Cursors.Arrow;

@@ -77,7 +77,9 @@ namespace Devart.SytaTor.Utils
 		{
 			foreach (string resourceName in assembly.GetManifestResourceNames())
 				if (resourceName == name || resourceName.EndsWith("." + name))
-					return new Bitmap(assembly.GetManifestResourceStream(resourceName));
+					// A 32-bit copy: Mono draws no 24-bit bitmap (e.g. a JPEG) on the screen.
+					using (Bitmap bitmap = new Bitmap(assembly.GetManifestResourceStream(resourceName)))
+						return new Bitmap(bitmap);
 			return null;
 		}
 

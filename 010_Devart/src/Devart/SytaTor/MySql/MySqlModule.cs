@@ -6,7 +6,7 @@ namespace Devart.SytaTor.MySql
 	/// <summary>
 	/// The MySQL database provider module; it is its own object factory.
 	/// </summary>
-	public class MySqlModule : IModule, IDatabaseProviderObjectFactory
+	public class MySqlModule : IModule, IDatabaseProviderObjectFactory, IOptionProvider
 	{
 		public static readonly Guid ModuleId = new Guid("6E4B7A1C-3F2D-4C8E-9B5A-2D7F1E0C4A93");
 		public static readonly Guid ProviderId = new Guid("A1D3E5F7-2B4C-4D6E-8F0A-1C3E5A7B9D2F");
@@ -25,6 +25,22 @@ namespace Devart.SytaTor.MySql
 		}
 
 		public IToolWindowControl CreateToolWindowControl(Guid windowId)
+		{
+			return null;
+		}
+		#endregion
+
+		#region IOptionProvider
+		public IOptionGroup CreateOptionGroup(string id)
+		{
+			if (id == "MySql")
+				return new MySqlOptionGroup();
+			if (id == "MySqlFormatting")
+				return new MySqlFormattingOptionGroup();
+			return null;
+		}
+
+		public IOptionPage CreateOptionPage(string id)
 		{
 			return null;
 		}
