@@ -1,9 +1,11 @@
 using System;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Devart.SytaTor;
+using Devart.SytaTor.App;
 using Devart.SytaTor.Common;
 using Devart.SytaTor.Utils;
 using Microsoft.Win32;
@@ -177,6 +179,28 @@ namespace QueryBuilder.Tests
 			});
 			Assert.Equal(ServiceManager.Shell.ProductInfo.ProductName, caption);
 			Assert.True(hasWebAddress);
+		}
+
+		// J2: the splash shows the whole picture (no frame cuts off its last line) in a bitmap
+		// format Mono can draw on the screen.
+		[Fact]
+		public void SplashShowsWholePicture()
+		{
+			app.Invoke(delegate
+			{
+				SplashForm.Show(ServiceManager.Shell.ProductInfo);
+				try
+				{
+					Form splash = Application.OpenForms["SplashForm"];
+					Image picture = ((PictureBox)splash.Controls[0]).Image;
+					Assert.Equal(picture.Size, splash.ClientSize);
+					Assert.Equal(System.Drawing.Imaging.PixelFormat.Format32bppArgb, picture.PixelFormat);
+				}
+				finally
+				{
+					SplashForm.Hide();
+				}
+			});
 		}
 
 		// Paths given to the export and formatting wizards: each wrong path gives its own answer.

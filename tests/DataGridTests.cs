@@ -281,6 +281,29 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void DateCellEditsThroughItsEditorAndStaysNullUntilTyped()
+		{
+			app.Invoke(delegate
+			{
+				MySqlDataSet set = Rows(1);
+				set.Tables[0].Columns.Add("born", typeof(DateTime));
+				DataViewControl view = Show(set);
+				ColumnView grid = MainView(view);
+				grid.FocusedRowHandle = 0;
+				grid.FocusedColumn = grid.Columns["born"];
+				view.HandleNavigatorButton(NavigatorButtonType.Edit);
+				Assert.IsType<DateTimeEdit>(grid.ActiveEditor);
+				grid.CloseEditor();
+				Assert.Equal(DBNull.Value, grid.GetRowCellValue(0, grid.Columns["born"]));
+				view.HandleNavigatorButton(NavigatorButtonType.Edit);
+				((TextEdit)grid.ActiveEditor).MaskBox.Text = new DateTime(2011, 5, 6).ToString("d");
+				grid.CloseEditor();
+				Assert.Equal(new DateTime(2011, 5, 6), grid.GetRowCellValue(0, grid.Columns["born"]));
+				view.FindForm().Close();
+			});
+		}
+
+		[Fact]
 		public void LobDetectsFormatsAndConverts()
 		{
 			byte[] png;

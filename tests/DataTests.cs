@@ -241,7 +241,7 @@ namespace QueryBuilder.Tests
 		private void WithExportData(Action test)
 		{
 			Sql("DROP TABLE IF EXISTS data_exp; CREATE TABLE data_exp (id INT PRIMARY KEY, name VARCHAR(20), born DATE, amount DECIMAL(8,2));" +
-				"INSERT INTO data_exp VALUES (1,'Ann','1980-01-02',10.5),(2,'Bob','1975-05-06',20),(3,'Cy, \"q\"','1990-12-31',NULL)");
+				"INSERT INTO data_exp VALUES (1,'Müller','1980-01-02',10.5),(2,'Bob','1975-05-06',20),(3,'Cy, \"q\"','1990-12-31',NULL)");
 			WithSqlDocument((document, view) =>
 			{
 				Execute(document, view, "SELECT * FROM data_exp ORDER BY id");
@@ -430,6 +430,8 @@ namespace QueryBuilder.Tests
 			});
 			string[] csv = File.ReadAllLines(Path.Combine(folder, "out.csv"));
 			Assert.Equal("id,name,born,amount", csv[0]);
+			// The non-Unicode (system code page) choice keeps the non-ASCII letters.
+			Assert.Contains(",Müller,", csv[1]);
 			Assert.Contains(",Bob,", csv[2]);
 			Assert.Contains(",\"Cy, \"\"q\"\"\",", csv[3]);
 			Assert.Contains("Bob", File.ReadAllText(Path.Combine(folder, "out.txt")));
@@ -554,6 +556,20 @@ namespace QueryBuilder.Tests
 				}
 			}));
 			Assert.Equal(new[] { "id,name,amount", "2,Bob,20.00" }, File.ReadAllLines(file).Select(l => l.Trim()).ToArray());
+			// Selected exports the grid's selected (focused) row.
+			WithExportData(() => RunExport((form, page) =>
+			{
+				if (page == "FileFormatPage")
+				{
+					((RadioButton)Find(form, "rbCsv")).Checked = true;
+					Find(form, "edFileName").Text = file;
+				}
+				else if (page == "ExportRangePage")
+					((RadioButton)Find(form, "btSelected")).Checked = true;
+			}));
+			string[] selected = File.ReadAllLines(file);
+			Assert.Equal(2, selected.Length);
+			Assert.StartsWith("1,Müller,", selected[1]);
 		}
 
 		// J17: a path that cannot be written ends the export with the system's message.
@@ -632,6 +648,7 @@ namespace QueryBuilder.Tests
 				base.RegisterPages();
 				RegisterPage(typeof(ObjectSelectPage), "PageSelect", "Select", "Select objects", string.Empty);
 				RegisterPage(typeof(DdlOptionsPage), "PageDdl", "Options", "DDL options", string.Empty);
+				RegisterPage(typeof(ObjectSelectPage), "PageLast", "Select", "Select objects", string.Empty);
 			}
 
 			protected override bool CanShowPage(bool forward, string currentPageId, string candidateId)
@@ -672,12 +689,12 @@ namespace QueryBuilder.Tests
 		/// </summary>
 		public sealed class DataDdlOptions : OptionGroup
 		{
-			[Persistent, Category("Tables"), StringResource(typeof(GlossaryRes), "Data")]
+			[Persistent, Category("Tables/Views"), StringResource(typeof(GlossaryRes), "Data")]
 			public bool IncludeData = true;
 		}
 
 		// J19: the object select page (with the initial table checked) and the DDL options page
-		// (listing the caller's option group) work in a wizard that their caller makes.
+		// (listing the caller's option group, saved as default) work in a wizard that their caller makes.
 		[Fact]
 		public void ObjectSelectAndDdlOptionsPagesWorkInTheirWizard()
 		{
@@ -705,7 +722,12 @@ namespace QueryBuilder.Tests
 							Click(Find(form, "btNext"));
 							DataTable rows = (DataTable)typeof(DdlOptionsControl).GetField("dtOptions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Find(form, "ddlOptions"));
 							optionRows = rows.Rows.Count;
-							Click(Find(form, "btFinish"));
+							// Save as default works also after a Back and Next.
+							Click(Find(form, "btBack"));
+							Click(Find(form, "btNext"));
+							rows.Rows[0][0] = false;
+							((CheckBox)Find(form, "chkSaveAsDefault")).Checked = true;
+							Click(Find(form, "btNext"));
 						}
 						finally
 						{
@@ -717,6 +739,7 @@ namespace QueryBuilder.Tests
 				// The selection holds the leaves under the checked table: its one column.
 				Assert.Equal(new[] { "id" }, selected.Values.Cast<SortedList>().SelectMany(l => l.Values.Cast<INode>()).Select(n => ((IDbObject)n.NodeObject).Name).ToArray());
 				Assert.Equal(1, optionRows);
+				Assert.False(options.IncludeData);
 			});
 			Sql("DROP TABLE data_sel2");
 		}

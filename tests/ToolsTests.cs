@@ -494,6 +494,7 @@ namespace QueryBuilder.Tests
 					typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { EventArgs.Empty });
 					DevExpress.XtraGrid.GridControl grid = Find<DevExpress.XtraGrid.GridControl>(form);
 					Assert.Equal(2, ((DevExpress.XtraGrid.Views.Base.ColumnView)grid.MainView).RowCount);
+					form.Close();
 				}
 			});
 		}
@@ -547,6 +548,60 @@ namespace QueryBuilder.Tests
 					Assert.Equal("/tmp/tools", location.Properties.Items[0]);
 				}
 			});
+		}
+
+		// J12: a tool window closed by its caption's X opens again from the View menu.
+		[Fact]
+		public void ClosedToolWindowOpensAgainFromTheViewMenu()
+		{
+			// Dialogs that other tests dispose unclosed leave modal mode on, which stops the idle check.
+			FieldInfo modal = typeof(AppWindowService).GetField("modalCount", BindingFlags.Instance | BindingFlags.NonPublic);
+			app.Invoke(() =>
+			{
+				object leaked = modal.GetValue(ServiceManager.Windows);
+				modal.SetValue(ServiceManager.Windows, 0);
+				try
+				{
+					AppToolWindow errors = (AppToolWindow)ServiceManager.ErrorList.Window;
+					errors.Activate();
+					((Crownwood.DotNetMagic.Docking.DockingManager)((IAppWindowService)ServiceManager.Windows).DockingManager).HideContent(errors.GetContent());
+					Application.RaiseIdle(EventArgs.Empty);
+					ServiceManager.Commands.InvokeCommand("ErrorList", "Standard", null);
+					Assert.True(errors.Visible);
+					Assert.Same(errors, ServiceManager.Windows.ActiveWindow);
+				}
+				finally
+				{
+					modal.SetValue(ServiceManager.Windows, leaked);
+				}
+			});
+		}
+
+		// J11: a template dragged into an empty folder is listed there.
+		[Fact]
+		public void TemplateDraggedIntoAnEmptyFolderIsListedThere()
+		{
+			string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tools_templates");
+			if (System.IO.Directory.Exists(dir))
+				System.IO.Directory.Delete(dir, true);
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dir, "Queries", "Mine"));
+			System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Snippets", "MySQL", "Queries", "SelectAll.snippet"),
+				System.IO.Path.Combine(dir, "Queries", "SelectAll.snippet"));
+			app.Invoke(() =>
+			{
+				Devart.SytaTor.CodeTemplates.CodeTemplateHierarchy hierarchy = new Devart.SytaTor.CodeTemplates.CodeTemplateHierarchy(
+					ServiceManager.Providers[0], dir, ServiceManager.Images.ImageList);
+				INode queries = (INode)hierarchy.GetChildren(null)[0];
+				INode mine = (INode)hierarchy.GetChildren(queries)[0];
+				INode template = (INode)hierarchy.GetChildren(queries)[1];
+				IDataObject data = template.CreateDataObject();
+				DragDropEffects effect;
+				hierarchy.DragOver(data, 0, mine, out effect);
+				hierarchy.Drop(data, 0, queries, mine, out effect);
+				Assert.Equal(DragDropEffects.Move, effect);
+				Assert.Same(template, hierarchy.GetChildren(mine)[0]);
+			});
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "Queries", "Mine", "SelectAll.snippet")));
 		}
 		#endregion
 	}

@@ -383,6 +383,9 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 		while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)
 			focused = ((ContainerControl)focused).ActiveControl;
 		IWindow window = GetWindowFromControl(focused);
+		// A hidden tool window may keep the focus record; it is not active any more.
+		if (window != null && !window.Visible)
+			window = null;
 		if (window != null && window != activeWindow)
 			ActiveWindow = window;
 		else if (window == null && activeWindow is IToolWindow && !activeWindow.Visible)

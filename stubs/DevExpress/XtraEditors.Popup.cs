@@ -767,6 +767,9 @@ namespace DevExpress.XtraEditors.Popup
 		public DateEditCalendar()
 		{
 			month.MaxSelectionCount = 1;
+			// Mono draws no day numbers at some font sizes, the default 8.25 pt among them.
+			month.Font = new Font(month.Font.FontFamily, 8f);
+			month.Size = month.PreferredSize;
 			month.Location = Point.Empty;
 			month.DateSelected += delegate { DateTime = month.SelectionStart.Date + time; if (DateSelected != null) DateSelected(this, EventArgs.Empty); };
 			todayButton.Text = "Today";
@@ -790,7 +793,7 @@ namespace DevExpress.XtraEditors.Popup
 		public void ResetState(object editValue, DateTime dateTime)
 		{
 			Cleared = false;
-			DateTime = editValue is DateTime ? dateTime : DateTime.Today;
+			DateTime = editValue is DateTime && dateTime != DateTime.MinValue ? dateTime : DateTime.Today;
 			time = DateTime.TimeOfDay;
 			month.SetDate(DateTime.Date < month.MinDate ? month.MinDate : DateTime.Date);
 		}

@@ -213,6 +213,12 @@ namespace DevExpress.XtraEditors.Repository
 			return DisplayFormat.GetDisplayText(ConvertToDateTime(editValue));
 		}
 
+		// The smallest date stands for no date.
+		protected override bool IsNullValue(object editValue)
+		{
+			return base.IsNullValue(editValue) || editValue is DateTime && (DateTime)editValue == DateTime.MinValue;
+		}
+
 		protected virtual DateTime ConvertToDateTime(object val)
 		{
 			if (val is DateTime)

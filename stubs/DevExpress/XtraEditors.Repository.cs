@@ -253,9 +253,10 @@ namespace DevExpress.XtraEditors.Repository
 			get { return EditorInfos.Button; }
 		}
 
+		// With no button added the editor shows the default ellipsis button.
 		internal virtual IList DisplayButtons
 		{
-			get { return buttons; }
+			get { return buttons.Count > 0 ? (IList)buttons : new[] { new EditorButton(ButtonPredefines.Ellipsis) }; }
 		}
 
 		internal void RaiseButtonClick(BaseEdit sender, EditorButton button)

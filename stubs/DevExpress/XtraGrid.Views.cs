@@ -1117,8 +1117,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (activeEditor == null)
 				return true;
 			object value = activeEditor.EditValue;
-			object old = GetRowCellValue(editorRowHandle, editorColumn);
-			if (!activeEditor.IsModified && Equals(value, old))
+			if (!activeEditor.IsModified)
 				return true;
 			Exception error;
 			try

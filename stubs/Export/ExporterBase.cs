@@ -308,8 +308,9 @@ namespace Devart.Data.Export
 				return !string.IsNullOrEmpty(columns.StringFormat) && columns.StringFormat.Contains("{0}") ?
 					string.Format(CultureInfo, columns.StringFormat, value) : (string)value;
 			IFormattable formattable = value as IFormattable;
+			// The wizard's number formats ("# ##0") group the digits with a space.
 			if (formattable != null)
-				return formattable.ToString(string.IsNullOrEmpty(column.Format) ? null : column.Format, CultureInfo);
+				return formattable.ToString(string.IsNullOrEmpty(column.Format) ? null : column.Format.Replace("# #", "#,#"), CultureInfo);
 			return Convert.ToString(value, CultureInfo);
 		}
 

@@ -76,6 +76,8 @@ namespace Devart.SytaTor.Wizards
       base.SaveState();
       // The Save As Default check box decides whether the edited options become the defaults.
       ServiceManager.Options.FinishEditGroup(optionGroupName, chkSaveAsDefault.Checked);
+      // The edit is over, so coming back to the page starts a new one.
+      NextTimeReload();
     }
 
     #region Designer code

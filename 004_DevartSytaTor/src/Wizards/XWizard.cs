@@ -346,6 +346,8 @@ namespace Devart.SytaTor.Wizards
 			this.ResumeLayout(false);
 
 			curCtrl.PerformFontScaling();
+			// Mono lays docked children out again only when asked; the scaling left them wider.
+			curCtrl.PerformLayout();
 			
 			this.ActiveControl = curCtrl;
 			curCtrl.Focus();

@@ -8,7 +8,7 @@ namespace Devart.SytaTor
 	public delegate void OptionsChangedEventHandler(string groupId);
 
 	[Guid("6101E294-B8E3-4A7B-99F7-FE235799991D")]
-	public interface IOptionService
+	public interface IOptionService : IService
 	{
 		event OptionsChangedEventHandler OptionsChanged;
 		void EditOptions();

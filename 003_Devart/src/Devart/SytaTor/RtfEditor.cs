@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace Devart.SytaTor
@@ -7,5 +8,17 @@ namespace Devart.SytaTor
 	/// </summary>
 	public class RtfEditor : RichTextBox
 	{
+		/// <summary>
+		/// Setting the rich text raises TextChanged, which Mono's box leaves out.
+		/// </summary>
+		public new string Rtf
+		{
+			get { return base.Rtf; }
+			set
+			{
+				base.Rtf = value;
+				OnTextChanged(EventArgs.Empty);
+			}
+		}
 	}
 }

@@ -44,8 +44,9 @@ namespace Devart.SytaTor
 	}
 
 	/// <summary>
-	/// Buttons of the wizard form. Execute is the action button, the same as Finish; the other
-	/// upper-case and Btn names are aliases that pages use.
+	/// Buttons of the wizard form. Execute is the action button, the same as Finish (BtnActive:
+	/// a page turns the action on once it has what it needs); the other upper-case and Btn names
+	/// are aliases that pages use.
 	/// </summary>
 	[Flags]
 	public enum WizardButtons
@@ -60,7 +61,7 @@ namespace Devart.SytaTor
 		BACK = Previous,
 		BtnNext = Next,
 		BtnFinish = Finish,
-		BtnActive = Next,
+		BtnActive = Finish,
 		AllButCancel = Previous | Next | Finish | Advanced,
 		ALL = AllButCancel | Cancel
 	}

@@ -111,6 +111,8 @@ namespace Devart.SytaTor.App
 
         instance.pictureBox.Cursor = Cursors.Arrow;
         instance.ShowInTaskbar = true;
+        // Mono does not give the focus back to the recreated window; keys would go nowhere.
+        instance.Focus();
 
         NativeMethods.Message msg;
         for (waitingForKey = true; waitingForKey; )

@@ -90,8 +90,15 @@ namespace Devart.SytaTor.Interfaces
 		[Browsable(false)]
 		public bool IsExpanded { get; set; }
 
+		/// <summary>
+		/// Follows the list itself, so items inserted without setting it (a moved template) count.
+		/// </summary>
 		[Browsable(false)]
-		public bool HasNodes { get; set; }
+		public bool HasNodes
+		{
+			get { return Count != 0; }
+			set { }
+		}
 
 		[Browsable(false)]
 		public bool IsAlwaysLeaf

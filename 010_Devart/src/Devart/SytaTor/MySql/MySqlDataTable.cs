@@ -24,6 +24,14 @@ namespace Devart.SytaTor.MySql
 			ExtendedProperties["ConnectionSupport"] = connectionSupport;
 		}
 
+		/// <summary>
+		/// A copy (Clone, Copy) is a plain table: it holds rows and posts nothing.
+		/// </summary>
+		protected override DataTable CreateInstance()
+		{
+			return new DataTable();
+		}
+
 		#region IDbDataTable
 		public DbCommand SelectCommand
 		{
@@ -125,6 +133,7 @@ namespace Devart.SytaTor.MySql
 				using (MySqlCommandBuilder builder = new MySqlCommandBuilder(adapter))
 				{
 					adapter.ContinueUpdateOnError = false;
+					adapter.RowUpdated += OnRowUpdated;
 					if (row == null)
 						adapter.Update(this);
 					else
@@ -135,6 +144,17 @@ namespace Devart.SytaTor.MySql
 			{
 				posting = false;
 			}
+		}
+
+		/// <summary>
+		/// The AUTO_INCREMENT key the server gave an inserted row goes back into the row.
+		/// </summary>
+		private void OnRowUpdated(object sender, MySqlRowUpdatedEventArgs e)
+		{
+			if (e.StatementType == StatementType.Insert && e.Command.LastInsertedId > 0)
+				foreach (DataColumn column in Columns)
+					if (true.Equals(column.ExtendedProperties["AutoIncrement"]) && e.Row[column] is DBNull)
+						e.Row[column] = Convert.ChangeType(e.Command.LastInsertedId, column.DataType);
 		}
 	}
 

@@ -127,6 +127,7 @@ namespace Devart.SytaTor.MySql
 						DataColumn dataColumn = table.Columns.Add(columnName, (Type)column["DataType"]);
 						// The grid picks the LOB editor for long text by this size.
 						dataColumn.ExtendedProperties["size"] = Convert.ToInt64(column["ColumnSize"]);
+						dataColumn.ExtendedProperties["AutoIncrement"] = column["IsAutoIncrement"];
 					}
 					table.SetReadOnly(schema);
 					// Rows read from the server are not posted back to it.
@@ -180,7 +181,8 @@ namespace Devart.SytaTor.MySql
 			{
 				if (Failed != null)
 					Failed(this, new AsyncExceptionEventArgs(error));
-				if (!(error is OperationAbortedException))
+				// A SQL document's run (it sets Moniker) reports its errors in the Error List.
+				if (!(error is OperationAbortedException) && string.IsNullOrEmpty(Moniker))
 					ServiceManager.HandleException(this, error);
 				return;
 			}
