@@ -230,6 +230,23 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void SavedLayoutKeepsTheNestingOfTheDockedEdges()
+		{
+			WithLayoutFile(() =>
+			{
+				Tool(ConfigRes.ExplorerWindowId).Linkable = false;
+				Tool(ConfigRes.ExplorerWindowId).Linkable = true;
+				SaveLayout();
+				AppLayoutManager.LoadDefaultLayout();
+				Assert.True(AppLayoutManager.LoadLayout(-1));
+				// Explorer keeps the full height; the bottom windows stay beside it, under the documents.
+				Control explorer = Tool(ConfigRes.ExplorerWindowId).GetContent().ParentWindowContent.Parent;
+				Control output = Tool(ConfigRes.OutputWindowId).GetContent().ParentWindowContent.Parent;
+				Assert.True(output.Left >= explorer.Right && explorer.Bottom >= output.Bottom);
+			});
+		}
+
+		[Fact]
 		public void LayoutOfAnotherFormatVersionIsNotLoaded()
 		{
 			WithLayoutFile(() =>

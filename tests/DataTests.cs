@@ -541,6 +541,8 @@ namespace QueryBuilder.Tests
 			string file = Path.Combine(ExportFolder(), "range.csv");
 			WithExportData(() => RunExport((form, page) =>
 			{
+				// Each page fits in the wizard (scaled once).
+				Assert.True(Find(form, page == "FileFormatPage" ? "gbFormats" : page == "ExportColumnsPage" ? "tabControl" : "btNext").Right <= form.ClientSize.Width, page);
 				if (page == "FileFormatPage")
 				{
 					((RadioButton)Find(form, "rbCsv")).Checked = true;
@@ -712,6 +714,10 @@ namespace QueryBuilder.Tests
 					IHierarchy nested = connection.GetNestedHierarchy();
 					INode database = nested.GetChildren(null).Cast<INode>().Single(n => n.Text == "qbtest");
 					object table = nested.GetChildren(database).Cast<INode>().Single(n => n.Text == "data_sel2").NodeObject;
+					// A first run closed on the DDL page leaves no edit open.
+					DdlWizard first = new DdlWizard(nested, table);
+					WhenShown(f => f is WizardForm, form => { Click(Find(form, "btNext")); form.Close(); });
+					first.Execute();
 					DdlWizard wizard = new DdlWizard(nested, table);
 					WhenShown(f => f is WizardForm, form =>
 					{

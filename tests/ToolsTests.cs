@@ -212,7 +212,7 @@ namespace QueryBuilder.Tests
 		{
 			ErrorListControl list = (ErrorListControl)Open("ErrorList", ConfigRes.ErrorListWindowId);
 			GridView view = Field<GridView>(list, "gridView");
-			TestError error = new TestError(ErrorCategory.Warning, "tools: go to me");
+			TestError error = new TestError(ErrorCategory.Warning, "tools: go to me" + string.Concat(System.Linq.Enumerable.Repeat(" and wrap", 60)));
 			error.ErrorProvider = error;
 			error.Moniker = "tools.sql";
 			app.Invoke(() => ServiceManager.ErrorList.Add(error));
@@ -229,12 +229,17 @@ namespace QueryBuilder.Tests
 				Field<BarButtonItem>(list, "miCopy").PerformClick();
 				return Clipboard.GetText();
 			});
-			Assert.Contains("tools: go to me tools.sql 3", copied);
+			Assert.Contains("and wrap tools.sql 3", copied);
 
-			app.Invoke(() => Field<BarCheckItem>(list, "miWordWrap").PerformClick());
-			Assert.IsType<RepositoryItemTextEdit>(app.Invoke(() => view.Columns[2].ColumnEdit));
-			app.Invoke(() => Field<BarCheckItem>(list, "miWordWrap").PerformClick());
-			Assert.IsType<RepositoryItemMemoEdit>(app.Invoke(() => view.Columns[2].ColumnEdit));
+			// Word wrap gives the long description a taller row; the saved setting may start it off.
+			System.Windows.Forms.DataGridView rows = app.Invoke(() => Find<System.Windows.Forms.DataGridView>(list));
+			for (int i = 0; i < 2; i++)
+			{
+				app.Invoke(() => Field<BarCheckItem>(list, "miWordWrap").PerformClick());
+				bool wrap = app.Invoke(() => Field<BarCheckItem>(list, "miWordWrap").Checked);
+				Assert.Equal(wrap, app.Invoke(() => view.Columns[2].ColumnEdit is RepositoryItemMemoEdit));
+				Assert.Equal(wrap, app.Invoke(() => rows.Rows[rows.CurrentCell.RowIndex].Height > rows.RowTemplate.Height));
+			}
 
 			app.Invoke(() => ServiceManager.ErrorList.RemoveErrors(error));
 			Settle();

@@ -495,6 +495,7 @@ internal class ErrorListControl : ToolWindowControl, IClipboardUser
 
       // A missing value reads as null, and Convert.ToBoolean turns it into false.
       miWordWrap.Checked = Convert.ToBoolean((string)key.GetValue(KeyWordWrap));
+      OnWordWrap(null, null);
     }
   }
   /// <summary>

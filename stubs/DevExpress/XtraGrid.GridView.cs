@@ -689,7 +689,15 @@ namespace DevExpress.XtraGrid.Views.Grid
 			RowCellCustomDrawEventArgs ce = new RowCellCustomDrawEventArgs(g, e.CellBounds, app, rowHandle, column);
 			if (CustomDrawCell != null)
 				CustomDrawCell(this, ce);
-			if (!ce.Handled)
+			if (!ce.Handled && OptionsView.RowAutoHeight && e.CellStyle.WrapMode == DataGridViewTriState.True)
+			{
+				if (app.Options.UseBackColor)
+					using (Brush b = new SolidBrush(app.BackColor))
+						g.FillRectangle(b, e.CellBounds);
+				TextRenderer.DrawText(g, GetRowCellDisplayText(rowHandle, column), app.Font, Rectangle.Inflate(e.CellBounds, -2, -2),
+					app.ForeColor.IsEmpty ? SystemColors.WindowText : app.ForeColor, TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix);
+			}
+			else if (!ce.Handled)
 				PaintCell(g, e.CellBounds, rowHandle, column, app);
 			e.Paint(e.CellBounds, DataGridViewPaintParts.Border | DataGridViewPaintParts.ErrorIcon);
 			if (rowHandle == FocusedRowHandle && column == FocusedColumn && FocusRectStyle != DrawFocusRectStyle.None && IsFocusedView && ActiveEditor == null)
@@ -876,7 +884,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 						bool wrap = column.RealColumnEdit is RepositoryItemMemoEdit;
 						ViewStyle style = view.GridControl == null ? null : view.GridControl.Styles[column.AppearanceCell.Name];
 						if (style != null && (style.Options & StyleOptions.UseWordWrap) != 0)
-							wrap = style.WordWrap;
+							wrap &= style.WordWrap;
 						c.DefaultCellStyle.WrapMode = wrap ? DataGridViewTriState.True : DataGridViewTriState.False;
 					}
 					RowHeadersVisible = options.ShowIndicator;
@@ -889,6 +897,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 				int count = ColumnCount == 0 ? 0 : view.RowCount;
 				if (RowCount != count)
 					RowCount = count;
+				if (count > 0 && view.OptionsView.RowAutoHeight)
+					UpdateRowHeightInfo(0, true);
 			}
 			finally
 			{
@@ -930,6 +940,22 @@ namespace DevExpress.XtraGrid.Views.Grid
 		protected override void OnCellValueNeeded(DataGridViewCellValueEventArgs e)
 		{
 			e.Value = view.GetRowCellDisplayText(view.HandleOf(e.RowIndex), ColumnAt(e.ColumnIndex));
+		}
+
+		/// <summary>
+		/// Auto row height: Mono's autosize does not wrap, so wrapped cells give the height here.
+		/// </summary>
+		protected override void OnRowHeightInfoNeeded(DataGridViewRowHeightInfoNeededEventArgs e)
+		{
+			base.OnRowHeightInfoNeeded(e);
+			if (!view.OptionsView.RowAutoHeight)
+				return;
+			int handle = view.HandleOf(e.RowIndex);
+			e.Height = RowTemplate.Height;
+			foreach (DataGridViewColumn c in Columns)
+				if (c.DefaultCellStyle.WrapMode == DataGridViewTriState.True)
+					e.Height = Math.Max(e.Height, TextRenderer.MeasureText(view.GetRowCellDisplayText(handle, ColumnAt(c.Index)),
+						view.GetCellAppearance(handle, ColumnAt(c.Index)).Font, new Size(c.Width - 4, 0), TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix).Height + 4);
 		}
 
 		protected override void OnCellErrorTextNeeded(DataGridViewCellErrorTextNeededEventArgs e)

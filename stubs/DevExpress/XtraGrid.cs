@@ -613,6 +613,9 @@ namespace DevExpress.XtraGrid
 
 		private void OnListChanged(object sender, ListChangedEventArgs e)
 		{
+			// A column renamed, added or removed after binding changes the fields read.
+			if (e.ListChangedType >= ListChangedType.PropertyDescriptorAdded)
+				properties = ListBindingHelper.GetListItemProperties(list);
 			if (e.ListChangedType == ListChangedType.Reset)
 				DoRefresh(true);
 			else if (View != null)

@@ -15,6 +15,7 @@ namespace Devart.SytaTor.Wizards
     private CheckBox chkSaveAsDefault;
 
     string optionGroupName;
+    bool editing;
 
     public DdlOptionsPage(IWizard wizard)
       : base(wizard)
@@ -37,6 +38,7 @@ namespace Devart.SytaTor.Wizards
       // Starts editing the option group; SaveState ends it with FinishEditGroup, so both calls use
       // the same group name.
       ddlOptions.LoadGroupOptions(ServiceManager.Options.StartEditGroup(optionGroupName));
+      editing = true;
 
       DdlCategory category = DdlCategory.Tables;
 
@@ -76,8 +78,18 @@ namespace Devart.SytaTor.Wizards
       base.SaveState();
       // The Save As Default check box decides whether the edited options become the defaults.
       ServiceManager.Options.FinishEditGroup(optionGroupName, chkSaveAsDefault.Checked);
+      editing = false;
       // The edit is over, so coming back to the page starts a new one.
       NextTimeReload();
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      // A wizard closed or cancelled on this page ends the edit without keeping it.
+      if (disposing && editing)
+        ServiceManager.Options.FinishEditGroup(optionGroupName, false);
+      editing = false;
+      base.Dispose(disposing);
     }
 
     #region Designer code

@@ -94,7 +94,9 @@ namespace Devart.SytaTor.Wizards
 		    string connectionString;
 		    try
 		    {
-		        connectionString = global::OdbcUtils.DriverConnect(ServiceManager.Windows.DialogOwner.Handle);
+		        // unixODBC takes the window argument for its own prompt structure and crashes on a
+		        // window handle; without one it answers with an error (the warning below).
+		        connectionString = global::OdbcUtils.DriverConnect(Environment.OSVersion.Platform == PlatformID.Win32NT ? ServiceManager.Windows.DialogOwner.Handle : IntPtr.Zero);
 		    }
 		    finally
 		    {

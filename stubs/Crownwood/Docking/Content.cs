@@ -48,7 +48,7 @@ namespace Crownwood.DotNetMagic.Docking
 			AutoHideSize = new Size(200, 200);
 			FloatingSize = new Size(250, 300);
 			DisplayLocation = new Point(100, 100);
-			DockingRestore = DefaultRestore = new RestoreContentDockingAffinity(State.DockLeft, 0, null);
+			DockingRestore = DefaultRestore = new RestoreContentDockingAffinity(State.DockLeft, 0, null, int.MaxValue);
 			AutoHideRestore = new RestoreAutoHideAffinity(State.DockLeft, null);
 			FloatingRestore = new RestoreContentFloatingAffinity(State.Floating);
 		}
@@ -229,7 +229,7 @@ namespace Crownwood.DotNetMagic.Docking
 			else if (_autoHidden)
 				DefaultRestore = AutoHideRestore = new RestoreAutoHideAffinity(wc.State, sibling);
 			else
-				DefaultRestore = DockingRestore = new RestoreContentDockingAffinity(wc.State, _manager.WindowIndex(wc), sibling);
+				DefaultRestore = DockingRestore = new RestoreContentDockingAffinity(wc.State, _manager.WindowIndex(wc), sibling, _manager.ZoneIndex(wc));
 		}
 
 		public void ReconnectRestore()
@@ -362,16 +362,24 @@ namespace Crownwood.DotNetMagic.Docking
 	{
 		private int _index;
 		private string _sibling;
+		private int _zone = int.MaxValue;
 
 		public RestoreContentDockingAffinity()
 		{
 		}
 
-		internal RestoreContentDockingAffinity(State state, int index, string sibling)
+		internal RestoreContentDockingAffinity(State state, int index, string sibling, int zone)
 			: base(state)
 		{
 			_index = index;
 			_sibling = sibling;
+			_zone = zone;
+		}
+
+		// Place of the zone from the outer edge inwards, so zones come back in their nesting order.
+		internal int Zone
+		{
+			get { return _zone; }
 		}
 
 		internal int Index
@@ -390,6 +398,8 @@ namespace Crownwood.DotNetMagic.Docking
 			xmlOut.WriteAttributeString("Index", _index.ToString(CultureInfo.InvariantCulture));
 			if (_sibling != null)
 				xmlOut.WriteAttributeString("Sibling", _sibling);
+			if (_zone != int.MaxValue)
+				xmlOut.WriteAttributeString("Zone", _zone.ToString(CultureInfo.InvariantCulture));
 		}
 
 		public override void LoadInternalFromXml(XmlTextReader xmlIn, int formatVersion)
@@ -397,6 +407,8 @@ namespace Crownwood.DotNetMagic.Docking
 			base.LoadInternalFromXml(xmlIn, formatVersion);
 			int.TryParse(xmlIn.GetAttribute("Index"), NumberStyles.Integer, CultureInfo.InvariantCulture, out _index);
 			_sibling = xmlIn.GetAttribute("Sibling");
+			if (!int.TryParse(xmlIn.GetAttribute("Zone"), NumberStyles.Integer, CultureInfo.InvariantCulture, out _zone))
+				_zone = int.MaxValue;
 		}
 
 		internal override void Reconnect(DockingManager manager)

@@ -191,7 +191,7 @@ namespace Crownwood.DotNetMagic.Docking
 			else
 			{
 				RestoreContentDockingAffinity restore = c.DockingRestore as RestoreContentDockingAffinity;
-				ZoneFor(wc.State, c).AddWindow(wc, restore != null ? restore.Index : index);
+				ZoneFor(wc.State, c, restore != null ? restore.Zone : int.MaxValue).AddWindow(wc, restore != null ? restore.Index : index);
 			}
 		}
 
@@ -226,7 +226,7 @@ namespace Crownwood.DotNetMagic.Docking
 				if (zone != null && zone.State == edge)
 					sibling.AddContent(c, sibling.Contents.Count);
 				else
-					ZoneFor(edge, c).AddWindow(NewWindow(c), restore == null ? int.MaxValue : restore.Index);
+					ZoneFor(edge, c, restore == null ? int.MaxValue : restore.Zone).AddWindow(NewWindow(c), restore == null ? int.MaxValue : restore.Index);
 			}
 		}
 
@@ -278,7 +278,7 @@ namespace Crownwood.DotNetMagic.Docking
 
 		#region Zones, panels and floating windows
 
-		private Zone ZoneFor(State edge, Content c)
+		private Zone ZoneFor(State edge, Content c, int rank)
 		{
 			foreach (Zone zone in _zones)
 				if (zone.State == edge)
@@ -286,7 +286,11 @@ namespace Crownwood.DotNetMagic.Docking
 			bool across = edge == State.DockLeft || edge == State.DockRight;
 			int limit = Math.Max(50, (across ? _container.Width : _container.Height) / 2);
 			Zone created = new Zone(this, edge, Math.Min(limit, across ? c.DisplaySize.Width : c.DisplaySize.Height));
-			_zones.Add(created);
+			created.Rank = rank;
+			int at = 0;
+			while (at < _zones.Count && (_zones[at].Rank < rank || rank == int.MaxValue))
+				at++;
+			_zones.Insert(at, created);
 			_container.Controls.Add(created);
 			Reorder();
 			return created;
@@ -297,6 +301,12 @@ namespace Crownwood.DotNetMagic.Docking
 			_zones.Remove(zone);
 			_container.Controls.Remove(zone);
 			zone.Dispose();
+		}
+
+		internal int ZoneIndex(WindowContent wc)
+		{
+			Zone zone = wc.Parent as Zone;
+			return zone == null ? int.MaxValue : _zones.IndexOf(zone);
 		}
 
 		internal int WindowIndex(WindowContent wc)
@@ -349,7 +359,7 @@ namespace Crownwood.DotNetMagic.Docking
 		{
 			foreach (Content content in wc.Contents)
 				content.SetPlacement(true, false);
-			ZoneFor(edge, wc.Contents[0]).AddWindow(wc, int.MaxValue);
+			ZoneFor(edge, wc.Contents[0], int.MaxValue).AddWindow(wc, int.MaxValue);
 		}
 
 		internal void InvertFloating(WindowContent wc)
@@ -492,6 +502,7 @@ namespace Crownwood.DotNetMagic.Docking
 		internal readonly List<WindowContent> Windows = new List<WindowContent>();
 		private readonly List<float> _weights = new List<float>();
 		private WindowContent _maximized;
+		internal int Rank;
 		private int _dragGap = -1;
 		private bool _dragEdge;
 		private Point _dragStart;
@@ -548,7 +559,11 @@ namespace Crownwood.DotNetMagic.Docking
 
 		public void AddWindow(WindowContent wc, int index)
 		{
-			index = Math.Max(0, Math.Min(index, Windows.Count));
+			// Windows keep the order of their recorded places, whichever is shown first.
+			wc.Rank = index;
+			index = 0;
+			while (index < Windows.Count && (Windows[index].Rank < wc.Rank || wc.Rank == int.MaxValue))
+				index++;
 			float weight = 0;
 			foreach (float w in _weights)
 				weight += w / _weights.Count;
