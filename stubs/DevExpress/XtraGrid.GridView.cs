@@ -897,7 +897,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 				int count = ColumnCount == 0 ? 0 : view.RowCount;
 				if (RowCount != count)
 					RowCount = count;
-				if (count > 0 && view.OptionsView.RowAutoHeight)
+				if (count > 0 && view.OptionsView.RowAutoHeight && IsHandleCreated && !Disposing)
 					UpdateRowHeightInfo(0, true);
 			}
 			finally

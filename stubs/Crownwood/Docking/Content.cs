@@ -229,7 +229,13 @@ namespace Crownwood.DotNetMagic.Docking
 			else if (_autoHidden)
 				DefaultRestore = AutoHideRestore = new RestoreAutoHideAffinity(wc.State, sibling);
 			else
+			{
+				// The zone's thickness and the window's length along it, as they are now.
+				Control zone = wc.Parent;
+				if (zone != null)
+					DisplaySize = wc.State == State.DockLeft || wc.State == State.DockRight ? new Size(zone.Width, wc.Height) : new Size(wc.Width, zone.Height);
 				DefaultRestore = DockingRestore = new RestoreContentDockingAffinity(wc.State, _manager.WindowIndex(wc), sibling, _manager.ZoneIndex(wc));
+			}
 		}
 
 		public void ReconnectRestore()

@@ -564,9 +564,9 @@ namespace Crownwood.DotNetMagic.Docking
 			index = 0;
 			while (index < Windows.Count && (Windows[index].Rank < wc.Rank || wc.Rank == int.MaxValue))
 				index++;
-			float weight = 0;
-			foreach (float w in _weights)
-				weight += w / _weights.Count;
+			// A window's length along the zone is the one it last had.
+			Size size = wc.Contents[0].DisplaySize;
+			float weight = Stacked ? size.Height : size.Width;
 			Windows.Insert(index, wc);
 			_weights.Insert(index, weight > 0 ? weight : 1);
 			_maximized = null;

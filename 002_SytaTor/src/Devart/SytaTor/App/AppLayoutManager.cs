@@ -573,6 +573,15 @@ namespace Devart.SytaTor.App
 					s.Close();
 				}
 
+				// A window put on screen by the load saw its VisibleChanged while IsLoading, so one
+				// whose control was never made gets it now.
+				foreach (object obj in ServiceManager.Windows)
+				{
+					AppToolWindow toolWindow = obj as AppToolWindow;
+					if (toolWindow != null && toolWindow.GetContent().Control.Visible)
+						GC.KeepAlive(toolWindow.HostedControl);
+				}
+
 				// The built-in resource is loaded as the default mode, so when debug mode is
 				// active the window arrangement is switched again afterwards.
 				if (AppLayoutManager.windowsLayout == WindowsLayout.Debug)

@@ -105,6 +105,7 @@ namespace Devart.SytaTor.Utils
 			mainControl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
 			PlaceInFreeArea(toolWindow, mainControl);
 			toolWindow.Resize += delegate { PlaceInFreeArea(toolWindow, mainControl); };
+			toolWindow.VisibleChanged += delegate { PlaceInFreeArea(toolWindow, mainControl); };
 		}
 
 		private static void PlaceInFreeArea(Control toolWindow, Control mainControl)
