@@ -4,10 +4,35 @@ using DevExpress.XtraBars;
 using Devart.SytaTor;
 
 /// <summary>
+/// A bar of this file: its controls come from BarCommandItem.NewControl and show their shortcuts.
+/// </summary>
+internal abstract class LinkedCommandBar : CommandBarBase
+{
+	protected LinkedCommandBar(BarManager manager, CommandBarType type, string name, string displayName, Guid id)
+		: base(manager, type, name, displayName, id)
+	{
+	}
+
+	/// <summary>
+	/// Links the controls not linked yet and shows their shortcuts.
+	/// </summary>
+	public override void CreateControls()
+	{
+		base.CreateControls();
+		AssignShortcuts();
+	}
+
+	protected override IBarCommandBarControl CreateBarControl(ICommand command, CommandBarControlType type, int position)
+	{
+		return BarCommandItem.NewControl(this, command, type, position);
+	}
+}
+
+/// <summary>
 /// A toolbar docked at the top of the main form; RowHintValue is its position, whose hundreds
 /// choose the toolbar row.
 /// </summary>
-internal class BarCommandItem : CommandBarBase
+internal class BarCommandItem : LinkedCommandBar
 {
 	private int rowHint;
 	private bool defaultVisible;
@@ -55,20 +80,6 @@ internal class BarCommandItem : CommandBarBase
 		get { return Bar.ItemLinks; }
 	}
 
-	/// <summary>
-	/// Links the controls not linked yet and shows their shortcuts.
-	/// </summary>
-	public override void CreateControls()
-	{
-		base.CreateControls();
-		AssignShortcuts();
-	}
-
-	protected override IBarCommandBarControl CreateBarControl(ICommand command, CommandBarControlType type, int position)
-	{
-		return NewControl(this, command, type, position);
-	}
-
 	protected override void CreateNativeItem()
 	{
 		Bar bar = new Bar(OwnerManager, CommandName);
@@ -102,7 +113,7 @@ internal class BarCommandItem : CommandBarBase
 /// <summary>
 /// The main menu bar of the bar manager.
 /// </summary>
-internal class RootCommandBar : CommandBarBase
+internal class RootCommandBar : LinkedCommandBar
 {
 	public RootCommandBar(BarManager manager, string name, string displayName, Guid id)
 		: base(manager, CommandBarType.Menu, name, displayName, id)
@@ -131,20 +142,6 @@ internal class RootCommandBar : CommandBarBase
 		get { return Bar.ItemLinks; }
 	}
 
-	/// <summary>
-	/// Links the controls not linked yet and shows their shortcuts.
-	/// </summary>
-	public override void CreateControls()
-	{
-		base.CreateControls();
-		AssignShortcuts();
-	}
-
-	protected override IBarCommandBarControl CreateBarControl(ICommand command, CommandBarControlType type, int position)
-	{
-		return BarCommandItem.NewControl(this, command, type, position);
-	}
-
 	protected override void CreateNativeItem()
 	{
 		Bar bar = OwnerManager.MainMenu;
@@ -164,7 +161,7 @@ internal class RootCommandBar : CommandBarBase
 /// <summary>
 /// A submenu: a submenu item in the parent bar whose drop-down holds this bar's controls.
 /// </summary>
-internal class ChildCommandBar : CommandBarBase
+internal class ChildCommandBar : LinkedCommandBar
 {
 	protected string name;
 	protected bool hasPopupItems;
@@ -203,20 +200,6 @@ internal class ChildCommandBar : CommandBarBase
 		get { return ((BarSubItem)NativeItemRef).ItemLinks; }
 	}
 
-	/// <summary>
-	/// Links the controls not linked yet and shows their shortcuts.
-	/// </summary>
-	public override void CreateControls()
-	{
-		base.CreateControls();
-		AssignShortcuts();
-	}
-
-	protected override IBarCommandBarControl CreateBarControl(ICommand command, CommandBarControlType type, int position)
-	{
-		return BarCommandItem.NewControl(this, command, type, position);
-	}
-
 	protected override void CreateNativeItem()
 	{
 		BarSubItem item = (BarSubItem)menuItem.BarItem;
@@ -237,7 +220,7 @@ internal class ChildCommandBar : CommandBarBase
 /// <summary>
 /// A popup menu bar: a context menu, or the drop-down of a button.
 /// </summary>
-internal class CommandHandler2 : CommandBarBase
+internal class CommandHandler2 : LinkedCommandBar
 {
 	public CommandHandler2(BarManager manager, string name, Guid id)
 		: base(manager, CommandBarType.Popup, name, name, id)
@@ -273,20 +256,6 @@ internal class CommandHandler2 : CommandBarBase
 	{
 		for (int i = 0; i < ControlItems.Count; i++)
 			bar.AddControl(ControlItems[i].Command, ControlItems[i].Type, ControlItems[i].Position);
-	}
-
-	/// <summary>
-	/// Links the controls not linked yet and shows their shortcuts.
-	/// </summary>
-	public override void CreateControls()
-	{
-		base.CreateControls();
-		AssignShortcuts();
-	}
-
-	protected override IBarCommandBarControl CreateBarControl(ICommand command, CommandBarControlType type, int position)
-	{
-		return BarCommandItem.NewControl(this, command, type, position);
 	}
 
 	protected override void CreateNativeItem()

@@ -694,8 +694,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 				if (app.Options.UseBackColor)
 					using (Brush b = new SolidBrush(app.BackColor))
 						g.FillRectangle(b, e.CellBounds);
-				TextRenderer.DrawText(g, GetRowCellDisplayText(rowHandle, column), app.Font, Rectangle.Inflate(e.CellBounds, -2, -2),
-					app.ForeColor.IsEmpty ? SystemColors.WindowText : app.ForeColor, TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix);
+				using (Brush b = new SolidBrush(app.ForeColor.IsEmpty ? SystemColors.WindowText : app.ForeColor))
+					g.DrawString(GetRowCellDisplayText(rowHandle, column), app.Font, b, Rectangle.Inflate(e.CellBounds, -2, -2));
 			}
 			else if (!ce.Handled)
 				PaintCell(g, e.CellBounds, rowHandle, column, app);
@@ -952,10 +952,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 				return;
 			int handle = view.HandleOf(e.RowIndex);
 			e.Height = RowTemplate.Height;
-			foreach (DataGridViewColumn c in Columns)
-				if (c.DefaultCellStyle.WrapMode == DataGridViewTriState.True)
-					e.Height = Math.Max(e.Height, TextRenderer.MeasureText(view.GetRowCellDisplayText(handle, ColumnAt(c.Index)),
-						view.GetCellAppearance(handle, ColumnAt(c.Index)).Font, new Size(c.Width - 4, 0), TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix).Height + 4);
+			using (Bitmap bitmap = new Bitmap(1, 1))
+			using (Graphics g = Graphics.FromImage(bitmap))
+				foreach (DataGridViewColumn c in Columns)
+					if (c.DefaultCellStyle.WrapMode == DataGridViewTriState.True)
+						e.Height = Math.Max(e.Height, (int)Math.Ceiling(g.MeasureString(view.GetRowCellDisplayText(handle, ColumnAt(c.Index)),
+							view.GetCellAppearance(handle, ColumnAt(c.Index)).Font, c.Width - 4).Height) + 4);
 		}
 
 		protected override void OnCellErrorTextNeeded(DataGridViewCellErrorTextNeededEventArgs e)
