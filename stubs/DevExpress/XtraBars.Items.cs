@@ -653,7 +653,11 @@ namespace DevExpress.XtraBars
 			editor.Leave += delegate { if (Manager != null && Manager.ActiveEditor == editor) Manager.ActiveEditor = null; };
 			// Enter ends the entry as leaving the editor does.
 			editor.KeyDown += delegate(object sender, KeyEventArgs e) { if (e.KeyCode == Keys.Enter && !e.Handled) editor.DoValidate(); };
-			return new ToolStripControlHost(editor);
+			ToolStripControlHost host = new ToolStripControlHost(editor);
+			// Mono's host finalizer disposes the editor on the finalizer thread; after exit that
+			// throws and the unhandled-exception handler then waits for the gone UI thread (~40 s).
+			GC.SuppressFinalize(host);
+			return host;
 		}
 
 		internal override void UpdateStripItem(BarItemLink link, ToolStripItem t)
