@@ -50,7 +50,7 @@ namespace Devart.Data.Export
 		{
 			if (rows == null)
 				return;
-			Encoding encoding = FileEncoding(Encoding.Default);
+			Encoding encoding = Encoding.Default;
 			int count = columns.Count;
 			char[] kinds = new char[count];
 			int[] lengths = new int[count];

@@ -314,20 +314,6 @@ namespace Devart.Data.Export
 			return Convert.ToString(value, CultureInfo);
 		}
 
-		/// <summary>
-		/// The encoding a file is written in. Mono gives the system code page (Encoding.Default) as
-		/// ASCII when the C library lacks the locale LANG names; the code page is then the charset
-		/// LANG names, so the non-ASCII characters are kept.
-		/// </summary>
-		protected static Encoding FileEncoding(Encoding encoding)
-		{
-			string locale = Environment.GetEnvironmentVariable("LC_ALL") ?? Environment.GetEnvironmentVariable("LC_CTYPE") ?? Environment.GetEnvironmentVariable("LANG") ?? string.Empty;
-			if (encoding.CodePage != 20127 || Encoding.Default.CodePage != 20127 || locale.IndexOf('.') < 0)
-				return encoding;
-			string charset = locale.Substring(locale.IndexOf('.') + 1).Split('@')[0];
-			return charset.Replace("-", string.Empty).Equals("utf8", StringComparison.OrdinalIgnoreCase) ? new UTF8Encoding(false) : Encoding.GetEncoding(charset);
-		}
-
 		#region Option files
 		public void SaveOptions(string fileName)
 		{

@@ -236,7 +236,7 @@ namespace Devart.Data.Export
 		private StreamWriter writer;
 		private IList<ExportColumn> columns;
 		private int[] cellEdges;
-		private readonly Encoding ansi = FileEncoding(Encoding.Default);
+		private readonly Encoding ansi = Encoding.Default;
 		private int rowCount;
 
 		public PrintableFormatOptions<PageOptions<RtfPageHeader, RtfSizeUnit, float>> PrintableFormatOptions

@@ -44,7 +44,7 @@ namespace Devart.Data.Export.Csv
 		protected override void BeginExport(string fileName, IList<ExportColumn> exportColumns, Type[] types)
 		{
 			columns = exportColumns;
-			writer = new StreamWriter(fileName, false, FileEncoding(Options.Encoding));
+			writer = new StreamWriter(fileName, false, Options.Encoding);
 			if (Options.ShowHeader)
 			{
 				string[] captions = new string[columns.Count];
@@ -172,7 +172,7 @@ namespace Devart.Data.Export.Text
 			foreach (int width in widths)
 				lineLength += width;
 			bool grid = Options.ShowGrid;
-			using (StreamWriter writer = new StreamWriter(fileName, false, FileEncoding(Options.Encoding)))
+			using (StreamWriter writer = new StreamWriter(fileName, false, Options.Encoding))
 			{
 				if (Options.ShowHeader)
 				{
@@ -272,7 +272,7 @@ namespace Devart.Data.Export
 			dataSet.Tables.Add(table);
 			XmlWriterSettings settings = new XmlWriterSettings();
 			settings.Indent = true;
-			settings.Encoding = FileEncoding(Options.Encoding);
+			settings.Encoding = Options.Encoding;
 			using (XmlWriter writer = XmlWriter.Create(fileName, settings))
 				dataSet.WriteXml(writer, Options.WriteSchema ? XmlWriteMode.WriteSchema : XmlWriteMode.IgnoreSchema);
 			dataSet.Dispose();
@@ -309,9 +309,9 @@ namespace Devart.Data.Export.Html
 			columns = exportColumns;
 			rowCount = 0;
 			TableStyle<int> style = Options.TableStyle;
-			writer = new StreamWriter(fileName, false, FileEncoding(Options.Encoding));
+			writer = new StreamWriter(fileName, false, Options.Encoding);
 			writer.WriteLine("<!DOCTYPE html>");
-			writer.WriteLine("<html><head><meta charset=\"" + writer.Encoding.WebName + "\"><title>" + WebUtility.HtmlEncode(Options.Title) + "</title>");
+			writer.WriteLine("<html><head><meta charset=\"" + Options.Encoding.WebName + "\"><title>" + WebUtility.HtmlEncode(Options.Title) + "</title>");
 			writer.WriteLine("<style>table{border-collapse:collapse}td,th{border:" + style.LineWidth + "px solid " + ColorTranslator.ToHtml(style.BorderColor) + ";padding:2px 4px}");
 			writer.WriteLine("th{" + Css(style.HeaderTextColor, style.HeaderBackColor, style.HeaderFont) + "}");
 			writer.WriteLine("tr.r0 td{" + Css(style.RowTextColor, style.RowBackColor, style.RowFont) + "}");
