@@ -450,6 +450,7 @@ namespace QueryBuilder.Tests
 			public void Drag(int dx)
 			{
 				Point start = Cursor.Position;
+				Capture = true;
 				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
 				Cursor.Position = new Point(start.X + dx, start.Y);
 				OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, dx, 0, 0));

@@ -89,7 +89,9 @@ namespace Devart.SytaTor.Controls
 		private void StartSplit()
 		{
 			splitting = true;
-			// Read before the capture: Mono's Splitter reports its own drag position while captured.
+			// Mono captures the mouse at the press, and its Splitter then reports its own drag
+			// position: release it before reading.
+			Capture = false;
 			oldPosition = SplitPosition;
 			// Capture keeps mouse-up coming here even when the button is released outside the
 			// splitter.
