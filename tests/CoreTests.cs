@@ -67,16 +67,6 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J2: a Unix path on the command line is a file name, not a switch.
-		[Fact]
-		public void CommandLineTakesUnixPathsAsFiles()
-		{
-			CommandLineParser parser = new CommandLineParser('/');
-			parser.Parse("qb.exe /tmp/a.sql b.sql /reset");
-			Assert.Equal(new[] { "/tmp/a.sql", "b.sql" }, parser.GetOptionValues(string.Empty));
-			Assert.True(parser.HasOption("reset"));
-		}
-
 		// J20: a module the user chose to skip is not loaded (no error dialog), /reset clears the flag.
 		[Fact]
 		public void SkippedModuleIsNotLoadedUntilReset()

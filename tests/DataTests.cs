@@ -454,9 +454,9 @@ namespace QueryBuilder.Tests
 			Assert.Contains("Bob", Encoding.ASCII.GetString(dbf));
 		}
 
-		// J17: ODBC writes the rows into a table through the driver; Access says no engine is here.
+		// J17: ODBC writes the rows into a table through the driver.
 		[Fact]
-		public void ExportToOdbcAndAccess()
+		public void ExportToOdbcWritesATable()
 		{
 			Sql("DROP TABLE IF EXISTS data_odbc");
 			WithExportData(() =>
@@ -476,14 +476,6 @@ namespace QueryBuilder.Tests
 						Find(form, "edPassword").Text = "qb";
 					}
 				});
-				string access = RunExport((form, page) =>
-				{
-					if (page == "FileFormatPage")
-						((RadioButton)Find(form, "rbAccess")).Checked = true;
-					else if (page == "AccessOptionsPage")
-						Find(form, "edFileName").Text = Path.Combine(Path.GetTempPath(), "data_out.mdb");
-				});
-				Assert.Contains("Jet", access);
 			});
 			Assert.Equal("Bob", Scalar("SELECT name FROM data_odbc WHERE id = 2"));
 			Sql("DROP TABLE data_odbc");

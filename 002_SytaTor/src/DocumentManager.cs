@@ -553,7 +553,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 		ITextSearchProvider tp = ServiceManager.TextEditors.ActiveEditor as ITextSearchProvider;
 		_searchDocument = tp is ISearchable?
 			FindDocument(((ISearchable)tp).DocumentMoniker) : null;
-		// While a close is in progress the root frame is not used as a fallback. This keeps a
+		// While a close is in progress the active document is not used as a fallback. This keeps a
 		// search from being started on a window that is being torn down.
 		if (!_operationInProgress && _searchDocument == null && activeDocument != null && activeDocument.Window != null)
 		{
@@ -1357,7 +1357,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 		if (_beingSavedDocuments.Contains(document))
 			return false;
 
-		// Blocks the root-frame search fallback while the document is being removed.
+		// Blocks the active-document search fallback while the document is being removed.
 		_operationInProgress = true;
 		try
 		{

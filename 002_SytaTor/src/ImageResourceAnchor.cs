@@ -413,7 +413,7 @@ internal sealed class ImageResourceAnchor : SizeableDialog
 
         foreach (NewItemEntry groupInfo in items)
         {
-            // The group header falls back from Title to Caption to Key.
+            // The group header falls back from DisplayName to Description to Name.
             string groupKey = groupInfo.DisplayName;
             if (string.IsNullOrEmpty(groupKey))
                 groupKey = groupInfo.Description;

@@ -15,7 +15,7 @@ internal sealed class PendingSave
 
     public override string ToString()
     {
-        // Target is expected to be an IDocument or an IProject; any other type makes the cast
+        // document is expected to be an IDocument or an IProject; any other type makes the cast
         // throw.
         IDocument document = this.document as IDocument;
         if (document != null)
