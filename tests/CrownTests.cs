@@ -188,6 +188,27 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void WindowsListActivatesTheChosenWindow()
+		{
+			app.Invoke(() =>
+			{
+				Run("NewSql");
+				IWindow first = ServiceManager.Windows.ActiveWindow;
+				Run("NewSql");
+				ServiceManager.MarshalingControl.BeginInvoke(new MethodInvoker(delegate
+				{
+					Form form = Application.OpenForms["OpenWindowListForm"];
+					foreach (ListViewItem item in ((ListView)form.Controls["listView"]).Items)
+						item.Selected = item.Tag == first;
+					((Button)form.Controls["btActivate"]).PerformClick();
+				}));
+				Run("Windows");
+				Assert.Same(first, ServiceManager.Windows.ActiveWindow);
+				Run("CloseAll");
+			});
+		}
+
+		[Fact]
 		public void ResetLayoutBringsBackTheDefaultArrangement()
 		{
 			app.Invoke(() =>

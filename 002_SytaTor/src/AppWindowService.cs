@@ -515,7 +515,8 @@ internal class AppWindowService : CollectionBase, IAppWindowService, IService
 	private void OnWindows(ICommand command, ref CommandStatus status, object instance)
 	{
 		using (OpenWindowListForm form = new OpenWindowListForm())
-			form.ShowDialog(DialogOwner);
+			if (form.ShowDialog(DialogOwner) == DialogResult.OK && form.SelectedWindow != null)
+				form.SelectedWindow.Activate();
 	}
 
 	/// <summary>
