@@ -291,13 +291,22 @@ namespace QueryBuilder.Tests
 				ColumnView grid = MainView(view);
 				grid.FocusedRowHandle = 0;
 				grid.FocusedColumn = grid.Columns["born"];
+				Action<string> type = text =>
+				{
+					view.HandleNavigatorButton(NavigatorButtonType.Edit);
+					for (int i = 1; i <= text.Length; i++)
+						((TextEdit)grid.ActiveEditor).MaskBox.Text = text.Substring(0, i);
+					grid.CloseEditor();
+				};
 				view.HandleNavigatorButton(NavigatorButtonType.Edit);
 				Assert.IsType<DateTimeEdit>(grid.ActiveEditor);
 				grid.CloseEditor();
 				Assert.Equal(DBNull.Value, grid.GetRowCellValue(0, grid.Columns["born"]));
-				view.HandleNavigatorButton(NavigatorButtonType.Edit);
-				((TextEdit)grid.ActiveEditor).MaskBox.Text = new DateTime(2011, 5, 6).ToString("d");
-				grid.CloseEditor();
+				type("02/30/2021");
+				Assert.Equal(DBNull.Value, grid.GetRowCellValue(0, grid.Columns["born"]));
+				type(new DateTime(2011, 5, 6).ToString("d"));
+				Assert.Equal(new DateTime(2011, 5, 6), grid.GetRowCellValue(0, grid.Columns["born"]));
+				type("02/30/2021");
 				Assert.Equal(new DateTime(2011, 5, 6), grid.GetRowCellValue(0, grid.Columns["born"]));
 				view.FindForm().Close();
 			});

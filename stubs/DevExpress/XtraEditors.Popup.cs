@@ -336,6 +336,11 @@ namespace DevExpress.XtraEditors
 			set { EditValue = value; }
 		}
 
+		protected override bool ParsesOnCommit
+		{
+			get { return true; }
+		}
+
 		protected override PopupBaseForm CreatePopupForm()
 		{
 			return new PopupDateEditForm(this);
@@ -381,6 +386,7 @@ namespace DevExpress.XtraEditors
 			if (Properties.ReadOnly)
 				return;
 			int caret = SelectionStart;
+			ParsePendingText();
 			IsModified = true;
 			Spin(up);
 			SelectionStart = Math.Min(caret, Text.Length);
@@ -438,6 +444,11 @@ namespace DevExpress.XtraEditors
 		public new RepositoryItemTimeEdit Properties
 		{
 			get { return (RepositoryItemTimeEdit)base.Properties; }
+		}
+
+		protected override bool ParsesOnCommit
+		{
+			get { return true; }
 		}
 
 		protected override object ParseText(string text)

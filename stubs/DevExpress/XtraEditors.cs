@@ -188,6 +188,7 @@ namespace DevExpress.XtraEditors
 	{
 		private readonly TextBoxMaskBox maskBox = new TextBoxMaskBox();
 		private bool typing;
+		private bool textPending;
 
 		public TextEdit()
 		{
@@ -249,13 +250,33 @@ namespace DevExpress.XtraEditors
 			return EditValue;
 		}
 
+		// Date and time editors parse the typed text when the edit is committed, not per keystroke;
+		// text that is no valid value leaves the edit unmodified.
+		protected virtual bool ParsesOnCommit
+		{
+			get { return false; }
+		}
+
 		protected virtual void OnMaskBoxTextChanged()
 		{
 			IsModified = true;
+			textPending = true;
+			if (!ParsesOnCommit)
+				ParsePendingText();
+		}
+
+		internal void ParsePendingText()
+		{
+			if (!textPending)
+				return;
+			textPending = false;
 			typing = true;
 			try
 			{
-				base.EditValue = ParseText(maskBox.Text);
+				object value = ParseText(maskBox.Text);
+				if (ParsesOnCommit && Equals(value, EditValue))
+					IsModified = false;
+				base.EditValue = value;
 			}
 			finally
 			{
@@ -266,14 +287,24 @@ namespace DevExpress.XtraEditors
 		protected override void OnEditValueChanged()
 		{
 			if (!typing)
+			{
+				textPending = false;
 				UpdateMaskBoxDisplayText();
+			}
 			base.OnEditValueChanged();
 		}
 
 		protected override void OnLeave(EventArgs e)
 		{
+			ParsePendingText();
 			base.OnLeave(e);
 			UpdateMaskBoxDisplayText();
+		}
+
+		protected override void OnValidating(CancelEventArgs e)
+		{
+			ParsePendingText();
+			base.OnValidating(e);
 		}
 
 		protected virtual void UpdateMaskBoxDisplayText()

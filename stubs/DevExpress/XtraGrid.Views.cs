@@ -1116,6 +1116,7 @@ namespace DevExpress.XtraGrid.Views.Base
 		{
 			if (activeEditor == null)
 				return true;
+			activeEditor.DoValidate();
 			object value = activeEditor.EditValue;
 			if (!activeEditor.IsModified)
 				return true;
