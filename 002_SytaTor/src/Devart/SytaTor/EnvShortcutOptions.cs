@@ -83,15 +83,12 @@ namespace Devart.SytaTor
 				if (scheme != FScheme)
 					scheme.Unload();
 			}
-			// Setting ActiveScheme is expected to reload bindings. If the scheme did not change,
-			// every context reloads its shortcuts itself, so saved edits take effect.
+			// Setting ActiveScheme reloads the bindings and the menus' shortcut texts. If the scheme
+			// did not change, the manager reloads them itself, so saved edits take effect.
 			if (FShorts.ActiveScheme != FScheme)
 				FShorts.ActiveScheme = FScheme;
 			else
-			{
-				foreach (ShortcutContext context in FShorts.Contexts)
-					context.LoadShortcuts();
-			}
+				((ShortcutManager)FShorts).InitializeServices();
         }
 
 		/// <summary>
