@@ -597,6 +597,31 @@ namespace QueryBuilder.Tests
 				Close(document);
 			}
 		}
+
+		[Fact]
+		public void XmlAndSnippetFilesOpenAsXmlDocumentsWithTheXmlScheme()
+		{
+			string dir = TempDir("xml");
+			foreach (string name in new string[] { "x1.xml", "x1.snippet" })
+			{
+				string file = Path.Combine(dir, name);
+				File.WriteAllText(file, "<a/>");
+				IDocument document = app.Invoke(() =>
+				{
+					((Shell)ServiceManager.Shell).OpenFile(file);
+					return ServiceManager.Documents.ActiveDocument;
+				});
+				try
+				{
+					Assert.IsType<XmlTextDocument>(document);
+					Assert.IsType<XmlSchemeLexerHost>(Editor(document));
+				}
+				finally
+				{
+					Close(document);
+				}
+			}
+		}
 		#endregion
 	}
 }

@@ -164,14 +164,14 @@ namespace Devart.SytaTor.Utils
 		}
 
 		/// <summary>
-		/// The extension with its dot; empty when there is none or the name is not a path.
+		/// The extension without its dot; empty when there is none or the name is not a path.
 		/// </summary>
 		public static string GetExtension(string fileName)
 		{
 			int dot = fileName.LastIndexOf('.');
 			if (dot < 0 || fileName.IndexOfAny(new char[] { '\\', '/' }, dot) >= 0)
 				return string.Empty;
-			return fileName.Substring(dot);
+			return fileName.Substring(dot + 1);
 		}
 	}
 }
