@@ -93,9 +93,9 @@ namespace Devart.SytaTor {
 	  // the duplicate check and add the same file twice.
 	  lock(this.watchers.SyncRoot) {
 		try {
-		  // Only this path is lowered before the key is built; the duplicate check compares full
-		  // names without regard to case, so mixed-case calls still match.
-		  FileInfo fileInfo = GetFileInfo(fileName.ToLower());
+		  // The duplicate check compares full names without regard to case, so mixed-case calls
+		  // still match.
+		  FileInfo fileInfo = GetFileInfo(fileName);
 		  foreach(FileInfo f in this.watchers.Keys) {
 			// A file already watched is left as it is, so each path has at most one watcher.
 			if(IsFileExists(fileInfo, f)) return;
