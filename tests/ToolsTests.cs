@@ -608,6 +608,29 @@ namespace QueryBuilder.Tests
 			});
 			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "Queries", "Mine", "SelectAll.snippet")));
 		}
+
+		// J11: a quick click that ends an open label edit reaches the tree with its release handled
+		// first (no button down at the press); F2 then edits the clicked node, not the one before.
+		[Fact]
+		public void F2EditsTheTemplateNodeClickedLast()
+		{
+			app.Invoke(() =>
+			{
+				ServiceManager.Commands.InvokeCommand("CodeTemplates", "CodeTemplates", null);
+				HierarchyControl tree = Find<HierarchyControl>(ServiceManager.Windows.FindToolWindow(ConfigRes.CodeTemplatesWindowId).HostedControl);
+				TreeNode queries = tree.GetFirstNode();
+				queries.Expand();
+				tree.SelectedNode = queries;
+				TreeNode template = queries.Nodes[0];
+				typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree,
+					new object[] { new MouseEventArgs(MouseButtons.Left, 1, template.Bounds.X + 2, template.Bounds.Y + 2, 0) });
+				typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree,
+					new object[] { new KeyEventArgs(Keys.F2) });
+				INode edited = tree.EditNode;
+				tree.SelectedNode.EndEdit(true);
+				Assert.Same(template.Tag, edited);
+			});
+		}
 		#endregion
 	}
 }

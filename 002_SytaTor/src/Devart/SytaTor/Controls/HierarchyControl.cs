@@ -770,6 +770,10 @@ namespace Devart.SytaTor.Controls
 			// when the drag begins).
 			mouseDownNode = GetNodeAt(e.Location);
 			base.OnMouseDown(e);
+			// A quick click that ends an open label edit has its release handled before the press (no
+			// button is down here); the tree selects only on a release after a press, so select here.
+			if (e.Button == MouseButtons.Left && Control.MouseButtons == MouseButtons.None && mouseDownNode != null)
+				SelectedNode = mouseDownNode;
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
