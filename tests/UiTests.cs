@@ -597,6 +597,57 @@ namespace QueryBuilder.Tests
 				Close(document);
 			}
 		}
+
+		[Fact]
+		public void XmlAndSnippetFilesOpenAsXmlDocumentsWithTheXmlScheme()
+		{
+			string dir = TempDir("xml");
+			foreach (string name in new string[] { "x1.xml", "x1.snippet" })
+			{
+				string file = Path.Combine(dir, name);
+				File.WriteAllText(file, "<a/>");
+				IDocument document = app.Invoke(() =>
+				{
+					((Shell)ServiceManager.Shell).OpenFile(file);
+					return ServiceManager.Documents.ActiveDocument;
+				});
+				try
+				{
+					Assert.IsType<XmlTextDocument>(document);
+					Assert.IsType<XmlSchemeLexerHost>(Editor(document));
+				}
+				finally
+				{
+					Close(document);
+				}
+			}
+		}
+
+		[Fact]
+		public void DocumentInAFolderWithCapitalsChangedOutsideIsReloaded()
+		{
+			string file = Path.Combine(TempDir("Watched"), "Outside.sql");
+			File.WriteAllText(file, "select 1");
+			IDocument document = app.Invoke(() =>
+			{
+				((Shell)ServiceManager.Shell).OpenFile(file);
+				return ServiceManager.Documents.ActiveDocument;
+			});
+			try
+			{
+				File.WriteAllText(file, "select 2");
+				for (int i = 0; i < 100 && app.Invoke(() => Editor(document).Text) != "select 2"; i++)
+				{
+					Thread.Sleep(100);
+					app.DoEvents();
+				}
+				Assert.Equal("select 2", app.Invoke(() => Editor(document).Text));
+			}
+			finally
+			{
+				Close(document);
+			}
+		}
 		#endregion
 	}
 }
