@@ -62,6 +62,8 @@ internal class ExplorerControl : ToolWindowControl, IClipboardUser {
       // there subscribes a real handler.
       nodeChanged = new NodeEventHandler(OnNodeChanged);
       IDataConnectionService currentSupports = ServiceManager.Connections;
+      // Deleting the current connection changes it without a selection change.
+      currentSupports.CurrentConnectionChanged += delegate { SetWindowFullCaption(); };
       hierarchyControl.AddHierarchy(currentSupports);
       if(currentSupports.CurrentConnection != null)
         hierarchyControl.SelectNode(currentSupports.CurrentConnection, true);
