@@ -380,10 +380,12 @@ namespace QueryBuilder.Tests
 		{
 			WithSqlDocument((document, view) =>
 			{
-				Execute(document, view, "SELECT * FROM data_no_such_table");
+				Execute(document, view, "SELECT 7 AS n; SELECT * FROM data_no_such_table");
 				IError error = ErrorOf(document);
 				Assert.Contains("data_no_such_table' doesn't exist", error.Description);
 				Assert.Equal(ErrorCategory.Error, error.Category);
+				// The rows read before the failure are shown.
+				Assert.Equal(1, Shown(view).Rows.Count);
 			});
 		}
 
@@ -748,6 +750,21 @@ namespace QueryBuilder.Tests
 				Assert.False(options.IncludeData);
 			});
 			Sql("DROP TABLE data_sel2");
+		}
+
+		// J12/J14: the Error List entry of a failing statement carries its line and column, and
+		// going to it puts the caret there; the run stops at the first failure (the second line).
+		[Fact]
+		public void FailingStatementIsPlacedInTheErrorList()
+		{
+			WithSqlDocument((document, view) =>
+			{
+				Execute(document, view, "SELECT 1;\n  SELEKT 2;\nSELECT 3;\n SELEKT 4;");
+				IError error = ErrorOf(document);
+				Assert.Equal(new[] { 2, 3 }, new[] { error.Line, error.Column });
+				app.Invoke(() => ((ErrorListService)ServiceManager.ErrorList).NavigateToError(error));
+				Assert.Equal(new System.Drawing.Point(2, 1), app.Invoke(() => ((ITextEditor)document.Views["Text"].Control).CaretPosition));
+			});
 		}
 	}
 }

@@ -23,6 +23,9 @@ namespace Devart.SytaTor
 		private DataViewControl dataView;
 		private SqlOutlineControl outline;
 		private CommandTargetHelper commands = new CommandTargetHelper();
+		// The text of the last run and where its SQL starts in it, for the places of its errors.
+		private string runText;
+		private int runStart;
 
 		public SqlDocument(string fileName, IHierarchy hierarchy, INode item)
 			: base(fileName, hierarchy, item)
@@ -156,7 +159,9 @@ namespace Devart.SytaTor
 
 		private void OnExecute(ICommand command, ref CommandStatus status, object instance)
 		{
-			string sql = command.Name == "ExecuteCurrent" ? GetCurrentStatement() : Editor.Text;
+			runText = Editor.Text;
+			runStart = 0;
+			string sql = command.Name == "ExecuteCurrent" ? GetCurrentStatement() : runText;
 			if (sql.Trim().Length == 0)
 				return;
 			ServiceManager.ErrorList.RemoveErrors(this);
@@ -170,7 +175,7 @@ namespace Devart.SytaTor
 		}
 
 		/// <summary>
-		/// The text between the semicolons around the caret.
+		/// The text between the semicolons around the caret; its start is kept in runStart.
 		/// </summary>
 		private string GetCurrentStatement()
 		{
@@ -182,6 +187,7 @@ namespace Devart.SytaTor
 			offset = Math.Min(offset + caret.X, text.Length);
 			int start = offset > 0 ? text.LastIndexOf(';', offset - 1) + 1 : 0;
 			int end = text.IndexOf(';', offset);
+			runStart = start;
 			return text.Substring(start, (end < 0 ? text.Length : end) - start);
 		}
 
@@ -189,7 +195,9 @@ namespace Devart.SytaTor
 		{
 			if (e.Exception is OperationAbortedException)
 				return;
-			ServiceManager.ErrorList.Add(new SqlError(this, e.Exception.Message));
+			// The executor gives the failing statement's offset in the SQL it ran.
+			object offset = e.Exception.Data["Offset"];
+			ServiceManager.ErrorList.Add(new SqlError(this, e.Exception.Message, offset == null ? null : runText.Substring(0, runStart + (int)offset)));
 			ServiceManager.ErrorList.Window.ShowNoActivate();
 		}
 		#endregion
@@ -201,6 +209,9 @@ namespace Devart.SytaTor
 				return;
 			Window.Activate();
 			Window.ActiveView = views["Text"];
+			if (error.Line > 0)
+				Editor.CaretPosition = new Point(error.Column - 1, error.Line - 1);
+			((Control)Editor).Focus();
 		}
 
 		public void OnRemoveError(IError error)
@@ -223,18 +234,28 @@ namespace Devart.SytaTor
 			private string description;
 			private string moniker;
 			private IErrorProvider provider;
+			private int line;
+			private int column;
 
-			public SqlError(SqlDocument document, string description)
+			/// <summary>
+			/// The error is placed (line and column from 1) at the end of textBefore, the document's
+			/// text before the failing statement; null leaves it without a place.
+			/// </summary>
+			public SqlError(SqlDocument document, string description, string textBefore)
 			{
 				this.description = description;
 				moniker = document.Moniker;
 				provider = document;
+				if (textBefore == null)
+					return;
+				line = textBefore.Split('\n').Length;
+				column = textBefore.Length - textBefore.LastIndexOf('\n');
 			}
 
 			public ErrorCategory Category { get { return ErrorCategory.Error; } }
 			public string Description { get { return description; } }
-			public int Line { get { return 0; } }
-			public int Column { get { return 0; } }
+			public int Line { get { return line; } }
+			public int Column { get { return column; } }
 			public Guid Provider { get { return Guid.Empty; } }
 
 			public string Moniker

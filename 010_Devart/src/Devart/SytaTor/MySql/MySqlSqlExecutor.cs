@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text.RegularExpressions;
 using System.Threading;
 using MySqlConnector;
 
@@ -17,6 +18,9 @@ namespace Devart.SytaTor.MySql
 		private volatile bool cancelled;
 		private MySqlCommand command;
 		private System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
+		// A statement ends at a semicolon outside quotes, comments and BEGIN ... END (up to the last
+		// END); a match that holds several statements still runs, as a batch.
+		private static readonly Regex Statements = new Regex(@"(?:'(?:[^'\\]|\\.)*'|""(?:[^""\\]|\\.)*""|`[^`]*`|(?:--|#)[^\n]*|/\*[\s\S]*?\*/|\bBEGIN\b[\s\S]*\bEND\b|[^;])+", RegexOptions.IgnoreCase);
 
 		#region Properties
 		public string Name { get; set; } = string.Empty;
@@ -106,17 +110,40 @@ namespace Devart.SytaTor.MySql
 			RaiseOnUIThread(new Action<MySqlDataSet, Exception>(Finish), dataSet, error);
 		}
 
+		/// <summary>
+		/// Runs the statements one by one, so that a failure names its statement: the exception
+		/// gets the statement's offset in the SQL text as Data["Offset"].
+		/// </summary>
 		private void ReadResults(MySqlConnection connection, MySqlDataSet dataSet)
 		{
-			using (command = new MySqlCommand(sql, connection))
+			foreach (Match statement in Statements.Matches(sql))
+			{
+				string text = statement.Value.Trim();
+				if (cancelled)
+					break;
+				if (text.Length == 0)
+					continue;
+				try
+				{
+					ReadResults(connection, dataSet, text);
+				}
+				catch (Exception ex)
+				{
+					ex.Data["Offset"] = statement.Index + statement.Value.Length - statement.Value.TrimStart().Length;
+					throw;
+				}
+			}
+		}
+
+		private void ReadResults(MySqlConnection connection, MySqlDataSet dataSet, string text)
+		{
+			using (command = new MySqlCommand(text, connection))
 			using (MySqlDataReader reader = command.ExecuteReader())
 			{
-				string[] statements = GetQueryTexts();
 				do
 				{
 					if (reader.FieldCount == 0)
 						continue;
-					string text = statements.Length > dataSet.Tables.Count ? statements[dataSet.Tables.Count] : sql;
 					MySqlDataTable table = new MySqlDataTable("Table" + (dataSet.Tables.Count + 1), text, ConnectionSupport);
 					DataTable schema = reader.GetSchemaTable();
 					foreach (DataRow column in schema.Rows)
@@ -154,18 +181,6 @@ namespace Devart.SytaTor.MySql
 			command = null;
 		}
 
-		private string[] GetQueryTexts()
-		{
-			System.Collections.Generic.List<string> texts = new System.Collections.Generic.List<string>();
-			foreach (string statement in sql.Split(';'))
-			{
-				string text = statement.Trim();
-				if (System.Text.RegularExpressions.Regex.IsMatch(text, @"^(\(|(select|show|describe|desc|explain|with|call|values|table|help|check|analyze|optimize)\b)", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
-					texts.Add(text);
-			}
-			return texts.ToArray();
-		}
-
 		private void Finish(MySqlDataSet dataSet, Exception error)
 		{
 			isDone = true;
@@ -177,6 +192,9 @@ namespace Devart.SytaTor.MySql
 				messages.Add(error.Message);
 			foreach (string message in messages)
 				ServiceManager.Output.OutputString("General", message);
+			// Results read before a failure are shown too.
+			if (dataSet.Tables.Count > 0 && ShowData != null)
+				ShowData(this, new ShowDataEventArgs(dataSet));
 			if (error != null)
 			{
 				if (Failed != null)
@@ -186,8 +204,6 @@ namespace Devart.SytaTor.MySql
 					ServiceManager.HandleException(this, error);
 				return;
 			}
-			if (dataSet.Tables.Count > 0 && ShowData != null)
-				ShowData(this, new ShowDataEventArgs(dataSet));
 			if (Done != null)
 				Done(this, new AsyncOperationEventArgs(this));
 		}
