@@ -228,5 +228,38 @@ namespace QueryBuilder.Tests
 				File.Delete(existing);
 			}
 		}
+
+		// J23: Help > Feedback hands the feedback address to the system's opener (xdg-open on Unix).
+		[Fact]
+		public void FeedbackGoesToTheOpener()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "core_opener_" + Guid.NewGuid().ToString("N"));
+			string record = Path.Combine(dir, "arg");
+			string path = Environment.GetEnvironmentVariable("PATH");
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + record + ".tmp && mv " + record + ".tmp " + record + "\n");
+			try
+			{
+				System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(dir, "xdg-open")).WaitForExit();
+				Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+				app.Invoke(() => ServiceManager.Commands.InvokeCommand("Feedback", "QueryBuilder", null));
+				for (int i = 0; i < 50 && !File.Exists(record); i++)
+					System.Threading.Thread.Sleep(100);
+				Assert.Empty(app.Errors);
+				Assert.Equal(ServiceManager.Shell.ProductInfo.Feedback, File.ReadAllText(record).Trim());
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("PATH", path);
+				Directory.Delete(dir, true);
+			}
+		}
+
+		// J12: message boxes carry the product's title.
+		[Fact]
+		public void MessageBoxesCarryTheProductTitle()
+		{
+			Assert.Equal(ServiceManager.Shell.ProductInfo.ProductName, app.Invoke(() => new MessageService().DefaultCaption));
+		}
 	}
 }

@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using Devart.SytaTor;
@@ -900,10 +899,7 @@ internal class ActionListBox:ListBox
 			// The prefix test is case-insensitive. Replace then removes only the lowercase prefix.
 			if (action.ToLower().IndexOf("mailto:") == 0)
 			{
-				Process process = new Process();
-				process.StartInfo.FileName = action;
-				process.StartInfo.UseShellExecute = true;
-				process.Start();
+				Devart.SytaTor.Utils.MiscUtils.ShellOpen(action);
 			}
 			else if (action.ToLower().IndexOf("helpkeyword:") == 0)
 			{

@@ -5,7 +5,6 @@ using JallaRel.Data;
 using System.Data;
 using System.ComponentModel;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Data.Common;
 using System.Globalization;
 
@@ -722,12 +721,9 @@ namespace Devart.SytaTor.Wizards
 
         private static void OpenResult(string fileName)
         {
-            Process process = new Process();
-            process.StartInfo.FileName = fileName;
-
             try
             {
-                process.Start();
+                MiscUtils.ShellOpen(fileName);
             }
             catch (Win32Exception e)
             {

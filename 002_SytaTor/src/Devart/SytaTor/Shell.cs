@@ -53,6 +53,8 @@ namespace Devart.SytaTor
 		protected Shell(IProductInfo productInfo)
 		{
 			this.productInfo = productInfo;
+			// The caption of the message boxes and error forms.
+			Application.SafeTopLevelCaptionFormat = productInfo.ProductName;
 		}
 
 		#region Properties

@@ -26,7 +26,7 @@ namespace Devart.SytaTor.Common
         {
             MapiRecipient recipient = (MapiRecipient)Marshal.PtrToStructure(message.lpRecips, typeof(MapiRecipient));
             string address = recipient.address.StartsWith("SMTP:") ? recipient.address.Substring(5) : recipient.address;
-            System.Diagnostics.Process.Start("mailto:" + address + "?subject=" + Uri.EscapeDataString(message.lpszSubject ?? "")
+            MiscUtils.ShellOpen("mailto:" + address + "?subject=" + Uri.EscapeDataString(message.lpszSubject ?? "")
                 + "&body=" + Uri.EscapeDataString(message.lpszNoteText ?? ""));
             return 0;
         }

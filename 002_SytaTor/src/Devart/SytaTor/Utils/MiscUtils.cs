@@ -212,12 +212,24 @@ namespace Devart.SytaTor.Utils
 				return;
 			try
 			{
-				Process.Start(url);
+				ShellOpen(url);
 			}
 			catch (Exception e)
 			{
 				ServiceManager.HandleException(null, new DbToolsException(e.Message, e));
 			}
+		}
+
+		/// <summary>
+		/// Hands the address or file to the opener of the system: xdg-open on Unix, the shell on
+		/// Windows.
+		/// </summary>
+		public static void ShellOpen(string target)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				Process.Start(new ProcessStartInfo("xdg-open", "\"" + target + "\"") { UseShellExecute = false });
+			else
+				Process.Start(target);
 		}
 
 		/// <summary>
