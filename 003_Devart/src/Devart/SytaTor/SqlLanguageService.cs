@@ -170,10 +170,23 @@ namespace Devart.SytaTor
 		}
 
 		/// <summary>
-		/// A statement typed in the editor is kept as it is.
+		/// Formats the statement from the position up to the caret (or its first ';') as FormatText
+		/// does, in one undo step; the line break and indent before the caret stay.
 		/// </summary>
 		public void FormatStatement(ITextEditor editor, Point position)
 		{
+			Point caret = editor.CaretPosition;
+			if (caret.Y < position.Y || caret.Y == position.Y && caret.X <= position.X)
+				return;
+			string text = editor.GetText(Rectangle.FromLTRB(position.X, position.Y, caret.X, caret.Y));
+			int semicolon = text.IndexOf(';');
+			string statement = (semicolon < 0 ? text : text.Substring(0, semicolon + 1)).TrimEnd();
+			string formatted = FormatText(statement);
+			if (formatted == statement)
+				return;
+			string[] lines = statement.Split('\n');
+			editor.ReplaceText(position, new Point((lines.Length == 1 ? position.X : 0) + lines[lines.Length - 1].Length, position.Y + lines.Length - 1), formatted);
+			editor.CaretPosition = new Point(caret.X, caret.Y + formatted.Split('\n').Length - lines.Length);
 		}
 	}
 }
