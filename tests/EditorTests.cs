@@ -392,5 +392,22 @@ namespace QueryBuilder.Tests
 			Assert.Equal("SELECT a, 'from x'" + Environment.NewLine + "FROM t" + Environment.NewLine + "LEFT JOIN u" + Environment.NewLine + "ORDER BY a",
 				formatter.FormatText("select a, 'from x' from t left  join u order   by a"));
 		}
+
+		[Fact]
+		public void EnterInATemplateFormatsItAndTabAfterItInsertsATab()
+		{
+			string file = WriteSnippet(TempDir("snippet_tab"), "Select", "ssf", "select * from $table$$end$");
+			WithSqlEditor(string.Empty, editor =>
+			{
+				editor.InsertCodeSnippet(new CodeTemplate(file));
+				editor.EditorContext.Selection.SelectedText = "t1";
+				editor.EditorContext.ProcessKey(Keys.Enter);
+				editor.EditorContext.Selection.SelectedText = "zzq";
+				editor.EditorContext.ProcessKey(Keys.Tab);
+				editor.EditorContext.ProcessKey(Keys.Enter);
+				editor.EditorContext.ProcessKey(Keys.Tab);
+				Assert.Equal(string.Join(Environment.NewLine, "SELECT *", "FROM t1", "zzq\t", "\t"), editor.Text);
+			});
+		}
 	}
 }

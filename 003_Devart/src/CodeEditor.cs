@@ -114,6 +114,7 @@ internal class CodeEditor : SyntaxEdit, ITextSearchProvider, ISearchable, ITarge
 			return;
 		Font = new Font(text.FontName, text.FontSize);
 		Lines.TabSize = text.TabSize;
+		Lines.UseSpaces = !text.KeepTabs;
 		WordWrap = text.WordWrap;
 		WhiteSpaceVisible = text.ShowWhiteSpaces;
 		Gutter.Options = text.ShowLineNumbers ? Gutter.Options | GutterOptions.LineNumbers : Gutter.Options & ~GutterOptions.LineNumbers;

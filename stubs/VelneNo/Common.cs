@@ -49,7 +49,9 @@ namespace VelneNo.Common
 
 		protected virtual bool UpdatePosition(IRange range, int x, int y, int deltaX, int deltaY)
 		{
-			Point start = Shift(range.StartPoint, x, y, deltaX, deltaY);
+			// Text inserted at a range's start joins the range, so a range typed over keeps the new text.
+			bool inserted = deltaY > 0 || (deltaY == 0 && deltaX > 0);
+			Point start = inserted && range.StartPoint == new Point(x, y) ? range.StartPoint : Shift(range.StartPoint, x, y, deltaX, deltaY);
 			Point end = Shift(range.EndPoint, x, y, deltaX, deltaY);
 			bool changed = start != range.StartPoint || end != range.EndPoint;
 			range.StartPoint = start;

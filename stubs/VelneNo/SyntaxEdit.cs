@@ -911,7 +911,7 @@ namespace VelneNo.Editor
 					else if (!selection.IsEmpty && selection.Start.Y != selection.End.Y)
 						selection.Indent();
 					else
-						InsertTyped("\t", UpdateReason.Insert);
+						InsertTyped(Lines.UseSpaces ? new string(' ', Lines.TabSize - Lines.TabPosToPos(Lines[position.Y], position.X) % Lines.TabSize) : "\t", UpdateReason.Insert);
 					return true;
 				case Keys.Escape:
 					if (codeCompletionBox != null && codeCompletionBox.Visible)
@@ -1016,6 +1016,8 @@ namespace VelneNo.Editor
 			string line = Lines[position.Y];
 			string indent = line.Substring(0, Math.Min(FirstNonBlank(position.Y), position.X));
 			InsertTyped(Lines.LineTerminator + indent, UpdateReason.Break);
+			// Enter ends the snippet mode.
+			((TextSource)source).UnhighlightCodeSnippets();
 			return true;
 		}
 

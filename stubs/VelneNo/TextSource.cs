@@ -132,6 +132,8 @@ namespace VelneNo.Syntax
 			set { tabSize = Math.Max(1, value); }
 		}
 
+		public bool UseSpaces { get; set; }
+
 		public string Text
 		{
 			get { return string.Join(LineTerminator, (string[])new ArrayList(this).ToArray(typeof(string))); }
