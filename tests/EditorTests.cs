@@ -409,5 +409,20 @@ namespace QueryBuilder.Tests
 				Assert.Equal(string.Join(Environment.NewLine, "SELECT *", "FROM t1", "zzq\t", "\t"), editor.Text);
 			});
 		}
+
+		[Fact]
+		public void ReplaceInFilesListsTheLineOfEachMatch()
+		{
+			string dir = TempDir("replace_lines");
+			File.WriteAllText(Path.Combine(dir, "a.sql"), "select x" + Environment.NewLine + "from x");
+			System.Collections.Specialized.StringCollection dirs = new System.Collections.Specialized.StringCollection();
+			dirs.Add(dir);
+			app.Invoke(() =>
+			{
+				List<ISearchResult> results = new List<ISearchResult>();
+				((ISearchable)new FileSearchProvider(dirs, "*.sql", false).GetSearchTarget()).ReplaceAll("x", "y", TextSearchOptions.None, null, results);
+				Assert.Equal(new[] { "select x", "from x" }, results.ConvertAll(r => r.MatchTextLine));
+			});
+		}
 	}
 }

@@ -226,8 +226,10 @@ namespace Devart.SytaTor
 					opened = FindEditorTarget(path, true);
 					return opened != null ? opened.ReplaceAll(replaceWhat, replaceWith, options, expression, results) : 0;
 				}
-				foreach (Match match in matches)
-					AddResult(new SearchResult(match.Index, match.Index + match.Length), text, results);
+				List<ISearchResult> entries = new List<ISearchResult>();
+				new FindReplaceUtils(replaceWhat, text, options & ~TextSearchOptions.SearchReverse, expression).GetAllEntries(entries);
+				foreach (SearchResult result in entries)
+					AddResult(result, text, results);
 				Encoding encoding;
 				using (StreamReader reader = new StreamReader(path, Encoding.Default, true))
 				{
