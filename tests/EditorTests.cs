@@ -392,5 +392,37 @@ namespace QueryBuilder.Tests
 			Assert.Equal("SELECT a, 'from x'" + Environment.NewLine + "FROM t" + Environment.NewLine + "LEFT JOIN u" + Environment.NewLine + "ORDER BY a",
 				formatter.FormatText("select a, 'from x' from t left  join u order   by a"));
 		}
+
+		[Fact]
+		public void EnterInATemplateFormatsItAndTabAfterItInsertsATab()
+		{
+			string file = WriteSnippet(TempDir("snippet_tab"), "Select", "ssf", "select * from $table$$end$");
+			WithSqlEditor(string.Empty, editor =>
+			{
+				editor.InsertCodeSnippet(new CodeTemplate(file));
+				editor.EditorContext.Selection.SelectedText = "t1";
+				editor.EditorContext.ProcessKey(Keys.Enter);
+				editor.EditorContext.Selection.SelectedText = "zzq";
+				editor.EditorContext.ProcessKey(Keys.Tab);
+				editor.EditorContext.ProcessKey(Keys.Enter);
+				editor.EditorContext.ProcessKey(Keys.Tab);
+				Assert.Equal(string.Join(Environment.NewLine, "SELECT *", "FROM t1", "zzq\t", "\t"), editor.Text);
+			});
+		}
+
+		[Fact]
+		public void ReplaceInFilesListsTheLineOfEachMatch()
+		{
+			string dir = TempDir("replace_lines");
+			File.WriteAllText(Path.Combine(dir, "a.sql"), "select x" + Environment.NewLine + "from x");
+			System.Collections.Specialized.StringCollection dirs = new System.Collections.Specialized.StringCollection();
+			dirs.Add(dir);
+			app.Invoke(() =>
+			{
+				List<ISearchResult> results = new List<ISearchResult>();
+				((ISearchable)new FileSearchProvider(dirs, "*.sql", false).GetSearchTarget()).ReplaceAll("x", "y", TextSearchOptions.None, null, results);
+				Assert.Equal(new[] { "select x", "from x" }, results.ConvertAll(r => r.MatchTextLine));
+			});
+		}
 	}
 }
