@@ -192,7 +192,7 @@ internal static class WildcardRegex
 		// search by throwing.
 		if (currentGroupDelta != 0 || builder.Length <= 0 || groupCount > MaxGroupCount)
 		{
-			ServiceManager.Messages.ShowError(null, ErrorsRes.InvalidRegex);
+			ServiceManager.Messages.ShowError(null, ErrorsRes.InvalidRegex, searchText);
 			throw new OperationAbortedException();
 		}
 
