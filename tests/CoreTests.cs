@@ -58,7 +58,7 @@ namespace QueryBuilder.Tests
 				{
 					Assert.Equal("Shell", key.GetValue(null));
 					Assert.Equal(17, key.GetValue("LoadBehavior"));
-					Assert.Equal(AppDomain.CurrentDomain.BaseDirectory + "x\\y \"q\"", key.GetValue("Path"));
+					Assert.Equal(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/x\\y \"q\"", key.GetValue("Path"));
 				}
 			}
 			finally

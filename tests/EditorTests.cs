@@ -399,6 +399,9 @@ namespace QueryBuilder.Tests
 			string file = WriteSnippet(TempDir("snippet_tab"), "Select", "ssf", "select * from $table$$end$");
 			WithSqlEditor(string.Empty, editor =>
 			{
+				// The formatter comes with the language service of the document's connection.
+				((IConnectable)ServiceManager.Documents.ActiveDocument).ConnectionSupport = (IDataConnectionSupport)ServiceManager.Providers
+					.FindProviderByGuid(Devart.SytaTor.MySql.MySqlModule.ProviderId).CreateObject("DataConnectionSupport");
 				editor.InsertCodeSnippet(new CodeTemplate(file));
 				editor.EditorContext.Selection.SelectedText = "t1";
 				editor.EditorContext.ProcessKey(Keys.Enter);

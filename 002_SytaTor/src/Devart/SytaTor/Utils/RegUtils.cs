@@ -115,7 +115,7 @@ namespace Devart.SytaTor.Utils
 		/// <summary>
 		/// Writes the keys of a .reg-style text into HKLM under the root: "[relative key]" lines,
 		/// then @="default", "name"="text" or "name"=dword:hex lines; %AppDir% in a text is the
-		/// program's folder.
+		/// program's folder, ending in a separator.
 		/// </summary>
 		public static void ImportSetupData(Stream data, string root)
 		{
@@ -140,7 +140,7 @@ namespace Devart.SytaTor.Utils
 						if (value.StartsWith("dword:"))
 							key.SetValue(name, Convert.ToInt32(value.Substring(6), 16));
 						else
-							key.SetValue(name, Regex.Replace(value.Substring(1, value.Length - 2), @"\\(.)", "$1").Replace("%AppDir%", AppDomain.CurrentDomain.BaseDirectory));
+							key.SetValue(name, Regex.Replace(value.Substring(1, value.Length - 2), @"\\(.)", "$1").Replace("%AppDir%", AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar));
 					}
 				}
 			}
