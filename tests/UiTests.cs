@@ -549,7 +549,8 @@ namespace QueryBuilder.Tests
 		[Fact]
 		public void DocumentChangedOutsideIsReloadedAfterAsking()
 		{
-			string file = Path.Combine(TempDir("reload"), "outside.sql");
+			// A folder with capitals: the watcher takes the path as it is.
+			string file = Path.Combine(TempDir("Watched"), "Outside.sql");
 			File.WriteAllText(file, "select 1");
 			IDocument document = app.Invoke(() =>
 			{
@@ -623,31 +624,6 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		[Fact]
-		public void DocumentInAFolderWithCapitalsChangedOutsideIsReloaded()
-		{
-			string file = Path.Combine(TempDir("Watched"), "Outside.sql");
-			File.WriteAllText(file, "select 1");
-			IDocument document = app.Invoke(() =>
-			{
-				((Shell)ServiceManager.Shell).OpenFile(file);
-				return ServiceManager.Documents.ActiveDocument;
-			});
-			try
-			{
-				File.WriteAllText(file, "select 2");
-				for (int i = 0; i < 100 && app.Invoke(() => Editor(document).Text) != "select 2"; i++)
-				{
-					Thread.Sleep(100);
-					app.DoEvents();
-				}
-				Assert.Equal("select 2", app.Invoke(() => Editor(document).Text));
-			}
-			finally
-			{
-				Close(document);
-			}
-		}
 		#endregion
 	}
 }
