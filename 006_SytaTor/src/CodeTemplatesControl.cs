@@ -213,7 +213,7 @@ sealed class CodeTemplatesControl : ToolWindowControl {
     private void ShowPreview() {
         showPreview = true;
         splitter.Visible = true;
-        previewControl.Dock = DockStyle.Bottom;
+        previewControl.Visible = true;
         // Inverse of the stored ratio: position = height * (ratio + 1) / 65536 minus half the
         // splitter height. With height 400, splitter 4 and ratio 21845: (400 * 21846 - 131072) >>
         // 16 = 131 pixels.
@@ -229,7 +229,7 @@ sealed class CodeTemplatesControl : ToolWindowControl {
         // 1/65536. Computed before the splitter is zeroed so the next ShowPreview restores the
         // same size.
         previewRatio = ((splitter.SplitPosition << 1) + splitter.Height << 15) / pnArea.Height;
-        previewControl.Dock = DockStyle.None;
+        previewControl.Visible = false;
         splitter.Visible = false;
         splitter.SplitPosition = 0;
         btPreview.Down = false;
