@@ -632,6 +632,33 @@ namespace QueryBuilder.Tests
 				Assert.Same(template.Tag, edited);
 			});
 		}
+
+		// J11: a folder renamed to a name with a separator or to nothing is refused with the
+		// program's message for folder names, and the folder stays as it is on disk.
+		[Fact]
+		public void FolderRenameRefusesAnInvalidName()
+		{
+			app.Invoke(() =>
+			{
+				ServiceManager.Commands.InvokeCommand("CodeTemplates", "CodeTemplates", null);
+				HierarchyControl tree = Find<HierarchyControl>(ServiceManager.Windows.FindToolWindow(ConfigRes.CodeTemplatesWindowId).HostedControl);
+				TreeNode queries = tree.GetFirstNode();
+				string path = ((IFileSystemObject)queries.Tag).Path;
+				int errors = app.Errors.Count;
+				foreach (string name in new[] { "x/y", "" })
+				{
+					queries.BeginEdit();
+					Find<TextBox>(tree).Text = name;
+					queries.EndEdit(false);
+				}
+				Assert.Equal(errors + 2, app.Errors.Count);
+				string message = string.Format(ErrorsRes.InvalidFolderName, FileUtils.GetInvalidCharsString(false));
+				Assert.All(app.Errors.GetRange(errors, 2), e => Assert.Equal(message, e.Message));
+				Assert.Equal(path, ((IFileSystemObject)queries.Tag).Path);
+				Assert.True(System.IO.Directory.Exists(path));
+				app.Errors.RemoveRange(errors, 2);
+			});
+		}
 		#endregion
 	}
 }

@@ -154,6 +154,7 @@ namespace Devart.SytaTor.Interfaces
 		{
 			if (text == Name)
 				return;
+			FileUtils.IsDirectoryNameValid(text, true, string.Format(ErrorsRes.InvalidFolderName, FileUtils.GetInvalidCharsString(false)));
 			string newPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Path), text);
 			Directory.Move(Path, newPath);
 			Path = newPath;
