@@ -10,6 +10,7 @@ namespace Devart.SytaTor.Interfaces
 	/// <summary>
 	/// Node for a folder on disk; the list holds its child nodes, folders before files.
 	/// </summary>
+	[TypeConverter(typeof(FolderItem.FolderConverter))]
 	public abstract class FolderItem : ArrayList, INode, IFileSystemObject
 	{
 		private const int FolderIconId = 128;
@@ -230,6 +231,26 @@ namespace Devart.SytaTor.Interfaces
 		public override string ToString()
 		{
 			return Name;
+		}
+
+		/// <summary>
+		/// Gives the Properties window the folder's own properties, not those of the list it is.
+		/// </summary>
+		private sealed class FolderConverter : CollectionConverter
+		{
+			public override bool GetPropertiesSupported(ITypeDescriptorContext context)
+			{
+				return true;
+			}
+
+			public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
+			{
+				PropertyDescriptorCollection properties = new PropertyDescriptorCollection(null);
+				foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(value, attributes))
+					if (property.ComponentType != typeof(ArrayList))
+						properties.Add(property);
+				return properties;
+			}
 		}
 	}
 }
