@@ -1274,7 +1274,10 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 		// FileOk needs this document to exclude it from the in-use check; it is cleared once the
 		// dialog closes.
 		_savingDocument = document;
+		// Mono (without a window manager) gives the focus back to no control when the dialog closes.
+		IntPtr focused = JallaRel.Common.UnsafeNativeMethods.GetFocus();
 		DialogResult res  = dialog.ShowDialog(ServiceManager.MainWindow);
+		JallaRel.Common.UnsafeNativeMethods.SetFocus(focused);
 		_savingDocument = null;
 		_savedDocumentExtensions.Clear();
 		_savedDocumentExtensions = null;

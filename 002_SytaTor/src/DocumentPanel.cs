@@ -20,6 +20,8 @@ internal sealed class DocumentPanel : Panel
 		Dock = DockStyle.Fill;
 		viewTabs.Dock = DockStyle.Fill;
 		viewTabs.Alignment = TabAlignment.Bottom;
+		// Not a tab stop, so activating the window selects the view's control rather than the tabs.
+		viewTabs.TabStop = false;
 		viewTabs.SelectedIndexChanged += new EventHandler(OnSelectedIndexChanged);
 		Controls.Add(viewTabs);
 	}
