@@ -30,6 +30,9 @@ namespace Devart.SytaTor
 
 		public void ShowResults(Dictionary<string, IList<ISearchResult>> results, string header)
 		{
+			// Opening the pane (null results) shows the last results as they are.
+			if (results == null)
+				return;
 			lbResults.BeginUpdate();
 			try
 			{
