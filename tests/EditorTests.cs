@@ -418,14 +418,19 @@ namespace QueryBuilder.Tests
 		{
 			string dir = TempDir("replace_lines");
 			File.WriteAllText(Path.Combine(dir, "a.sql"), "select x" + Environment.NewLine + "from x");
+			// A file without a byte order mark is written back without one.
+			File.WriteAllBytes(Path.Combine(dir, "b.txt"), new[] { (byte)'x' });
 			System.Collections.Specialized.StringCollection dirs = new System.Collections.Specialized.StringCollection();
 			dirs.Add(dir);
 			app.Invoke(() =>
 			{
 				List<ISearchResult> results = new List<ISearchResult>();
-				((ISearchable)new FileSearchProvider(dirs, "*.sql", false).GetSearchTarget()).ReplaceAll("x", "y", TextSearchOptions.None, null, results);
+				FileSearchProvider provider = new FileSearchProvider(dirs, "*.sql;*.txt", false);
+				((ISearchable)provider.GetSearchTarget()).ReplaceAll("x", "y", TextSearchOptions.None, null, results);
 				Assert.Equal(new[] { "select x", "from x" }, results.ConvertAll(r => r.MatchTextLine));
+				((ISearchable)provider.GetNextTarget()).ReplaceAll("x", "y", TextSearchOptions.None, null, new List<ISearchResult>());
 			});
+			Assert.Equal(new[] { (byte)'y' }, File.ReadAllBytes(Path.Combine(dir, "b.txt")));
 		}
 	}
 }

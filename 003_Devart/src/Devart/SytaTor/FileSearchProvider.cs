@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -236,6 +237,10 @@ namespace Devart.SytaTor
 					reader.ReadToEnd();
 					encoding = reader.CurrentEncoding;
 				}
+				// Mono's default encoding writes a byte order mark; a file without one is kept without.
+				byte[] preamble = encoding.GetPreamble();
+				if (!File.ReadAllBytes(path).Take(preamble.Length).SequenceEqual(preamble))
+					encoding = new UTF8Encoding(false);
 				File.WriteAllText(path, regex.Replace(text, expression != null ? replaceWith : replaceWith.Replace("$", "$$")), encoding);
 				return matches.Count;
 			}
