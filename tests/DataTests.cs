@@ -756,6 +756,13 @@ namespace QueryBuilder.Tests
 				Assert.Equal(new[] { 2, 3 }, new[] { error.Line, error.Column });
 				app.Invoke(() => ((ErrorListService)ServiceManager.ErrorList).NavigateToError(error));
 				Assert.Equal(new System.Drawing.Point(2, 1), app.Invoke(() => ((ITextEditor)document.Views["Text"].Control).CaretPosition));
+
+				// A BEGIN ... END block ends at its own END: the statement after it fails on its own line.
+				Sql("DROP PROCEDURE IF EXISTS data_proc_a");
+				Execute(document, view, "create procedure data_proc_a() begin select 1; end;\nselekt 2;\ncreate procedure data_proc_b() begin select 2; end;");
+				error = ErrorOf(document);
+				Assert.Equal(new[] { 2, 1 }, new[] { error.Line, error.Column });
+				Sql("DROP PROCEDURE data_proc_a");
 			});
 		}
 	}

@@ -18,9 +18,9 @@ namespace Devart.SytaTor.MySql
 		private volatile bool cancelled;
 		private MySqlCommand command;
 		private System.Collections.Generic.List<string> messages = new System.Collections.Generic.List<string>();
-		// A statement ends at a semicolon outside quotes, comments and BEGIN ... END (up to the last
-		// END); a match that holds several statements still runs, as a batch.
-		private static readonly Regex Statements = new Regex(@"(?:'(?:[^'\\]|\\.)*'|""(?:[^""\\]|\\.)*""|`[^`]*`|(?:--|#)[^\n]*|/\*[\s\S]*?\*/|\bBEGIN\b[\s\S]*\bEND\b|[^;])+", RegexOptions.IgnoreCase);
+		// A statement ends at a semicolon outside quotes, comments and BEGIN ... END (up to its own
+		// END: nested BEGIN or CASE ... END stay inside, as do END IF / LOOP / WHILE / REPEAT).
+		private static readonly Regex Statements = new Regex(@"(?:'(?:[^'\\]|\\.)*'|""(?:[^""\\]|\\.)*""|`[^`]*`|(?:--|#)[^\n]*|/\*[\s\S]*?\*/|\bBEGIN\b(?>(?:'(?:[^'\\]|\\.)*'|""(?:[^""\\]|\\.)*""|`[^`]*`|(?:--|#)[^\n]*|/\*[\s\S]*?\*/|(?<d>\bBEGIN\b|(?<!\bEND\s+)\bCASE\b)|(?<-d>\bEND\b(?!\s+(?:IF|LOOP|WHILE|REPEAT)\b))|(?!\bEND\b(?!\s+(?:IF|LOOP|WHILE|REPEAT)\b))(?:\w+|[\s\S]))*)\bEND\b|[^;])+", RegexOptions.IgnoreCase);
 
 		#region Properties
 		public string Name { get; set; } = string.Empty;
