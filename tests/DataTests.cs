@@ -765,5 +765,28 @@ namespace QueryBuilder.Tests
 				Sql("DROP PROCEDURE data_proc_a");
 			});
 		}
+
+		// J12: an error renamed with its document by Save As keeps its Error List row, so the row
+		// goes when the error is removed on the next run.
+		[Fact]
+		public void RenamedErrorLeavesTheErrorList()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "data_renamed_" + Guid.NewGuid().ToString("N") + ".sql");
+			WithSqlDocument((document, view) =>
+			{
+				Execute(document, view, "SELEKT 1");
+				DataTable rows = app.Invoke(() => (DataTable)typeof(ErrorListControl).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(((IToolWindow)ServiceManager.ErrorList.Window).HostedControl));
+				app.Invoke(() =>
+				{
+					ServiceManager.Documents.SaveDocument(document, SaveOptions.ForceSave, file);
+					// The failed run left the Error List active; Execute goes to the active document.
+					document.Window.Activate();
+				});
+				Execute(document, view, "SELECT 1");
+				app.DoEvents();
+				Assert.DoesNotContain(file, app.Invoke(() => rows.Rows.Cast<DataRow>().Select(row => row[3].ToString()).ToArray()));
+			});
+			File.Delete(file);
+		}
 	}
 }

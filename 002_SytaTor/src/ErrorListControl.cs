@@ -359,7 +359,7 @@ internal class ErrorListControl : ToolWindowControl, IClipboardUser
     table.BeginLoadData();
   }
   /// <summary>
-  /// Fill new added row with error data.
+  /// Fill new added or changed row with error data; a changed row keeps its Number.
   /// </summary>
   /// <param name="row"></param>
   /// <param name="error"></param>
@@ -388,7 +388,7 @@ internal class ErrorListControl : ToolWindowControl, IClipboardUser
       if (i == (int)ErrorColumn.Image)
         rowValues[i] = image;
       else if (i == (int)ErrorColumn.Number)
-        rowValues[i] = table.Rows.Count + 1;
+        rowValues[i] = row.RowState == DataRowState.Detached ? table.Rows.Count + 1 : row[i];
       else if (i == (int)ErrorColumn.Description)
         rowValues[i] = error.Description;
       else if (i == (int)ErrorColumn.Location)
