@@ -455,7 +455,7 @@ namespace DevExpress.XtraEditors
 		{
 			DateTime value;
 			TimeSpan span;
-			if (TimeSpan.TryParse(text, out span))
+			if (TimeSpan.TryParse(text, out span) && span >= TimeSpan.Zero && span.Days == 0)
 				return DateTime.MinValue.Add(span);
 			if (DateTime.TryParse(text, out value))
 				return DateTime.MinValue.Add(value.TimeOfDay);
