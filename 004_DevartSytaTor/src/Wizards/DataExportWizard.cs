@@ -927,7 +927,7 @@ namespace Devart.SytaTor.Wizards
 
             // The default file name has no extension. Access gets one through Path.ChangeExtension
             // when its exporter is created.
-            Property_FileNameValue = DefaultPath + "\\" + Property_TableNameValue;
+            Property_FileNameValue = DefaultPath + Path.DirectorySeparatorChar + Property_TableNameValue;
         }
 
         private ExporterBase CreateExportInstance()
