@@ -756,7 +756,37 @@ namespace QueryBuilder.Tests
 				Assert.Equal(new[] { 2, 3 }, new[] { error.Line, error.Column });
 				app.Invoke(() => ((ErrorListService)ServiceManager.ErrorList).NavigateToError(error));
 				Assert.Equal(new System.Drawing.Point(2, 1), app.Invoke(() => ((ITextEditor)document.Views["Text"].Control).CaretPosition));
+
+				// A BEGIN ... END block ends at its own END: the statement after it fails on its own line.
+				Sql("DROP PROCEDURE IF EXISTS data_proc_a");
+				Execute(document, view, "create procedure data_proc_a() begin select 1; end;\nselekt 2;\ncreate procedure data_proc_b() begin select 2; end;");
+				error = ErrorOf(document);
+				Assert.Equal(new[] { 2, 1 }, new[] { error.Line, error.Column });
+				Sql("DROP PROCEDURE data_proc_a");
 			});
+		}
+
+		// J12: an error renamed with its document by Save As keeps its Error List row, so the row
+		// goes when the error is removed on the next run.
+		[Fact]
+		public void RenamedErrorLeavesTheErrorList()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "data_renamed_" + Guid.NewGuid().ToString("N") + ".sql");
+			WithSqlDocument((document, view) =>
+			{
+				Execute(document, view, "SELEKT 1");
+				DataTable rows = app.Invoke(() => (DataTable)typeof(ErrorListControl).GetField("table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(((IToolWindow)ServiceManager.ErrorList.Window).HostedControl));
+				app.Invoke(() =>
+				{
+					ServiceManager.Documents.SaveDocument(document, SaveOptions.ForceSave, file);
+					// The failed run left the Error List active; Execute goes to the active document.
+					document.Window.Activate();
+				});
+				Execute(document, view, "SELECT 1");
+				app.DoEvents();
+				Assert.DoesNotContain(file, app.Invoke(() => rows.Rows.Cast<DataRow>().Select(row => row[3].ToString()).ToArray()));
+			});
+			File.Delete(file);
 		}
 	}
 }
