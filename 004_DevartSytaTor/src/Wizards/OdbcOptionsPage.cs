@@ -412,6 +412,9 @@ namespace Devart.SytaTor.Wizards
             this.edPassword.Size = new System.Drawing.Size(377, 20);
             this.edPassword.TabIndex = 4;
             this.edPassword.UseSystemPasswordChar = true;
+            // Under Mono a click here soon after one at the same point of the name box arrives as a
+            // double click, which gives no focus.
+            this.edPassword.MouseDown += delegate { edPassword.Focus(); };
             // 
             // edName
             // 

@@ -115,6 +115,9 @@ namespace Devart.SytaTor.MySql
 			edPort.Maximum = 65535;
 			edPort.Minimum = 1;
 			edPassword.UseSystemPasswordChar = true;
+			// Under Mono a click here soon after one at the same point of the box above arrives as a
+			// double click, which gives no focus.
+			edPassword.MouseDown += delegate { edPassword.Focus(); };
 			AddRow(0, "&Host:", edHost);
 			AddRow(1, "P&ort:", edPort);
 			AddRow(2, "&User:", edUser);
