@@ -115,9 +115,6 @@ namespace Devart.SytaTor.MySql
 			edPort.Maximum = 65535;
 			edPort.Minimum = 1;
 			edPassword.UseSystemPasswordChar = true;
-			// Under Mono a click here soon after one at the same point of the box above arrives as a
-			// double click, which gives no focus.
-			edPassword.MouseDown += delegate { edPassword.Focus(); };
 			AddRow(0, "&Host:", edHost);
 			AddRow(1, "P&ort:", edPort);
 			AddRow(2, "&User:", edUser);
@@ -140,6 +137,9 @@ namespace Devart.SytaTor.MySql
 			editor.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 			editor.TabIndex = row;
 			editor.TextChanged += ValueChanged;
+			// Under Mono a click here soon after one at the same point of the box above arrives as a
+			// double click, which gives no focus.
+			editor.MouseDown += delegate { editor.Focus(); };
 			Controls.Add(label);
 			Controls.Add(editor);
 		}
