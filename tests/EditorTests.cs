@@ -78,7 +78,7 @@ namespace QueryBuilder.Tests
 				editor.Selection = new Rectangle(0, 0, 6, 1);
 				Run(editor, "TextEditor", "IncreaseIndent");
 				Run(editor, "Language", "CommentCode");
-				Assert.Equal(new[] { "--\tSELECT A", "--\tfrom t" }, new[] { editor.GetLine(0), editor.GetLine(1) });
+				Assert.Equal(new[] { "-- \tSELECT A", "-- \tfrom t" }, new[] { editor.GetLine(0), editor.GetLine(1) });
 				string description;
 				undo.GetLastUndoDescription(out description);
 				Assert.Equal(TextSR.CommentBlockAction, description);

@@ -336,6 +336,9 @@ namespace QueryBuilder.Tests
 			DocumentationView topics = app.Invoke(() => Find<DocumentationView>(page));
 			Assert.True(app.Invoke(() => topics.Items.Count) >= 1);
 			Assert.NotEqual("error", app.Invoke(() => ((ActionItem)topics.Items[0]).GetText()));
+			app.Messages.Clear();
+			app.Invoke(() => typeof(ActionListBox).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(topics, new object[] { 0 }));
+			Assert.Contains(ErrorsRes.HelpTopicNotFound, app.Messages);
 		}
 
 		[Fact]

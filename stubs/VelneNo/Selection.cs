@@ -193,7 +193,7 @@ namespace VelneNo.Editor
 
 		public void CommentSelection()
 		{
-			ChangeLines(delegate(string line) { return LineComment + line; });
+			ChangeLines(delegate(string line) { return LineComment + " " + line; });
 		}
 
 		public void UncommentSelection()
@@ -201,7 +201,10 @@ namespace VelneNo.Editor
 			ChangeLines(delegate(string line)
 			{
 				string trimmed = line.TrimStart();
-				return trimmed.StartsWith(LineComment) ? line.Substring(0, line.Length - trimmed.Length) + trimmed.Substring(LineComment.Length) : line;
+				if (!trimmed.StartsWith(LineComment))
+					return line;
+				string rest = trimmed.Substring(LineComment.Length);
+				return line.Substring(0, line.Length - trimmed.Length) + (rest.StartsWith(" ") ? rest.Substring(1) : rest);
 			});
 		}
 

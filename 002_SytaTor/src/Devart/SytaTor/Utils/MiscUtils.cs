@@ -233,11 +233,15 @@ namespace Devart.SytaTor.Utils
 		}
 
 		/// <summary>
-		/// Shows the help topic of the keyword; false when no help is installed.
+		/// Answers a help request for the keyword: the help content is not installed, so the user
+		/// is told that the topic is not found; false when there is no keyword.
 		/// </summary>
 		public static bool ShowHelpFromF1Keyword(string keyword)
 		{
-			return !string.IsNullOrEmpty(keyword) && ServiceManager.Help != null;
+			if (string.IsNullOrEmpty(keyword))
+				return false;
+			ServiceManager.Messages.ShowWarning(null, ErrorsRes.HelpTopicNotFound);
+			return true;
 		}
 		#endregion
 
