@@ -84,24 +84,30 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		[Fact]
-		public void EditsQueryResultsInCachedModeAndAppliesThemToTheServer()
+		private DataViewControl ShowQuery(string sql)
 		{
-			// One table per test process: concurrent runs must not change each other's rows.
-			string name = "dxgrid_t" + System.Diagnostics.Process.GetCurrentProcess().Id;
-			Sql("DROP TABLE IF EXISTS " + name + "; CREATE TABLE " + name + " (id INT PRIMARY KEY, name VARCHAR(20), data BLOB, born DATE, at TIME);" +
-				"INSERT INTO " + name + " VALUES (1,'one',X'0102','2020-01-05','08:30:00'),(2,'two',NULL,NULL,NULL),(3,'three',NULL,NULL,NULL)");
 			DataViewControl view = app.Invoke(delegate
 			{
 				DataViewControl v = Show(null);
 				IDataConnectionSupport connection = (IDataConnectionSupport)ServiceManager.Providers.FindProviderByGuid(MySqlModule.ProviderId).CreateObject("DataConnectionSupport");
 				connection.ConnectionString = Server;
 				v.ConnectionSupport = connection;
-				v.RunSqlSynchronously("SELECT * FROM " + name + " ORDER BY id");
+				v.RunSqlSynchronously(sql);
 				return v;
 			});
 			for (int i = 0; i < 100 && app.Invoke(() => MainView(view).RowCount) == 0; i++)
 				Thread.Sleep(100);
+			return view;
+		}
+
+		[Fact]
+		public void EditsQueryResultsInCachedModeAndAppliesThemToTheServer()
+		{
+			// One table per test process: concurrent runs must not change each other's rows.
+			string name = "dxgrid_t" + System.Diagnostics.Process.GetCurrentProcess().Id;
+			Sql("DROP TABLE IF EXISTS " + name + "; CREATE TABLE " + name + " (id INT PRIMARY KEY, name VARCHAR(20), data BLOB, born DATE, at TIME);" +
+				"INSERT INTO " + name + " VALUES (1,'one',X'0102','2020-01-05','08:30:00'),(2,'two',NULL,NULL,'-01:00:00'),(3,'three',NULL,NULL,'100:00:00')");
+			DataViewControl view = ShowQuery("SELECT * FROM " + name + " ORDER BY id");
 			app.Invoke(delegate
 			{
 				ColumnView grid = MainView(view);
@@ -109,6 +115,7 @@ namespace QueryBuilder.Tests
 				Assert.IsType<RepositoryItemBlobEdit>(grid.Columns["data"].ColumnEdit);
 				Assert.IsType<RepositoryItemDateTimeEdit>(grid.Columns["born"].ColumnEdit);
 				Assert.IsType<RepositoryItemTimeSpanEdit>(grid.Columns["at"].ColumnEdit);
+				Assert.Equal(new[] { "08:30:00", "-01:00:00", "100:00:00" }, new[] { grid.GetRowCellDisplayText(0, grid.Columns["at"]), grid.GetRowCellDisplayText(1, grid.Columns["at"]), grid.GetRowCellDisplayText(2, grid.Columns["at"]) });
 				bool cached = view.IsCachedUpdatesMode();
 				if (!cached)
 					view.ToggleCachedUpdates();
@@ -157,6 +164,37 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void RefusedEditIsShownAndTakenBackWithoutCachedUpdates()
+		{
+			string name = "dxgrid_r" + System.Diagnostics.Process.GetCurrentProcess().Id;
+			Sql("DROP TABLE IF EXISTS " + name + "; CREATE TABLE " + name + " (id INT PRIMARY KEY, name VARCHAR(20)); INSERT INTO " + name + " VALUES (1,'one'),(3,'three')");
+			DataViewControl view = ShowQuery("SELECT * FROM " + name + " ORDER BY id");
+			app.Invoke(delegate
+			{
+				ColumnView grid = MainView(view);
+				if (view.IsCachedUpdatesMode())
+					view.ToggleCachedUpdates();
+				grid.FocusedRowHandle = 1;
+				grid.SetRowCellValue(1, grid.Columns["id"], 1);
+				Assert.Throws<Devart.SytaTor.OperationAbortedException>(() => grid.UpdateCurrentRow());
+				Assert.Equal(3, grid.GetRowCellValue(1, grid.Columns["id"]));
+				grid.SetRowCellValue(1, grid.Columns["name"], "tres");
+				grid.UpdateCurrentRow();
+				view.FindForm().Close();
+			});
+			string rows = Column("SELECT CONCAT(id, name) FROM " + name + " ORDER BY id");
+			Sql("DROP TABLE " + name);
+			Exception[] errors;
+			lock (app.Errors)
+			{
+				errors = app.Errors.ToArray();
+				app.Errors.Clear();
+			}
+			Assert.Contains(errors, e => e is DbToolsException && e.Message.StartsWith("Duplicate entry"));
+			Assert.Equal("1one,3tres", rows);
+		}
+
+		[Fact]
 		public void InvalidCellValueKeepsTheEditorOpen()
 		{
 			app.Invoke(delegate
@@ -168,8 +206,12 @@ namespace QueryBuilder.Tests
 				view.HandleNavigatorButton(NavigatorButtonType.Edit);
 				((TextEdit)grid.ActiveEditor).MaskBox.Text = "abc";
 				Assert.Throws<Devart.SytaTor.OperationAbortedException>(() => grid.CloseEditor());
-				Assert.NotNull(grid.ActiveEditor);
+				BaseEdit editor = grid.ActiveEditor;
+				Assert.NotNull(editor);
+				ErrorProvider marks = (ErrorProvider)typeof(DataGridControl).GetField("errorProvider", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(grid.GridControl);
+				Assert.NotEqual(string.Empty, marks.GetError(editor));
 				grid.HideEditor();
+				Assert.Equal(string.Empty, marks.GetError(editor));
 				Assert.Equal(0, grid.GetRowCellValue(0, grid.Columns["id"]));
 				view.FindForm().Close();
 			});

@@ -256,6 +256,10 @@ namespace DevExpress.XtraEditors.Repository
 		{
 			if (IsNullValue(editValue))
 				return NullText;
+			// A span outside a day (MySQL's TIME) shows as hours, minutes and seconds.
+			TimeSpan span = editValue is TimeSpan ? (TimeSpan)editValue : TimeSpan.Zero;
+			if (span < TimeSpan.Zero || span.Days > 0)
+				return (span < TimeSpan.Zero ? "-" : string.Empty) + string.Format(@"{0:00}:{1:mm\:ss}", Math.Floor(Math.Abs(span.TotalHours)), span);
 			return ToTime(editValue).ToString(string.IsNullOrEmpty(Mask.EditMask) ? "T" : Mask.EditMask);
 		}
 
@@ -264,7 +268,7 @@ namespace DevExpress.XtraEditors.Repository
 			if (value is DateTime)
 				return (DateTime)value;
 			if (value is TimeSpan)
-				return DateTime.MinValue.Add(TimeSpan.FromTicks(((TimeSpan)value).Ticks % TimeSpan.TicksPerDay));
+				return DateTime.MinValue.Add(TimeSpan.FromTicks((((TimeSpan)value).Ticks % TimeSpan.TicksPerDay + TimeSpan.TicksPerDay) % TimeSpan.TicksPerDay));
 			return DateTime.MinValue;
 		}
 	}

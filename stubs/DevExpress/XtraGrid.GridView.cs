@@ -1054,7 +1054,17 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		protected override bool ProcessDialogKey(Keys keyData)
 		{
-			return view.ProcessEditorDialogKey(keyData) || base.ProcessDialogKey(keyData);
+			// Mono's message loop does not hand an exception of a key's preprocessing (an aborted
+			// post of the editor) to Application.ThreadException, as it does one of a message.
+			try
+			{
+				return view.ProcessEditorDialogKey(keyData) || base.ProcessDialogKey(keyData);
+			}
+			catch (Exception ex)
+			{
+				Application.OnThreadException(ex);
+				return true;
+			}
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)

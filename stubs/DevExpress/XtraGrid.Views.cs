@@ -697,18 +697,26 @@ namespace DevExpress.XtraGrid.Views.Base
 			try
 			{
 				endingEdit = true;
-				((IEditableObject)row).EndEdit();
+				ChangeDataRow(row, ((IEditableObject)row).EndEdit);
 			}
 			catch (Exception ex)
 			{
 				endingEdit = false;
 				InvalidRowExceptionEventArgs e = new InvalidRowExceptionEventArgs(ex, ex.Message, focusedRowHandle, row);
-				if (InvalidRowException != null)
-					InvalidRowException(this, e);
+				// A handler that aborts after answering the error still has its ExceptionMode done.
+				try
+				{
+					if (InvalidRowException != null)
+						InvalidRowException(this, e);
+				}
+				finally
+				{
+					if (e.ExceptionMode == ExceptionMode.Ignore)
+						CancelUpdateCurrentRow();
+				}
 				switch (e.ExceptionMode)
 				{
 					case ExceptionMode.Ignore:
-						CancelUpdateCurrentRow();
 						return true;
 					case ExceptionMode.ThrowException:
 						throw;
@@ -732,6 +740,20 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (focusedRowHandle != focusedBefore && FocusedRowChanged != null)
 				FocusedRowChanged(this, new FocusedRowChangedEventArgs(focusedRowHandle));
 			return true;
+		}
+
+		/// <summary>
+		/// Makes the change of the row; an error that the data source puts on the row meanwhile (a
+		/// change the database refused) is thrown as the change's exception.
+		/// </summary>
+		private static void ChangeDataRow(object row, Action change)
+		{
+			DataRow dataRow = row is DataRowView ? ((DataRowView)row).Row : null;
+			if (dataRow != null)
+				dataRow.ClearErrors();
+			change();
+			if (dataRow != null && dataRow.HasErrors)
+				throw new DataException(dataRow.RowError);
 		}
 
 		private bool LeaveCurrentRow()
@@ -785,7 +807,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			index = IndexOf(rowHandle);
 			IList list = DataController.ListSource as IList;
 			if (index >= 0 && list != null)
-				list.RemoveAt(index);
+				ChangeDataRow(list[index], delegate { list.RemoveAt(index); });
 			AfterRowsDeleted();
 		}
 
@@ -811,7 +833,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			{
 				int index = list.IndexOf(row);
 				if (index >= 0)
-					list.RemoveAt(index);
+					ChangeDataRow(row, delegate { list.RemoveAt(index); });
 			}
 			AfterRowsDeleted();
 		}

@@ -60,7 +60,10 @@ namespace Devart.SytaTor
 			ColumnView view = FocusedView as ColumnView;
 			if (view == null || view.ActiveEditor == null)
 				return false;
-			errorProvider.SetError(view.ActiveEditor, errorText);
+			Control editor = view.ActiveEditor;
+			errorProvider.SetError(editor, errorText);
+			// The mark goes with the editor.
+			editor.ParentChanged += delegate { errorProvider.SetError(editor, string.Empty); };
 			return true;
 		}
 

@@ -9,7 +9,8 @@ namespace Devart.SytaTor.MySql
 {
 	/// <summary>
 	/// A result set of a query. With CachedUpdates off, every finished row edit and every delete
-	/// is written to the database at once; otherwise Update writes all changes. A result that
+	/// is written to the database at once (a refused one is taken back and its error put on the
+	/// row); otherwise Update writes all changes. A result that
 	/// is not one whole table with a key is marked "ReadOnly".
 	/// </summary>
 	public class MySqlDataTable : DataTable, IDbDataTable
@@ -117,6 +118,13 @@ namespace Devart.SytaTor.MySql
 			try
 			{
 				Post(row, connection);
+			}
+			catch (Exception ex)
+			{
+				// A refused change is taken back, so the row holds what the database holds; the
+				// error on the row tells the grid.
+				row.RejectChanges();
+				row.RowError = ex.Message;
 			}
 			finally
 			{
