@@ -96,6 +96,17 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void F1InASqlDocumentAsksForHelpOnItsKeyword()
+		{
+			WithSqlEditor(string.Empty, editor =>
+			{
+				app.Messages.Clear();
+				ServiceManager.Commands.InvokeCommand("F1Help", "Standard", null);
+				Assert.Equal(new[] { ErrorsRes.HelpTopicNotFound }, app.Messages);
+			});
+		}
+
+		[Fact]
 		public void TypingUndoesAsOneStepUntilTheCaretMovesAway()
 		{
 			WithSqlEditor(string.Empty, editor =>

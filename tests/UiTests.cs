@@ -431,6 +431,21 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void F1InTheOptionsDialogAsksForHelpOnItsPage()
+		{
+			app.Messages.Clear();
+			Answer("OptionsDialog", dialog =>
+			{
+				TreeView tree = (TreeView)dialog.Controls.Find("treeView", true)[0];
+				tree.SelectedNode = tree.Nodes[0].Nodes[0];
+				Message key = Message.Create(tree.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.F1, IntPtr.Zero);
+				Assert.True(tree.PreProcessMessage(ref key));
+				Find<Button>(dialog, "btCancel").PerformClick();
+			}, () => ServiceManager.Options.EditOptions());
+			Assert.Equal(new[] { ErrorsRes.HelpTopicNotFound }, app.Messages);
+		}
+
+		[Fact]
 		public void OptionsDialogAppliesOnOkDropsOnCancelAndStoresTheGroup()
 		{
 			Func<bool> value = () => app.Invoke(() => (bool)ServiceManager.Options.GetValue("Common", "ShowEventTime"));

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Devart.SytaTor;
+using Devart.SytaTor.Controls;
 using Devart.SytaTor.Utils;
 using DevExpress.XtraGrid;
 
@@ -146,6 +147,44 @@ internal class StandardCommands
 		ct.RegisterCommandHandlers("LobViewer", "Standard", new CommandHandler(ProcessCmdLOBViewer), null);
 
 		ct.RegisterCommandHandlers("NewConnection", "Standard", new CommandHandler(ProcessCmdNewConnection), null);
+
+		// Help
+		ct.RegisterCommandHandlers("F1Help", "Standard", new CommandHandler(ProcessCmdF1Help), null);
+	}
+
+	/// <summary>
+	/// Asks for help on the active window's F1 keyword: a tool window's control keyword, or the
+	/// first F1 keyword of a document's help context and its sub contexts.
+	/// </summary>
+	private static void ProcessCmdF1Help(ICommand cmd, ref CommandStatus status, object arg)
+	{
+		IWindow window = ServiceManager.Windows.ActiveWindow;
+		string keyword = null;
+		if (window is IToolWindow)
+		{
+			ToolWindowControl control = ((IToolWindow)window).HostedControl as ToolWindowControl;
+			if (control != null)
+				keyword = control.HelpKeyword;
+		}
+		else if (window != null)
+			keyword = GetF1Keyword(window.HelpContext);
+		MiscUtils.ShowHelpFromF1Keyword(keyword);
+	}
+
+	private static string GetF1Keyword(IHelpContext context)
+	{
+		if (context == null)
+			return null;
+		foreach (HelpKeyword keyword in context.Keywords)
+			if (keyword.Usage == HelpKeywordUsage.F1Keyword)
+				return keyword.Keyword;
+		foreach (IHelpContext subContext in context.SubContexts)
+		{
+			string keyword = GetF1Keyword(subContext);
+			if (keyword != null)
+				return keyword;
+		}
+		return null;
 	}
 
 	private static void ProcessCmdExplorer(ICommand cmd, ref CommandStatus status, object arg)

@@ -120,6 +120,9 @@ namespace Devart.SytaTor
 					btAssign_Click(null, EventArgs.Empty);
 				return true;
 			}
+			// F1 in the key box is recorded as a key, not taken by the dialog as a help request.
+			else if (this.ActiveControl == edKeys && keyData == Keys.F1)
+				return false;
 			else
 				return base.ProcessDialogKey(keyData);
 		}

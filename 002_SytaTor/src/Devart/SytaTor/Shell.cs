@@ -122,6 +122,7 @@ namespace Devart.SytaTor
 			RegisterObjectWithGuid(typeof(IModuleManager).GUID, delegate { return new ModuleManager(); });
 			RegisterObjectWithGuid(typeof(IGlobalsService).GUID, delegate { return new GlobalsService(); });
 			RegisterObjectWithGuid(typeof(IMessageService).GUID, delegate { return new MessageService(); });
+			RegisterObjectWithGuid(typeof(IHelpService).GUID, delegate { return new HelpService(); });
 			RegisterObjectWithGuid(typeof(IWaitService).GUID, delegate { return new WaitService(); });
 			RegisterObjectWithGuid(typeof(IAsyncOperationService).GUID, delegate { return new AsyncOperationService(); });
 			RegisterObjectWithGuid(typeof(IImageRepository).GUID, delegate { return ImageRegistryLoader.Repository(); });

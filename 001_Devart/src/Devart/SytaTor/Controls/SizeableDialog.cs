@@ -201,6 +201,17 @@ namespace Devart.SytaTor.Controls
 			base.WndProc(ref m);
 		}
 
+		protected override bool ProcessDialogKey(Keys keyData)
+		{
+			// F1 asks for help here: Mono, unlike Windows, raises no help request for it.
+			if (keyData == Keys.F1)
+			{
+				ShowHelp();
+				return true;
+			}
+			return base.ProcessDialogKey(keyData);
+		}
+
 		protected override void OnHelpRequested(HelpEventArgs e)
 		{
 			// Guards against re-entry, since the base handler can raise the help request again.
