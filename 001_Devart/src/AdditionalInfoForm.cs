@@ -10,11 +10,11 @@ using System.ComponentModel;
 class AdditionalInfoForm : SizeableDialog
 {
     /// <summary>
-    /// Lone "\n" characters are replaced with the platform new line; text that already has "\r\n"
-    /// gets an extra "\r" before the "\n".
+    /// Lone "\n" characters are replaced with the platform new line; "\r\n" line breaks are
+    /// likewise turned into the platform new line.
     /// </summary>
-    public string GetSteps() { return stepsText.Text.Replace("\n", Environment.NewLine); }
-    public string GetComments() { return commentsText.Text.Replace("\n", Environment.NewLine); }
+    public string GetSteps() { return stepsText.Text.Replace("\r\n", "\n").Replace("\n", Environment.NewLine); }
+    public string GetComments() { return commentsText.Text.Replace("\r\n", "\n").Replace("\n", Environment.NewLine); }
 
     Label lbSteps;
     Label lbComments;
