@@ -365,6 +365,19 @@ namespace Crownwood.DotNetMagic.Forms
 			memoryDC = Gdi32.CreateCompatibleDC(IntPtr.Zero);
 		}
 
+		[DllImport("gdi32.dll")]
+		private static extern bool DeleteDC(IntPtr hdc);
+
+		protected override void Dispose(bool disposing)
+		{
+			if (memoryDC != IntPtr.Zero)
+			{
+				DeleteDC(memoryDC);
+				memoryDC = IntPtr.Zero;
+			}
+			base.Dispose(disposing);
+		}
+
 		protected void RefreshFrame()
 		{
 			if (ApplyCustomChrome)
@@ -626,6 +639,7 @@ namespace Crownwood.DotNetMagic.Forms
 				{
 					return;
 				}
+				IntPtr oldBitmap = IntPtr.Zero;
 				try
 				{
 					Padding padding = GetChromeInsets();
@@ -642,7 +656,7 @@ namespace Crownwood.DotNetMagic.Forms
 						}
 						// The frame is drawn into the off-screen bitmap first and copied to the
 						// window DC in one step.
-						Gdi32.SelectObject(memoryDC, intPtr2);
+						oldBitmap = Gdi32.SelectObject(memoryDC, intPtr2);
 						using (Graphics g = Graphics.FromHdc(memoryDC))
 						{
 							if (WindowState == FormWindowState.Minimized)
@@ -675,6 +689,10 @@ namespace Crownwood.DotNetMagic.Forms
 				}
 				finally
 				{
+					if (oldBitmap != IntPtr.Zero)
+					{
+						Gdi32.SelectObject(memoryDC, oldBitmap);
+					}
 					Gdi32.DeleteObject(intPtr2);
 				}
 			}
