@@ -380,7 +380,7 @@ namespace Devart.SytaTor.Common
             foreach (System.Reflection.Assembly a in assemblies)
             {
                 System.Reflection.AssemblyName name = a.GetName();
-                reportContent.AppendFormat("{0} {1} {2} {3}", name.FullName, name.Version, name.CodeBase.Replace("file:///", string.Empty), Environment.NewLine);
+                reportContent.AppendFormat("{0} {1} {2} {3}", name.FullName, name.Version, (name.CodeBase ?? string.Empty).Replace("file:///", string.Empty), Environment.NewLine);
             }
         }
         private static void AddInstalledExpertsToReport(System.Text.StringBuilder reportContent)
@@ -526,6 +526,10 @@ namespace Devart.SytaTor.Common
             {
                 Devart.SytaTor.Utils.Tracer.WriteException(e);
             }
+            catch (UnauthorizedAccessException e)
+            {
+                Devart.SytaTor.Utils.Tracer.WriteException(e);
+            }
             try
             {
                 using (TextWriter textWriter = new StreamWriter(fileName, false))
@@ -534,6 +538,10 @@ namespace Devart.SytaTor.Common
                 }
             }
             catch (IOException ex)
+            {
+                Devart.SytaTor.Utils.Tracer.WriteException(ex);
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 Devart.SytaTor.Utils.Tracer.WriteException(ex);
             }
