@@ -463,7 +463,7 @@ namespace Devart.SytaTor.Controls
 						foreach (SearchResult result in entries)
 						{
 							result.Moniker = DocumentMoniker;
-							result.ViewLocation = currentPosition.viewLocation;
+							result.ViewLocation = new List<int>(currentPosition.viewLocation);
 							result.ColumnNumber = column;
 							result.LocationInfo = locationInfo;
 							result.TextSpan = null;
