@@ -57,6 +57,10 @@ namespace Devart.SytaTor.Controls
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				ServiceManager.Connections.NodeAdded -= new NodeAddedEventHandler(ConnectionsNodeAdded);
+			}
 			if (disposing && components != null)
 			{
 				components.Dispose();
@@ -459,6 +463,7 @@ namespace Devart.SytaTor.Controls
 				}
 
 				//Swap projects
+				SwapItemsInComboBox(source._projectsCombobox, target._projectsCombobox);
 				if (!ReferenceEquals(source.Project, target.Project))
 				{
 					selectedProject = source.Project;
@@ -519,6 +524,7 @@ namespace Devart.SytaTor.Controls
 		{
 			// The lock keeps the SelectedIndexChanged handlers from overwriting the fields or
 			// raising PropertyChanged.
+			bool wasLocked = _duringLockState;
 			_duringLockState = true;
 			try
 			{
@@ -552,7 +558,7 @@ namespace Devart.SytaTor.Controls
 			}
 			finally
 			{
-				_duringLockState = false;
+				_duringLockState = wasLocked;
 			}
 		}
 
@@ -837,7 +843,7 @@ namespace Devart.SytaTor.Controls
 			ServiceManager.Connections.NodeAdded -= new NodeAddedEventHandler(ConnectionsNodeAdded);
 			try
 			{
-				newConnection = ServiceManager.Connections.PromptAndAddConnection(Guid.Empty);
+				newConnection = ServiceManager.Connections.PromptAndAddConnection(this.Provider);
 			}
 			finally
 			{
