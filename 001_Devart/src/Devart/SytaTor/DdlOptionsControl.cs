@@ -45,7 +45,7 @@ namespace Devart.SytaTor
         private CheckEditItem imageHolder;
         private RepositoryItemMemoEdit riText;
         private RepositoryItemButtonEdit riBtn;
-        private Image[] scrImages = new Image[5];
+        private Image[] scrImages = new Image[6];
         private DdlCategory categories = DdlCategory.All;
         private IOptionGroup optionGroup;
         private bool lockCheck = false;
@@ -683,7 +683,7 @@ namespace Devart.SytaTor
         #region Events
 		private void lbxCategory_DrawItem(object sender, DrawItemEventArgs e)
 		{
-			// Items beyond the five loaded images are not drawn at all.
+			// Items beyond the image slots are not drawn at all.
 			if (e.Index < 0 || this.scrImages == null || e.Index > this.scrImages.Length - 1)
 			{
 				return;
@@ -745,7 +745,7 @@ namespace Devart.SytaTor
 
 		private void lbxCategory_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			// The same five-image bound limits which categories can be selected and filtered.
+			// The same image-slot bound limits which categories can be selected and filtered.
 			if (this.lbxCategory.SelectedIndex < 0 || this.scrImages == null || this.lbxCategory.SelectedIndex > this.scrImages.Length - 1)
 			{
 				return;
