@@ -159,7 +159,7 @@ internal abstract partial class CommandBarBase : IBarCommandBar
                     // it.
                     if (ctrl.Position >= control.Position && ctrl != previous)
                         break;
-                    v = i + 1;
+                    v++;
                 }
             }
         }
