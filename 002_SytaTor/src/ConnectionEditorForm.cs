@@ -245,12 +245,24 @@ internal class ConnectionEditorForm : SizeableDialog, IDataConnectionEditorForm
 		else
 			if (lastProviderIndex != -1)
 			{
-				LoadProvider(ServiceManager.Providers[lastProviderIndex]);
+				LoadProvider(GetListedProvider(lastProviderIndex));
 				// After a provider loads, the dialog opens on the Connection page.
 				if (editor != null)
 					lbxPager.SelectedIndex = 1;
 			}
 
+	}
+
+	private IDatabaseProvider GetListedProvider(int listIndex)
+	{
+		foreach (IDatabaseProvider prov in ServiceManager.Providers)
+		{
+			if (prov.DisplayName == string.Empty)
+				continue;
+			if (listIndex-- == 0)
+				return prov;
+		}
+		return null;
 	}
 
 	private void LoadProvider(IDatabaseProvider provider)
@@ -628,7 +640,7 @@ internal class ConnectionEditorForm : SizeableDialog, IDataConnectionEditorForm
 
 		try
 		{
-			LoadProvider(ServiceManager.Providers[lbxProvider.SelectedIndex]);
+			LoadProvider(GetListedProvider(lbxProvider.SelectedIndex));
 			// The index is recorded only after a successful load, so choosing a provider that
 			// failed to load tries it again.
 			lastProviderIndex = lbxProvider.SelectedIndex;
@@ -656,7 +668,7 @@ internal class ConnectionEditorForm : SizeableDialog, IDataConnectionEditorForm
 			if (s == "")
 				throw new DbToolsException(SR.ConnectionEditorForm_EmptyConnectionString);
 
-			IDatabaseProvider net = ServiceManager.Providers[lastProviderIndex];
+			IDatabaseProvider net = GetListedProvider(lastProviderIndex);
 
 			// A new connection is built when there is none yet or the provider changed. Otherwise
 			// the existing object is updated in place.
@@ -694,7 +706,7 @@ internal class ConnectionEditorForm : SizeableDialog, IDataConnectionEditorForm
 			if (s == "")
 				throw new InvalidOperationException(SR.ConnectionEditorForm_EmptyConnectionString);
 
-			IDataConnectionSupport connectionSupport = (IDataConnectionSupport)ServiceManager.Providers[lbxProvider.SelectedIndex].CreateObject("DataConnectionSupport");
+			IDataConnectionSupport connectionSupport = (IDataConnectionSupport)GetListedProvider(lbxProvider.SelectedIndex).CreateObject("DataConnectionSupport");
 			using (IDbConnection dbConnection = connectionSupport.CreateIDbConnection())
 			{
 				dbConnection.ConnectionString = s;
@@ -817,6 +829,7 @@ internal class ConnectionEditorForm : SizeableDialog, IDataConnectionEditorForm
 
 		// Sets the index if an attempt is made to move past the first
 		// tab (data source tab) and no data provider has been selected
+		cancel = true;
 		tabControl.SelectedTab = tpDataSource;
 	}
 }
