@@ -157,11 +157,13 @@ internal class DataViewControl : ToolWindowControl, IDataView, ITextSearchProvid
 
     foreach (Control ctrl in dataGrid.Controls)
     {
-      edNavigatorVertBar = ctrl as DevExpress.XtraGrid.Scrolling.VCrkScrollBar;
-      if (edNavigatorVertBar != null)
+      if (ctrl is DevExpress.XtraGrid.Scrolling.VCrkScrollBar)
+      {
+        edNavigatorVertBar = (DevExpress.XtraGrid.Scrolling.VCrkScrollBar)ctrl;
         edNavigatorVertBar.ValueChanged += new EventHandler(edNavigatorVertBar_ValueChanged);
-      else
-        dataGridHorzBar = ctrl as DataGridHScroll;
+      }
+      else if (ctrl is DataGridHScroll)
+        dataGridHorzBar = (DataGridHScroll)ctrl;
       if (edNavigatorVertBar != null && dataGridHorzBar != null)
         break;
     }
@@ -291,7 +293,10 @@ internal class DataViewControl : ToolWindowControl, IDataView, ITextSearchProvid
         ServiceManager.Connections.NodeDeleted -= _connectionNodeDeletedHandler;
       }
       if (ServiceManager.IsServiceLoaded(typeof(IDocumentService)))
+      {
         ServiceManager.Documents.DocumentActivated -= _documentActivatedHandler;
+        ServiceManager.Documents.DocumentClosing -= new DocumentClosingEventHandler(this.DocumentClosing);
+      }
       if (edNavigatorVertBar != null)
       {
         edNavigatorVertBar.ValueChanged -= new EventHandler(edNavigatorVertBar_ValueChanged);
@@ -631,8 +636,9 @@ internal class DataViewControl : ToolWindowControl, IDataView, ITextSearchProvid
     if (_sqlExecutor != null && !_sqlExecutor.IsDone)
       _sqlExecutor.Cancel();
 
-    if (_isReading)
-      SingleTable.CancelFetch();
+    if (_isReading && _dataSet != null)
+      foreach (IDbDataTable dt in _dataSet.Tables)
+        dt.CancelFetch();
   }
 
   public void SelectAllRows()
