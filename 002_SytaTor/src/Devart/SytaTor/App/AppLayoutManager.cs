@@ -99,8 +99,8 @@ namespace Devart.SytaTor.App
 			IAppWindowService appWindowService = ServiceManager.Windows as IAppWindowService;
 			DockingManager dm = (DockingManager)appWindowService.DockingManager;
 			appWindowService.BeginLayout();
-			// GetDefaultLayoutStream does not create the stream. It is null until a layout has
-			// been loaded or saved, and SetLength then throws.
+			// GetDefaultLayoutStream creates the stream on demand, as GetDebugLayoutStream
+			// does, so it exists even before a layout has been loaded or saved.
 			Stream defaultStream = AppLayoutManager.GetDefaultLayoutStream();
 			Stream debugStream = AppLayoutManager.GetDebugLayoutStream();
 			try
@@ -776,6 +776,9 @@ namespace Devart.SytaTor.App
 
 		private static Stream GetDefaultLayoutStream()
 		{
+			if (AppLayoutManager.defaultLayoutStream == null)
+				AppLayoutManager.defaultLayoutStream = new MemoryStream();
+
 			return AppLayoutManager.defaultLayoutStream;
 		}
 
