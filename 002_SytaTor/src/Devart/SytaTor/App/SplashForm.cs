@@ -152,6 +152,8 @@ namespace Devart.SytaTor.App
           }
         }
 
+        if (instance == null)
+          return;
         instance.pictureBox.Cursor = Cursors.WaitCursor;
         waitingForKey = false;
         Update();
