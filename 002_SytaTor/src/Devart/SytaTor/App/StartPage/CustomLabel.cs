@@ -161,9 +161,9 @@ namespace Devart.SytaTor.App.StartPage {
 	  if(imageId >= 0) {
 		Image image = ServiceManager.Images.GetImage(imageId);
 		if(image != null) {
-		  // The icon is centered vertically within the area being repainted, not the whole
-		  // control.
-		  e.Graphics.DrawImage(image, e.ClipRectangle.X, e.ClipRectangle.Y + (e.ClipRectangle.Height - image.Height) / 2, image.Width, image.Height);
+		  // The icon is centered vertically within the whole control, not the area being
+		  // repainted.
+		  e.Graphics.DrawImage(image, 0, (Height - image.Height) / 2, image.Width, image.Height);
 		  offset = image.Width + 4;
 		}
 	  }
