@@ -102,10 +102,10 @@ namespace Devart.SytaTor
             lbxItems.BeginUpdate();
             lbxItems.SelectedIndex = index;
             // Every item up to the index is selected so the run stays unbroken. MultiSimple mode
-            // keeps the earlier selections.
-            for (int i = 0; i <= index; i++)
+            // keeps the earlier selections, so items after the index are cleared.
+            for (int i = 0; i < lbxItems.ItemCount; i++)
             {
-                lbxItems.SetSelected(i, true);
+                lbxItems.SetSelected(i, i <= index);
             }
             lbxItems.EndUpdate();
 
@@ -227,7 +227,7 @@ namespace Devart.SytaTor
             {
                 // Counts the rows that fit, using integer division: 168/14 = 12.
                 double count = Convert.ToDouble(lbxItems.Height / lbxItems.ItemHeight);
-                SetSelection(lbxItems.TopIndex + Convert.ToInt32(Math.Truncate(count)));
+                SetSelection(lbxItems.TopIndex + Convert.ToInt32(Math.Truncate(count)) - 1);
             }
 
             prevTopIndex = lbxItems.TopIndex;
