@@ -148,11 +148,11 @@ namespace Devart.SytaTor
 			
 			try
 			{
-				// Asks for four times the file size up front; a 1 000-byte file reserves 4 000. An
+				// Asks for four times the file size up front, in megabytes rounded up. An
 				// empty file still asks for 1.
 				int length = FileUtils.GetFileLength(fileName);
 				if (length > 0)
-					length = length*4;
+					length = (int)(((long)length*4 + 1024*1024 - 1) / (1024*1024));
 				else
 					length = 1;
 				
@@ -207,6 +207,9 @@ namespace Devart.SytaTor
 			{
 				streamWriter.Close();
 			}
+
+			if (saveCopy)
+				return;
 
 			isNew = false;
 			// Only a save under a new name updates fileName and name, and refreshes the window so
