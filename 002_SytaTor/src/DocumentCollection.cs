@@ -79,10 +79,16 @@ internal abstract class DocumentCollection : CollectionBase, IDocumentService, I
 		{
 			foreach (FilterEntry entry in descriptor.Filters)
 			{
-				// Every bit left in usage must be set on the entry. The SortedList throws if two
-				// entries share the same Order.
+				// Every bit left in usage must be set on the entry. Entries that share the same
+				// Order are joined in one value, in the order they are found.
 				if ((entry.Usage & usage) == usage)
-					sortedFilters.Add(entry.Order, entry.Name);
+				{
+					string existing;
+					if (sortedFilters.TryGetValue(entry.Order, out existing))
+						sortedFilters[entry.Order] = existing + "|" + entry.Name;
+					else
+						sortedFilters.Add(entry.Order, entry.Name);
+				}
 
 				if (includeGeneric && (entry.Usage & GenericFilterUsage) == GenericFilterUsage)
 				{
