@@ -608,9 +608,9 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 				// index restarts the loop at 0, so documents placed before the current one are
 				// still visited after the wrap.
 				pass = (document == currentTarget);
-				if (i == this.Count - 1)
-					i = -1;
 			}
+			if (i == this.Count - 1)
+				i = -1;
 		}
 
 		return null;
@@ -821,6 +821,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 					// are selected to saved as-is
 					docsToSave.Remove(item2.Key);
 					item2.Key = info;
+					projects[project2] = item2;
 
 				}
 			}
