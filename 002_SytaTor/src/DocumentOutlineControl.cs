@@ -147,21 +147,23 @@ internal sealed class DocumentOutlineControl : ToolWindowControl
 
     private void OnDocumentClosed(IDocument document)
     {
-        if (currentDocument == document && document.Window != null)
+        if (currentDocument != document || document.Window != null)
         {
-            SetCurrentControl(null);
+            if (currentDocument == document)
+                SetCurrentControl(null);
 
             // The index only advances when nothing is removed, since RemoveAt shifts later
             // controls down.
             for (int i = 0; i < Controls.Count;)
             {
-                if (Controls[i].Tag == currentDocument)
+                if (Controls[i].Tag == document)
                     Controls.RemoveAt(i);
                 else
                     i++;
             }
 
-            currentDocument = null;
+            if (currentDocument == document)
+                currentDocument = null;
         }
     }
 }
