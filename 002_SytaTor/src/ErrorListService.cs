@@ -263,6 +263,7 @@ class ErrorListService : IErrorListService
     private void UnloadCore()
     {
 		// After this the service cannot be used again; any call that touches errors will fail.
+		ServiceManager.Documents.DocumentSaved -= this.OnDocumentSaved;
 		errors.Clear();
 		errors = null;
 		toolWindow = null;
