@@ -373,8 +373,8 @@ sealed class ComboBoxBarItem : BarItemWrapper, ICommandBarComboBox {
 
     // Width and caption visibility set before creation were only stored; reapplying them here
     // pushes them onto the new item.
-    Width = width;
-    CaptionVisible = captionVisible;
+    item.Width = width;
+    item.PaintStyle = captionVisible ? BarItemPaintStyle.Caption : BarItemPaintStyle.Standard;
     
     AttachBarItem(item);
   }
