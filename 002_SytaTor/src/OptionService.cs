@@ -534,6 +534,7 @@ internal class OptionService : IOptionService, ICacheable, IUserSettings
 	{
 		// Rebuilds the page tree from the registry before writing the cache. Calling
 		// DiscardLoadedData first avoids adding duplicate children to the existing root.
+		DiscardLoadedData();
 		LoadPages();
 		RemoveEmptyNodes(rootNode);
 		WriteNode(stream, rootNode);
