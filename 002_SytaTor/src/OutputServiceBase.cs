@@ -134,6 +134,7 @@ internal class OutputServiceBase : IOutputService, ICacheable
         index = this.SortedPanes.Count;
       else
         while (index < this.SortedPanes.Count &&
+          ((CommandBarItemBase)this.SortedPanes[index]).GetCommandId() >= 0 &&
           pane.GetCommandId() >= ((CommandBarItemBase)this.SortedPanes[index]).GetCommandId())
           index++;
       this.SortedPanes.Insert(index, pane);
