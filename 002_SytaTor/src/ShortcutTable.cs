@@ -131,7 +131,7 @@ internal class ShortcutTable : CollectionBase, Devart.SytaTor.IShortcutTable
             // Unlike CollectConflicts, an equal second key is not matched here; only entries where
             // either second key is None are removed.
             if ((this[i].FirstKey == firstKey) && ((this[i].SecondKey == Shortcut.None) || (secondKey == Shortcut.None)))
-                this.RemoveAt(i);
+                this.RemoveEntry(this[i]);
             else
                 i++;
         }
