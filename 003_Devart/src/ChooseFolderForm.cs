@@ -710,7 +710,7 @@ internal class ChooseFolderForm : SizeableDialog
   }
 
   /// <summary>
-  /// While btnDelete_Click runs, this flag stops EditValueChanging from overwriting
+  /// While btnDelete_Click or a cancelled set switch runs, this flag stops EditValueChanging from overwriting
   /// cbNamedFolders_OldText, so no save prompt appears for the deleted set.
   /// </summary>
   private bool isEditValueChangingProcess = false;
@@ -767,7 +767,7 @@ internal class ChooseFolderForm : SizeableDialog
       return;
 
     // Before the list is replaced, the user may save changes to the set that was shown. Cancel
-    // keeps the current list, but the combo has already changed selection.
+    // keeps the current list and puts the previous text back in the combo.
     if (!String.IsNullOrEmpty(this.cbNamedFolders_OldText) &&
       CurrentFoldersSetIsModified(this.cbNamedFolders_OldText))
     {
@@ -785,7 +785,21 @@ internal class ChooseFolderForm : SizeableDialog
       if (dialogResult == DialogResult.Yes)
         AddNamedFolderSet(cbNamedFolders_OldText);
       else if (dialogResult == DialogResult.Cancel)
+      {
+        string oldText = this.cbNamedFolders_OldText;
+        this.cbNamedFolders.SelectedIndexChanged -= new System.EventHandler(cbNamedFolders_SelectedIndexChanged);
+        this.isEditValueChangingProcess = true;
+        try
+        {
+          this.cbNamedFolders.Text = oldText;
+        }
+        finally
+        {
+          this.isEditValueChangingProcess = false;
+          this.cbNamedFolders.SelectedIndexChanged += new System.EventHandler(cbNamedFolders_SelectedIndexChanged);
+        }
         return;
+      }
     }
 
     this.lbxSelectedFolders.Items.Clear();
