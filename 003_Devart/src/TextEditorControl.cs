@@ -611,7 +611,7 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 				this.mainEdit.Text = value;
 				// The old caret position is clamped to the new text. If its line no longer exists,
 				// it moves to the last line. If its column is past the end of that line, it moves
-				// one before the line length.
+				// to the end of that line.
 				System.Drawing.Point point1 = this.CaretPosition;
 				if (point1.Y >= this.mainEdit.Lines.Count)
 				{
@@ -620,7 +620,7 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 				int num2 = this.GetLine(point1.Y).Length;
 				if (point1.X > num2)
 				{
-					point1.X = (num2 - 1);
+					point1.X = num2;
 				}
 				this.CaretPosition = point1;
 			}
@@ -642,7 +642,7 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 				}
 				// Terminators are counted between lines only. For example, lines of lengths 2, 0
 				// and 5 with a two-character terminator give 7 + 2*2 = 11.
-				result += (strings1.LineTerminator.Length * (strings1.Count - 1));
+				result += (strings1.LineTerminator.Length * Math.Max(strings1.Count - 1, 0));
 			}
 			return result;
 		}
@@ -1008,7 +1008,7 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 		}
 		else
 		{
-			this.EditorContext.InsertCodeSnippet(codeSnippet as ICodeSnippet, this.mainEdit.Position, this.mainEdit.Position, false);
+			this.EditorContext.InsertCodeSnippet(codeSnippet as ICodeSnippet, this.EditorContext.Position, this.EditorContext.Position, false);
 		}
 		return ;
 	}
