@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Text;
+using System.Text.RegularExpressions;
 
 using Devart.SytaTor;
 using Devart.SytaTor.Utils;
@@ -139,8 +140,10 @@ internal static class WildcardRegex
 							i = nextCharIndex;
 							continue;
 						}
-						// A backslash before any other character removes both, as i then moves
-						// past the escaped character.
+						// A backslash before any other character is dropped and that character is
+						// kept as a literal, as i then moves past the escaped character.
+						builder.Append(Regex.Escape(searchText[nextCharIndex].ToString()));
+						i = nextCharIndex;
 						continue;
 
 					case TokenLessThan:
