@@ -461,8 +461,8 @@ namespace Devart.SytaTor.Wizards
                 {
                     resultMessage = ex.Message;
                     // When the query fails, the method returns before export starts. The finally
-                    // block below is not entered, so the reader and connection are not released on
-                    // this path.
+                    // block below is not entered, so the locked connection is unlocked here.
+                    table.ConnectionSupport.UnlockIDbConnection(connection);
                     return;
                 }
 
