@@ -417,9 +417,9 @@ namespace Devart.SytaTor.Wizards
         {
             bool isChecked = false;
             DevExpress.XtraGrid.Views.Grid.GridView view = (DevExpress.XtraGrid.Views.Grid.GridView)sender;
-            // A click with modifier keys while the view is busy is left to the grid, so Ctrl and
-            // Shift multi-selection still works.
-            if (!view.IsDefaultState && System.Windows.Forms.Control.ModifierKeys != System.Windows.Forms.Keys.None)
+            // A click with modifier keys, or while the view is busy, is left to the grid, so Ctrl
+            // and Shift multi-selection still works.
+            if (!view.IsDefaultState || System.Windows.Forms.Control.ModifierKeys != System.Windows.Forms.Keys.None)
             {
                 return;
             }
