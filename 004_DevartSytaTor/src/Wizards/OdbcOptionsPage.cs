@@ -66,6 +66,11 @@ namespace Devart.SytaTor.Wizards
 			{
 				// The list is reloaded before the lookup. FindStringExact gives -1 for a DSN that
 				// no longer exists, which leaves nothing selected.
+				object value;
+				if (csb.TryGetValue(uid, out value))
+					edName.Text = (string)value;
+				if (csb.TryGetValue(pwd, out value))
+					edPassword.Text = (string)value;
 				cbDsn_Enter(bnRefresh, new EventArgs());
 				rbSystem.Checked = true;
 				cbDsn.SelectedIndex = cbDsn.FindStringExact(csb.Dsn);
