@@ -15,8 +15,8 @@ namespace Devart.SytaTor.Wizards
     private static readonly Size sizeA4 = new Size(210, 297);
     private static readonly Size sizeA3 = new Size(297, 420);
     private static readonly Size sizeB5 = new Size(184, 267);
-    private static readonly Size sizeLetter = new Size(216, 356);
-    private static readonly Size sizeLegal = new Size(216, 280);
+    private static readonly Size sizeLetter = new Size(216, 280);
+    private static readonly Size sizeLegal = new Size(216, 356);
 
     private enum DisplayMode
     {
