@@ -234,12 +234,14 @@ namespace Devart.SytaTor.Wizards
 			{
 				StreamReader sr;
 				string formattedText, oldText;
+				Encoding encoding;
 				using (sr = new StreamReader(fileName, Encoding.Default))
 				{
 					oldText = sr.ReadToEnd();
-					// A NUL character is taken to mean a binary file, which is skipped. A NUL at
-					// index 0 is not caught, since the test is > 0.
-					if (oldText.IndexOf(System.Char.MinValue) > 0)
+					encoding = sr.CurrentEncoding;
+					// A NUL character anywhere, including index 0, is taken to mean a binary file,
+					// which is skipped.
+					if (oldText.IndexOf(System.Char.MinValue) >= 0)
 						return false;
 
 					formattedText = this._formatter.FormatText(oldText);
@@ -265,9 +267,9 @@ namespace Devart.SytaTor.Wizards
 				}
 				else
 				{
-					// Rewrites the file with the system ANSI code page, the same encoding it was
-					// read with, so the byte encoding stays as it was.
-					using (StreamWriter sw = new StreamWriter(fileName, false, Encoding.Default))
+					// Rewrites the file with the encoding detected when it was read, so the byte
+					// encoding stays as it was.
+					using (StreamWriter sw = new StreamWriter(fileName, false, encoding))
 					{
 						sw.Write(formattedText);
 					}
