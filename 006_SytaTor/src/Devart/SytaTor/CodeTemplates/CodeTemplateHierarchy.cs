@@ -241,7 +241,7 @@ namespace Devart.SytaTor.CodeTemplates
 					throw new InvalidDataException("Invalid language service specified");
 
 				// A missing Guid attribute or one that is not a valid GUID throws, and the
-				// FormatException catch below returns false.
+				// catches below return false.
 				if (new Guid(reader.GetAttribute("Guid")) != new Guid("BB06776F-62A1-44A6-A969-F2C8E1B84207"))
 					throw new InvalidDataException("Invalid language service specified");
 
@@ -257,6 +257,16 @@ namespace Devart.SytaTor.CodeTemplates
 				_root.IsExpanded = true;
 			}
 			catch (FormatException ex)
+			{
+				Tracer.WriteException(ex);
+				return false;
+			}
+			catch (ArgumentNullException ex)
+			{
+				Tracer.WriteException(ex);
+				return false;
+			}
+			catch (XmlException ex)
 			{
 				Tracer.WriteException(ex);
 				return false;
@@ -592,9 +602,8 @@ namespace Devart.SytaTor.CodeTemplates
 				prev,
 				node);
 
-			// This clears the modified flag, unlike OnNodeAdded, which sets it, so adding an
-			// object does not by itself trigger a save.
-			_isModified = false;
+			// The modified flag stays set, as OnNodeAdded sets it, so the addition is saved.
+			_isModified = true;
 			return (INode)nodeObject;
 		}
 
