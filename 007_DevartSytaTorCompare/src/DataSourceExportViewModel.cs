@@ -604,7 +604,12 @@ namespace Devart.SytaTor.Compare
 				var folderDialog = new FolderBrowserDialogExtended {DirectoryPath = !string.IsNullOrEmpty(DestinationPath) ? DestinationPath : DefaultScriptFolderPath};
 				
 				if (folderDialog.ShowDialog(view) == DialogResult.OK)
+				{
+					//if path updated, don't update it if database name changed
+					if (DestinationPath != folderDialog.DirectoryPath)
+						isDestinationPathChanged = true;
 					DestinationPath = folderDialog.DirectoryPath;
+				}
 			}
 			else
 			{
@@ -840,6 +845,10 @@ namespace Devart.SytaTor.Compare
                     {
                         ServiceManager.Messages.ShowError(view, ex.Message);
                     }
+                    catch (UnauthorizedAccessException ex)
+                    {
+                        ServiceManager.Messages.ShowError(view, ex.Message);
+                    }
                 }
                 return false;
 			}
@@ -900,11 +909,15 @@ namespace Devart.SytaTor.Compare
                     try
                     {
                         Directory.CreateDirectory(destinationFolder);
-                        // Returns right after creating the folder, so DestinationPath keeps its
-                        // value without the added ".snap" extension.
+                        // The stored path takes the added ".snap" extension before returning.
+                        DestinationPath = destinationFile;
                         return true;
                     }
                     catch (IOException ex)
+                    {
+                        ServiceManager.Messages.ShowError(view, ex.Message);
+                    }
+                    catch (UnauthorizedAccessException ex)
                     {
                         ServiceManager.Messages.ShowError(view, ex.Message);
                     }
@@ -917,22 +930,31 @@ namespace Devart.SytaTor.Compare
 		}
 
         /// <summary>
-        /// Deletes the top-level files without a try block, so an IOException from them goes to the
-        /// caller. Failures deleting subdirectories are reported and return false, and the folder
-        /// may then be left partly emptied.
+        /// Deletes the top-level files and subdirectories. Failures deleting them are reported and
+        /// return false, and the folder may then be left partly emptied.
         /// </summary>
         private bool DeleteFolderContent(string folder)
         {
             var dir = new DirectoryInfo(folder);
             foreach (FileInfo fileInfo in dir.GetFiles())
-                fileInfo.Delete();
+            {
+                try
+                {
+                    fileInfo.Delete();
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    ServiceManager.Messages.ShowError(null, string.Format(SR.DirectoryOrFileNotDelete, fileInfo.FullName));
+                    return false;
+                }
+            }
             foreach (DirectoryInfo symlink in dir.GetDirectories())
             {
                 try
                 {
                     symlink.Delete(true);
                 }
-                catch (System.IO.IOException)
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                 {
                     ServiceManager.Messages.ShowError(null, string.Format(SR.DirectoryOrFileNotDelete, symlink.FullName));
                     return false;
