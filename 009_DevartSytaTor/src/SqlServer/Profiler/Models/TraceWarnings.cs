@@ -48,7 +48,7 @@ namespace Devart.SytaTor.SqlServer.Profiler.Models
 
 		public override string ToString()
 		{
-			return $"{MsSqlProfilerSR.Wait}: {base.ToString()}";
+			return $"{MsSqlProfilerSR.Wait}: {WaitType} {WaitTime}";
 		}
 	}
 	[System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
