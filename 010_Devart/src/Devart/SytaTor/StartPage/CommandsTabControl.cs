@@ -96,7 +96,7 @@ namespace Devart.SytaTor.StartPage
           commandDescriptionColor = value;
           foreach (CommandsTabPage tabPage in tabPages)
           {
-            tabPage.DescriptionColor = new Color?(commandDescriptionColor.Value);
+            tabPage.DescriptionColor = commandDescriptionColor;
           }
         }
       }
@@ -457,9 +457,12 @@ namespace Devart.SytaTor.StartPage
         if (descriptionColor != value)
         {
           descriptionColor = value;
-          foreach (CommandPictureBox commandBox in commands)
+          if (descriptionColor.HasValue)
           {
-            commandBox.DescriptionForeColor = descriptionColor.Value;
+            foreach (CommandPictureBox commandBox in commands)
+            {
+              commandBox.DescriptionForeColor = descriptionColor.Value;
+            }
           }
         }
       }
