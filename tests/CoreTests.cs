@@ -122,6 +122,18 @@ namespace QueryBuilder.Tests
 			string report = File.ReadAllText(file);
 			Assert.Contains("core test failure", report);
 			Assert.Contains(ServiceManager.Shell.ProductInfo.ProductName, report);
+			// an in-memory assembly (no code base) and a report path that can't be written don't stop the report
+			AppDomain.CurrentDomain.DefineDynamicAssembly(new System.Reflection.AssemblyName("core_dynamic"), System.Reflection.Emit.AssemblyBuilderAccess.Run);
+			File.Delete(file);
+			Directory.CreateDirectory(file);
+			try
+			{
+				app.Invoke(() => new UnexpectedError(new InvalidOperationException("core test failure"), null, false, false, true));
+			}
+			finally
+			{
+				Directory.Delete(file);
+			}
 		}
 
 		// J22: the trial counts days from the recorded first start; a clock set back or a spoiled

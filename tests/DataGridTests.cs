@@ -284,6 +284,11 @@ namespace QueryBuilder.Tests
 				Assert.True(grid.FindNext());
 				Assert.Equal(16, columns.FocusedRowHandle);
 				Assert.False(grid.Find("absent", TextSearchOptions.None, null));
+				// Find All: each result goes to its own cell, not to where the search ended.
+				System.Collections.Generic.List<ISearchResult> results = new System.Collections.Generic.List<ISearchResult>();
+				Assert.True(grid.FindAll("row1", TextSearchOptions.None, null, results));
+				grid.GotoResult(results[0]);
+				Assert.Equal(1, columns.FocusedRowHandle);
 				view.FindForm().Close();
 			});
 		}

@@ -595,6 +595,10 @@ namespace QueryBuilder.Tests
 			Directory.CreateDirectory(folder);
 			string file = Path.Combine(folder, "a.sql");
 			File.WriteAllText(file, "select a from data_t where b = 'x from y'");
+			// A file that starts with NUL is binary and stays as it is; a UTF-16 file keeps its encoding.
+			string binary = Path.Combine(folder, "b.sql"), unicode = Path.Combine(folder, "c.sql");
+			File.WriteAllText(binary, "\0select a from data_t");
+			File.WriteAllText(unicode, "select a from data_t", Encoding.Unicode);
 			bool asked = false;
 			app.Invoke(() =>
 			{
@@ -605,7 +609,7 @@ namespace QueryBuilder.Tests
 					try
 					{
 						Click(Find(form, "btNext"));
-						((ListBox)Find(form, "lbxSelectedItems")).Items.Add(file);
+						((ListBox)Find(form, "lbxSelectedItems")).Items.AddRange(new object[] { file, binary, unicode });
 						((CheckBox)Find(form, "chkKeepOpen")).Checked = false;
 						WhenShown(f => f is ConfirmFormatDialog, dialog =>
 						{
@@ -623,6 +627,9 @@ namespace QueryBuilder.Tests
 			});
 			Assert.True(asked);
 			Assert.Equal(new[] { "SELECT a", "FROM data_t", "WHERE b = 'x from y'" }, File.ReadAllLines(file));
+			Assert.Equal("\0select a from data_t", File.ReadAllText(binary));
+			Assert.Equal(new byte[] { 0xFF, 0xFE }, File.ReadAllBytes(unicode).Take(2));
+			Assert.Equal(new[] { "SELECT a", "FROM data_t" }, File.ReadAllLines(unicode));
 		}
 		/// <summary>
 		/// A wizard of another product that shows the object select page and the DDL options page.

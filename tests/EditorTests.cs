@@ -92,6 +92,12 @@ namespace QueryBuilder.Tests
 				Assert.Equal("select a\r\nfrom t".Replace("\r\n", Environment.NewLine), editor.Text);
 				undo.RedoTo(null);
 				Assert.Equal("SELECT A", editor.GetLine(0));
+				// the undo drop-down selects the steps up to the chosen one, also when the pointer moves back up
+				ListBoxInfoControl steps = new ListBoxInfoControl();
+				steps.Items.AddRange(list);
+				steps.SelectedIndex = 2;
+				steps.SelectedIndex = 0;
+				Assert.Equal(0, steps.SelectedIndex);
 			});
 		}
 
@@ -392,6 +398,10 @@ namespace QueryBuilder.Tests
 				hierarchy = new Devart.SytaTor.CodeTemplates.CodeTemplateHierarchy(ServiceManager.Providers[0], dir, ServiceManager.Images.ImageList);
 				found = hierarchy.FindSnippetByShortcut(new List<string> { "ssf" }, out matchCount) as CodeTemplate;
 				Assert.Equal(Path.Combine(dir, "Queries", "Select.snippet"), found.Path);
+				// a broken index is scanned again from the folders
+				File.WriteAllText(Path.Combine(dir, "SnippetsIndex.xml"), "<SnippetCollection><Language");
+				hierarchy = new Devart.SytaTor.CodeTemplates.CodeTemplateHierarchy(ServiceManager.Providers[0], dir, ServiceManager.Images.ImageList);
+				Assert.NotNull(hierarchy.FindSnippetByShortcut(new List<string> { "ssf" }, out matchCount));
 			});
 			Assert.True(File.Exists(Path.Combine(dir, "SnippetsIndex.xml")));
 		}
