@@ -28,7 +28,7 @@ namespace QueryBuilder.Tests
 			get { return ServiceManager.Shell.RegistryRoot; }
 		}
 
-		// J1: the start brings up menus, the shell's command groups, module services and tool windows.
+		// The start brings up menus, the shell's command groups, module services and tool windows.
 		[Fact]
 		public void StartBuildsMenusServicesAndToolWindows()
 		{
@@ -45,7 +45,7 @@ namespace QueryBuilder.Tests
 			Assert.Empty(app.Errors);
 		}
 
-		// J2: /setup writes the installer data; %AppDir%, escapes and dwords are read as .reg text.
+		// /setup writes the installer data; %AppDir%, escapes and dwords are read as .reg text.
 		[Fact]
 		public void SetupDataIsWrittenUnderTheRoot()
 		{
@@ -67,7 +67,7 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J20: a module the user chose to skip is not loaded (no error dialog), /reset clears the flag.
+		// A module the user chose to skip is not loaded (no error dialog), /reset clears the flag.
 		[Fact]
 		public void SkippedModuleIsNotLoadedUntilReset()
 		{
@@ -96,7 +96,7 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J21: an unexpected error writes the report file with the error and the product and shows
+		// An unexpected error writes the report file with the error and the product and shows
 		// the report dialog.
 		[Fact]
 		public void UnexpectedErrorWritesReport()
@@ -136,7 +136,7 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J22: the trial counts days from the recorded first start; a clock set back or a spoiled
+		// The trial counts days from the recorded first start; a clock set back or a spoiled
 		// record ends it.
 		[Fact]
 		public void TrialCountsDaysFromFirstStart()
@@ -161,7 +161,7 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J23: Help > About shows the product's name and addresses.
+		// Help > About shows the product's name and addresses.
 		[Fact]
 		public void HelpAboutShowsProduct()
 		{
@@ -183,7 +183,7 @@ namespace QueryBuilder.Tests
 			Assert.True(hasWebAddress);
 		}
 
-		// J2: the splash shows the whole picture (no frame cuts off its last line) in a bitmap
+		// The splash shows the whole picture (no frame cuts off its last line) in a bitmap
 		// format Mono can draw on the screen.
 		[Fact]
 		public void SplashShowsWholePicture()
@@ -231,7 +231,7 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J23: Help > Feedback hands the feedback address to the system's opener (xdg-open on Unix).
+		// Help > Feedback hands the feedback address to the system's opener (xdg-open on Unix).
 		[Fact]
 		public void FeedbackGoesToTheOpener()
 		{
@@ -257,7 +257,7 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J12: message boxes carry the product's title.
+		// Message boxes carry the product's title.
 		[Fact]
 		public void MessageBoxesCarryTheProductTitle()
 		{

@@ -251,7 +251,7 @@ namespace QueryBuilder.Tests
 		}
 		#endregion
 
-		// J13: Database > New connection: Test with a wrong password shows the server's error,
+		// Database > New connection: Test with a wrong password shows the server's error,
 		// OK keeps the connection, and it is read back at the next start.
 		[Fact]
 		public void NewConnectionIsTestedAndKept()
@@ -289,7 +289,7 @@ namespace QueryBuilder.Tests
 			}
 		}
 
-		// J13: the explorer lists the databases and their tables; refresh finds a new table; the
+		// The explorer lists the databases and their tables; refresh finds a new table; the
 		// filter shows only the connection's database; a dragged table gives its name.
 		[Fact]
 		public void ExplorerListsRefreshesAndFilters()
@@ -319,7 +319,7 @@ namespace QueryBuilder.Tests
 			Sql("DROP TABLE IF EXISTS data_ex1, data_ex2");
 		}
 
-		// J13: the SQL toolbar's connection list switches the active document's connection.
+		// The SQL toolbar's connection list switches the active document's connection.
 		[Fact]
 		public void ConnectionListSwitchesTheDocumentConnection()
 		{
@@ -339,7 +339,7 @@ namespace QueryBuilder.Tests
 			})));
 		}
 
-		// J14: Execute of a SELECT shows the server's rows in the grid (and writes none back);
+		// Execute of a SELECT shows the server's rows in the grid (and writes none back);
 		// the row count goes to Output.
 		[Fact]
 		public void ExecuteSelectShowsRows()
@@ -358,7 +358,7 @@ namespace QueryBuilder.Tests
 			Sql("DROP TABLE data_sel");
 		}
 
-		// J14: INSERT and UPDATE change the server's rows; Output tells how many.
+		// INSERT and UPDATE change the server's rows; Output tells how many.
 		[Fact]
 		public void ExecuteInsertAndUpdateChangeTheServer()
 		{
@@ -374,7 +374,7 @@ namespace QueryBuilder.Tests
 			Sql("DROP TABLE data_upd");
 		}
 
-		// J14: a faulty statement puts the server's error into the Error List.
+		// A faulty statement puts the server's error into the Error List.
 		[Fact]
 		public void FaultyStatementGoesToTheErrorList()
 		{
@@ -389,7 +389,7 @@ namespace QueryBuilder.Tests
 			});
 		}
 
-		// J14: Stop cancels a running statement at once.
+		// Stop cancels a running statement at once.
 		[Fact]
 		public void StopCancelsTheRun()
 		{
@@ -408,7 +408,7 @@ namespace QueryBuilder.Tests
 				Assert.Contains("Execution stopped.", OutputText());
 			});
 		}
-		// J17: Export from the grid writes each format with the grid's rows.
+		// Export from the grid writes each format with the grid's rows.
 		[Fact]
 		public void ExportWritesEveryFormat()
 		{
@@ -456,7 +456,7 @@ namespace QueryBuilder.Tests
 			Assert.Contains("Bob", Encoding.ASCII.GetString(dbf));
 		}
 
-		// J17: ODBC writes the rows into a table through the driver.
+		// ODBC writes the rows into a table through the driver.
 		[Fact]
 		public void ExportToOdbcWritesATable()
 		{
@@ -483,7 +483,7 @@ namespace QueryBuilder.Tests
 			Sql("DROP TABLE data_odbc");
 		}
 
-		// J17: the PDF page setup, saved as an options template and loaded again in the next export.
+		// The PDF page setup, saved as an options template and loaded again in the next export.
 		[Fact]
 		public void ExportPageSetupAndTemplate()
 		{
@@ -528,7 +528,7 @@ namespace QueryBuilder.Tests
 				Assert.Contains("/MediaBox[0 0 842 595]", File.ReadAllText(Path.Combine(folder, name)).Replace(" [", "["));
 		}
 
-		// J17: only the chosen columns and the rows of the Start/Count range are written.
+		// Only the chosen columns and the rows of the Start/Count range are written.
 		[Fact]
 		public void ExportChosenColumnsAndRange()
 		{
@@ -568,7 +568,7 @@ namespace QueryBuilder.Tests
 			Assert.StartsWith("1,Müller,", selected[1]);
 		}
 
-		// J17: a path that cannot be written ends the export with the system's message.
+		// A path that cannot be written ends the export with the system's message.
 		[Fact]
 		public void ExportToAnUnwritablePathTellsWhy()
 		{
@@ -586,7 +586,7 @@ namespace QueryBuilder.Tests
 			});
 			Assert.False(File.Exists("/proc/data_out.csv"));
 		}
-		// J18: the SQL formatting wizard (its caller creates it with the provider's language
+		// The SQL formatting wizard (its caller creates it with the provider's language
 		// service) asks before it rewrites the chosen .sql files with the formatter's text.
 		[Fact]
 		public void FormattingWizardRewritesSqlFiles()
@@ -696,7 +696,7 @@ namespace QueryBuilder.Tests
 			public bool IncludeData = true;
 		}
 
-		// J19: the object select page (with the initial table checked) and the DDL options page
+		// The object select page (with the initial table checked) and the DDL options page
 		// (listing the caller's option group, saved as default) work in a wizard that their caller makes.
 		[Fact]
 		public void ObjectSelectAndDdlOptionsPagesWorkInTheirWizard()
@@ -751,7 +751,7 @@ namespace QueryBuilder.Tests
 			Sql("DROP TABLE data_sel2");
 		}
 
-		// J12/J14: the Error List entry of a failing statement carries its line and column, and
+		// The Error List entry of a failing statement carries its line and column, and
 		// going to it puts the caret there; the run stops at the first failure (the second line).
 		[Fact]
 		public void FailingStatementIsPlacedInTheErrorList()
@@ -773,7 +773,7 @@ namespace QueryBuilder.Tests
 			});
 		}
 
-		// J12: an error renamed with its document by Save As keeps its Error List row, so the row
+		// An error renamed with its document by Save As keeps its Error List row, so the row
 		// goes when the error is removed on the next run.
 		[Fact]
 		public void RenamedErrorLeavesTheErrorList()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace QueryBuilder.Tests
 {
-	// The text, SQL and XML editors (J7, J8, J9), find and replace (J10) and code templates (J11).
+	// The text, SQL and XML editors, find and replace and code templates.
 	[Collection("App")]
 	public class EditorTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace QueryBuilder.Tests
 {
-	// Options pages (J5) whose values go through the value editors: combo, color, spin and masked text.
+	// Options pages whose values go through the value editors: combo, color, spin and masked text.
 	[Collection("App")]
 	public class EditorsTests
 	{

@@ -559,7 +559,7 @@ namespace QueryBuilder.Tests
 			});
 		}
 
-		// J12: a tool window closed by its caption's X opens again from the View menu.
+		// A tool window closed by its caption's X opens again from the View menu.
 		[Fact]
 		public void ClosedToolWindowOpensAgainFromTheViewMenu()
 		{
@@ -586,7 +586,7 @@ namespace QueryBuilder.Tests
 			});
 		}
 
-		// J11: a template dragged into an empty folder is listed there.
+		// A template dragged into an empty folder is listed there.
 		[Fact]
 		public void TemplateDraggedIntoAnEmptyFolderIsListedThere()
 		{
@@ -613,7 +613,7 @@ namespace QueryBuilder.Tests
 			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dir, "Queries", "Mine", "SelectAll.snippet")));
 		}
 
-		// J11: a quick click that ends an open label edit reaches the tree with its release handled
+		// A quick click that ends an open label edit reaches the tree with its release handled
 		// first (no button down at the press); F2 then edits the clicked node, not the one before.
 		[Fact]
 		public void F2EditsTheTemplateNodeClickedLast()
@@ -636,7 +636,7 @@ namespace QueryBuilder.Tests
 			});
 		}
 
-		// J11: a folder renamed to a name with a separator or to nothing is refused with the
+		// A folder renamed to a name with a separator or to nothing is refused with the
 		// program's message for folder names, and the folder stays as it is on disk.
 		[Fact]
 		public void FolderRenameRefusesAnInvalidName()

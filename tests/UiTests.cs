@@ -7,8 +7,8 @@ using Xunit;
 
 namespace QueryBuilder.Tests
 {
-	// Menus, toolbars and UI contexts (J3), keyboard shortcuts (J4), the Options dialog (J5) and
-	// documents (J6).
+	// Menus, toolbars and UI contexts, keyboard shortcuts, the Options dialog and
+	// documents.
 	[Collection("App")]
 	public class UiTests
 	{
@@ -187,7 +187,7 @@ namespace QueryBuilder.Tests
 		}
 		#endregion
 
-		#region Commands, menus and toolbars (J3)
+		#region Commands, menus and toolbars
 		[Fact]
 		public void ViewToolbarsTogglesAToolbarAndResetToolbarsAsksFirst()
 		{
@@ -280,7 +280,7 @@ namespace QueryBuilder.Tests
 		}
 		#endregion
 
-		#region Shortcuts (J4)
+		#region Shortcuts
 		[Fact]
 		public void AssignedKeyIsSavedWithTheSchemeAndRunsItsCommand()
 		{
@@ -375,7 +375,7 @@ namespace QueryBuilder.Tests
 		}
 		#endregion
 
-		#region Options (J5)
+		#region Options
 		// Opens Tools > Options on Environment > Output, sets Show event time and closes with the button.
 		private void EditShowEventTime(bool value, DialogResult button)
 		{
@@ -486,7 +486,7 @@ namespace QueryBuilder.Tests
 		}
 		#endregion
 
-		#region Documents (J6)
+		#region Documents
 		[Fact]
 		public void NewSqlSavedUnderANameReopensFromRecentFilesAndSaveAllWritesIt()
 		{
