@@ -82,8 +82,8 @@ sealed class CodeTemplatesControl : ToolWindowControl {
             toolBar.LinksPersistInfo.Insert(3, new LinkPersistInfo(editHierarchy));
             editHierarchy.Edit = providerComboBox;
             editHierarchy.EditValueChanged += new EventHandler(editHierarchy_EditValueChanged);
-            // Setting EditValue raises EditValueChanged, which already adds the hierarchy, so the
-            // control may hold it twice.
+            // Setting EditValue raises EditValueChanged, which already adds the hierarchy;
+            // AddHierarchy ignores the repeat.
             editHierarchy.EditValue = ResolveHierarchy;
             hierarchyControl.AddHierarchy((IHierarchy)editHierarchy.EditValue);
             ServiceManager.Documents.DocumentActivated += new DocumentEventHandler(Documents_DocumentActivated);
