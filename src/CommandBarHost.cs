@@ -124,7 +124,7 @@ internal class CommandBarHost : CommandBarHostBase
 				break;
 
 			case CommandBarType.StatusBar:
-				result = new CommandHandler2(BarManager, name, id);
+				result = new PopupCommandBar(BarManager, name, id);
 				break;
 
 			case CommandBarType.HistoryList:
@@ -165,7 +165,7 @@ internal class CommandBarHost : CommandBarHostBase
 			(commandBar.Type != CommandBarType.StatusBar &&
 			commandBar.Type != CommandBarType.HistoryList) ||
 			!(commandControl is ButtonBarItem) ||
-			!((commandBar is CommandHandler2) || (commandBar is ListBoxPopupBar)))
+			!((commandBar is PopupCommandBar) || (commandBar is ListBoxPopupBar)))
 			return;
 
 		((ButtonBarItem)commandControl).SetCommandBar(commandBar);

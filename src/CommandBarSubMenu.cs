@@ -9,9 +9,9 @@ using Devart.SytaTor;
 /// </summary>
 internal sealed class CommandBarSubMenu : ChildCommandBar
 {
-  private CommandHandler2 commandContainer = null;
+  private PopupCommandBar commandContainer = null;
 
-  public CommandBarSubMenu(CommandHandler2 commandContainer, BarManager barManager, ICommandBar parent, string name, string caption, int imageIndex, ICommand command)
+  public CommandBarSubMenu(PopupCommandBar commandContainer, BarManager barManager, ICommandBar parent, string name, string caption, int imageIndex, ICommand command)
     :base(barManager, parent, name, caption, imageIndex, command, Guid.Empty)
   {
     this.commandContainer = commandContainer;

@@ -220,9 +220,9 @@ internal class ChildCommandBar : LinkedCommandBar
 /// <summary>
 /// A popup menu bar: a context menu, or the drop-down of a button.
 /// </summary>
-internal class CommandHandler2 : LinkedCommandBar
+internal class PopupCommandBar : LinkedCommandBar
 {
-	public CommandHandler2(BarManager manager, string name, Guid id)
+	public PopupCommandBar(BarManager manager, string name, Guid id)
 		: base(manager, CommandBarType.Popup, name, name, id)
 	{
 		CreateNativeItem();
