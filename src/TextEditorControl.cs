@@ -559,14 +559,14 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 	{
 		get
 		{
-			int num1 = this.mainEdit.Source.Lines.Count;
+			int lineCount = this.mainEdit.Source.Lines.Count;
 			// An empty source still counts as one line, matching the caret that always stands on
 			// line 0.
-			if (num1 == 0)
+			if (lineCount == 0)
 			{
 				return 1;
 			}
-			return num1;
+			return lineCount;
 		}
 	}
 
@@ -592,15 +592,15 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 				// Every marker is deleted before the text is replaced. The deletion runs from the
 				// last marker back to the first, inside a single TextReplaced update, so removing
 				// an entry never shifts the markers still to be deleted.
-				int num1 = (this.markers.Count - 1);
-				if (num1 >= 0)
+				int markerIndex = (this.markers.Count - 1);
+				if (markerIndex >= 0)
 				{
 					this.mainEdit.Source.BeginUpdate(UpdateReason.TextReplaced);
 					try
 					{
-						while (num1 >= 0)
+						while (markerIndex >= 0)
 						{
-							this.markers[num1--].Delete();
+							this.markers[markerIndex--].Delete();
 						}
 					}
 					finally
@@ -612,17 +612,17 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 				// The old caret position is clamped to the new text. If its line no longer exists,
 				// it moves to the last line. If its column is past the end of that line, it moves
 				// to the end of that line.
-				System.Drawing.Point point1 = this.CaretPosition;
-				if (point1.Y >= this.mainEdit.Lines.Count)
+				System.Drawing.Point caret = this.CaretPosition;
+				if (caret.Y >= this.mainEdit.Lines.Count)
 				{
-					point1.Y = (this.mainEdit.Lines.Count - 1);
+					caret.Y = (this.mainEdit.Lines.Count - 1);
 				}
-				int num2 = this.GetLine(point1.Y).Length;
-				if (point1.X > num2)
+				int lineLength = this.GetLine(caret.Y).Length;
+				if (caret.X > lineLength)
 				{
-					point1.X = num2;
+					caret.X = lineLength;
 				}
-				this.CaretPosition = point1;
+				this.CaretPosition = caret;
 			}
 			return ;
 		}
@@ -633,16 +633,16 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 		get
 		{
 			int result = 0;
-			ISyntaxStrings strings1 = this.mainEdit.Source.Lines;
-			if (strings1 != null)
+			ISyntaxStrings lines = this.mainEdit.Source.Lines;
+			if (lines != null)
 			{
-				for (int i = 0; i < strings1.Count; i++)
+				for (int i = 0; i < lines.Count; i++)
 				{
-					result += strings1[i].Length;
+					result += lines[i].Length;
 				}
 				// Terminators are counted between lines only. For example, lines of lengths 2, 0
 				// and 5 with a two-character terminator give 7 + 2*2 = 11.
-				result += (strings1.LineTerminator.Length * Math.Max(strings1.Count - 1, 0));
+				result += (lines.LineTerminator.Length * Math.Max(lines.Count - 1, 0));
 			}
 			return result;
 		}
@@ -809,10 +809,10 @@ internal class TextEditorControl : ToolWindowControl, ITextEditor, IStatusBarUse
 	{
 		// For an index out of range, this returns null, except when the document has no lines, in
 		// which case it returns an empty string.
-		int num1 = this.mainEdit.Lines.Count;
-		if ((index < 0) || (index >= num1))
+		int lineCount = this.mainEdit.Lines.Count;
+		if ((index < 0) || (index >= lineCount))
 		{
-			if (num1 != 0)
+			if (lineCount != 0)
 			{
 				return null;
 			}
