@@ -757,7 +757,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 		for (int i = 0; i < docsToSave.Count; i++)
 		{
 			PendingSave info = (PendingSave)docsToSave[i];
-			IProject project2 = info.document as IProject;
+			IProject ownerProject = info.document as IProject;
 			IDocument document = info.document as IDocument;
 
 			if (closeDocs)
@@ -767,8 +767,8 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 					// Project closing notifications are sent only when the operation did not start
 					// from a document. Either notification may change the item's options or abort
 					// the whole operation.
-					if (startedFromNonDocument && project2 != null)
-						project2.OnClosing(ref info.saveOptions);
+					if (startedFromNonDocument && ownerProject != null)
+						ownerProject.OnClosing(ref info.saveOptions);
 
 					if (document != null)
 						document.OnClosing(ref info.saveOptions);
@@ -783,12 +783,12 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 			// if document can be retrieved from document manager...
 			if (document != null && document.Item != null &&
 				document.Item.ParentHierarchy is IProject)
-				project2 = document.Hierarchy as IProject;
+				ownerProject = document.Hierarchy as IProject;
 
-			if (project2 != null)
+			if (ownerProject != null)
 			{
-				DictionaryEntry item2;
-				if (projects[project2] == null)
+				DictionaryEntry projectEntry;
+				if (projects[ownerProject] == null)
 				{
 					PendingSave pinfo;
 					if (document == null)
@@ -798,30 +798,30 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 						// A document owned by a project gets a synthetic NoSave entry for that
 						// project, inserted at the front of the list. Incrementing i keeps the
 						// loop on the same item after the shift, so nothing is processed twice.
-						pinfo = new PendingSave(project2, SaveOptions.NoSave, null);
+						pinfo = new PendingSave(ownerProject, SaveOptions.NoSave, null);
 						docsToSave.Insert(0, pinfo);
 						i++;
 					}
 
-					item2 = new DictionaryEntry(pinfo, new ArrayList());
-					projects[project2] = item2;
+					projectEntry = new DictionaryEntry(pinfo, new ArrayList());
+					projects[ownerProject] = projectEntry;
 
 				}
 				else
-					item2 = (DictionaryEntry)projects[project2];
+					projectEntry = (DictionaryEntry)projects[ownerProject];
 
 				if (document != null)
 				{
-					((ArrayList)item2.Value).Add(info);
+					((ArrayList)projectEntry.Value).Add(info);
 				}
-				else if (item2.Key != info)
+				else if (projectEntry.Key != info)
 				{
 					// replace the owner project with more detailed options
 					// this says that project should be saved as-is because the items
 					// are selected to saved as-is
-					docsToSave.Remove(item2.Key);
-					item2.Key = info;
-					projects[project2] = item2;
+					docsToSave.Remove(projectEntry.Key);
+					projectEntry.Key = info;
+					projects[ownerProject] = projectEntry;
 
 				}
 			}
@@ -842,8 +842,8 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 				bool hasDocuments = false;
 				foreach (IProject project in projects.Keys)
 				{
-					DictionaryEntry item1 = (DictionaryEntry)projects[project];
-					PendingSave pinfo = (PendingSave)item1.Key;
+					DictionaryEntry projectEntry = (DictionaryEntry)projects[project];
+					PendingSave pinfo = (PendingSave)projectEntry.Key;
 					// A project is listed when it is new or modified and has no explicit choice,
 					// or when it is explicitly marked for prompting.
 					SaveOptions projectSaveOptions = (SaveOptions)(pinfo.saveOptions & SaveOptions.SaveMask);
@@ -853,18 +853,18 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 
 					// suppress project item for sake of showing the project intself
 					bool projectEntryWrote = false;
-					ArrayList itemNodes = (ArrayList)item1.Value;
+					ArrayList itemNodes = (ArrayList)projectEntry.Value;
 					itemNodes.Sort(new CaseInsensitiveComparer());
 
 					foreach (PendingSave info in itemNodes)
 					{
-						SaveOptions saveOptions2 = (SaveOptions)(info.saveOptions & SaveOptions.SaveMask);
+						SaveOptions itemSaveOptions = info.saveOptions & SaveOptions.SaveMask;
 						// Without the Prompt flag, an item is listed only if it is modified with
 						// no explicit choice, or if it is marked SaveByPrompt. Items with an
 						// explicit NoSave or ForceSave keep that choice and are not listed.
 						if ((saveOptions & SaveOptions.Prompt) == 0 &&
-							!(((IDocument)info.document).Modified && saveOptions2 == SaveOptions.None) &&
-							saveOptions2 != SaveOptions.SaveByPrompt)
+							!(((IDocument)info.document).Modified && itemSaveOptions == SaveOptions.None) &&
+							itemSaveOptions != SaveOptions.SaveByPrompt)
 							// skip this entry since the project item is modified and it's
 							// save status was previously defined
 							continue;
@@ -899,11 +899,11 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 				standAlone.Sort(new CaseInsensitiveComparer ());
 				foreach (PendingSave info in standAlone)
 				{
-					SaveOptions saveOptions2 = (SaveOptions)(info.saveOptions & SaveOptions.SaveMask);
+					SaveOptions documentSaveOptions = info.saveOptions & SaveOptions.SaveMask;
 					// Stand-alone documents are also listed when new, not just when modified.
 					if ((saveOptions & SaveOptions.Prompt) == 0 &&
-						!((((IDocument)info.document).IsNew || ((IDocument)info.document).Modified) && saveOptions2 == SaveOptions.None) &&
-						saveOptions2 != SaveOptions.SaveByPrompt)
+						!((((IDocument)info.document).IsNew || ((IDocument)info.document).Modified) && documentSaveOptions == SaveOptions.None) &&
+						documentSaveOptions != SaveOptions.SaveByPrompt)
 						// skip this entry since the document is not modified or it's
 						// save status was previously defined
 						continue;
