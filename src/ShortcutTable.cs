@@ -93,10 +93,10 @@ internal class ShortcutTable : CollectionBase, Devart.SytaTor.IShortcutTable
     {
         for (int i = 0; i < this.Count; i++)
         {
-            Devart.SytaTor.IShortcutTableEntry entry1 = this[i];
+            Devart.SytaTor.IShortcutTableEntry entry = this[i];
             // A missing second key on either side counts as a clash with any chord sharing the
             // first key, e.g. Ctrl+K clashes with Ctrl+K, Ctrl+C.
-            if (entry1.FirstKey == firstKey && (((entry1.SecondKey == Shortcut.None) || (secondKey == Shortcut.None)) || (entry1.SecondKey == secondKey)))
+            if (entry.FirstKey == firstKey && (((entry.SecondKey == Shortcut.None) || (secondKey == Shortcut.None)) || (entry.SecondKey == secondKey)))
             {
                 // A null list means the caller only wants to know whether a conflict exists, so
                 // the first match returns true.
@@ -104,21 +104,21 @@ internal class ShortcutTable : CollectionBase, Devart.SytaTor.IShortcutTable
                     return true;
                 // Inserts in order of category plus name, then by ToString, keeping the list
                 // sorted even when several tables add to it.
-                int num2 = 0;
-                while (num2 < conflicts.Count)
+                int insertIndex = 0;
+                while (insertIndex < conflicts.Count)
                 {
-                    int num = string.Compare(((Devart.SytaTor.IShortcutTableEntry) conflicts[num2]).Command.Category + ((Devart.SytaTor.IShortcutTableEntry) conflicts[num2]).Command.Name, entry1.Command.Category + entry1.Command.Name, StringComparison.Ordinal);
-                    if (num > 0)
+                    int comparison = string.Compare(((Devart.SytaTor.IShortcutTableEntry) conflicts[insertIndex]).Command.Category + ((Devart.SytaTor.IShortcutTableEntry) conflicts[insertIndex]).Command.Name, entry.Command.Category + entry.Command.Name, StringComparison.Ordinal);
+                    if (comparison > 0)
                         break;
-                    if (num == 0)
+                    if (comparison == 0)
                     {
-                        if (string.Compare(conflicts[num2].ToString(), entry1.ToString(), StringComparison.Ordinal) < 0)
-                            num2++;
+                        if (string.Compare(conflicts[insertIndex].ToString(), entry.ToString(), StringComparison.Ordinal) < 0)
+                            insertIndex++;
                         break;
                     }
-                    num2++;
+                    insertIndex++;
                 }
-                conflicts.Insert(num2, entry1);
+                conflicts.Insert(insertIndex, entry);
             }
         }
         return ((conflicts != null) && (conflicts.Count > 0));
@@ -183,21 +183,20 @@ internal class ShortcutTable : CollectionBase, Devart.SytaTor.IShortcutTable
     {
         writer.WriteStartElement("ShortcutTable");
         writer.WriteAttributeString("ContextName", this.contextName);
-        SortedList list1 = new SortedList();
+        SortedList sortedEntries = new SortedList();
         foreach (ShortcutEntry entry in this.List)
         {
-            SortedList list2 = list1;
             // The key is name, "~", group and list index; the index keeps keys unique because
             // SortedList.Add throws on duplicates, and the output is sorted by command name.
-            string[] textArray1 = new string[4] {
+            string[] keyParts = new string[4] {
                 entry.Command.Name,
                 "~",
                 entry.Command.Group,
                 this.List.IndexOf(entry).ToString()
             };
-            list2.Add(string.Concat(textArray1), entry);
+            sortedEntries.Add(string.Concat(keyParts), entry);
         }
-        foreach (ShortcutEntry entry in list1.Values)
+        foreach (ShortcutEntry entry in sortedEntries.Values)
         {
             entry.WriteXml(writer);
         }
