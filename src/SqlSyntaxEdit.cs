@@ -697,25 +697,25 @@ internal class SqlSyntaxEdit: CodeEditor
 			// closes the outline from point[7] back to point[0].
 			if (!isScrolledOut || index <= 2 || index >= 7)
 			{
-				Point point1 = pointArray[index < pointArray.Length - 1 ? index : 0];
-				Point point2 = pointArray[index < pointArray.Length - 1 ? index + 1 : index];
+				Point edgeStart = pointArray[index < pointArray.Length - 1 ? index : 0];
+				Point edgeEnd = pointArray[index < pointArray.Length - 1 ? index + 1 : index];
 				// Edges are normalised to run left-to-right and top-to-bottom, so the clip
 				// rectangle below always has a non-negative size.
-				if (point1.X > point2.X || point1.Y > point2.Y)
+				if (edgeStart.X > edgeEnd.X || edgeStart.Y > edgeEnd.Y)
 				{
-					point2 = pointArray[index < pointArray.Length - 1 ? index : 0];
-					point1 = pointArray[index < pointArray.Length - 1 ? index + 1 : index];
+					edgeEnd = pointArray[index < pointArray.Length - 1 ? index : 0];
+					edgeStart = pointArray[index < pointArray.Length - 1 ? index + 1 : index];
 				}
 				if (isSplitRange && index == 2)
-					point1.X = position.X;
+					edgeStart.X = position.X;
 				else if (isSplitRange && index == 6)
-					point2.X = point.X;
+					edgeEnd.X = point.X;
 
 				// Excluding each drawn edge from the clip keeps later painting from overdrawing
 				// the contour; the width and height are at least 1, so a horizontal line still
 				// clips a row. For an edge from (10,5) to (40,5) this gives a 31x1 rectangle.
-				Rectangle clipRect = new Rectangle(point1.X, point1.Y, Math.Max(1, point2.X - point1.X + 1), Math.Max(1, point2.Y - point1.Y + 1));
-				painter.DrawLine(point1.X, point1.Y, point2.X, point2.Y);
+				Rectangle clipRect = new Rectangle(edgeStart.X, edgeStart.Y, Math.Max(1, edgeEnd.X - edgeStart.X + 1), Math.Max(1, edgeEnd.Y - edgeStart.Y + 1));
+				painter.DrawLine(edgeStart.X, edgeStart.Y, edgeEnd.X, edgeEnd.Y);
 				painter.ExcludeClipRect(clipRect);
 			}
 		}
@@ -867,18 +867,18 @@ internal class SqlSyntaxEdit: CodeEditor
 		if (textLine < 0 || textLine >= this.Lines.Count)
 			return;
 
-		int index1 = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointEnabled.ToString());
-		int index2 = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointSet.ToString());
-		int index3 = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointDisabled.ToString());
-		int index4 = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointDisabledSet.ToString());
-		ArrayList arrayList = new ArrayList();
-		this.Source.LineStyles.GetLineStyles(textLine, arrayList);
-		for (int index5 = 0; index5 < arrayList.Count; ++index5)
+		int enabledStyle = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointEnabled.ToString());
+		int setStyle = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointSet.ToString());
+		int disabledStyle = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointDisabled.ToString());
+		int disabledSetStyle = this.LinesStyles.IndexOfName(TextMarkerType.BreakPointDisabledSet.ToString());
+		ArrayList lineStyles = new ArrayList();
+		this.Source.LineStyles.GetLineStyles(textLine, lineStyles);
+		for (int i = 0; i < lineStyles.Count; ++i)
 		{
-			BookMark bookMark = (BookMark)arrayList[index5];
+			BookMark bookMark = (BookMark)lineStyles[i];
 			// Any breakpoint style on the line is toggled off: the first match is removed and the
 			// click ends there.
-			if (bookMark.Index == index1 || bookMark.Index == index2 || (bookMark.Index == index3 || bookMark.Index == index4))
+			if (bookMark.Index == enabledStyle || bookMark.Index == setStyle || (bookMark.Index == disabledStyle || bookMark.Index == disabledSetStyle))
 			{
 				this.Source.BeginUpdate(UpdateReason.Edit);
 				try
