@@ -95,13 +95,12 @@ internal class ProviderRegistryList : CollectionBase, IDatabaseProviderService
             // empty instead of stopping the shell.
             key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(ServiceManager.Shell.RegistryRoot + "DatabaseProviders", false);
         }
-        catch (Exception exception3)
+        catch (Exception exception)
         {
-            ex = exception3;
+            ex = exception;
             return;
         }
-        bool flag = key == null;
-        if (!flag)
+        if (key != null)
         {
             try
             {
@@ -110,71 +109,68 @@ internal class ProviderRegistryList : CollectionBase, IDatabaseProviderService
                 {
                     subKeyNames = key.GetSubKeyNames();
                 }
-                catch (Exception exception2)
+                catch (Exception exception)
                 {
-                    ex = exception2;
+                    ex = exception;
                 }
-                bool flag2 = subKeyNames != null;
-                if (flag2)
+                if (subKeyNames != null)
                 {
                     foreach (string subKeyName in subKeyNames)
                     {
-                        Guid guid = Guid.Empty;
+                        Guid providerId = Guid.Empty;
                         try
                         {
                             // Subkey names that are not Guids are skipped, since the subkey name
                             // is the provider id.
-                            guid = new Guid(subKeyName);
+                            providerId = new Guid(subKeyName);
                         }
-                        catch (Exception exception1)
+                        catch (Exception exception)
                         {
-                            ex = exception1;
+                            ex = exception;
                             continue;
                         }
-                        Microsoft.Win32.RegistryKey key2 = null;
+                        Microsoft.Win32.RegistryKey providerKey = null;
                         try
                         {
-                            key2 = key.OpenSubKey(subKeyName, false);
+                            providerKey = key.OpenSubKey(subKeyName, false);
                         }
                         catch (Exception exception)
                         {
                             ex = exception;
                         }
-                        flag2 = key2 == null;
-                        if (!flag2)
+                        if (providerKey != null)
                         {
                             try
                             {
-                                Guid empty = Guid.Empty;
+                                Guid moduleId = Guid.Empty;
                                 try
                                 {
-                                    string str = (string)key2.GetValue("Module");
-                                    if (str != null)
-                                        empty = new Guid(str);
+                                    string moduleText = (string)providerKey.GetValue("Module");
+                                    if (moduleText != null)
+                                        moduleId = new Guid(moduleText);
                                 }
                                 catch
                                 {
                                 }
                                 // A provider without a parseable Module Guid is left out entirely.
-                                bool flag3 = empty == Guid.Empty;
-                                if (flag3)
+                                if (moduleId == Guid.Empty)
                                     continue;
                                 try
                                 {
-                                    string displayName = Devart.SytaTor.Utils.MiscUtils.GetStringResource(key2, "Name", null);
-                                    DatabaseProviderBase provider = CreateProvider(guid, empty, displayName);
+                                    string displayName = Devart.SytaTor.Utils.MiscUtils.GetStringResource(providerKey, "Name", null);
+                                    DatabaseProviderBase provider = CreateProvider(providerId, moduleId, displayName);
                                     List.Add(provider);
                                     continue;
                                 }
-                                catch (System.IO.FileNotFoundException ex1)
+                                catch (System.IO.FileNotFoundException fileNotFound)
                                 {
-                                    ServiceManager.HandleException(this, new DbToolsException(ex1.Message, ex1));
+                                    ServiceManager.HandleException(this, new DbToolsException(fileNotFound.Message, fileNotFound));
                                     continue;
                                 }
                             }
                             finally
                             {
-                                key2.Close();
+                                providerKey.Close();
                             }
                         }
                     }
