@@ -209,31 +209,30 @@ internal class NavigationBarEditor : TextEditorControl
     /// </summary>
     private void FillCodeNavigator(ImageComboBoxEdit box, IDeclarationList items)
     {
-        ImageComboBoxItemCollection items2 = box.Properties.Items;
-        items2.Clear();
+        ImageComboBoxItemCollection boxItems = box.Properties.Items;
+        boxItems.Clear();
         foreach (IDeclaration declaration in items)
         {
             ImageComboBoxItem item = new ImageComboBoxItem(this._codeNavigationProvider.FormatItemText((box == this._cboObject) ? 0 : 1, declaration), declaration.ImageIndex) {
                 Value = declaration
             };
-            items2.Add(item);
+            boxItems.Add(item);
         }
     }
 
     public override object GetProperty(string propertyName)
     {
-        object obj2;
-        string str;
+        object value;
         // Contour drawing is read from this editor's own view only.
-        if (((str = propertyName) != null) && (str == "DrawStatementContours"))
+        if (propertyName == "DrawStatementContours")
         {
-            obj2 = ((SqlSyntaxEdit) base.mainEdit).IsContourDrawingEnabled();
+            value = ((SqlSyntaxEdit) base.mainEdit).IsContourDrawingEnabled();
         }
         else
         {
-            obj2 = base.GetProperty(propertyName);
+            value = base.GetProperty(propertyName);
         }
-        return obj2;
+        return value;
     }
 
     public override void SetProperty(string propertyName, object value)
@@ -499,13 +498,13 @@ internal class NavigationBarEditor : TextEditorControl
         base.StartCompoundAction(TextSR.UncommentBlockAction);
         try
         {
-            int num;
-            int num2;
+            int firstColumn;
+            int lastColumn;
             if (this.EditorContext.Selection.IsEmpty)
             {
                 this.EditorContext.Selection.SelectLine();
             }
-            else if (this.EditorContext.Selection.GetSelectionForLine(this.EditorContext.DisplayLines.PointToDisplayPoint(0, this.EditorContext.Selection.SelectionRect.Bottom).Y, out num, out num2))
+            else if (this.EditorContext.Selection.GetSelectionForLine(this.EditorContext.DisplayLines.PointToDisplayPoint(0, this.EditorContext.Selection.SelectionRect.Bottom).Y, out firstColumn, out lastColumn))
             {
                 this.EditorContext.Selection.SelectLineEnd();
             }
