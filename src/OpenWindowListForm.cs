@@ -78,13 +78,11 @@ internal class OpenWindowListForm : SizeableDialog
     try
     {
       listView.Items.Clear();
-      IWindow window;
       IDocument doc;
       IToolWindow ToolWindow;
-      foreach (IWindow window2 in ServiceManager.Windows)
+      foreach (IWindow window in ServiceManager.Windows)
       {
-        window = window2;
-        string item = window.Caption;
+        string caption = window.Caption;
         string path = string.Empty;
         ToolWindow = window as IToolWindow;
         // Any window that is not a tool window is assumed to be an IDocumentWindow; the cast
@@ -97,7 +95,7 @@ internal class OpenWindowListForm : SizeableDialog
         }
         else if (ToolWindow.Linkable || !ToolWindow.Visible)
           continue;
-        ListViewItem listViewItem = listView.Items.Add(item);
+        ListViewItem listViewItem = listView.Items.Add(caption);
         listViewItem.SubItems.Add(path);
         listViewItem.Selected = ServiceManager.Windows.ActiveWindow == window;
         listViewItem.Focused = listViewItem.Selected;
@@ -328,14 +326,14 @@ internal class OpenWindowListForm : SizeableDialog
         return;
       // Caption and path are read again after saving, since saving can change the name, as with
       // Save As on a new document.
-      string s = doc.Window.Caption;
-      string s2;
+      string caption = doc.Window.Caption;
+      string path;
       if (doc is IPersistFileFormat)
-        s2 =  System.IO.Path.GetFullPath(doc.Moniker);
+        path =  System.IO.Path.GetFullPath(doc.Moniker);
       else
-        s2 = "";
-      listView.SelectedItems[i].Text = s;
-      listView.SelectedItems[i].SubItems[1].Text = s2;
+        path = "";
+      listView.SelectedItems[i].Text = caption;
+      listView.SelectedItems[i].SubItems[1].Text = path;
     }
   }
 
