@@ -118,24 +118,24 @@ internal abstract partial class CommandBarBase : IBarCommandBar
         IList tables = CommandBarHostBase.GetShortcutTables();
         for (int i = 0; i < ControlItems.Count; i++)
         {
-            IBarCommandBarControl x = (IBarCommandBarControl)ControlItems[i];
-            ICommand z = x.Command;
-            if (z == null)
+            IBarCommandBarControl control = (IBarCommandBarControl)ControlItems[i];
+            ICommand command = control.Command;
+            if (command == null)
                 continue;
 
             IShortcutTableEntry tableEntry = null;
-            int j2 = 0;
-            while (j2 < tables.Count)
+            int tableIndex = 0;
+            while (tableIndex < tables.Count)
             {
-                IShortcutTableEntry entry = ((IShortcutTable)tables[j2]).FindEntry(z);
+                IShortcutTableEntry entry = ((IShortcutTable)tables[tableIndex]).FindEntry(command);
                 if (entry != null)
                 {
                     tableEntry = entry;
                     break;
                 }
-                j2++;
+                tableIndex++;
             }
-            x.Shortcut = tableEntry;
+            control.Shortcut = tableEntry;
         }
     }
 
@@ -146,7 +146,7 @@ internal abstract partial class CommandBarBase : IBarCommandBar
     /// </summary>
     private int GetInsertIndex(IBarCommandBarControl control, IBarCommandBarControl previous)
     {
-        int v = 0;
+        int insertIndex = 0;
         if (previous != null)
         {
             for (int i = 0; i < ControlItems.Count; i++)
@@ -159,11 +159,11 @@ internal abstract partial class CommandBarBase : IBarCommandBar
                     // it.
                     if (ctrl.Position >= control.Position && ctrl != previous)
                         break;
-                    v++;
+                    insertIndex++;
                 }
             }
         }
-        return v;
+        return insertIndex;
     }
 
 

@@ -455,9 +455,9 @@ namespace Devart.SytaTor.Common
                     assembly = factory.GetType().Assembly;
                     return true;
                 }
-                catch(Exception ex1)
+                catch(Exception error)
                 {
-                    Tracer.WriteException(ex1);
+                    Tracer.WriteException(error);
                 }
             }
 
@@ -472,9 +472,9 @@ namespace Devart.SytaTor.Common
 				{
 					productInfo = ServiceManager.Providers[0].CreateObject("ProductInfo") as IProductInfo;
 				}
-				catch (Exception ex2)
+				catch (Exception error)
 				{
-					Tracer.WriteException(ex2);
+					Tracer.WriteException(error);
 				}
             
 			if (productInfo == null)
