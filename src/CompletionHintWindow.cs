@@ -89,24 +89,24 @@ internal class CompletionHintWindow : CodeCompletionHint, IBarObject
             Point endPos = EndPos;
             int x = (endPos.X < 0) ? StartPos.X : EndPos.X;
             // A negative end position falls back to the start column, or to the caret line.
-            Point p4 = new Point(x, (EndPos.Y >= 0) ? EndPos.Y : syntaxEdit.Position.Y);
-            syntaxEdit.GetHintScreenLocation(StartPos, p4, true, out var p5);
-            Location = p5;
+            Point rangeEnd = new Point(x, (EndPos.Y >= 0) ? EndPos.Y : syntaxEdit.Position.Y);
+            syntaxEdit.GetHintScreenLocation(StartPos, rangeEnd, true, out var location);
+            Location = location;
             return;
         }
         if (Provider is IParameterInfo)
         {
             Point displayPos = DisplayPos;
-            Point p6 = new Point(Math.Max(displayPos.X, DisplayPos.X), DisplayPos.Y);
-            SqlSyntaxEdit syntaxEdit2 = GetSyntaxEdit() as SqlSyntaxEdit;
-            syntaxEdit2.GetHintScreenLocation(DisplayPos, p6, true, out var p7);
-            Point point = syntaxEdit2.DisplayLines.PointToDisplayPoint(syntaxEdit2.Position);
-            Point point2 = syntaxEdit2.DisplayToScreen(point.X, point.Y);
+            Point rangeEnd = new Point(Math.Max(displayPos.X, DisplayPos.X), DisplayPos.Y);
+            SqlSyntaxEdit syntaxEdit = GetSyntaxEdit() as SqlSyntaxEdit;
+            syntaxEdit.GetHintScreenLocation(DisplayPos, rangeEnd, true, out var location);
+            Point caretDisplay = syntaxEdit.DisplayLines.PointToDisplayPoint(syntaxEdit.Position);
+            Point caretScreen = syntaxEdit.DisplayToScreen(caretDisplay.X, caretDisplay.Y);
             // Puts the hint one font line below the caret line, in screen coordinates.
-            point2.Y += syntaxEdit2.PointToScreen(syntaxEdit2.ClientRect.Location).Y + syntaxEdit2.Painter.FontHeight;
-            p7 = new Point(p7.X, point2.Y);
-            EnsureVisible(ref p7);
-            Location = p7;
+            caretScreen.Y += syntaxEdit.PointToScreen(syntaxEdit.ClientRect.Location).Y + syntaxEdit.Painter.FontHeight;
+            location = new Point(location.X, caretScreen.Y);
+            EnsureVisible(ref location);
+            Location = location;
         }
     }
 
