@@ -556,9 +556,9 @@ namespace Devart.SytaTor.CodeTemplates
 		#region Tree ================================================================
 
 		#region SetupTree ================================================================
-		internal bool AreSameObject(object obj1, object obj2)
+		internal bool AreSameObject(object newObject, object oldObject)
 		{
-			return IsSameObject(obj1, obj2);
+			return IsSameObject(newObject, oldObject);
 		}
 
 		internal void NotifyNodeAdded(INode node)
@@ -780,37 +780,37 @@ namespace Devart.SytaTor.CodeTemplates
 			// when path, title, description, shortcut and code all match exactly.
 			if (newObject == null || oldObject == null) return false;
 
-			var collection1 = newObject as CodeTemplateCollection;
-			if (collection1 != null)
+			var newCollection = newObject as CodeTemplateCollection;
+			if (newCollection != null)
 			{
 				// compare folders
-				var collection2 = oldObject as CodeTemplateCollection;
-				if (collection2 != null)
-					return String.Compare(collection1.Path, collection2.Path, StringComparison.InvariantCultureIgnoreCase) == 0;
+				var oldCollection = oldObject as CodeTemplateCollection;
+				if (oldCollection != null)
+					return String.Compare(newCollection.Path, oldCollection.Path, StringComparison.InvariantCultureIgnoreCase) == 0;
 			}
 
-			CodeTemplate template1 = null;
-			CodeTemplate template2 = null;
+			CodeTemplate newTemplate = null;
+			CodeTemplate oldTemplate = null;
 
-			var node1 = newObject as CodeTemplateNode;
-			if (node1 != null)
-				template1 = node1.Template;
+			var newNode = newObject as CodeTemplateNode;
+			if (newNode != null)
+				newTemplate = newNode.Template;
 			else
-				template1 = newObject as CodeTemplate;
-			if (template1 == null) return false;
+				newTemplate = newObject as CodeTemplate;
+			if (newTemplate == null) return false;
 
-			var node2 = oldObject as CodeTemplateNode;
-			if (node2 != null)
-				template2 = node2.Template;
+			var oldNode = oldObject as CodeTemplateNode;
+			if (oldNode != null)
+				oldTemplate = oldNode.Template;
 			else
-				template2 = oldObject as CodeTemplate;
-			if (template2 == null) return false;
+				oldTemplate = oldObject as CodeTemplate;
+			if (oldTemplate == null) return false;
 
-			return template1.Path == template2.Path &&
-				   template1.Title == template2.Title &&
-				   template1.Description == template2.Description &&
-				   template1.Shortcut == template2.Shortcut &&
-				   template1.Code == template2.Code;
+			return newTemplate.Path == oldTemplate.Path &&
+				   newTemplate.Title == oldTemplate.Title &&
+				   newTemplate.Description == oldTemplate.Description &&
+				   newTemplate.Shortcut == oldTemplate.Shortcut &&
+				   newTemplate.Code == oldTemplate.Code;
 		}
 
 		#endregion Tree accessors
