@@ -52,7 +52,6 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 
 	#region Private methods
 
-	// PID# 4771
 	/// <summary>
 	/// Retrieves default directory where new documents and projects are created.
 	/// </summary>
@@ -106,7 +105,6 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 		return dir;
 	}
 
-	// PID# 4771
 	/// <summary>
 	/// Store default directory where new documents and projects are created.
 	/// </summary>
@@ -582,7 +580,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 		if (this.Count < 2 || currentTarget == null)
 			return null;
   
-		// PID#2864. Search order is:
+		// Search order is:
 		// Start document view, for instance the one invoking search, is
 		// searched first. Then next documents in document manager in order given by document manager.
 		bool pass = false;
@@ -884,7 +882,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 						dirtyDocs.Add(info);
 					}
 
-					// PID#1926. Create new project save entry in the SavePromptForm if 
+					// Create new project save entry in the SavePromptForm if 
 					// the project is dirty but none of its documents could be asked for typing.
 					if (projectDirty && !projectEntryWrote)
 					{
@@ -1198,7 +1196,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 		}
 		finally
 		{
-			this._beingSavedDocuments.Remove(document);  // PID#5016
+			this._beingSavedDocuments.Remove(document);
 		}
 		return true;
 	}
@@ -1339,7 +1337,7 @@ internal class DocumentManager : DocumentCollection, ITextSearchProvider, ICache
 			// Monikers are compared with the chosen path ignoring case. The document being saved
 			// is allowed to keep its own path.
 			if (document == _savingDocument ||
-				string.Compare(document.Moniker, sFile, true) != 0) //PID#5446
+				string.Compare(document.Moniker, sFile, true) != 0)
 				continue;
 
 			ServiceManager.Messages.ShowWarning (null, SR.FileInUse);
