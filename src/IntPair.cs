@@ -16,16 +16,3 @@ internal struct IntPair
 		this.Second = second;
 	}
 }
-
-[StructLayout(LayoutKind.Sequential)]
-internal struct GuidIndex
-{
-	public Guid Identifier;
-	public int Index;
-
-	public GuidIndex(Guid identifier, int index)
-	{
-		this.Identifier = identifier;
-		this.Index = index;
-	}
-}
