@@ -1,0 +1,31 @@
+namespace Devart.SytaTor.Wizards
+{
+	using System;
+	using System.ComponentModel;
+	using System.Drawing;
+	using System.Windows.Forms;
+	
+	using Devart.SytaTor;
+	using Devart.SytaTor.Controls;
+	using Devart.SytaTor.Utils;
+	
+	
+	
+	public struct WizardPageInfo
+	{
+		public string Caption;
+		public string Description;
+		public string HelpKeyword;
+		public Type PageType;
+		public string Id;
+		
+		public WizardPageInfo(string caption, string description, string helpKeyword, Type pageType, string id)
+		{
+			Caption = caption;
+			Description = description;
+			HelpKeyword = helpKeyword;
+			PageType = pageType;
+			Id = id;
+		}
+	}
+}
