@@ -7,8 +7,3 @@ interface IPanelContent
 	/// </summary>
 	IItemPainter Frame{get;set;}
 }
-
-interface IItemPainter
-{
-	void DrawBackground(System.Windows.Forms.Control control, System.Drawing.Graphics g, System.Drawing.Rectangle bounds, System.Drawing.Point offset);
-}
