@@ -422,11 +422,11 @@ internal class ActionListBox:ListBox
 			this.Invalidate();
 		}
 	}
-	public void RemoveItemClickHandler(ItemInvokeHandler value)
+	public void AddItemClickHandler(ItemInvokeHandler value)
 	{
 		itemClick = (ItemInvokeHandler)Delegate.Combine(itemClick, value);
 	}
-	public void AddItemClickHandler(ItemInvokeHandler value)
+	public void RemoveItemClickHandler(ItemInvokeHandler value)
 	{
 		itemClick = (ItemInvokeHandler)Delegate.Remove(itemClick, value);
 	}

@@ -209,7 +209,7 @@ sealed class RecentQueriesControl : Control, IPanelContent
     this.listQueries.SetStatusTextEnabled(true);
     this.listQueries.TabIndex = 0;
     this.listQueries.SetSelectionBackgroundDrawn(true);
-    this.listQueries.RemoveItemClickHandler(new ItemInvokeHandler(this.OpenFileByKey));
+    this.listQueries.AddItemClickHandler(new ItemInvokeHandler(this.OpenFileByKey));
     // The status text is the full file path, while the list shows the item's ToString, which is
     // the file name only.
     this.listQueries.AddStatusTextHandler(new ItemTextHandler(this.DrawItem));
@@ -222,7 +222,7 @@ sealed class RecentQueriesControl : Control, IPanelContent
     this.listActions.Location = new System.Drawing.Point(0, 4);
     this.listActions.Size = new System.Drawing.Size(190, 52);
     this.listActions.TabIndex = 1;
-    this.listActions.RemoveItemClickHandler(new ItemInvokeHandler(this.listActions_OnKeyDown));
+    this.listActions.AddItemClickHandler(new ItemInvokeHandler(this.listActions_OnKeyDown));
     this.listActions.AddOwnerDrawHandler(new ItemDrawHandler(this.listActions_BeforeDrawItem));
     this.listActions.SetActionEnabled(true);
     this.listActions.SetClickable(true);

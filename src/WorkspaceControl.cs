@@ -139,7 +139,7 @@ internal sealed class WorkspaceControl:Control, IPanelContent
 		actionList.Location = new System.Drawing.Point(0, 0);
 		actionList.Size = new System.Drawing.Size(190, 52);
 		actionList.TabIndex = 0;
-		actionList.RemoveItemClickHandler(new ItemInvokeHandler(OnActionItemClick));
+		actionList.AddItemClickHandler(new ItemInvokeHandler(OnActionItemClick));
 		actionList.AddOwnerDrawHandler(new ItemDrawHandler(OnActionListDrawItem));
 		actionList.SetActionEnabled(true);
 		actionList.SetClickable(true);
