@@ -102,6 +102,36 @@ namespace QueryBuilder.Tests
 		}
 
 		[Fact]
+		public void FolderSetSwitchCancelledAtTheSavePromptKeepsBothSets()
+		{
+			Dictionary<string, string[]> sets = app.Invoke(() =>
+			{
+				using (ChooseFolderForm form = new ChooseFolderForm(new Dictionary<string, string[]> { { "A", new[] { "/a" } }, { "B", new[] { "/b" } } }, "A"))
+				{
+					form.Show();
+					((ListBox)form.Controls.Find("lbxSelectedFolders", true)[0]).Items.Add("/c");
+					Timer timer = new Timer { Interval = 100 };
+					timer.Tick += delegate
+					{
+						Form prompt = Application.OpenForms[Application.OpenForms.Count - 1];
+						if (prompt == form)
+							return;
+						timer.Dispose();
+						prompt.DialogResult = DialogResult.Cancel;
+					};
+					timer.Start();
+					DevExpress.XtraEditors.ComboBoxEdit combo = (DevExpress.XtraEditors.ComboBoxEdit)form.Controls.Find("cbNamedFolders", true)[0];
+					combo.SelectedIndex = combo.Properties.Items.IndexOf("B");
+					Assert.Equal("A", combo.Text);
+					((DevExpress.XtraEditors.SimpleButton)form.Controls.Find("btnOK", true)[0]).PerformClick();
+					return form.GetNamedFolderSets();
+				}
+			});
+			Assert.Equal(new[] { "/b" }, sets["B"]);
+			Assert.Equal(new[] { "/a", "/c" }, sets["A"]);
+		}
+
+		[Fact]
 		public void F1InASqlDocumentAsksForHelpOnItsKeyword()
 		{
 			WithSqlEditor(string.Empty, editor =>
