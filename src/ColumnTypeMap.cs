@@ -143,16 +143,16 @@ internal class ColumnTypeMap : IDisposable
 			if ((bool)dataRow["{5A187EF9-D2FB-4B56-863A-C23A24D086AA}"])
 			{
 				flag = true;
-				string str1 = (string)dataRow["Alias"];
-				if (!String.IsNullOrEmpty(str1))
+				string alias = (string)dataRow["Alias"];
+				if (!String.IsNullOrEmpty(alias))
 				{
-					if (!aliases.ContainsKey(str1))
+					if (!aliases.ContainsKey(alias))
 					{
-						aliases[str1] = true;
+						aliases[alias] = true;
 					}
 					else
 					{
-						return String.Format(CultureInfo.InvariantCulture, ErrorsRes.ColumnsHaveSameAlias, new Object[] { str1 });
+						return String.Format(CultureInfo.InvariantCulture, ErrorsRes.ColumnsHaveSameAlias, new Object[] { alias });
 					}
 				}
 				else
@@ -177,7 +177,7 @@ internal class ColumnTypeMap : IDisposable
 		exporter.Columns.StringFormat = this.Formats["String"];
 		exporter.Columns.BooleanFormat = this.Formats["Boolean"];
 		ExportColumn column;
-		string item1 = String.Empty;
+		string dataType = String.Empty;
 		foreach (System.Data.DataRow dataRow in this.Table.Rows)
 		{
 			if ((bool)dataRow["{5A187EF9-D2FB-4B56-863A-C23A24D086AA}"])
@@ -185,12 +185,12 @@ internal class ColumnTypeMap : IDisposable
 				column = new ExportColumn();
 				column.Caption = (string)dataRow["Alias"];
 				column.FieldName = (string)dataRow["Field"];
-				item1 = (string)dataRow["DataType"];
+				dataType = (string)dataRow["DataType"];
 				// Only numeric and date/time types carry a per-column format. String and Boolean
 				// columns use the collection-wide formats set above.
-				if (item1 == "Integer" || item1 == "Float" || item1 == "Currency" || item1 == "Date" || item1 == "Time" || item1 == "DateTime")
+				if (dataType == "Integer" || dataType == "Float" || dataType == "Currency" || dataType == "Date" || dataType == "Time" || dataType == "DateTime")
 				{
-					column.Format = this.Formats[item1];
+					column.Format = this.Formats[dataType];
 				}
 				exporter.Columns.Add(column);
 			}

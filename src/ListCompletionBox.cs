@@ -101,28 +101,28 @@ internal class ListCompletionBox : CodeCompletionBox, IBarObject
     protected override bool ProcessKeyPreview(ref Message m)
     {
         // The low 16 bits of WParam hold the virtual key code.
-        Keys val = (Keys)(m.WParam.ToInt32() & 65535);
+        Keys key = (Keys)(m.WParam.ToInt32() & 65535);
         // 256 and 260 are key-down and system-key-down; spaceTyped is cleared on every key-down so
         // only a bare Space right before Close counts.
         if (m.Msg == 256 || m.Msg == 260)
         {
             spaceTyped = false;
-            if (val == Keys.Return)
+            if (key == Keys.Return)
             {
                 return ProcessEnter(ref m);
             }
-            if (Control.ModifierKeys == Keys.None && val == Keys.Space)
+            if (Control.ModifierKeys == Keys.None && key == Keys.Space)
             {
                 spaceTyped = true;
             }
         }
-        else if (m.Msg == 257 && val == Keys.Delete)
+        else if (m.Msg == 257 && key == Keys.Delete)
         {
-            ICodeCompletionList val2 = Provider as ICodeCompletionList;
-            if (val2 != null)
+            ICodeCompletionList completionList = Provider as ICodeCompletionList;
+            if (completionList != null)
             {
                 PerformSearch();
-                if (!val2.MaxMatch)
+                if (!completionList.MaxMatch)
                 {
                     ListBox.SelectedIndex = -1;
                 }

@@ -32,19 +32,19 @@ internal static class OdbcUtils
 	private const string DataSourcesKey = "SOFTWARE\\ODBC\\ODBC.INI\\ODBC Data Sources";
 
 	[System.Runtime.InteropServices.DllImport("odbc32.dll", CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-	private static extern short SQLAllocHandle(short A_0, IntPtr A_1, out IntPtr A_2);
+	private static extern short SQLAllocHandle(short handleType, IntPtr inputHandle, out IntPtr outputHandle);
 
 	[System.Runtime.InteropServices.DllImport("odbc32.dll", CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-	private static extern short SQLFreeHandle(short A_0, IntPtr A_1);
+	private static extern short SQLFreeHandle(short handleType, IntPtr handle);
 
 	[System.Runtime.InteropServices.DllImport("odbc32.dll", CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-	private static extern short SQLSetEnvAttr(IntPtr A_0, int A_1, IntPtr A_2, int A_3);
+	private static extern short SQLSetEnvAttr(IntPtr environmentHandle, int attribute, IntPtr value, int stringLength);
 
 	[System.Runtime.InteropServices.DllImport("odbc32.dll", CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-	private static extern short SQLDisconnect(IntPtr A_0);
+	private static extern short SQLDisconnect(IntPtr connectionHandle);
 
 	[System.Runtime.InteropServices.DllImport("odbc32.dll", CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-	private static extern short SQLDriverConnect(IntPtr A_0, IntPtr A_1, string A_2, short A_3, System.Text.StringBuilder A_4, short A_5, out short A_6, short A_7);
+	private static extern short SQLDriverConnect(IntPtr connectionHandle, IntPtr windowHandle, string inConnectionString, short inConnectionStringLength, System.Text.StringBuilder outConnectionString, short bufferLength, out short outConnectionStringLength, short driverCompletion);
 
 	public static string DriverConnect(IntPtr parentWindow)
 	{

@@ -478,7 +478,7 @@ namespace Devart.SytaTor
             // 
             this.biFind.Id = 1;
             this.biFind.Name = "biFind";
-            this.biFind.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.biFind_ItemClick1);
+            this.biFind.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.biFind_ItemClick);
             // 
             // biFindInFiles
             // 

@@ -1810,7 +1810,7 @@ generalLookInPlace != lookInPlace;
 		#endregion // Misc
 		#region Handlers for widget commands
 
-		private void biFind_ItemClick1(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+		private void biFind_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
 		{
 			SwitchSearchMode(SearchMode.Find);
 		}

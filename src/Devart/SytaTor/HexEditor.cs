@@ -1019,7 +1019,7 @@ namespace Devart.SytaTor
       // The selection covers the byte in the part the cursor is not in: the hex digits when the
       // cursor is in the character part, and the character when it is in the hex part.
       this.fTextEditor.Selection.SelectionStart = fCursor.IsHexPart ? this.fCursor.CaretX : this.fCursor.CaretHexX;
-      this.fTextEditor.Selection.SelectionLength = fCursor.SelectionLength2;
+      this.fTextEditor.Selection.SelectionLength = fCursor.SelectionLength;
     }
 
     private void editor_MouseUp(object sender, MouseEventArgs e)
@@ -1262,7 +1262,7 @@ namespace Devart.SytaTor
       public int CaretX;
       public int CaretHexX;
 
-      public int SelectionLength2;
+      public int SelectionLength;
       public bool IsHighNibble;
       public bool IsHexPart;
 
@@ -1277,7 +1277,7 @@ namespace Devart.SytaTor
         this.CaretHexX = 0;
 
         // One byte is selected by default, so the cursor always highlights a visible byte.
-        this.SelectionLength2 = 1;
+        this.SelectionLength = 1;
         this.IsHighNibble = true;
         this.IsHexPart = true;
       }

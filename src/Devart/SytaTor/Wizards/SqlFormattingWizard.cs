@@ -55,7 +55,7 @@ namespace Devart.SytaTor.Wizards
 		{
 			base.RegisterPages();
 
-			this.RegisterPage(typeof(ChooseSourcePage2), "PageChooseSource", Devart.SytaTor.WizardSR.ChooseSourcePage_Caption, Devart.SytaTor.WizardSR.ChooseSourcePage_Description, CommonHelpKeywords.ChooseSourcePage);
+			this.RegisterPage(typeof(ChooseSourcePage), "PageChooseSource", Devart.SytaTor.WizardSR.ChooseSourcePage_Caption, Devart.SytaTor.WizardSR.ChooseSourcePage_Description, CommonHelpKeywords.ChooseSourcePage);
 			this.RegisterPage(typeof(ChooseItemsPage), "PageChooseItemsFile", Devart.SytaTor.WizardSR.ChooseItemsPage_FileMode_Caption, Devart.SytaTor.WizardSR.ChooseItemsPage_FileMode_Description, CommonHelpKeywords.ChooseFilesPage);
 			this.RegisterPage(typeof(ChooseItemsPage), "PageChooseItemsDirectory", Devart.SytaTor.WizardSR.ChooseItemsPage_DirectoryMode_Caption, Devart.SytaTor.WizardSR.ChooseItemsPage_DirectoryMode_Description, CommonHelpKeywords.ChooseDirectoriesPage);
 			this.RegisterPage(typeof(ProgressPage), "PageProgress", Devart.SytaTor.WizardSR.SqlFormatterWizard_ProgressPageCaption, Devart.SytaTor.WizardSR.SqlFormatterWizard_ProgressPageDescription, CommonHelpKeywords.FormatterProgressPage);

@@ -11,7 +11,7 @@ using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.Utils;
 using Devart.Data.Export;
 
-internal class ChooseSourcePage2 : WizardPage
+internal class ChooseSourcePage : WizardPage
 {
 	private RadioButton rbDirectories;
 
@@ -23,7 +23,7 @@ internal class ChooseSourcePage2 : WizardPage
 
 	private bool canContinue = true;
 
-	public ChooseSourcePage2(IWizard wizard) : base(wizard)
+	public ChooseSourcePage(IWizard wizard) : base(wizard)
 	{
 		this.InitializeComponent();
 		this.ApplyResources();
