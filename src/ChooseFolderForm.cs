@@ -59,8 +59,8 @@ internal class ChooseFolderForm : SizeableDialog
     lbxSelectedFolders.Tag = btnRemoveFolder;
     // The Tag holds the index step that btnItem_Click adds to the selection: -1 moves the item up,
     // 1 moves it down.
-    btnPrevItem.Tag = (Int32)(-1);
-    btnNextItem.Tag = (Int32)1;
+    btnPrevItem.Tag = -1;
+    btnNextItem.Tag = 1;
 
     // Item 0 is always the default entry. btnDelete_Click goes back to it by index 0.
     cbNamedFolders.Properties.Items.Add(DocumentsRes.ChooseFolderForm_cbNamedFoldersText);
