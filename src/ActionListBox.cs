@@ -1,12 +1,9 @@
 #pragma warning disable 1591
 
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
-using Devart.SytaTor;
 using Devart.SytaTor.Utils;
-using Devart.SytaTor.App.StartPage;
 using JallaRel.Common;
 
 /// <summary>

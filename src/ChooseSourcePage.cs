@@ -1,15 +1,8 @@
-using System;
-using System.Data;
-using System.Drawing;
 using System.Windows.Forms;
-using System.Collections.Generic;
-using System.Globalization;
 
 using Devart.SytaTor;
 using Devart.SytaTor.Wizards;
-using Devart.SytaTor.DbObjects;
 using Devart.SytaTor.Utils;
-using Devart.Data.Export;
 
 internal class ChooseSourcePage : WizardPage
 {

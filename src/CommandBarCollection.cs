@@ -1,13 +1,6 @@
 #pragma warning disable 1591
 
-using System;
 using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using Devart.SytaTor;
-using Devart.SytaTor.Utils;
-using Devart.SytaTor.App.StartPage;
-using JallaRel.Common;
 
 /// <summary>
 /// Typed list of command bars that also looks bars up by name.

@@ -2,12 +2,6 @@
 
 using System;
 using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using Devart.SytaTor;
-using Devart.SytaTor.Utils;
-using Devart.SytaTor.App.StartPage;
-using JallaRel.Common;
 
 /// <summary>
 /// A named group of command bars that is shown or hidden as a unit when its IsActive flag changes.

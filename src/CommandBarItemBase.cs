@@ -1,13 +1,6 @@
 #pragma warning disable 1591
 
 using System;
-using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using Devart.SytaTor;
-using Devart.SytaTor.Utils;
-using Devart.SytaTor.App.StartPage;
-using JallaRel.Common;
 
 /// <summary>
 /// Base toolbar item descriptor. It owns its cached image and disposes it.

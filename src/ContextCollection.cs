@@ -2,12 +2,6 @@
 
 using System;
 using System.Collections;
-using System.Drawing;
-using System.Windows.Forms;
-using Devart.SytaTor;
-using Devart.SytaTor.Utils;
-using Devart.SytaTor.App.StartPage;
-using JallaRel.Common;
 
 /// <summary>
 /// Contexts of one host, kept unique by name.

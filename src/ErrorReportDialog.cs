@@ -1,15 +1,10 @@
-using Crownwood.DotNetMagic.Common;
-using Crownwood.DotNetMagic.Win32;
 using Devart.SytaTor;
 using Devart.SytaTor.Controls;
 using Devart.SytaTor.Utils;
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using System.Windows.Forms.VisualStyles;
 
 internal class ErrorReportDialog : SizeableDialog
 {

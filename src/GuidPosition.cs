@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Devart.SytaTor;
 
 internal sealed class GuidPosition
 {

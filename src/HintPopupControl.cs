@@ -1,8 +1,4 @@
-using System.Data.Common;
 using System.Windows.Forms;
-using System.Drawing.Design;
-using System.Drawing.Drawing2D;
-using System.ComponentModel;
 
 internal class HintPopupControl : VelneNo.Editor.CompletionHint
 {

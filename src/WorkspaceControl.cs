@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using Devart.SytaTor;

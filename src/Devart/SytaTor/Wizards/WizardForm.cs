@@ -1,7 +1,6 @@
 namespace Devart.SytaTor.Wizards
 {
 	using System;
-	using System.ComponentModel;
 	using System.Drawing;
 	using System.Windows.Forms;
 	

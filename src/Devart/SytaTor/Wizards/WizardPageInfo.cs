@@ -1,13 +1,7 @@
 namespace Devart.SytaTor.Wizards
 {
 	using System;
-	using System.ComponentModel;
-	using System.Drawing;
-	using System.Windows.Forms;
 	
-	using Devart.SytaTor;
-	using Devart.SytaTor.Controls;
-	using Devart.SytaTor.Utils;
 	
 	
 	
