@@ -341,6 +341,15 @@ namespace QueryBuilder.Tests
 				control.Controls.Find("cbReplace", true)[0].Text = "y";
 				Assert.Equal(2, FindReplaceHelper.ReplaceAll(null));
 				Assert.Equal("x y y x", editor.Text);
+				// Mark All stopped by an unbalanced group leaves later searches their messages
+				control.CurrentPattern = SearchPattern.Regex;
+				control.FindWhat = "{x";
+				FindReplaceHelper.MarkAll(true);
+				control.CurrentPattern = SearchPattern.Simple;
+				control.FindWhat = "zzz";
+				app.Messages.Clear();
+				FindReplaceHelper.Find(true);
+				Assert.Equal(new[] { StringsRes.ResultNotFound }, app.Messages);
 			});
 		}
 

@@ -279,9 +279,10 @@ namespace Devart.SytaTor
       if(!(EditValue is DateTime))
       {
         // Values that are not DateTime are converted once for display and then stored back as a
-        // DateTime. An empty or null display text leaves EditValue unchanged.
+        // DateTime. An empty or null display text, or a value out of DateTime's range, leaves
+        // EditValue unchanged.
         string text = ((base.Properties as RepositoryItemDateTimeEdit).GetDisplayText(EditValue));
-        if(text != null && text != string.Empty)
+        if(text != null && text != string.Empty && (base.Properties as RepositoryItemDateTimeEdit).IsValueRepresentable(EditValue))
         {
           DateTime value = (base.Properties as RepositoryItemDateTimeEdit).ToDateTime(EditValue);
           MaskBox.SetEditValue(value, text, true);

@@ -120,7 +120,7 @@ namespace Devart.SytaTor
             singleTargetSearch = searchTarget != null;
             if (singleTargetSearch)
             {
-                searchTarget.Options &= TextSearchOptions.SearchReverse;
+                searchTarget.Options &= ~TextSearchOptions.SearchReverse;
                 searchTarget.Options |= TextSearchOptions.NotSearchRegionStarts;
             }
         }
@@ -494,6 +494,7 @@ namespace Devart.SytaTor
             }
             catch (OperationAbortedException)
             {
+                suppressResultHandling = false;
                 if (!allTargets)
                 {
                     throw;
